@@ -1,0 +1,153 @@
+/*
+ * Channel strip control whose look comes from a default style keyed on its own type. It exposes
+ * the slider, gain area, channel label, and phase and mute buttons as read-only properties, plus
+ * IsSelected and MainBrush dependency properties for the template to bind. Mute and phase clicks
+ * are raised as events carrying the control itself.
+ */
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using WpfApp.Form;
+using System.Windows.Controls.Primitives;
+using DevOperate;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// 主机图形界面中的通道控件
+    /// </summary>
+    public class MyChannelControl : UserControl
+    {
+        NewStyleSlider _slider;
+        MyGrid _borderGain;
+        TextBlock _txtChannel;
+        SelectableButton _btnPhase;
+        SelectableButton _btnMute;
+
+        public MyChannelControl()
+        {
+        }  
+
+        public NewStyleSlider slider => _slider;
+        public MyGrid borderGain => _borderGain;
+
+        public TextBlock txtChannel => _txtChannel;
+
+        public SelectableButton btnPhase => _btnPhase;
+
+        public SelectableButton btnMute => _btnMute;
+
+        /// <summary>
+        /// True while this control or any element inside it holds mouse capture, for example during
+        /// a slider drag.
+        /// </summary>
+        public bool IsEditing
+        {
+            get { return IsMouseCaptureWithin; }
+        }
+
+        public bool IsSelected
+        {
+            get { return (bool)GetValue(IsSelectedProperty); }
+            set { SetValue(IsSelectedProperty, value); }
+        }
+
+
+        public Brush MainBrush
+        {
+            get { return (Brush)GetValue(MainBrushProperty); }
+            set { SetValue(MainBrushProperty, value); }
+        }
+
+        static MyChannelControl()
+        {
+            // Registered through ControlExtend with defaults of false and a transparent brush. The
+            // fields are declared at the bottom of the class and assigned only here.
+            IsSelectedProperty = ControlExtend.RegisterProperty("IsSelected", typeof(bool), typeof(MyChannelControl), false);
+            MainBrushProperty = ControlExtend.RegisterProperty(nameof(MainBrush), typeof(Brush), typeof(MyChannelControl), Brushes.Transparent);
+            // Makes WPF look up the default template by this type instead of UserControl's.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyChannelControl), new FrameworkPropertyMetadata(typeof(MyChannelControl)));
+        }
+
+        public string Channel
+        {
+            get; set;
+        }
+
+        public string ChannelType { get; set; }
+
+        double oldMainval = 0;
+        public DevRelatedInfo DevRel { get; }
+
+        public DevMess CurMess { get; }
+
+        private void CSysMess_CurLanguageChanged()
+        {
+        }
+        /// <summary>
+        /// 将参数复位
+        /// </summary>
+        /// <returns></returns>
+        public bool Reset()
+        {
+            //只能改变自己的对象，不会受到其他影响
+            return true;
+        }
+
+        /// <summary>
+        /// 将按钮复位
+        /// </summary>
+        public void ResetButton()
+        {
+            //只能改变自己的对象，不会受到其他影响
+        }
+        /// <summary>
+        /// 事件处理函数，包含主增益控制
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            //这里不能再触发委托，不然主界面会听到之后发第二次命令到硬件
+        }
+
+        /// <summary>
+        /// Each event passes the sending control, so one handler can serve every channel strip and
+        /// read its Channel or ChannelType to tell them apart.
+        /// </summary>
+        public event Action<MyChannelControl> MuteClick;
+        public event Action<MyChannelControl> PhaseClick;
+        public event Action<MyChannelControl, RoutedPropertyChangedEventArgs<double>> SliderValueChanged;
+        /// <summary>
+        /// The null-conditional call means clicks are simply ignored when no one has subscribed.
+        /// </summary>
+        private void btnMute_Click(object sender, RoutedEventArgs e)
+        {
+            MuteClick?.Invoke(this);
+        }
+        private void btnPhase_Click(object sender, RoutedEventArgs e)
+        {
+            PhaseClick?.Invoke(this);
+        }
+
+        private void MyChannelControl_MouseEnter(object sender, MouseEventArgs e)
+        {
+
+        }
+        private void MyChannelControl_MouseLeave(object sender, MouseEventArgs e)
+        {
+           
+        }
+        bool TryApplyUpdate(Param d)
+        {
+            return true;
+        }
+        
+        public static readonly DependencyProperty IsSelectedProperty;
+        public static readonly DependencyProperty MainBrushProperty;
+
+    }
+
+}

@@ -1,0 +1,168 @@
+/*
+ * Adds dependency properties to a combo box for drop-down width, a separate displayed value, arrow
+ * visibility, open and auto-close flags, and brushes for hover and disabled states. The static
+ * constructor registers them all and points the default style key at this type. Each CLR property
+ * only reads or writes its registered value. IsPopupClosed is one static flag shared by every
+ * instance.
+ */
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+
+namespace WpfApp.Control
+{
+    public class MyComboBox : ComboBox
+    {
+        /// <summary>
+        /// The static readonly fields can only be assigned here or in an initializer. GetValue and
+        /// SetValue throw on a null property, so every wrapper below depends on this running first.
+        /// </summary>
+        static MyComboBox()
+        {
+            // The trailing argument is the double literal 0.0, so its boxed type matches the
+            // double property type; a plain 0 would box as an Int32.
+            DropDownWidthProperty =
+                ControlExtend.RegisterProperty("DropDownWidth", typeof(double), typeof(MyComboBox), 0.0);
+            // Typed object, so any value, not only a string, can be assigned.
+            ShowTextProperty = ControlExtend.RegisterProperty("ShowText", typeof(object), typeof(MyComboBox));
+            ShowArrowProperty =
+                ControlExtend.RegisterProperty("ShowArrow", typeof(Visibility), typeof(MyComboBox), Visibility.Hidden);
+            LockShowTextProperty =
+                ControlExtend.RegisterProperty("LockShowText", typeof(bool), typeof(MyComboBox), false);
+            AutoCloseProperty = ControlExtend.RegisterProperty("AutoClose", typeof(bool), typeof(MyComboBox), true);
+            IsOpenProperty = ControlExtend.RegisterProperty("IsOpen", typeof(bool), typeof(MyComboBox), false);
+            MouseOverForegroundProperty =
+                ControlExtend.RegisterProperty("MouseOverForeground", typeof(Brush), typeof(MyComboBox));
+            DisableForegroundProperty =
+                ControlExtend.RegisterProperty("DisableForeground", typeof(Brush), typeof(MyComboBox));
+            DisableBackgroundProperty =
+                ControlExtend.RegisterProperty("DisableBackground", typeof(Brush), typeof(MyComboBox));
+            MouseOverBGProperty = ControlExtend.RegisterProperty("MouseOverBG", typeof(Brush), typeof(MyComboBox));
+
+            // Without this override the control would render with the base ComboBox style.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyComboBox),
+                new FrameworkPropertyMetadata(typeof(MyComboBox)));
+        }
+
+        public Brush MouseOverForeground
+        {
+            get => (Brush)GetValue(MouseOverForegroundProperty);
+            set => SetValue(MouseOverForegroundProperty, value);
+        }
+
+        public Brush MouseOverBG
+        {
+            get => (Brush)GetValue(MouseOverBGProperty);
+            set => SetValue(MouseOverBGProperty, value);
+        }
+
+        public Brush DisableForeground
+        {
+            get => (Brush)GetValue(DisableForegroundProperty);
+            set => SetValue(DisableForegroundProperty, value);
+        }
+
+        public Brush DisableBackground
+        {
+            get => (Brush)GetValue(DisableBackgroundProperty);
+            set => SetValue(DisableBackgroundProperty, value);
+        }
+
+        public object ShowText
+        {
+            get => GetValue(ShowTextProperty);
+            set => SetValue(ShowTextProperty, value);
+        }
+
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            set => SetValue(IsOpenProperty, value);
+        }
+
+        public Visibility ShowArrow
+        {
+            get => (Visibility)GetValue(ShowArrowProperty);
+            set => SetValue(ShowArrowProperty, value);
+        }
+
+        public bool AutoClose
+        {
+            get => (bool)GetValue(AutoCloseProperty);
+            set => SetValue(AutoCloseProperty, value);
+        }
+
+        public bool LockShowText
+        {
+            get => (bool)GetValue(LockShowTextProperty);
+            set => SetValue(LockShowTextProperty, value);
+        }
+
+        public double DropDownWidth
+        {
+            get => (double)GetValue(DropDownWidthProperty);
+            set => SetValue(DropDownWidthProperty, value);
+        }
+
+        /// <summary>
+        /// Static, so one value is shared by every MyComboBox in the process rather than kept per
+        /// instance; it starts as true.
+        /// </summary>
+        public static bool IsPopupClosed { get; set; } = true;
+
+        /// <summary>
+        /// Read-only access to the _PART_Popup field under the template part name.
+        /// </summary>
+        private Popup PART_Popup => _PART_Popup;
+
+        /// <summary>
+        /// A plain CLR event, not a registered routed event, so handlers attach only on this
+        /// control and raising it does not travel through the element tree. The Category attribute
+        /// lists it under Behavior in designer property grids.
+        /// </summary>
+        [Category("Behavior")]
+        public event RoutedEventHandler Click;
+
+        private void MyComboBox_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void PART_Popup_Closed(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Keep the base call: it drives WPF's own property-change handling, such as style
+        /// triggers.
+        /// </summary>
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+        }
+
+        private void PART_Popup_Open(object sender, EventArgs e)
+        {
+        }
+
+        private Popup _PART_Popup;
+
+        public static readonly DependencyProperty MouseOverBGProperty;
+        public static readonly DependencyProperty ShowTextProperty;
+        public static readonly DependencyProperty ShowArrowProperty;
+        public static readonly DependencyProperty LockShowTextProperty;
+        public static readonly DependencyProperty DropDownWidthProperty;
+        public static readonly DependencyProperty AutoCloseProperty;
+
+        public static readonly DependencyProperty IsOpenProperty;
+
+        public static readonly DependencyProperty MouseOverForegroundProperty;
+
+        //%%Disable控制
+        public static readonly DependencyProperty DisableForegroundProperty;
+
+        public static readonly DependencyProperty DisableBackgroundProperty;
+    }
+}

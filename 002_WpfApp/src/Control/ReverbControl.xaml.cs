@@ -1,0 +1,116 @@
+/*
+ * Reverb panel that reads the current device's related info through CSysMess.CurDevConn and ties
+ * one bypass button to six NewStyleSlider controls. The bypass state lives in the Reverb module's
+ * EqBypass parameter. ResetButton copies that state into the button and the sliders' enablement,
+ * while the click handler flips it and updates the same controls, so bypass on always means
+ * sliders disabled.
+ */
+using DevOperate;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WpfApp.Control
+{
+	public partial class ReverbControl : UserControl
+	{
+		/// <summary>
+		/// Both properties read CurDevConn on every access and are null when there is no current
+		/// connection.
+		/// </summary>
+		public DevMess CurMess => CSysMess.CurDevConn?.Mess;
+
+		public DevRelatedInfo DevRel => CSysMess.CurDevConn?.Rel;
+
+		public ReverbControl()
+		{
+			InitializeComponent();
+			CSysMess.CurDMChanged += CSysMess_CurDMChanged;
+			SetLanguage();
+		}
+
+		public virtual void SetLanguage()
+		{
+		}
+		private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
+		{
+		}
+
+		private void CSysMess_CurDMChanged(string guid, DevRelatedInfo rel, DevMess dm)
+		{
+			if (rel == null)
+			{
+				return;
+			}
+		}
+
+		private void slider_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+		{
+			if (Visibility.Equals(Visibility.Visible))
+			{
+				Param singleParam = null;
+				// Resolves the Param linked to the slider through its Tag and stores the new value
+				// in tempValue; nothing happens while the panel is hidden or if no Param resolves.
+				ControlExtend.GetValue(((Slider)sender).Tag, ref singleParam);
+				if (singleParam != null)
+				{
+					singleParam.tempValue = e.NewValue;
+				}
+			}
+		}
+
+		internal void ResetButton()
+		{
+			bool flag = ((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true;
+			btnreverb_bypass.IsActive = flag;
+			SliderVolume.IsEnabled = !flag;
+			SliderDry.IsEnabled = !flag;
+			SliderHigh.IsEnabled = !flag;
+			SliderLow.IsEnabled = !flag;
+			SliderSDelay.IsEnabled = !flag;
+			SliderTime.IsEnabled = !flag;
+		}
+
+		public void ReverbUpdateText()
+		{
+			SliderVolume.UpdateText();
+			SliderDry.UpdateText();
+			SliderHigh.UpdateText();
+			SliderLow.UpdateText();
+			SliderSDelay.UpdateText();
+			SliderTime.UpdateText();
+		}
+
+		private void BtnReverB_ByPass_Click(object sender, RoutedEventArgs e)
+		{
+			if (!(sender is SelectableButton selectableButton))
+			{
+				return;
+			}
+			// ExtendSet writes the flipped value to the parameter, and the button and sliders are
+			// then set to match without reading the parameter again.
+			if (((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true)
+			{
+				((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(false);
+				btnreverb_bypass.IsActive = false;
+				SliderVolume.IsEnabled = true;
+				SliderDry.IsEnabled = true;
+				SliderHigh.IsEnabled = true;
+				SliderLow.IsEnabled = true;
+				SliderSDelay.IsEnabled = true;
+				SliderTime.IsEnabled = true;
+			}
+			else if (((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == false)
+			{
+				((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(true);
+				btnreverb_bypass.IsActive = true;
+				SliderVolume.IsEnabled = false;
+				SliderDry.IsEnabled = false;
+				SliderHigh.IsEnabled = false;
+				SliderLow.IsEnabled = false;
+				SliderSDelay.IsEnabled = false;
+				SliderTime.IsEnabled = false;
+			}
+		}
+	}
+}

@@ -1,0 +1,180 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using WpfApp.Style;
+using Operate;
+using AppControl;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// 含有选中状态的按钮控件，继承自 Button
+    /// </summary>
+    public class SelectableButton : System.Windows.Controls.Button
+    {
+        /// <summary>
+        /// Overriding the default style key makes the theme look up a SelectableButton style
+        /// instead of using Button's.
+        /// </summary>
+        static SelectableButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SelectableButton), new FrameworkPropertyMetadata(typeof(SelectableButton)));
+        }
+
+        public SelectableButton()
+        {
+            
+        }
+
+        public static readonly DependencyProperty ClickToSelectProperty = ControlExtend.RegisterProperty<bool>(DefaultValueProperty: true);
+      
+        public static readonly DependencyProperty IsSelectedProperty = ControlExtend.RegisterProperty<bool>(DefaultValueProperty: false);
+
+        /// <summary>
+        /// The selected foreground defaults to white and the selected background to transparent.
+        /// The selected border, the texts and all disabled brushes default to null.
+        /// </summary>
+        public static readonly DependencyProperty SelectedForegroundProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: Brushes.White);
+
+        public static readonly DependencyProperty SelectedBackgroundProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: Brushes.Transparent);
+
+        public static readonly DependencyProperty SelectedBorderProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty SelectedTextProperty = ControlExtend.RegisterProperty<string>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty DisableForegroundProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty DisableBackgroundProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty DisableBorderProperty = ControlExtend.RegisterProperty<Brush>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty DisableTextProperty = ControlExtend.RegisterProperty<string>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty TextProperty = ControlExtend.RegisterProperty<string>(DefaultValueProperty: null);
+
+        public static readonly DependencyProperty CornerRadiusProperty = ControlExtend.RegisterProperty<CornerRadius>(ownerType: typeof(SelectableButton), DefaultValueProperty: new CornerRadius(2));
+
+        public static readonly DependencyProperty IsEnableChangeOpacityProperty = ControlExtend.RegisterProperty<bool>(DefaultValueProperty: true);
+
+        public event RoutedPropertyChangedEventHandler<bool> IsSelectedChanged;
+
+        public CornerRadius CornerRadius
+        {
+            get { return (CornerRadius)GetValue(CornerRadiusProperty); }
+            set { SetValue(CornerRadiusProperty, value); }
+        }
+
+        public bool ClickToSelect
+        {
+            get { return (bool)GetValue(ClickToSelectProperty); }
+            set { SetValue(ClickToSelectProperty, value); }
+        }
+
+        public bool IsEnableChangeOpacity
+        {
+            get { return (bool)GetValue(IsEnableChangeOpacityProperty); }
+            set { SetValue(IsEnableChangeOpacityProperty, value); }
+        }
+
+        /// <summary>
+        /// Defaults to false. It is set by a click only while ClickToSelect is true, which is its
+        /// default.
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return (bool)GetValue(IsSelectedProperty); }
+            set { SetValue(IsSelectedProperty, value); }
+        }
+
+        public Brush DisableForeground
+        {
+            get { return (Brush)GetValue(DisableForegroundProperty); }
+            set { SetValue(DisableForegroundProperty, value); }
+        }
+
+
+        public Brush DisableBackground
+        {
+            get { return (Brush)GetValue(DisableBackgroundProperty); }
+            set { SetValue(DisableBackgroundProperty, value); }
+        }
+
+
+        public Brush DisableBorder
+        {
+            get { return (Brush)GetValue(DisableBorderProperty); }
+            set { SetValue(DisableBorderProperty, value); }
+        }
+
+
+        public string DisableText
+        {
+            get { return (string)GetValue(DisableTextProperty); }
+            set { SetValue(DisableTextProperty, value); }
+        }
+
+
+        public Brush SelectedForeground
+        {
+            get { return (Brush)GetValue(SelectedForegroundProperty); }
+            set { SetValue(SelectedForegroundProperty, value); }
+        }
+
+
+        public Brush SelectedBackground
+        {
+            get { return (Brush)GetValue(SelectedBackgroundProperty); }
+            set { SetValue(SelectedBackgroundProperty, value); }
+        }
+
+
+        public Brush SelectedBorder
+        {
+            get { return (Brush)GetValue(SelectedBorderProperty); }
+            set { SetValue(SelectedBorderProperty, value); }
+        }
+
+
+        public string SelectedText
+        {
+            get { return (string)GetValue(SelectedTextProperty); }
+            set { SetValue(SelectedTextProperty, value); }
+        }
+
+
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
+        /// <summary>
+        /// 属性改变事件
+        /// </summary>
+        /// <param name="e"></param>
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+
+            // IsSelectedChanged is raised from here, so it fires for SetValue, SetCurrentValue,
+            // bindings and style setters alike.
+            if (e.Property == IsSelectedProperty && e.NewValue != e.OldValue)
+                IsSelectedChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<bool>((bool)e.OldValue, (bool)e.NewValue));
+        }
+
+        /// <summary>
+        /// 按钮点击事件
+        /// </summary>
+        protected override void OnClick()
+        {
+            // A click only ever selects. Clicking an already selected button leaves it selected,
+            // so deselecting needs IsSelected set to false from elsewhere.
+            if (ClickToSelect)
+                SetCurrentValue(IsSelectedProperty, true);
+
+            // Selection is applied before base.OnClick, so Click handlers and the command already
+            // see IsSelected as true.
+            base.OnClick();
+        }
+    }
+
+}
