@@ -28,10 +28,11 @@ namespace DevOperate
 		{
 			get
 			{
-				return default(string);
+				return _ip;
 			}
 			set
 			{
+				_ip = value;
 			}
 		}
 
@@ -39,10 +40,11 @@ namespace DevOperate
 		{
 			get
 			{
-				return true;
+				return _isStop;
 			}
 			set
 			{
+				_isStop = value;
 			}
 		}
 
@@ -50,10 +52,11 @@ namespace DevOperate
 		{
 			get
 			{
-				return true;
+				return _passReceive;
 			}
 			set
 			{
+				_passReceive = value;
 			}
 		}
 
@@ -61,10 +64,11 @@ namespace DevOperate
 		{
 			get
 			{
-				return default(string);
+				return _guid;
 			}
 			set
 			{
+				_guid = value;
 			}
 		}
 
@@ -72,27 +76,52 @@ namespace DevOperate
 		{
 			add
 			{
+				_nConnectedHandler += value;
 			}
 			remove
 			{
+				_nConnectedHandler -= value;
 			}
 		}
 
 		public AsyncTcpSession(string ip, int portNo)
 		{
+			_ip = ip;
+			PortNo = portNo;
+			_guid = ip + ":" + portNo;
+			timeout = 3000;
+			conResetEvent = new System.Threading.AutoResetEvent(false);
+			recResetEvent = new System.Threading.AutoResetEvent(false);
 		}
 
+		/// <summary>
+		/// Connects to ip:portNo and waits up to timeout for the connection.
+		/// </summary>
 		public void Connect()
 		{
+			_isStop = false;
+			conResetEvent.Reset();
+			Connect(new System.Net.IPEndPoint(System.Net.IPAddress.Parse(_ip), PortNo));
+			conResetEvent.WaitOne(timeout);
 		}
 
+		/// <summary>
+		/// Sends data; unless passReceive, waits for the answer (or timeout) before returning.
+		/// </summary>
 		public void Send(byte[] data)
 		{
+			if (!IsConnected)
+				return;
+			recResetEvent.Reset();
+			sendTimes++;
+			Send(data, 0, data.Length);
+			if (!_passReceive)
+				WaitForContinue();
 		}
 
 		private bool WaitForContinue()
 		{
-			return true;
+			return recResetEvent.WaitOne(timeout);
 		}
 
 		/// <summary>
@@ -101,14 +130,22 @@ namespace DevOperate
 		/// </summary>
 		protected override void OnConnected()
 		{
+			base.OnConnected();
+			_nConnectedHandler?.Invoke(_guid);
+			conResetEvent.Set();
 		}
 
 		protected override void OnClosed()
 		{
+			base.OnClosed();
+			recResetEvent.Set();
 		}
 
 		protected override void OnError(Exception e)
 		{
+			base.OnError(e);
+			conResetEvent.Set();
+			recResetEvent.Set();
 		}
 
 		/// <summary>
@@ -117,6 +154,19 @@ namespace DevOperate
 		/// </summary>
 		protected override void OnDataReceived(byte[] data, int offset, int length)
 		{
+			byte[] frame = UdpSend.GetByteData(data, offset, length);
+			if (UdpSend.IsFrameIntegrity(frame, (uint)length))
+			{
+				lock (UdpSend.ReceiveDataList)
+				{
+					if (!UdpSend.ReceiveDataList.ContainsKey(_guid))
+						UdpSend.ReceiveDataList[_guid] = new System.Collections.Generic.Queue<byte[]>();
+					UdpSend.ReceiveDataList[_guid].Enqueue(frame);
+				}
+				UdpSend.SetOnlineState(_guid);
+			}
+			base.OnDataReceived(data, offset, length);
+			recResetEvent.Set();
 		}
 
 		/// <summary>
@@ -125,15 +175,42 @@ namespace DevOperate
 		/// </summary>
 		public void SetSocketKeepAlive(bool enable, uint keepAliveTime = 30000u, uint keepAliveInterval = 1000u)
 		{
+			Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, enable);
+			if (enable)
+			{
+				Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, (int)Math.Max(1u, keepAliveTime / 1000u));
+				Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, (int)Math.Max(1u, keepAliveInterval / 1000u));
+			}
 		}
 
 		private static bool CheckConnectionState(Socket socket)
 		{
-			return true;
+			if (socket == null || !socket.Connected)
+				return false;
+			try
+			{
+				// readable with nothing to read: the peer has closed
+				return !(socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0);
+			}
+			catch (SocketException)
+			{
+				return false;
+			}
 		}
 
+		/// <summary>
+		/// Keeps the link alive: reconnects a broken connection (unless stopped), else sends the
+		/// online test.
+		/// </summary>
 		public void Send()
 		{
+			if (!CheckConnectionState(Client))
+			{
+				if (!_isStop)
+					Connect();
+				return;
+			}
+			Send(new DataFrame(_guid, DataFrame.CmdOnlineTest).ToBytes());
 		}
 	}
 }

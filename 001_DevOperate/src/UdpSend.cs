@@ -53,17 +53,110 @@ namespace DevOperate
         private static int newLocalPortNo = 13541;
         private static void Send()//发送线程
         {
-             
+            while (isAppRunning)
+            {
+                bool sent = false;
+                string[] keys;
+                lock (DevFrameList)
+                    keys = new List<string>(DevFrameList.Keys).ToArray();
+                foreach (string key in keys)
+                {
+                    DataFrame frame = null;
+                    lock (DevFrameList)
+                    {
+                        if (DevFrameList.TryGetValue(key, out Queue<DataFrame> queue) && queue.Count > 0)
+                            frame = queue.Dequeue();
+                    }
+                    if (frame == null || !UdpSocketList.TryGetValue(key, out NetSocket ns))
+                        continue;
+                    sent = true;
+                    write = frame.ToBytes();
+                    receiveDone.Reset();
+                    try
+                    {
+                        ns.Socket.BeginSendTo(write, 0, write.Length, SocketFlags.None, ns.Remote, new AsyncCallback(SendCallback), ns);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+                    if (wait)
+                    {
+                        waitOne = receiveDone.WaitOne(timeout);
+                        if (!waitOne)
+                            SetOfflineState(key);
+                    }
+                }
+                if (!sent)
+                    sendSuspend.WaitOne(10);
+            }
         }
+
+        private static void BeginReceive(NetSocket ns)
+        {
+            EndPoint remote = new IPEndPoint(IPAddress.Any, 0);
+            try
+            {
+                ns.Socket.BeginReceiveFrom(ns.Buffer, 0, ns.Buffer.Length, SocketFlags.None, ref remote, new AsyncCallback(EndReceiveFromCallback), ns);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+
         private static void EndReceiveFromCallback(IAsyncResult iar)//异步处理
         {
-             
+            NetSocket ns = (NetSocket)iar.AsyncState;
+            EndPoint remote = new IPEndPoint(IPAddress.Any, 0);
+            int len;
+            try
+            {
+                len = ns.Socket.EndReceiveFrom(iar, ref remote);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (SocketException)
+            {
+                BeginReceive(ns);
+                return;
+            }
+            byte[] frame = GetByteData(ns.Buffer, 0, len);
+            if (IsFrameIntegrity(frame, (uint)len))
+            {
+                if (isTesting && ns == udpNetSock)
+                {
+                    lock (lockObj_IsConnectSuccess)
+                        _resucc = true;
+                    connectDone.Set();
+                }
+                else
+                {
+                    lock (ReceiveDataList)
+                    {
+                        if (!ReceiveDataList.ContainsKey(ns.Key))
+                            ReceiveDataList[ns.Key] = new Queue<byte[]>();
+                        ReceiveDataList[ns.Key].Enqueue(frame);
+                    }
+                    Interlocked.Increment(ref received_count);
+                    SetOnlineState(ns.Key);
+                    receiveDone.Set();
+                }
+            }
+            BeginReceive(ns);
         }
 
         //发送回调
         private static void SendCallback(IAsyncResult iar)
         {
-          
+            try
+            {
+                ((NetSocket)iar.AsyncState).Socket.EndSendTo(iar);
+            }
+            catch (Exception)
+            {
+            }
         }
 
          /// <summary>
@@ -71,14 +164,38 @@ namespace DevOperate
         /// </summary>
          public static void SetOnlineState(string key)
          {
+            bool wasOffline;
+            lock (OnlineTestList)
+            {
+                wasOffline = OnlineTestList.TryGetValue(key, out bool online) && !online;
+                OnlineTestList[key] = true;
+            }
+            if (wasOffline)
+                DevReconnect?.Invoke(key);
          }
+
+        private static void SetOfflineState(string key)
+        {
+            bool wasOnline;
+            lock (OnlineTestList)
+            {
+                wasOnline = !OnlineTestList.TryGetValue(key, out bool online) || online;
+                OnlineTestList[key] = false;
+            }
+            if (wasOnline)
+                DevOffLine?.Invoke(key);
+        }
 
         /// <summary>
         /// 校验和
         /// </summary>
         public static Boolean IsFrameIntegrity(byte[] buffer, uint Datalen)
         {
-           return true;
+           if (buffer == null || Datalen < DataFrame.MinLength || buffer.Length < Datalen || buffer[0] != DataFrame.Head)
+               return false;
+           if ((buffer[1] | (buffer[2] << 8)) != Datalen)
+               return false;
+           return VerifyCheckSum(buffer, Datalen);
         }
 
         /// <summary>
@@ -88,7 +205,9 @@ namespace DevOperate
         /// <returns></returns>
         public static byte[] GetByteData(byte[] frame, int starIndex, int len)
         {
-            return null;
+            byte[] data = new byte[len];
+            Array.Copy(frame, starIndex, data, 0, len);
+            return data;
         }
 
 
@@ -100,37 +219,116 @@ namespace DevOperate
         /// <returns></returns>
         private static Boolean VerifyCheckSum(byte[] frame, uint size)
         {
-          return true;
+          return DataFrame.CheckSum(frame, (int)size - 1) == frame[size - 1];
         }
 
         #region 连接设置
         //启动发送线程
         public static void SendThreadStart()
         {
-          
-
+            isAppRunning = true;
+            if (SendThd.IsAlive)
+                return;
+            if (SendThd.ThreadState != ThreadState.Unstarted)
+                SendThd = new Thread(new ThreadStart(Send));
+            SendThd.IsBackground = true;
+            SendThd.Start();
         }
         //关闭发送线程
         public static void SendThreadClose()
         {
-            
+            isAppRunning = false;
+            sendSuspend.Set();
+            if (SendThd.IsAlive)
+                SendThd.Join();
+            sendSuspend.Reset();
         }
         //Socket连接
         public static Boolean ConnectUDP(string key)
         {
-            return true;
+            if (UdpSocketList.ContainsKey(key))
+                return true;
+            try
+            {
+                string[] parts = key.Split(':');
+                NetSocket ns = new NetSocket(key, new IPEndPoint(IPAddress.Parse(parts[0]), int.Parse(parts[1])));
+                lock (DevFrameList)
+                {
+                    UdpSocketList[key] = ns;
+                    if (!DevFrameList.ContainsKey(key))
+                        DevFrameList[key] = new Queue<DataFrame>();
+                }
+                lock (ReceiveDataList)
+                {
+                    if (!ReceiveDataList.ContainsKey(key))
+                        ReceiveDataList[key] = new Queue<byte[]>();
+                }
+                BeginReceive(ns);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
 
+        /// <summary>
+        /// Tests whether the device at ipAddress:portNo answers: sends it the online test from a
+        /// socket of its own and waits for the answer.
+        /// </summary>
         public static Boolean ConnectUDP(string ipAddress, int portNo)
         {
-            return true;
+            serverIp = new IPEndPoint(IPAddress.Parse(ipAddress), portNo);
+            while (udpNetSock == null)
+            {
+                try
+                {
+                    udpNetSock = new NetSocket(ipAddress + ":" + portNo, serverIp, newLocalPortNo);
+                }
+                catch (SocketException)
+                {
+                    newLocalPortNo++;
+                }
+            }
+            lock (lockObj_IsConnectSuccess)
+                _resucc = false;
+            connectDone.Reset();
+            isTesting = true;
+            try
+            {
+                BeginReceive(udpNetSock);
+                byte[] test = new DataFrame(udpNetSock.Key, DataFrame.CmdOnlineTest).ToBytes();
+                udpNetSock.Socket.SendTo(test, serverIp);
+                connectDone.WaitOne(timeout);
+            }
+            catch (SocketException)
+            {
+            }
+            finally
+            {
+                isTesting = false;
+                udpNetSock.Close();
+                udpNetSock = null;
+            }
+            lock (lockObj_IsConnectSuccess)
+                return _resucc;
         }
 
         //close
         public static void CloseUDP(string key)
         {
-             
+            lock (DevFrameList)
+            {
+                if (UdpSocketList.TryGetValue(key, out NetSocket ns))
+                {
+                    UdpSocketList.Remove(key);
+                    ns.Close();
+                }
+                DevFrameList.Remove(key);
+            }
+            lock (OnlineTestList)
+                OnlineTestList.Remove(key);
         }
 
 
@@ -162,7 +360,20 @@ namespace DevOperate
         //获取主机IP&PORT
         public static void GetHostIP()
         {
-            
+            string ip = System.Configuration.ConfigurationManager.AppSettings["DeviceIP"] ?? "127.0.0.1";
+            string port = System.Configuration.ConfigurationManager.AppSettings["DevicePort"] ?? "5000";
+            serverIp = new IPEndPoint(IPAddress.Parse(ip), int.Parse(port));
+        }
+
+        /// <summary>The device key ("ip:port") of the device named in the settings.</summary>
+        public static string HostKey
+        {
+            get
+            {
+                if (serverIp == null)
+                    GetHostIP();
+                return serverIp.Address + ":" + serverIp.Port;
+            }
         }
 
        
@@ -170,6 +381,14 @@ namespace DevOperate
 
         public static string GetHostMAC(string ip)
         {
+            foreach (System.Net.NetworkInformation.NetworkInterface nic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+            {
+                foreach (System.Net.NetworkInformation.UnicastIPAddressInformation addr in nic.GetIPProperties().UnicastAddresses)
+                {
+                    if (addr.Address.ToString() == ip)
+                        return BitConverter.ToString(nic.GetPhysicalAddress().GetAddressBytes());
+                }
+            }
             return null;
         }
 
@@ -179,7 +398,20 @@ namespace DevOperate
         /// <returns></returns>
         public static string GetMacAddress(string RemoteIP)
         {
-            return null;
+            try
+            {
+                Int32 ldest = inet_addr(RemoteIP);
+                Int64 macinfo = 0;
+                Int32 len = 6;
+                if (SendARP(ldest, 0, ref macinfo, ref len) != 0)
+                    return null;
+                byte[] mac = BitConverter.GetBytes(macinfo);
+                return BitConverter.ToString(mac, 0, len);
+            }
+            catch (DllNotFoundException)
+            {
+                return null;
+            }
         }
       
 
@@ -189,14 +421,18 @@ namespace DevOperate
 
     public class HIDDeviceException : System.ApplicationException
     {
+        public HIDDeviceException(string strMessage) : base(strMessage)
+        {
+        }
+
         public static HIDDeviceException GenerateWithWinError(string strMessage)
         {
-            return null;
+            return new HIDDeviceException(string.Format("Msg:{0} WinEr:{1:X8}", strMessage, System.Runtime.InteropServices.Marshal.GetLastWin32Error()));
         }
 
         public static HIDDeviceException GenerateError(string strMessage)
         {
-            return null;
+            return new HIDDeviceException(string.Format("Msg:{0}", strMessage));
         }
     }
 
@@ -206,7 +442,7 @@ namespace DevOperate
 
         public DataRecievedEventArgs(byte[] newData)
         {
-
+            data = newData;
         }
     }
 
@@ -223,24 +459,53 @@ namespace DevOperate
 
         public static SpecifiedDevice FindSpecifiedDevice(int vendor_id, int product_id, int pref_interface)
         {
+            foreach (HidSharp.HidDevice hid in HidSharp.DeviceList.Local.GetHidDevices(vendor_id, product_id))
+            {
+                // an interface is named in the device path as "mi_NN"; -1 takes any
+                if (pref_interface >= 0 && !hid.DevicePath.ToLowerInvariant().Contains(string.Format("mi_{0:x2}", pref_interface)))
+                    continue;
+                SpecifiedDevice dev = new SpecifiedDevice();
+                try
+                {
+                    dev.Initialise(hid);
+                    return dev;
+                }
+                catch (HIDDeviceException)
+                {
+                }
+            }
             return null;
         }
 
         protected override void HandleDataReceived(byte[] oInRep)
         {
+            DataRecieved?.Invoke(this, new DataRecievedEventArgs(oInRep));
         }
 
+        /// <summary>Sends data in output reports: report ID 0, then the data, as many reports as it takes.</summary>
         public void SendData(byte[] data)
         {
+            int room = OutputReportLength - 1;
+            for (int pos = 0; pos < data.Length; pos += room)
+            {
+                outputReportBuffer = new byte[OutputReportLength];
+                Array.Copy(data, pos, outputReportBuffer, 1, Math.Min(room, data.Length - pos));
+                WriteData(outputReportBuffer);
+            }
+            DataSend?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>Writes one whole output report, report ID first.</summary>
         public void WriteData(byte[] data)
         {
+            Write(data);
         }
 
         public int ReadData(ref byte[] outdata)
         {
-            return 0;
+            if (outdata == null)
+                outdata = new byte[InputReportLength];
+            return Read(outdata);
         }
 
         /// <summary>
@@ -249,6 +514,7 @@ namespace DevOperate
         /// </summary>
         protected override void Dispose(bool bDisposing)
         {
+            base.Dispose(bDisposing);
         }
 
     }

@@ -1,0 +1,4 @@
+namespace DevOperate
+{
+    public delegate void DataRecievedEventHandler(object sender, DataRecievedEventArgs args);
+}

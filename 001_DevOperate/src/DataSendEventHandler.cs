@@ -1,0 +1,6 @@
+using System;
+
+namespace DevOperate
+{
+    public delegate void DataSendEventHandler(object sender, EventArgs args);
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DevOperate;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WpfApp.Tests
+{
+    /// <summary>The device links of DevOperate against the device stand-in on loopback.</summary>
+    public class LinkTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub device = new DeviceStub.DeviceStub();
+        private readonly string key;
+
+        public LinkTests()
+        {
+            key = "127.0.0.1:" + device.UdpPort;
+            UdpSend.SendThreadStart();
+        }
+
+        public void Dispose()
+        {
+            UdpSend.SetWait(false);
+            UdpSend.CloseUDP(key);
+            UdpSend.SendThreadClose();
+            device.Dispose();
+        }
+
+        internal static byte[] WaitForReply(string key, int ms = 3000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end)
+            {
+                lock (UdpSend.ReceiveDataList)
+                {
+                    if (UdpSend.ReceiveDataList.TryGetValue(key, out Queue<byte[]> q) && q.Count > 0)
+                        return q.Dequeue();
+                }
+                Thread.Sleep(10);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void QueuedFrameReachesDeviceAndAnswerMarksItOnline()
+        {
+            Assert.True(UdpSend.ConnectUDP(key));
+            lock (UdpSend.DevFrameList)
+                UdpSend.DevFrameList[key].Enqueue(new DataFrame(key, 0x42, 1, 2, 3));
+
+            byte[] reply = WaitForReply(key);
+
+            Assert.NotNull(reply);
+            DataFrame answer = DataFrame.Parse(key, reply);
+            Assert.Equal(DataFrame.CmdAck, answer.Cmd);
+            Assert.Equal(new byte[] { 0x42 }, answer.Data);
+            Assert.True(UdpSend.OnlineTestList[key]);
+        }
+
+        [Fact]
+        public void FrameWithBadChecksumIsRefused()
+        {
+            Assert.True(UdpSend.ConnectUDP(key));
+            byte[] frame = new DataFrame(key, DataFrame.CmdOnlineTest, 9).ToBytes();
+            Assert.True(UdpSend.IsFrameIntegrity(frame, (uint)frame.Length));
+            frame[frame.Length - 1]++;
+            Assert.False(UdpSend.IsFrameIntegrity(frame, (uint)frame.Length));
+
+            // sent to the client's socket as if from the device: not queued
+            int localPort = ((IPEndPoint)UdpSend.UdpSocketList[key].Socket.LocalEndPoint).Port;
+            using (UdpClient fake = new UdpClient())
+                fake.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, localPort));
+            Assert.Null(WaitForReply(key, 300));
+            // and the device ignores it too
+            Assert.Null(device.Answer(frame));
+        }
+
+        [Fact]
+        public void DeviceThatStopsAnsweringRaisesOffLineThenReconnect()
+        {
+            string offline = null, back = null;
+            OffLine onOff = k => offline = k;
+            Reconnect onBack = k => back = k;
+            UdpSend.DevOffLine += onOff;
+            UdpSend.DevReconnect += onBack;
+            try
+            {
+                Assert.True(UdpSend.ConnectUDP(key));
+                UdpSend.SetWait(true);
+                device.Silent = true;
+                lock (UdpSend.DevFrameList)
+                    UdpSend.DevFrameList[key].Enqueue(new DataFrame(key, DataFrame.CmdOnlineTest));
+                for (int i = 0; i < 300 && offline == null; i++)
+                    Thread.Sleep(10);
+                Assert.Equal(key, offline);
+                Assert.False(UdpSend.OnlineTestList[key]);
+
+                device.Silent = false;
+                lock (UdpSend.DevFrameList)
+                    UdpSend.DevFrameList[key].Enqueue(new DataFrame(key, DataFrame.CmdOnlineTest));
+                Assert.NotNull(WaitForReply(key));
+                Assert.Equal(key, back);
+            }
+            finally
+            {
+                UdpSend.DevOffLine -= onOff;
+                UdpSend.DevReconnect -= onBack;
+            }
+        }
+
+        [Fact]
+        public void ConnectTestAnswersWhetherTheDeviceIsThere()
+        {
+            Assert.True(UdpSend.ConnectUDP("127.0.0.1", device.UdpPort));
+            device.Silent = true;
+            Assert.False(UdpSend.ConnectUDP("127.0.0.1", device.UdpPort));
+        }
+
+        [Fact]
+        public void TcpSessionConnectsSendsAndReceivesTheSlice()
+        {
+            var session = new DevOperate.AsyncTcpSession("127.0.0.1", device.TcpPort);
+            string connected = null;
+            session.NConnected += g => connected = g;
+            session.Connect();
+            try
+            {
+                Assert.Equal(session.GUID, connected);
+                session.Send(new DataFrame(session.GUID, DataFrame.CmdOnlineTest, 7, 8).ToBytes());
+                byte[] reply = WaitForReply(session.GUID);
+                Assert.Equal(new DataFrame(session.GUID, DataFrame.CmdOnlineTest, 7, 8).ToBytes(), reply);
+            }
+            finally
+            {
+                session.IsStop = true;
+                session.Close();
+            }
+        }
+
+        [Fact]
+        public void FindSpecifiedDeviceWithNoSuchDeviceReturnsNull()
+        {
+            Assert.Null(SpecifiedDevice.FindSpecifiedDevice(0x1234, 0x5678, -1));
+        }
+    }
+}
