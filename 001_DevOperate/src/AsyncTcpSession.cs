@@ -157,13 +157,7 @@ namespace DevOperate
 			byte[] frame = UdpSend.GetByteData(data, offset, length);
 			if (UdpSend.IsFrameIntegrity(frame, (uint)length))
 			{
-				lock (UdpSend.ReceiveDataList)
-				{
-					if (!UdpSend.ReceiveDataList.ContainsKey(_guid))
-						UdpSend.ReceiveDataList[_guid] = new System.Collections.Generic.Queue<byte[]>();
-					UdpSend.ReceiveDataList[_guid].Enqueue(frame);
-				}
-				UdpSend.SetOnlineState(_guid);
+				UdpSend.AddReceiveData(_guid, frame);
 			}
 			base.OnDataReceived(data, offset, length);
 			recResetEvent.Set();

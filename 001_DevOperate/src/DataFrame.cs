@@ -22,6 +22,16 @@ namespace DevOperate
 
         public const byte CmdAck = 0x00;
         public const byte CmdOnlineTest = 0x01;
+        /// <summary>Write one parameter: DevMess.ParamData (key length, key, value).</summary>
+        public const byte CmdSetParam = 0x10;
+        /// <summary>Read one parameter: key length, key; answered with DevMess.ParamData.</summary>
+        public const byte CmdReadParam = 0x11;
+        /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC (each DevIDInfo.Text).</summary>
+        public const byte CmdReadIDInfo = 0x20;
+        /// <summary>Write the ID information: MAC (empty: whichever device gets it), name, factory, group.</summary>
+        public const byte CmdWriteIDInfo = 0x21;
+        /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
+        public const byte CmdReadGroup = 0x22;
 
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;

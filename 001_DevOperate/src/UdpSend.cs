@@ -133,14 +133,8 @@ namespace DevOperate
                 }
                 else
                 {
-                    lock (ReceiveDataList)
-                    {
-                        if (!ReceiveDataList.ContainsKey(ns.Key))
-                            ReceiveDataList[ns.Key] = new Queue<byte[]>();
-                        ReceiveDataList[ns.Key].Enqueue(frame);
-                    }
+                    AddReceiveData(ns.Key, frame);
                     Interlocked.Increment(ref received_count);
-                    SetOnlineState(ns.Key);
                     receiveDone.Set();
                 }
             }
@@ -157,6 +151,20 @@ namespace DevOperate
             catch (Exception)
             {
             }
+        }
+
+        /// <summary>
+        /// Queues a checked frame that came from the device at key, on any link, and marks it online.
+        /// </summary>
+        public static void AddReceiveData(string key, byte[] frame)
+        {
+            lock (ReceiveDataList)
+            {
+                if (!ReceiveDataList.ContainsKey(key))
+                    ReceiveDataList[key] = new Queue<byte[]>();
+                ReceiveDataList[key].Enqueue(frame);
+            }
+            SetOnlineState(key);
         }
 
          /// <summary>

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace DevOperate
+{
+    /// <summary>
+    /// Who and where a device is, and its commands. Every command becomes a DataFrame handed to the
+    /// device's link, picked by CommandMethod: UdpSend (the default), an AsyncTcpSession, or a
+    /// SpecifiedDevice (USB). Answers come back through WpfApp.DataReceive, which calls OnAnswer.
+    /// </summary>
+    public partial class DevRelatedInfo
+    {
+        public Guid? guid;
+        public Device MyDevice;
+        public DevMess DevMess;
+        /// <summary>The device's address, "ip:port" for UDP and TCP; also its key on the links.</summary>
+        public string Equipment;
+        public CommandType CommandMethod;
+        public int UsbVendorId;
+        public int UsbProductId;
+        /// <summary>The kind of device, as text.</summary>
+        public string explan = "";
+        public string MachineMac;
+        /// <summary>How long a command waits for its answer, in ms.</summary>
+        public int Timeout = 2000;
+
+        private AsyncTcpSession tcp;
+        private SpecifiedDevice usb;
+
+        /// <summary>Raised for every frame the device sends back: command code, data.</summary>
+        public event Action<byte, byte[]> Answered;
+
+        public DevRelatedInfo(string equipment, CommandType commandMethod = CommandType.UDP)
+        {
+            Equipment = equipment;
+            CommandMethod = commandMethod;
+            MyDevice = new Device();
+            guid = MyDevice.guid;
+            DevMess = new DevMess(this);
+        }
+
+        /// <summary>Opens the device's link; false when it cannot be opened.</summary>
+        public bool Connect()
+        {
+            switch (CommandMethod)
+            {
+                case CommandType.TCP:
+                    string[] parts = Equipment.Split(':');
+                    tcp = new AsyncTcpSession(parts[0], int.Parse(parts[1])) { passReceive = true };
+                    tcp.Connect();
+                    return tcp.IsConnected;
+                case CommandType.Usb:
+                    usb = SpecifiedDevice.FindSpecifiedDevice(UsbVendorId, UsbProductId, -1);
+                    if (usb == null)
+                        return false;
+                    // an input report is report ID 0, then the frame, then padding
+                    usb.DataRecieved += (s, e) =>
+                    {
+                        int len = e.data.Length > 3 ? e.data[2] | (e.data[3] << 8) : 0;
+                        if (len <= e.data.Length - 1)
+                        {
+                            byte[] frame = UdpSend.GetByteData(e.data, 1, len);
+                            if (UdpSend.IsFrameIntegrity(frame, (uint)len))
+                                UdpSend.AddReceiveData(Equipment, frame);
+                        }
+                    };
+                    return true;
+                default:
+                    UdpSend.SendThreadStart();
+                    return UdpSend.ConnectUDP(Equipment);
+            }
+        }
+
+        /// <summary>Closes the device's link.</summary>
+        public void Close()
+        {
+            if (tcp != null)
+            {
+                tcp.IsStop = true;
+                tcp.Close();
+                tcp = null;
+            }
+            if (usb != null)
+            {
+                usb.Dispose();
+                usb = null;
+            }
+            UdpSend.CloseUDP(Equipment);
+        }
+
+        public void Send(byte cmd, byte[] data)
+        {
+            Send(new DataFrame(Equipment, cmd, data));
+        }
+
+        /// <summary>Hands a frame to the device's link.</summary>
+        public void Send(DataFrame frame)
+        {
+            switch (CommandMethod)
+            {
+                case CommandType.TCP:
+                    if (tcp != null)
+                        tcp.Send(frame.ToBytes());
+                    break;
+                case CommandType.Usb:
+                    if (usb != null)
+                        usb.SendData(frame.ToBytes());
+                    break;
+                default:
+                    lock (UdpSend.DevFrameList)
+                    {
+                        if (!UdpSend.DevFrameList.ContainsKey(Equipment))
+                            UdpSend.DevFrameList[Equipment] = new Queue<DataFrame>();
+                        UdpSend.DevFrameList[Equipment].Enqueue(frame);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>Called by the parser for each frame this device sends back.</summary>
+        public void OnAnswer(byte cmd, byte[] data)
+        {
+            Answered?.Invoke(cmd, data);
+        }
+
+        /// <summary>Sends a command and waits for the device's answer of the same code; null on time-out.</summary>
+        public async Task<byte[]> Request(byte cmd, byte[] data)
+        {
+            TaskCompletionSource<byte[]> answer = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Action<byte, byte[]> onAnswer = (c, d) =>
+            {
+                if (c == cmd)
+                    answer.TrySetResult(d);
+            };
+            Answered += onAnswer;
+            try
+            {
+                Send(cmd, data);
+                Task done = await Task.WhenAny(answer.Task, Task.Delay(Timeout));
+                return done == answer.Task ? answer.Task.Result : null;
+            }
+            finally
+            {
+                Answered -= onAnswer;
+            }
+        }
+
+        /// <summary>Reads the device's ID information; null when the device does not answer.</summary>
+        public async Task<DevIDInfo?> DevReadIDInfo(DevType factoryType)
+        {
+            byte[] data = await Request(DataFrame.CmdReadIDInfo, new byte[] { (byte)factoryType });
+            if (data == null)
+                return null;
+            int pos = 0;
+            DevIDInfo info = new DevIDInfo
+            {
+                DeviceName = DevIDInfo.ReadText(data, ref pos),
+                FactoryName = DevIDInfo.ReadText(data, ref pos),
+                GroupName = DevIDInfo.ReadText(data, ref pos),
+                Mac = DevIDInfo.ReadText(data, ref pos)
+            };
+            MachineMac = info.Mac;
+            DevMess.DeviceName = info.DeviceName;
+            return info;
+        }
+
+        /// <summary>Writes name, factory name and group to this device.</summary>
+        public void DevWriteIDInfo(Tuple<string, string, string> info)
+        {
+            Send(DataFrame.CmdWriteIDInfo, DevIDInfo.Text("", info.Item1, info.Item2, info.Item3));
+        }
+
+        /// <summary>Writes name, factory name and group to the device whose MAC is mac.</summary>
+        public void DevWriteIDInfo(string mac, string name, string factoryName, string group)
+        {
+            Send(DataFrame.CmdWriteIDInfo, DevIDInfo.Text(mac, name, factoryName, group));
+        }
+
+        /// <summary>
+        /// The device's current group id (255: none) and the groups it knows; 255 and an empty list
+        /// when it does not answer.
+        /// </summary>
+        public async Task<KeyValuePair<int, List<DeviceGroup>>> DevGetDeviceGroup()
+        {
+            List<DeviceGroup> groups = new List<DeviceGroup>();
+            byte[] data = await Request(DataFrame.CmdReadGroup, new byte[0]);
+            if (data == null)
+                return new KeyValuePair<int, List<DeviceGroup>>(255, groups);
+            int pos = 2;
+            for (int i = 0; i < data[1]; i++)
+            {
+                int id = data[pos++];
+                groups.Add(new DeviceGroup { GroupId = id, GroupName = DevIDInfo.ReadText(data, ref pos) });
+            }
+            return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using DevOperate;
+using WpfApp.Operation;
+
+namespace WpfApp
+{
+    /// <summary>
+    /// The one parser of what devices send back, on every link: takes the checked frames the links
+    /// queue in UdpSend.ReceiveDataList, stores what they carry in the sending device's DevMess and
+    /// raises the events that pages and dialogs wait on.
+    /// </summary>
+    public class DataReceive
+    {
+        public static readonly DataReceive Instance = new DataReceive();
+
+        private Thread thread;
+        private volatile bool running;
+
+        /// <summary>Starts parsing on a thread of its own.</summary>
+        public void Start()
+        {
+            if (running)
+                return;
+            running = true;
+            thread = new Thread(() =>
+            {
+                while (running)
+                {
+                    if (!ReceiveAll())
+                        Thread.Sleep(5);
+                }
+            }) { IsBackground = true };
+            thread.Start();
+        }
+
+        public void Stop()
+        {
+            running = false;
+            thread?.Join();
+        }
+
+        /// <summary>Parses every queued frame; false when there was none.</summary>
+        public bool ReceiveAll()
+        {
+            bool any = false;
+            List<KeyValuePair<string, byte[]>> frames = new List<KeyValuePair<string, byte[]>>();
+            lock (UdpSend.ReceiveDataList)
+            {
+                foreach (KeyValuePair<string, Queue<byte[]>> queue in UdpSend.ReceiveDataList)
+                    while (queue.Value.Count > 0)
+                        frames.Add(new KeyValuePair<string, byte[]>(queue.Key, queue.Value.Dequeue()));
+            }
+            foreach (KeyValuePair<string, byte[]> frame in frames)
+            {
+                any = true;
+                Parse(frame.Key, frame.Value);
+            }
+            return any;
+        }
+
+        /// <summary>Parses one checked frame from the device at key.</summary>
+        public void Parse(string key, byte[] frame)
+        {
+            DevRelatedInfo rel = DevDataOpr.Instance.FindByKey(key);
+            if (rel == null)
+                return;
+            DataFrame f = DataFrame.Parse(key, frame);
+            switch (f.Cmd)
+            {
+                case DataFrame.CmdSetParam:
+                case DataFrame.CmdReadParam:
+                    rel.DevMess.SetParam(DevMess.ParseParamData(f.Data), false);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdOnlineTest:
+                    rel.MyDevice.OnLine = true;
+                    break;
+            }
+            rel.OnAnswer(f.Cmd, f.Data);
+        }
+    }
+}

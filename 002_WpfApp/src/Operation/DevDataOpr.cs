@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using DevOperate;
+
+namespace WpfApp.Operation
+{
+    /// <summary>
+    /// Keeps the devices the client knows and which one is current. Every holder of "the current
+    /// device" and "its data" hands out the objects kept here, and the two events below drive every
+    /// page's OnDeviceChanged / OnDMChanged.
+    /// </summary>
+    public partial class DevDataOpr
+    {
+        public static readonly DevDataOpr Instance = new DevDataOpr();
+
+        /// <summary>Kinds of device whose window size is kept.</summary>
+        public enum en_Device
+        {
+            交换机,
+            分支器
+        }
+
+        private readonly List<DevRelatedInfo> devices = new List<DevRelatedInfo>();
+
+        public Guid CurGuid { get; private set; }
+
+        /// <summary>The current device changed: guid, device, its data.</summary>
+        public event Action<string, DevRelatedInfo, DevMess> CurDeviceChanged;
+        /// <summary>The current device's data changed: guid, device, its data.</summary>
+        public event Action<string, DevRelatedInfo, DevMess> CurDMChanged;
+
+        public DevDataOpr()
+        {
+            UdpSend.DevOffLine += key => SetOnLine(key, false);
+            UdpSend.DevReconnect += key => SetOnLine(key, true);
+        }
+
+        public DevRelatedInfo CurRelatedInfo
+        {
+            get { return getDevRelatedInfo(CurGuid); }
+        }
+
+        public DevMess CurDevMess
+        {
+            get { return CurRelatedInfo?.DevMess; }
+        }
+
+        /// <summary>Adds the device at equipment (reached by method); the first one added becomes current.</summary>
+        public DevRelatedInfo AddDevice(string equipment, CommandType method = CommandType.UDP)
+        {
+            DevRelatedInfo rel = new DevRelatedInfo(equipment, method);
+            lock (devices)
+                devices.Add(rel);
+            if (CurRelatedInfo == null)
+                SetCurrent(rel);
+            return rel;
+        }
+
+        public void SetCurrent(DevRelatedInfo rel)
+        {
+            CurGuid = rel.guid.Value;
+            CurDeviceChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
+        }
+
+        /// <summary>The device whose link key is key, or null.</summary>
+        public DevRelatedInfo FindByKey(string key)
+        {
+            lock (devices)
+                return devices.Find(d => d.Equipment == key);
+        }
+
+        public DevRelatedInfo getDevRelatedInfo(Guid? guid)
+        {
+            lock (devices)
+                return devices.Find(d => d.guid == guid);
+        }
+
+        public DevMess getDevMess(Guid guid)
+        {
+            return getDevRelatedInfo(guid)?.DevMess;
+        }
+
+        /// <summary>Called by the parser when a device's data changed; raises CurDMChanged for the current one.</summary>
+        public void OnDMChanged(DevRelatedInfo rel)
+        {
+            if (rel.guid == CurGuid)
+                CurDMChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
+        }
+
+        private void SetOnLine(string key, bool online)
+        {
+            DevRelatedInfo rel = FindByKey(key);
+            if (rel != null)
+            {
+                rel.MyDevice.OnLine = online;
+                OnDMChanged(rel);
+            }
+        }
+    }
+}
