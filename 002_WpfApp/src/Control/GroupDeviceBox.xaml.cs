@@ -12,8 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WpfApp.Resources;
-using AppHelper;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;

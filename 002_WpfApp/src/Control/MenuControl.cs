@@ -10,7 +10,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AppHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using AppHelper;
 using System.Windows.Data;
 
 namespace WpfApp.Control
@@ -19,6 +18,9 @@ namespace WpfApp.Control
     /// </summary>
     public partial class NewSlider : Slider
     {
+        /// <summary>Converts between the slider's value and the value shown in the text box.</summary>
+        public delegate double ValueConvert(double value);
+
         private NumberTextBox _txtValue;
 
         private Slider _slider;

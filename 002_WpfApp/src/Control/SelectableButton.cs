@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using WpfApp.Style;
-using Operate;
-using AppControl;
 
 namespace WpfApp.Control
 {

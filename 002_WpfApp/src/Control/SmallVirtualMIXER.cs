@@ -5,7 +5,6 @@
  * sets the default style key once for the type. DeviceChanged takes a device guid, a DataRow and a
  * DevMess together in one call.
  */
-using AppHelper;
 using DevOperate;
 using System;
 using System.Data;

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
-using WpfApp.Message;
 using WpfApp.Operation;
 
 namespace WpfApp.Form
