@@ -101,8 +101,24 @@ namespace DevOperate
 		{
 			_isStop = false;
 			conResetEvent.Reset();
-			Connect(new System.Net.IPEndPoint(System.Net.IPAddress.Parse(_ip), PortNo));
+			// The base session's Connect leaves its socket held by nothing while it connects, so a
+			// garbage collection can lose the connection; this session holds it until it is made.
+			connectingSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			connectArgs = new SocketAsyncEventArgs { RemoteEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(_ip), PortNo) };
+			connectArgs.Completed += ConnectCompleted;
+			if (!connectingSocket.ConnectAsync(connectArgs))
+				ConnectCompleted(connectingSocket, connectArgs);
 			conResetEvent.WaitOne(timeout);
+		}
+
+		private Socket connectingSocket;
+
+		private SocketAsyncEventArgs connectArgs;
+
+		private void ConnectCompleted(object sender, SocketAsyncEventArgs e)
+		{
+			e.Completed -= ConnectCompleted;
+			ProcessConnect(connectingSocket, null, e, null);
 		}
 
 		/// <summary>

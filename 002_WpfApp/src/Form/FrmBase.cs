@@ -167,6 +167,28 @@ namespace WpfApp.Form
         public FrmBase()
         {
             this.Loaded += FrmBase_Loaded;
+            // The keeper's two events drive every page, on the page's own thread.
+            DevDataOpr.Instance.CurDeviceChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDeviceChanged(guid, rel, mess)));
+            DevDataOpr.Instance.CurDMChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDMChanged(guid, rel, mess)));
+        }
+
+        /// <summary>The window that shows this page and hands it the current device.</summary>
+        public MainWindow ParentForm { get; set; }
+
+        public Window ParentWindow { get; private set; }
+
+        /// <summary>FrmBase's texts come from the language table, grouped by page class.</summary>
+        private static readonly MultiLang Common = new MultiLang();
+
+        /// <summary>IsMax follows whether the window is maximized.</summary>
+        public void old_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            IsMax = ParentWindow.WindowState == WindowState.Maximized;
+        }
+
+        public void ParentWindow_StateChanged(object sender, System.EventArgs e)
+        {
+            IsMax = ParentWindow.WindowState == WindowState.Maximized;
         }
 
         /// <summary>
@@ -187,6 +209,10 @@ namespace WpfApp.Form
                 ParentWindow.StateChanged += ParentWindow_StateChanged;
 
             }
+            // A page shown anew starts from the current device.
+            DevOperate.DevRelatedInfo rel = DevDataOpr.Instance.CurRelatedInfo;
+            if (rel != null)
+                OnDeviceChanged(rel.guid.ToString(), rel, rel.DevMess);
         }
 
         public virtual void SetLanguage()

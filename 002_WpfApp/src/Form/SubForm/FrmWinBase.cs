@@ -3,6 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using WpfApp.Operation;
+// "device" names both the field below and its type, so device.en_Device reaches the nested enum.
+using device = WpfApp.Operation.DevDataOpr;
 
 namespace WpfApp.Form.SubForm
 {
@@ -24,7 +26,7 @@ namespace WpfApp.Form.SubForm
 
         protected DevOperate.DevRelatedInfo DevRel
         {
-            get { return this.device.getDevRelatedInfo(this.Mess.device.guid); }
+            get { return this.device.getDevRelatedInfo(this.device.CurGuid); }
         }
 
         protected DevOperate.DevMess Mess
@@ -151,6 +153,66 @@ namespace WpfApp.Form.SubForm
         }
 
         public static int WindowCount { get; set; }
+
+        /// <summary>The keeper of the devices; DevRel and Mess are its current device.</summary>
+        protected device device = DevDataOpr.Instance;
+
+        /// <summary>The template's grid that fades in when the window is shown.</summary>
+        protected Grid grdAnimation
+        {
+            get { return Common.MyWpfExtend.GetTemplateChild<Grid>(this, "grdAnimation"); }
+        }
+
+        /// <summary>
+        /// Keeps the size the window is loaded with, and gives it the size stored for the device
+        /// where one is stored (more than 10, and ShowOff not 4, as in position).
+        /// </summary>
+        protected void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
+        {
+            DevOperate.DevMess mess = this.Mess;
+            if (mess != null && mess.ShowOff != 4)
+            {
+                if (mess.FormWidth > 10)
+                    this.Width = mess.FormWidth;
+                if (mess.FormHeight > 10)
+                    this.Height = mess.FormHeight;
+            }
+            oriWidth = this.Width;
+            oriHeight = this.Height;
+        }
+
+        /// <summary>
+        /// Once the mouse is released after the size changed, a window other than the main one keeps
+        /// its new size as its own.
+        /// </summary>
+        private void GlobalMouse_UP_FormSize(bool isMainWindow)
+        {
+            if (isMainWindow)
+                return;
+            this.PreviewMouseUp += (s, e) =>
+            {
+                if (!_init)
+                    return;
+                oriWidth = this.ActualWidth;
+                oriHeight = this.ActualHeight;
+                _init = false;
+            };
+        }
+
+        /// <summary>Keeps the window within the primary screen: no larger, and not past its edges.</summary>
+        private void snapWindow_ScreenResolution()
+        {
+            double screenWidth = SystemParameters.WorkArea.Width;
+            double screenHeight = SystemParameters.WorkArea.Height;
+            if (this.Width > screenWidth)
+                this.Width = screenWidth;
+            if (this.Height > screenHeight)
+                this.Height = screenHeight;
+            if (this.Left + this.Width > screenWidth)
+                this.Left = Math.Max(0, screenWidth - this.Width);
+            if (this.Top + this.Height > screenHeight)
+                this.Top = Math.Max(0, screenHeight - this.Height);
+        }
 
         private bool _init = false;
 
