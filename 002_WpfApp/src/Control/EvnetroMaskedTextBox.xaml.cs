@@ -12,6 +12,11 @@ namespace WpfApp.Control
         /// </summary>
         Phone10Digit,
         SSN,
+        ZipCode,
+        BankCard16,
+        IdCard,
+        Date,
+        DateRegex,
 
     }
 

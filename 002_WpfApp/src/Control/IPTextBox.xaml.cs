@@ -181,8 +181,12 @@ namespace WpfApp.Control
             }
         }
 
+        /// <summary>
+        /// A box that gets focus has its text selected, so typing replaces the octet.
+        /// </summary>
         private void txt_GotFocus(object sender, RoutedEventArgs e)
         {
+            (sender as TextBox).SelectAll();
         }
 
         #endregion

@@ -8,6 +8,13 @@ namespace WpfApp.Control
     public class InputTypeStyle
     {
         /// <summary>
+        /// A look whose fields the caller fills in one by one.
+        /// </summary>
+        public InputTypeStyle()
+        {
+        }
+
+        /// <summary>
         /// Holds one badge look. The constructor only copies its arguments into public fields, so
         /// callers can still change any field afterwards.
         /// </summary>
@@ -45,6 +52,16 @@ namespace WpfApp.Control
         /// Dante图片显示状态
         /// </summary>
         public System.Windows.Visibility DanteVisibility;
+        /// <summary>
+        /// Style of the volume slider
+        /// </summary>
+        public System.Windows.Style sliderStyle;
+        /// <summary>
+        /// Margins of the value box, the tick bar and the tick labels
+        /// </summary>
+        public System.Windows.Thickness textBoxMargin;
+        public System.Windows.Thickness tickBarMargin;
+        public System.Windows.Thickness tickMargin;
     }
 
 }

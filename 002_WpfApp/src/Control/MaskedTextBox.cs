@@ -52,7 +52,7 @@ namespace WpfApp.Control
         {
             switch (this.Mask)
             {
-                case TextBoxMask.Phone10:
+                case TextBoxMask.Phone10Digit:
                 case TextBoxMask.ZipCode:
                     e.Handled = !e.Text.All(c => char.IsNumber(c));
                     break;
@@ -71,7 +71,7 @@ namespace WpfApp.Control
         {
             switch (phoneFormat)
             {
-                case TextBoxMask.Phone10:
+                case TextBoxMask.Phone10Digit:
                     return FormatFor10DigitPhone(MaskedNum).ToString();
                 case TextBoxMask.IdCard:
                     return FormatForSSN(MaskedNum).ToString();

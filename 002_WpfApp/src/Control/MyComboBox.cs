@@ -130,8 +130,30 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>
+        /// Finds the template's drop-down, so its opening and closing are followed by IsOpen and
+        /// IsPopupClosed.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (_PART_Popup != null)
+            {
+                _PART_Popup.Opened -= PART_Popup_Open;
+                _PART_Popup.Closed -= PART_Popup_Closed;
+            }
+            _PART_Popup = GetTemplateChild("PART_Popup") as Popup;
+            if (PART_Popup != null)
+            {
+                PART_Popup.Opened += PART_Popup_Open;
+                PART_Popup.Closed += PART_Popup_Closed;
+            }
+        }
+
         private void PART_Popup_Closed(object sender, EventArgs e)
         {
+            IsPopupClosed = true;
+            IsOpen = false;
         }
 
         /// <summary>
@@ -145,6 +167,8 @@ namespace WpfApp.Control
 
         private void PART_Popup_Open(object sender, EventArgs e)
         {
+            IsPopupClosed = false;
+            IsOpen = true;
         }
 
         private Popup _PART_Popup;

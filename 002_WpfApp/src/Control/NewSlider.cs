@@ -18,8 +18,11 @@ namespace WpfApp.Control
     /// </summary>
     public partial class NewSlider : Slider
     {
-        /// <summary>Converts between the slider's value and the value shown in the text box.</summary>
-        public delegate double ValueConvert(double value);
+        /// <summary>
+        /// Converts between the slider's value and the value shown in the text box. Dynamic, as its
+        /// users pass it numbers (NewSlider, ALDelayControl) or the slider itself (NewStyleSlider).
+        /// </summary>
+        public delegate dynamic ValueConvert(dynamic value);
 
         private NumberTextBox _txtValue;
 
@@ -75,6 +78,35 @@ namespace WpfApp.Control
             get { return (bool)GetValue(IsDragDeltaProperty); }
             set { SetValue(IsDragDeltaProperty, value); }
         }
+
+        public static readonly DependencyProperty BigTickFrequencyProperty = ControlExtend.RegisterProperty<double>(DefaultValueProperty: 10.0);
+
+        /// <summary>Distance between two labelled ticks.</summary>
+        public double BigTickFrequency
+        {
+            get { return (double)GetValue(BigTickFrequencyProperty); }
+            set { SetValue(BigTickFrequencyProperty, value); }
+        }
+
+        public static readonly DependencyProperty SmallTickFrequencyProperty = ControlExtend.RegisterProperty<double>(DefaultValueProperty: 5.0);
+
+        /// <summary>Number of small steps between two labelled ticks.</summary>
+        public double SmallTickFrequency
+        {
+            get { return (double)GetValue(SmallTickFrequencyProperty); }
+            set { SetValue(SmallTickFrequencyProperty, value); }
+        }
+
+        public static readonly DependencyProperty SliderModeProperty = ControlExtend.RegisterProperty<SliderMode>(DefaultValueProperty: SliderMode.Drag);
+
+        public SliderMode SliderMode
+        {
+            get { return (SliderMode)GetValue(SliderModeProperty); }
+            set { SetValue(SliderModeProperty, value); }
+        }
+
+        /// <summary>True while the mouse is over the control.</summary>
+        public bool ContainMouse => IsMouseOver;
 
         public bool IsDraging = false;
 

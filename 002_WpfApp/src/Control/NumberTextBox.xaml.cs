@@ -78,6 +78,25 @@ namespace WpfApp.Control
 			}
 		}
 
+		/// <summary>
+		/// The number in the box; text that does not parse reads 0. Setting it rewrites the text.
+		/// </summary>
+		public double Value
+		{
+			get
+			{
+				double.TryParse(Text, out double result);
+				return result;
+			}
+			set
+			{
+				Text = value.ToString();
+			}
+		}
+
+		/// <summary>True while the mouse is over the box.</summary>
+		public bool ContainMouse => IsMouseOver;
+
 		public NumberTextBox()
 		{
 			InitializeComponent();
