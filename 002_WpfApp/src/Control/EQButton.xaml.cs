@@ -1,5 +1,5 @@
 /*
- * A user control that pairs a SelectableButton with a TextBlock, declaring both as private fields
+ * A user control that pairs a SelectableButton with a TextBlock, its view holding both as private fields
  * and offering read-only Btn and Txt properties for outside code.
  */
 using System.Runtime.CompilerServices;
@@ -8,18 +8,14 @@ using System.Windows.Controls;
 
 namespace WpfApp.Control
 {
-	public class EQButton : UserControl
+	public partial class EQButton : UserControl
 	{
-		private SelectableButton _Btn;
-
-		private TextBlock _Txt;
-
 		public SelectableButton Btn
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return _Btn;
 			}
 		}
 
@@ -28,13 +24,14 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return _Txt;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EQButton()
 		{
+			InitializeComponent();
 		}
 	}
 }

@@ -22,9 +22,20 @@ namespace WpfApp.Control
 {
 	internal static class Utils
 	{
+		/// <summary>
+		/// The nearest element of type T among obj and its visual parents, or null.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static T FindVisualParent<T>(DependencyObject obj) where T : class
 		{
+			while (obj != null)
+			{
+				if (obj is T found)
+				{
+					return found;
+				}
+				obj = obj is Visual ? VisualTreeHelper.GetParent(obj) : LogicalTreeHelper.GetParent(obj);
+			}
 			return null;
 		}
 	}
@@ -94,11 +105,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (string)GetValue(TextProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(TextProperty, value);
 			}
 		}
 
@@ -107,11 +119,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(SelectedBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(SelectedBackgroundProperty, value);
 			}
 		}
 
@@ -120,11 +133,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(MouseOverBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(MouseOverBackgroundProperty, value);
 			}
 		}
 
@@ -133,11 +147,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(MousePressBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(MousePressBackgroundProperty, value);
 			}
 		}
 
@@ -146,11 +161,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(IconBrushProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IconBrushProperty, value);
 			}
 		}
 
@@ -159,11 +175,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return GetValue(IconProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IconProperty, value);
 			}
 		}
 
@@ -176,11 +193,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return default(Visibility);
+				return (Visibility)GetValue(ShowArrowProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(ShowArrowProperty, value);
 			}
 		}
 
@@ -192,11 +210,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return _parentMenu;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal set
 			{
+				_parentMenu = value;
 			}
 		}
 
@@ -228,10 +247,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				_click += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				_click -= value;
 			}
 		}
 
@@ -240,14 +261,30 @@ namespace WpfApp.Control
 		{
 		}
 
+		/// <summary>
+		/// A click on the item raises Click with the item as sender.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
 		{
+			base.OnMouseLeftButtonUp(e);
+			_click?.Invoke(this, e);
 		}
 
+		/// <summary>
+		/// Hangs mySubMenu under this item: it becomes one of SubMenu, this item its ParentMenu, and
+		/// the arrow shows that the item opens a submenu.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetOpenMenu(MySubMenu mySubMenu)
 		{
+			if (SubMenu == null)
+			{
+				SubMenu = new List<MySubMenu>();
+			}
+			SubMenu.Add(mySubMenu);
+			mySubMenu.ParentMenu = this;
+			ShowArrow = Visibility.Visible;
 		}
 	}
 
@@ -302,11 +339,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return (bool)GetValue(IsLockProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IsLockProperty, value);
 			}
 		}
 
@@ -315,11 +353,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return (bool)GetValue(IsShowColorProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IsShowColorProperty, value);
 			}
 		}
 
@@ -328,11 +367,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return (bool)GetValue(IsShowIndexProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IsShowIndexProperty, value);
 			}
 		}
 
@@ -341,11 +381,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (string)GetValue(TextProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(TextProperty, value);
 			}
 		}
 
@@ -354,11 +395,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(SelectedBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(SelectedBackgroundProperty, value);
 			}
 		}
 
@@ -367,11 +409,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(MouseOverBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(MouseOverBackgroundProperty, value);
 			}
 		}
 
@@ -380,11 +423,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(MousePressBackgroundProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(MousePressBackgroundProperty, value);
 			}
 		}
 
@@ -393,11 +437,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (Brush)GetValue(RectBrushProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(RectBrushProperty, value);
 			}
 		}
 
@@ -410,11 +455,12 @@ namespace WpfApp.Control
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return (string)GetValue(IndexProperty);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				SetValue(IndexProperty, value);
 			}
 		}
 

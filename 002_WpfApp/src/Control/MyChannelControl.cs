@@ -30,6 +30,26 @@ namespace WpfApp.Control
         {
         }  
 
+        /// <summary>
+        /// Takes the parts from the template, each named as its accessor, and follows their clicks
+        /// and slider moves.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _slider = GetTemplateChild("slider") as NewStyleSlider;
+            _borderGain = GetTemplateChild("borderGain") as MyGrid;
+            _txtChannel = GetTemplateChild("txtChannel") as TextBlock;
+            _btnPhase = GetTemplateChild("btnPhase") as SelectableButton;
+            _btnMute = GetTemplateChild("btnMute") as SelectableButton;
+            if (_slider != null)
+                _slider.SliderValueChanged += slMainGain_SliderValueChanged;
+            if (_btnPhase != null)
+                _btnPhase.Click += btnPhase_Click;
+            if (_btnMute != null)
+                _btnMute.Click += btnMute_Click;
+        }
+
         public NewStyleSlider slider => _slider;
         public MyGrid borderGain => _borderGain;
 
@@ -111,6 +131,11 @@ namespace WpfApp.Control
         private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             //这里不能再触发委托，不然主界面会听到之后发第二次命令到硬件
+            // so a value already passed on is not passed on again
+            if (e.NewValue == oldMainval)
+                return;
+            oldMainval = e.NewValue;
+            SliderValueChanged?.Invoke(this, e);
         }
 
         /// <summary>

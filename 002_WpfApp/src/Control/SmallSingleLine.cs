@@ -29,43 +29,43 @@ namespace WpfApp.Control
         private ColumnDefinition _colIn3;
         public SelectableButton btnOut0
         {
-            get;
+            get { return _btnOut0; }
         }
         public SelectableButton btnA1
         {
-            get;
+            get { return _btnA1; }
         }
         public SelectableButton btnB1
         {
-            get;
+            get { return _btnB1; }
         }
         public SelectableButton btnC1
         {
-            get;
+            get { return _btnC1; }
         }
         public SelectableButton btnD1
         {
-            get;
+            get { return _btnD1; }
         }
         public Grid grdRoute0
         {
-            get;
+            get { return _grdRoute0; }
         }
         public ColumnDefinition colIn0
         {
-            get;
+            get { return _colIn0; }
         }
         public ColumnDefinition colIn1
         {
-            get;
+            get { return _colIn1; }
         }
         public ColumnDefinition colIn2
         {
-            get;
+            get { return _colIn2; }
         }
         public ColumnDefinition colIn3
         {
-            get;
+            get { return _colIn3; }
         }
         /// <summary>
         /// Identifier for the Index dependency property, assigned once in the static constructor,
@@ -74,8 +74,8 @@ namespace WpfApp.Control
         public static readonly DependencyProperty IndexProperty;
         public int Index
         {
-            get { return 0; }
-            set { }
+            get { return (int)GetValue(IndexProperty); }
+            set { SetValue(IndexProperty, value); }
         }
         private List<List<SelectableButton>> routeBtnList;
         /// <summary>
@@ -94,6 +94,26 @@ namespace WpfApp.Control
         }
         public SmallSingleLine()
         {
+        }
+
+        /// <summary>
+        /// Takes the parts from the template, each named as its accessor; routeBtnList holds the
+        /// output's row of input buttons.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _btnOut0 = GetTemplateChild("btnOut0") as SelectableButton;
+            _btnA1 = GetTemplateChild("btnA1") as SelectableButton;
+            _btnB1 = GetTemplateChild("btnB1") as SelectableButton;
+            _btnC1 = GetTemplateChild("btnC1") as SelectableButton;
+            _btnD1 = GetTemplateChild("btnD1") as SelectableButton;
+            _grdRoute0 = GetTemplateChild("grdRoute0") as Grid;
+            _colIn0 = GetTemplateChild("colIn0") as ColumnDefinition;
+            _colIn1 = GetTemplateChild("colIn1") as ColumnDefinition;
+            _colIn2 = GetTemplateChild("colIn2") as ColumnDefinition;
+            _colIn3 = GetTemplateChild("colIn3") as ColumnDefinition;
+            routeBtnList = new List<List<SelectableButton>> { new List<SelectableButton> { _btnA1, _btnB1, _btnC1, _btnD1 } };
         }
         private bool reseting = false;
         private void CSysMess_CurLanguageChanged()

@@ -23,33 +23,33 @@ namespace WpfApp.Control
         private ColumnDefinition _colIn0;
         public SelectableButton btnMode
         {
-            get;
+            get { return _btnMode; }
         }
         public TextBlock txtSign0
         {
-            get;
+            get { return _txtSign0; }
         }
         public TextBlock txtSign1
         {
-            get;
+            get { return _txtSign1; }
         }
         public Grid grdRoute0
         {
-            get;
+            get { return _grdRoute0; }
         }
         public Grid grdRoute1
         {
-            get;
+            get { return _grdRoute1; }
         }
         public ColumnDefinition colIn0
         {
-            get;
+            get { return _colIn0; }
         }
         public static readonly DependencyProperty IndexProperty;
         public int Index
         {
-            get { return 0; }
-            set { }
+            get { return (int)GetValue(IndexProperty); }
+            set { SetValue(IndexProperty, value); }
         }
         static SmallVirtualMIXER()
         {
@@ -62,6 +62,18 @@ namespace WpfApp.Control
         }
         public SmallVirtualMIXER()
         {
+        }
+
+        /// <summary>Takes the parts from the template, each named as its accessor.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _btnMode = GetTemplateChild("btnMode") as SelectableButton;
+            _txtSign0 = GetTemplateChild("txtSign0") as TextBlock;
+            _txtSign1 = GetTemplateChild("txtSign1") as TextBlock;
+            _grdRoute0 = GetTemplateChild("grdRoute0") as Grid;
+            _grdRoute1 = GetTemplateChild("grdRoute1") as Grid;
+            _colIn0 = GetTemplateChild("colIn0") as ColumnDefinition;
         }
         private bool reseting = false;
         private void CSysMess_CurLanguageChanged()

@@ -36,28 +36,28 @@ namespace WpfApp.Control
         }
         public Brush OfflineColor
         {
-            get { return null; }
-            set { }
+            get { return (Brush)GetValue(OfflineColorProperty); }
+            set { SetValue(OfflineColorProperty, value); }
         }
         public Brush OnlineColor
         {
-            get { return null; }
-            set { }
+            get { return (Brush)GetValue(OnlineColorProperty); }
+            set { SetValue(OnlineColorProperty, value); }
         }
         public Brush WarnColor
         {
-            get { return null; }
-            set { }
+            get { return (Brush)GetValue(WarnColorProperty); }
+            set { SetValue(WarnColorProperty, value); }
         }
         public bool Online
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(OnlineProperty); }
+            set { SetValue(OnlineProperty, value); }
         }
         public bool IsWarn
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(IsWarnProperty); }
+            set { SetValue(IsWarnProperty, value); }
         }
         public StatusLight()
         {

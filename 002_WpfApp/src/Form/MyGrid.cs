@@ -184,6 +184,49 @@ namespace WpfApp.Form
 
         public MyGrid()
         {
+            Loaded += MyGrid_Loaded;
+            SizeChanged += MyGrid_SizeChanged;
+            // A click on any SelectableButton in the panel, other than its own max and close
+            // buttons, is passed on as SelectableButton_Click with the button as sender.
+            AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler((s, e) =>
+            {
+                if (e.OriginalSource is SelectableButton btn && btn != _btnMax && btn != _btnClose)
+                    SelectableButton_Click?.Invoke(btn, e);
+            }));
+        }
+
+        /// <summary>Handler of SelectableButton_Click: the clicked button and the click.</summary>
+        public delegate void ButtonEventHandel(object sender, RoutedEventArgs e);
+
+        public event ButtonEventHandel SelectableButton_Click;
+
+        /// <summary>
+        /// Takes the parts from the template, each named as its accessor; the max button pops the
+        /// panel out and the close button closes it.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _btnMax = GetTemplateChild("btnMax") as SelectableButton;
+            _btnClose = GetTemplateChild("btnClose") as SelectableButton;
+            _borderTitle = GetTemplateChild("borderTitle") as Border;
+            _path = GetTemplateChild("path") as Path;
+            _pathTitle = GetTemplateChild("pathTitle") as Path;
+            _pathContent = GetTemplateChild("pathContent") as Path;
+            _rowTitle = GetTemplateChild("rowTitle") as RowDefinition;
+            _rowRect = GetTemplateChild("rowRect") as RowDefinition;
+            if (_btnMax != null)
+                _btnMax.Click += btnMax_Click;
+            if (_btnClose != null)
+                _btnClose.Click += BtnClose_Click;
+        }
+
+        /// <summary>
+        /// The panel's texts (Title, DeviceName, ShortCut, Channel) are set by its page in the
+        /// page's language; the panel has none of its own to change.
+        /// </summary>
+        public new void Language()
+        {
         }
 
         /// <summary>
@@ -232,6 +275,7 @@ namespace WpfApp.Form
 
         public void BtnClose_Click(Object sender, RoutedEventArgs e)
         {
+            CloseWindow?.Invoke();
         }
         /// <summary>
         /// Static, so one drag state is shared by every panel in the process and a press on one
@@ -306,14 +350,17 @@ namespace WpfApp.Form
 
         private void btnMax_Click(object s1, RoutedEventArgs e1)
         {
+            PopWindow?.Invoke();
         }
 
         private void btnClose_Click(object s1, MouseButtonEventArgs e1)
         {
+            CloseWindow?.Invoke();
         }    
 
         private void pathMaxClick(object s1, MouseButtonEventArgs e1)
         {
+            PopWindow?.Invoke();
         }
 
         private void btnMax_MouseLeave(object s1, MouseEventArgs e1)
@@ -326,6 +373,7 @@ namespace WpfApp.Form
 
         private void pathMaxClose(object s1, MouseButtonEventArgs e1)
         {
+            CloseWindow?.Invoke();
         }
 
         /// <summary>

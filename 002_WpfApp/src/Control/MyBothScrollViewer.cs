@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace WpfApp.Control
+{
+    /// <summary>The pages' scroll viewer for content that scrolls both ways.</summary>
+    public class MyBothScrollViewer : ScrollViewer
+    {
+    }
+}
