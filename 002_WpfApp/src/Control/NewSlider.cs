@@ -112,8 +112,9 @@ namespace WpfApp.Control
 
         private double oldval;//鼠标拖动前的值 
 
-        public ValueConvert TextToSlider;
-        public ValueConvert SliderToText;
+        // Both start as the identity: the text shows the slider's own value.
+        public ValueConvert TextToSlider = value => value;
+        public ValueConvert SliderToText = value => value;
 
         static NewSlider()
         {
@@ -284,7 +285,7 @@ namespace WpfApp.Control
         private void TxtValue_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             // On leaving the box, Value is rewritten only when the converted text differs from it.
-            // TextToSlider must be assigned before focus can leave.
+            // TextToSlider converts the text back before it is compared.
             if (!this.Value.Equals((double)TextToSlider(this.txtValue.Value)))
                 UpdateValue();
 
@@ -298,8 +299,7 @@ namespace WpfApp.Control
 
         public void UpdateText()
         {
-            // Does nothing before the control is loaded and initialized. SliderToText must be
-            // assigned.
+            // Does nothing before the control is loaded and initialized.
             if (!IsLoaded || !IsInitialized) return;
 
             if (this.txtValue == null)
@@ -341,7 +341,7 @@ namespace WpfApp.Control
             if (this.txtValue == null)
                 return;
 
-            // TextToSlider must be assigned. Its result is cast to double.
+            // TextToSlider's result is cast to double.
             double value = (double)TextToSlider(this.txtValue.Value);
             
             // When the box holds only "-" and RealMin is 0, the value is forced to 0 regardless of

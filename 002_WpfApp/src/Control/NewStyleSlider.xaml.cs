@@ -176,6 +176,12 @@ namespace WpfApp.Control
 
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
 		{
+			// InitializeComponent sets Content before it has made the inner controls
+			if (slMainGain == null)
+			{
+				base.OnPropertyChanged(e);
+				return;
+			}
 			// Runs on every property change, taking the step from the slider's big and small tick
 			// frequencies; the product test skips the division when either is zero.
 			if (slMainGain.BigTickFrequency * slMainGain.SmallTickFrequency != 0)
