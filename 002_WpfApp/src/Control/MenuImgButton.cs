@@ -142,8 +142,8 @@ namespace WpfApp.Control
         }
 
         /// <summary>
-        /// These overrides only forward to the base class. Any logic added here should keep the
-        /// base call so the inherited mouse and click handling still runs.
+        /// These overrides forward to the base class, so the inherited mouse and click handling
+        /// still runs; a press and a release also raise BtnMouseDown and BtnMouseUp.
         /// </summary>
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
@@ -159,11 +159,13 @@ namespace WpfApp.Control
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
+            RaiseEvent(new RoutedEventArgs(BtnMouseDownEvent, this));
         }
 
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             base.OnMouseUp(e);
+            RaiseEvent(new RoutedEventArgs(BtnMouseUpEvent, this));
         }
     }
 }

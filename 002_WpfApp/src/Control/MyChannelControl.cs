@@ -99,9 +99,9 @@ namespace WpfApp.Control
         public string ChannelType { get; set; }
 
         double oldMainval = 0;
-        public DevRelatedInfo DevRel { get; }
+        public DevRelatedInfo DevRel => WpfApp.Operation.DevDataOpr.Instance.CurRelatedInfo;
 
-        public DevMess CurMess { get; }
+        public DevMess CurMess => WpfApp.Operation.DevDataOpr.Instance.CurDevMess;
 
         private void CSysMess_CurLanguageChanged()
         {

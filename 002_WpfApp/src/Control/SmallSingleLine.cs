@@ -124,11 +124,11 @@ namespace WpfApp.Control
         }
         private DevMess Mess
         {
-            get;
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurDevMess; }
         }
         private DevRelatedInfo DevRel
         {
-            get;
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurRelatedInfo; }
         }
         private void SmallWorkMode_Loaded(object sender, RoutedEventArgs e)
         {

@@ -88,7 +88,7 @@ namespace WpfApp.Control
         }
         private DevMess Mess
         {
-            get;
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurDevMess; }
         }
         private void SmallVirtualMIXER_Loaded(object sender, RoutedEventArgs e)
         {
