@@ -18,8 +18,11 @@ namespace WpfApp.Control
     /// </summary>
     public partial class NewSlider : Slider
     {
-        /// <summary>Converts between the slider's value and the value shown in the text box.</summary>
-        public delegate double ValueConvert(double value);
+        /// <summary>
+        /// Converts between the slider's value and the value shown in the text box. Dynamic, as its
+        /// users pass it numbers (NewSlider, ALDelayControl) or the slider itself (NewStyleSlider).
+        /// </summary>
+        public delegate dynamic ValueConvert(dynamic value);
 
         private NumberTextBox _txtValue;
 
@@ -76,12 +79,42 @@ namespace WpfApp.Control
             set { SetValue(IsDragDeltaProperty, value); }
         }
 
+        public static readonly DependencyProperty BigTickFrequencyProperty = ControlExtend.RegisterProperty<double>(DefaultValueProperty: 10.0);
+
+        /// <summary>Distance between two labelled ticks.</summary>
+        public double BigTickFrequency
+        {
+            get { return (double)GetValue(BigTickFrequencyProperty); }
+            set { SetValue(BigTickFrequencyProperty, value); }
+        }
+
+        public static readonly DependencyProperty SmallTickFrequencyProperty = ControlExtend.RegisterProperty<double>(DefaultValueProperty: 5.0);
+
+        /// <summary>Number of small steps between two labelled ticks.</summary>
+        public double SmallTickFrequency
+        {
+            get { return (double)GetValue(SmallTickFrequencyProperty); }
+            set { SetValue(SmallTickFrequencyProperty, value); }
+        }
+
+        public static readonly DependencyProperty SliderModeProperty = ControlExtend.RegisterProperty<SliderMode>(DefaultValueProperty: SliderMode.Drag);
+
+        public SliderMode SliderMode
+        {
+            get { return (SliderMode)GetValue(SliderModeProperty); }
+            set { SetValue(SliderModeProperty, value); }
+        }
+
+        /// <summary>True while the mouse is over the control.</summary>
+        public bool ContainMouse => IsMouseOver;
+
         public bool IsDraging = false;
 
         private double oldval;//鼠标拖动前的值 
 
-        public ValueConvert TextToSlider;
-        public ValueConvert SliderToText;
+        // Both start as the identity: the text shows the slider's own value.
+        public ValueConvert TextToSlider = value => value;
+        public ValueConvert SliderToText = value => value;
 
         static NewSlider()
         {
@@ -252,7 +285,7 @@ namespace WpfApp.Control
         private void TxtValue_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             // On leaving the box, Value is rewritten only when the converted text differs from it.
-            // TextToSlider must be assigned before focus can leave.
+            // TextToSlider converts the text back before it is compared.
             if (!this.Value.Equals((double)TextToSlider(this.txtValue.Value)))
                 UpdateValue();
 
@@ -266,8 +299,7 @@ namespace WpfApp.Control
 
         public void UpdateText()
         {
-            // Does nothing before the control is loaded and initialized. SliderToText must be
-            // assigned.
+            // Does nothing before the control is loaded and initialized.
             if (!IsLoaded || !IsInitialized) return;
 
             if (this.txtValue == null)
@@ -309,7 +341,7 @@ namespace WpfApp.Control
             if (this.txtValue == null)
                 return;
 
-            // TextToSlider must be assigned. Its result is cast to double.
+            // TextToSlider's result is cast to double.
             double value = (double)TextToSlider(this.txtValue.Value);
             
             // When the box holds only "-" and RealMin is 0, the value is forced to 0 regardless of
