@@ -23,9 +23,18 @@ namespace WpfApp.Control
     {
         #region Init
 
+        AppControl.MyEqualizer eq;
+
         public AppControl.MyEqualizer Eq
         {
-            get { return null; }
+            get { return eq; }
+        }
+
+        public MyEqualizer()
+        {
+            eq = new AppControl.MyEqualizer();
+            eq.PeqMoved += Eq_PeqMoved;
+            eq.HlpMoved += Eq_HlpMoved;
         }
 
         public string Channel { get; internal set; }
@@ -110,6 +119,8 @@ namespace WpfApp.Control
 
         private void BuildGraphics()
         {
+            Eq.BmpSameWithGraph(bmp);
+            Eq.DrawEqPic(gra, gra, width, height);
         }
 
         #endregion
@@ -119,6 +130,8 @@ namespace WpfApp.Control
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
+            Eq.MouseLeave();
+            ReloadPeqItems();
         }
 
         int lastUpdateCount = 0;
@@ -127,14 +140,20 @@ namespace WpfApp.Control
 
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
+            Eq.MouseUp();
+            ReloadPeqItems();
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
+            Eq.MouseDown(new System.Drawing.Point((int)e.GetPosition(this).X, (int)e.GetPosition(this).Y));
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            // Drags the band taken at mouse down, or shows the values under the mouse.
+            Eq.MouseMove(new System.Drawing.Point((int)e.GetPosition(this).X, (int)e.GetPosition(this).Y));
+            ReloadPeqItems();
         }
 
         void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -160,10 +179,14 @@ namespace WpfApp.Control
 
         void Eq_HlpMoved(object sender, EventArgs e)
         {
+            if (PeqChanged != null)
+                PeqChanged(sender);
         }
 
         void Eq_PeqMoved(object sender, EventArgs e)
         {
+            if (PeqChanged != null)
+                PeqChanged(sender);
         }
 
         public event Action<object> PeqChanged;
@@ -174,18 +197,30 @@ namespace WpfApp.Control
 
         public void SetHlpf(string chan, string HorL, Hlpf hlpf)
         {
+            if (chan == null)
+                return;
+            Eq.SetHLPF(hlpf, HorL.ToLower()[0] == 'h', chan);
+            ReloadPeqItems();
         }
 
         public void SetEQ(string chan, int idx, Peq peq)
         {
+            if (chan == null)
+                return;
+            Eq.SetEQ(peq, idx, chan);
+            ReloadPeqItems();
         }
 
         public void AddItem(int idx)
         {
+            Eq.Peqlst.Insert(idx, new Peq());
+            ReloadPeqItems();
         }
 
         private void ReloadPeqItems()
         {
+            Redraw();
+            InvalidateVisual();
         }
 
         #endregion

@@ -139,6 +139,7 @@ namespace WpfApp.Control
             height = (int)(width * 0.8);
             if (ShowPhase)
                 height = height / 2;
+            FirPan.VisibleList["Phase"] = ShowPhase;
             wbmp = new WriteableBitmap(width, height, 120, 120, PixelFormats.Pbgra32, null);
             bmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             gra = Graphics.FromImage(bmp);
