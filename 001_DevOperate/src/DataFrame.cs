@@ -33,6 +33,12 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // input pages
+        /// <summary>A text command of the DIF440 protocol ("addr>VERB:args"): ASCII text.</summary>
+        public const byte CmdText = 0x30;
+        /// <summary>The inputs' signal presence, sent by the device: one byte per input from input 0, 1 for a signal.</summary>
+        public const byte CmdSignalPresence = 0x31;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

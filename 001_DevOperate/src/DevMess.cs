@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace DevOperate
 {
@@ -28,7 +30,7 @@ namespace DevOperate
             device = related.MyDevice;
         }
 
-        private Param Find(string key)
+        public Param Find(string key)
         {
             lock (Params)
                 return Params.Find(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase));
@@ -75,7 +77,7 @@ namespace DevOperate
                 if (known != null)
                     known.Value = p.Value;
                 else
-                    Params.Add(new Param(p.Key, p.Value));
+                    Params.Add(new Param(p.Key, p.Value) { Mess = this });
             }
             if (send)
                 RelatedInfo.Send(DataFrame.CmdSetParam, ParamData(p.Key, p.Value));
@@ -107,6 +109,76 @@ namespace DevOperate
         {
             int len = data[0];
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
+        }
+
+        // input pages
+        /// <summary>Whether each input has a signal, as the device last reported it (CmdSignalPresence): one byte per input, 1 for a signal.</summary>
+        public byte[] SignalPresence = new byte[0];
+
+        /// <summary>Set inside DelayScope: the time left between two feature writes, in ms.</summary>
+        private int featureDelay;
+
+        /// <summary>The device's USB product id (MainWindow.PID).</summary>
+        public ushort DevicePID
+        {
+            get { return (ushort)RelatedInfo.UsbProductId; }
+        }
+
+        /// <summary>Whether the device is there: it answers.</summary>
+        public bool IsDeviceEntity()
+        {
+            return device.OnLine;
+        }
+
+        /// <summary>Whether a write to the input named name needs time before the next one: a USB device does.</summary>
+        public bool IfProduceLInputDelay(string name)
+        {
+            return RelatedInfo.CommandMethod == CommandType.Usb;
+        }
+
+        /// <summary>The parameters whose keys match the regular expression pattern (without case).</summary>
+        public List<Param> FindAsList(string pattern)
+        {
+            Regex regex = new Regex(pattern, RegexOptions.IgnoreCase);
+            lock (Params)
+                return Params.FindAll(p => regex.IsMatch(p.Key));
+        }
+
+        /// <summary>The value of the feature name (a parameter addressed by its name) as text; null when unknown.</summary>
+        public string GetFeature(string name)
+        {
+            Param p = Find(name);
+            return p == null ? null : p.Value.ToString();
+        }
+
+        /// <summary>
+        /// Writes the feature name (a parameter addressed by its name, its value given as a number in
+        /// text) to the device. A value the device already has is not sent again unless force.
+        /// </summary>
+        public void SetFeature(string name, string value, bool force = false)
+        {
+            uint v = uint.Parse(value);
+            Param known = Find(name);
+            if (!force && known != null && known.Value == v)
+                return;
+            SetParam(new Param(name, v), true);
+            if (featureDelay > 0)
+                Thread.Sleep(featureDelay);
+        }
+
+        /// <summary>Runs action, leaving delay ms after each feature it writes.</summary>
+        public void DelayScope(Action action, int delay)
+        {
+            int outer = featureDelay;
+            featureDelay = delay;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                featureDelay = outer;
+            }
         }
     }
 }

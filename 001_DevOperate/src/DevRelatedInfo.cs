@@ -195,5 +195,21 @@ namespace DevOperate
             }
             return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
         }
+
+        // input pages
+        /// <summary>
+        /// The names the device goes by in its processing (IQAudio), which begin the names of its
+        /// features ("{name}_{channel}_Phase"): the device's own name, once it is known.
+        /// </summary>
+        public List<string> NameInIQAudio
+        {
+            get
+            {
+                List<string> names = new List<string>();
+                if (!string.IsNullOrEmpty(DevMess.DeviceName))
+                    names.Add(DevMess.DeviceName);
+                return names;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace DevOperate
 {
@@ -45,6 +46,49 @@ namespace DevOperate
         public bool IsValid()
         {
             return valid;
+        }
+
+        // input pages
+        /// <summary>The device data that keeps this parameter (set for the parameters a DevMess keeps).</summary>
+        public DevMess Mess;
+        /// <summary>The value as a device's feature list names it, and the value's display name.</summary>
+        public string FeatureVal;
+        public string ValueName;
+
+        [ThreadStatic]
+        private static int actions;
+
+        /// <summary>
+        /// Writes value to the device. With a delay, the write goes delay ms later: the time the
+        /// channel is given before its value changes.
+        /// </summary>
+        public void SetAction(uint value, int delay = 0)
+        {
+            Param p = new Param(Key, value);
+            if (delay <= 0)
+                Mess.SetParam(p, true);
+            else
+                Task.Delay(delay).ContinueWith(t => Mess.SetParam(p, true));
+        }
+
+        /// <summary>Runs action as one user action: IsAction() is true while it runs.</summary>
+        public static void ExecAction(Action action)
+        {
+            actions++;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                actions--;
+            }
+        }
+
+        /// <summary>Whether the code runs inside ExecAction.</summary>
+        public static bool IsAction()
+        {
+            return actions > 0;
         }
     }
 }

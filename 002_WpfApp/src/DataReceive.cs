@@ -15,6 +15,16 @@ namespace WpfApp
     {
         public static readonly DataReceive Instance = new DataReceive();
 
+        // input pages
+        /// <summary>The parser, as the DIF440 pages name it.</summary>
+        public static DataReceive dataReceive
+        {
+            get { return Instance; }
+        }
+
+        /// <summary>A device reported its inputs' signal presence (now in its DevMess): its guid.</summary>
+        public event Action<string> ReadSignalPresenceEvent;
+
         private Thread thread;
         private volatile bool running;
 
@@ -76,6 +86,11 @@ namespace WpfApp
                     break;
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
+                    break;
+                // input pages
+                case DataFrame.CmdSignalPresence:
+                    rel.DevMess.SignalPresence = f.Data;
+                    ReadSignalPresenceEvent?.Invoke(rel.guid.ToString());
                     break;
             }
             rel.OnAnswer(f.Cmd, f.Data);

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Configuration;
 using System.Windows;
 using System.Windows.Controls;
 using DevOperate;
 using WpfApp.Form;
 using WpfApp.Operation;
+using WpfApp.Utils;
 
 namespace WpfApp
 {
@@ -23,6 +25,7 @@ namespace WpfApp
         /// <summary>The pages it hosts, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<FrmBase>> pages = new Dictionary<string, Func<FrmBase>>
         {
+            { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
@@ -101,6 +104,95 @@ namespace WpfApp
             DataReceive.Instance.Stop();
             CurRelation?.Close();
             UdpSend.SendThreadClose();
+        }
+
+        // input pages
+        /// <summary>Kinds of device, by USB product id (DevMess.DevicePID).</summary>
+        public enum PID : ushort
+        {
+            DP325,
+            DP335
+        }
+
+        /// <summary>The test signal the PC plays into an input channel, while one is open.</summary>
+        public static AudioLogic OpenAudioLogic;
+
+        /// <summary>The mode each input channel took automatically, by channel.</summary>
+        public Dictionary<string, string> autoMap = new Dictionary<string, string>();
+
+        /// <summary>The source each input channel of the current device shows, by channel.</summary>
+        private readonly Dictionary<string, string> inputInfo = new Dictionary<string, string>();
+
+        /// <summary>Which border the window shows (a BorderType).</summary>
+        public uint BorderType { get; set; }
+
+        /// <summary>The current device's data, as the input controls name it.</summary>
+        public DevMess SelectDev
+        {
+            get { return CurMess; }
+        }
+
+        public DevMess CurrentDevice
+        {
+            get { return CurMess; }
+        }
+
+        /// <summary>The data of every device kept, in the order they were added.</summary>
+        public List<DevMess> DevOperation
+        {
+            get { return DevDataOpr.Instance.Devices.ConvertAll(r => r.DevMess); }
+        }
+
+        /// <summary>The program's settings (App.config).</summary>
+        public NameValueCollection Setting
+        {
+            get { return ConfigurationManager.AppSettings; }
+        }
+
+        /// <summary>The channel or device named name, as its values in the settings.</summary>
+        public IEntity GetIEntity(string name)
+        {
+            return new SettingEntity();
+        }
+
+        /// <summary>Whether a window named Setting is open (and, when visible, shown).</summary>
+        public bool QuerySetting(bool visible)
+        {
+            foreach (Window w in Application.Current.Windows)
+                if (w.GetType().Name == "Setting" && (!visible || w.IsVisible))
+                    return true;
+            return false;
+        }
+
+        /// <summary>Closes the window's transient popups: its menus' drop-downs.</summary>
+        public void CloseTranPop()
+        {
+            menuPages.IsSubmenuOpen = false;
+            menuDialogs.IsSubmenuOpen = false;
+        }
+
+        /// <summary>Shows in the status bar the source an input channel of the current device takes.</summary>
+        public void UpdateInputInfo(string channel, object source, DevMess mess)
+        {
+            if (mess != CurMess)
+                return;
+            inputInfo[channel] = source == null ? "" : source.ToString();
+            List<string> items = new List<string>();
+            foreach (KeyValuePair<string, string> item in inputInfo)
+                items.Add(item.Key + ": " + item.Value);
+            txtInput.Text = string.Join("  ", items);
+        }
+
+        /// <summary>Whether the current device has reported the command cmd (keeps a parameter of that name).</summary>
+        public bool InputHasRecievedCmd(string cmd)
+        {
+            return CurMess != null && CurMess.Find(cmd) != null;
+        }
+
+        /// <summary>Maps the current device's colour lights to option (writes 1 to that feature).</summary>
+        public void MapColorLightOptions(string option)
+        {
+            CurMess.SetFeature(option, "1");
         }
     }
 }

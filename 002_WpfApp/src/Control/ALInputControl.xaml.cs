@@ -387,7 +387,7 @@ namespace WpfApp.Control
                 return;
             }
             //设置IQAudio和系统中的链路名称一致
-            var devIqaudio = ((MainWindow)Tool.mainWindow).DevOperation[0].DeviceRel.NameInIQAudio.FirstOrDefault();
+            var devIqaudio = ((MainWindow)Tool.mainWindow).DevOperation[0].RelatedInfo.NameInIQAudio.FirstOrDefault();
             // The first name of DevOperation[0] is the only device that gets enabled and given a
             // channel below; every other name is only disabled and locked.
             if (string.IsNullOrEmpty(devIqaudio))
@@ -698,7 +698,7 @@ namespace WpfApp.Control
             if (btnDante.IsSelected == true)
             {
                 //串音消除-声卡通道同步
-                if (Setting.GetMainTool().QuerySetting(true) == false)
+                if (Tool.GetMainTool().QuerySetting(true) == false)
                 {
                     // SetDefaultNG runs only when QuerySetting(true) is false, an "NDNEnable"
                     // param exists, and its value parses as a uint other than True; a missing
@@ -709,7 +709,7 @@ namespace WpfApp.Control
                     {
                         uint t = 0;
 
-                        if (uint.TryParse(dev.Value as string, out t))
+                        if (uint.TryParse(dev.Value.ToString(), out t))
                         {
                             if (t != (uint)True_False.True)
                             {
@@ -885,7 +885,7 @@ namespace WpfApp.Control
                 // "{Channel}Src" and "{Channel}Mode".
                 Param curSrc = CurMess.Find($"{Channel}Src");
                 Param curMode = CurMess.Find($"{Channel}Mode");
-                ((MainWindow)Tool.mainWindow).UpdateInputInfo(Channel, curSrc.Value as string, CurMess);
+                ((MainWindow)Tool.mainWindow).UpdateInputInfo(Channel, curSrc.Value.ToString(), CurMess);
                 // Writes the sensitivity combo's index, not a ProInputMode value, to the Mode
                 // param.
                 curMode.SetAction((uint)comSensitivityLevel.SelectedIndex, beforeMuteDelay);
@@ -919,7 +919,7 @@ namespace WpfApp.Control
                 }
                 Param curSrc = CurMess.Find($"{Channel}Src");
                 Param curMode = CurMess.Find($"{Channel}Mode");
-                ((MainWindow)Tool.mainWindow).UpdateInputInfo(Channel, curSrc.Value as string, CurMess);
+                ((MainWindow)Tool.mainWindow).UpdateInputInfo(Channel, curSrc.Value.ToString(), CurMess);
                 curMode.SetAction((uint)comSensitivityLevel.SelectedIndex, beforeMuteDelay);
                 Thread.Sleep(restoreStatusDelay);
             }

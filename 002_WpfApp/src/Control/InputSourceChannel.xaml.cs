@@ -12,8 +12,6 @@ namespace WpfApp.Control
     /// </summary>
     public partial class InputSourceChannel : UserControl
     {
-        private ComboBox _comSource;
-
         public event EventHandler SelectedChanged;
         public event EventHandler BeforeSelectedChanged;
 

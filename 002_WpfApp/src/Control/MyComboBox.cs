@@ -113,6 +113,12 @@ namespace WpfApp.Control
         /// </summary>
         public static bool IsPopupClosed { get; set; } = true;
 
+        /// <summary>Whether the drop-down is open: a selection made now is the user's.</summary>
+        public bool IsDrapDown
+        {
+            get { return IsDropDownOpen; }
+        }
+
         /// <summary>
         /// Read-only access to the _PART_Popup field under the template part name.
         /// </summary>

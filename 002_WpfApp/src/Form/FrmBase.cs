@@ -175,6 +175,16 @@ namespace WpfApp.Form
         /// <summary>The window that shows this page and hands it the current device.</summary>
         public MainWindow ParentForm { get; set; }
 
+        // input pages
+        /// <summary>The current device's data, from the keeper of the devices.</summary>
+        protected DevOperate.DevMess Mess
+        {
+            get { return DevDataOpr.Instance.CurDevMess; }
+        }
+
+        /// <summary>The keeper of the devices; a page sends text commands through it.</summary>
+        protected DevDataOpr device = DevDataOpr.Instance;
+
         public Window ParentWindow { get; private set; }
 
         /// <summary>FrmBase's texts come from the language table, grouped by page class.</summary>

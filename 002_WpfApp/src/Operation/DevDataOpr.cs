@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 using DevOperate;
 
 namespace WpfApp.Operation
@@ -94,6 +95,23 @@ namespace WpfApp.Operation
             {
                 rel.MyDevice.OnLine = online;
                 OnDMChanged(rel);
+            }
+        }
+
+        // input pages
+        /// <summary>Sends a text command (CmdText) to the device whose guid is guid.</summary>
+        public void Send(string text, string guid)
+        {
+            getDevRelatedInfo(Guid.Parse(guid))?.Send(DataFrame.CmdText, Encoding.ASCII.GetBytes(text));
+        }
+
+        /// <summary>The devices kept, in the order they were added.</summary>
+        public List<DevRelatedInfo> Devices
+        {
+            get
+            {
+                lock (devices)
+                    return new List<DevRelatedInfo>(devices);
             }
         }
     }

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.XPath;
 using System.Windows.Media.Animation;
-using WpfApp.Protocol;
 using WpfApp.Control;
 using WpfApp.Common;
 using static WpfApp.DataReceive;
@@ -19,7 +18,6 @@ namespace WpfApp.Form.DIF440
     public partial class FrmInput_DIF440 : FrmBase
     {
         #region 成员定义
-        private DIF440_Input _chan0;
         public DIF440_Input chan0
         {
             get
@@ -27,7 +25,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan0;
             }
         }
-        private DIF440_Input _chan1;
         public DIF440_Input chan1
         {
             get
@@ -35,7 +32,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan1;
             }
         }
-        private DIF440_Input _chan2;
         public DIF440_Input chan2
         {
             get
@@ -43,7 +39,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan2;
             }
         }
-        private DIF440_Input _chan3;
         public DIF440_Input chan3
         {
             get
@@ -77,7 +72,7 @@ namespace WpfApp.Form.DIF440
         {
             // The receive event is shared by all devices, so keys other than this form's device
             // guid are ignored.
-            if (key.CompareTo(this.Mess.device.guid) != 0)
+            if (key.CompareTo(this.Mess.device.guid.ToString()) != 0)
             {
                 return;
             }
@@ -96,7 +91,7 @@ namespace WpfApp.Form.DIF440
             {
                 // The prefix is the mac parsed as a number, so "0012" becomes "12". A non-numeric
                 // mac throws FormatException. Nothing is sent before the form is loaded.
-                device.Send($"{int.Parse(related.mac)}>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
+                device.Send($"{int.Parse(related.MachineMac)}>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
             }
         }
 
@@ -113,7 +108,7 @@ namespace WpfApp.Form.DIF440
             }
             // Only the offline state is acted on here; nothing in this handler enables the
             // channels again.
-            if (mess.device.OnLine == "offline")
+            if (!mess.device.OnLine)
             {
                 this.SetOffLine();
                 return;

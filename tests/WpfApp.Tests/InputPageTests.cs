@@ -1,0 +1,100 @@
+using System;
+using System.Threading.Tasks;
+using DevOperate;
+using WpfApp.Operation;
+using Xunit;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The input pages' commands (ALInputControl, FrmInput_DIF440) through DevMess / DevDataOpr, answers through DataReceive.</summary>
+    public class InputPageTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        private readonly DevRelatedInfo rel;
+
+        public InputPageTests()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+        }
+
+        public void Dispose()
+        {
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+        }
+
+        [Fact]
+        public void SourceButtonWritesTheChannelModeAfterItsDelay()
+        {
+            // the control finds "{Channel}Mode" among what the device reported
+            rel.DevMess.ReadParam("AMode");
+            DeviceDataTests.WaitFor(() => rel.DevMess.Find("AMode") != null);
+            rel.DevMess.Find("AMode").SetAction((uint)ProInputMode.Mic, 500);
+            Assert.False(stub.Params.ContainsKey("amode"));
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("amode"));
+            Assert.Equal((uint)ProInputMode.Mic, stub.Params["amode"]);
+            Assert.False(stub.Params.ContainsKey("bmode"));
+        }
+
+        [Fact]
+        public async Task MuteAndSensitivityReachTheDeviceUnderItsNameAndChannel()
+        {
+            stub.DeviceName = "Hall";
+            await rel.DevReadIDInfo(DevType.ANC);
+            DevMess mess = rel.DevMess;
+            Param.ExecAction(delegate
+            {
+                foreach (string item in rel.NameInIQAudio)
+                {
+                    mess.SetFeature($"{item}_B_Src_Gain_Mute", "1");
+                    mess.SetFeature($"{item}_B_SmartSignal_Mute", "0", true);
+                }
+            });
+            foreach (string item in rel.NameInIQAudio)
+                mess.SetFeature($"{item}_A_SmallShock", "2");
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_smallshock"));
+            Assert.Equal(1u, stub.Params["hall_b_src_gain_mute"]);
+            Assert.Equal(0u, stub.Params["hall_b_smartsignal_mute"]);
+            Assert.Equal(2u, stub.Params["hall_a_smallshock"]);
+            Assert.False(stub.Params.ContainsKey("hall_b_smallshock"));
+        }
+
+        [Fact]
+        public void FeatureTheDeviceAlreadyHasIsSentAgainOnlyWhenForced()
+        {
+            rel.DevMess.SetFeature("Hall_A_Phase", "1");
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
+            stub.Params.Remove("hall_a_phase");
+            rel.DevMess.SetFeature("Hall_A_Phase", "1");
+            rel.DevMess.SetFeature("Hall_A_48V_Phantom", "1");
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_48v_phantom"));
+            Assert.False(stub.Params.ContainsKey("hall_a_phase"));
+            rel.DevMess.SetFeature("Hall_A_Phase", "1", true);
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
+        }
+
+        [Fact]
+        public void SignalPresenceReportArrivesForTheRightInput()
+        {
+            stub.SignalPresence[2] = 1;
+            string reported = null;
+            Action<string> onReport = key => reported = key;
+            DataReceive.dataReceive.ReadSignalPresenceEvent += onReport;
+            try
+            {
+                string guid = rel.guid.ToString();
+                DevDataOpr.Instance.Send($"12>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
+                DeviceDataTests.WaitFor(() => reported == guid);
+                Assert.Equal(new byte[] { 0, 0, 1, 0 }, rel.DevMess.SignalPresence);
+            }
+            finally
+            {
+                DataReceive.dataReceive.ReadSignalPresenceEvent -= onReport;
+            }
+        }
+    }
+}
