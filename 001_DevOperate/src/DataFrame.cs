@@ -33,6 +33,24 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // channel preset, remote control and amplifier dialogs (issue 14)
+        /// <summary>Remote control key: 1 start, 0 stop; answered with what the device applied.</summary>
+        public const byte CmdRemoteKey = 0xB0;
+        /// <summary>Output preset: mix enabled (1/0), name (DevIDInfo.Text); answered with what the device applied.</summary>
+        public const byte CmdOutputPreset = 0xB1;
+        /// <summary>Amplifier channel limits: DevMess.AmpConfigData (count, then 5 floats a channel); answered with what the device applied.</summary>
+        public const byte CmdAmpConfig = 0xB2;
+        /// <summary>Amplifier work mode: one byte; answered with what the device applied.</summary>
+        public const byte CmdAmpWorkMode = 0xB3;
+        /// <summary>Amplifier out mode: one byte; answered with what the device applied.</summary>
+        public const byte CmdAmpOutMode = 0xB4;
+        /// <summary>Amplifier magnification: float, little-endian; answered with what the device applied.</summary>
+        public const byte CmdAmpMagnification = 0xB5;
+        /// <summary>Line threshold switch: threshold (float, little-endian), threshold enabled (1/0), switch on (1/0); answered with what the device applied.</summary>
+        public const byte CmdAmpLineThreshold = 0xB6;
+        /// <summary>Amplifier status: which (DevMess.AmpStatus...), value 1-3; answered with the two bytes the device applied.</summary>
+        public const byte CmdAmpStatus = 0xB7;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -77,6 +77,29 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
+                // amplifier dialog (issue 14): what the device applied becomes its data
+                case DataFrame.CmdAmpConfig:
+                    rel.DevMess.AmpUpper.VIP_Upper = DevMess.ParseAmpConfigData(f.Data);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpWorkMode:
+                    rel.DevMess.AmpUpper.WorkMode = f.Data[0];
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpOutMode:
+                    rel.DevMess.AmpUpper.OutMode = f.Data[0];
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpMagnification:
+                    rel.DevMess.Magnification = BitConverter.ToSingle(f.Data, 0);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpLineThreshold:
+                    rel.DevMess.AmpLineThresholdSwitch.Threshold = BitConverter.ToSingle(f.Data, 0);
+                    rel.DevMess.AmpLineThresholdSwitch.ThresholdEnable = f.Data[4] == 1;
+                    rel.DevMess.AmpLineThresholdSwitch.LineThresholdSwitch = f.Data[5] == 1;
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -28,6 +28,14 @@ namespace WpfApp
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<Window>> dialogs = new Dictionary<string, Func<Window>>
         {
+            // channel preset, noise gate, remote control, password, EQ window, column picker and amplifier dialogs (issue 14)
+            { "FrmChannelPreset", () => new Form.SubForm.FrmChannelPreset() },
+            { "FrmNGSetting", () => new Form.SubForm.FrmNGSetting() },
+            { "FrmRemoteControl", () => new Form.SubForm.FrmRemoteControl() },
+            { "FrmInputPassword", () => new Form.SubForm.FrmInputPassword() },
+            { "FrmEQWindow", () => new Form.SubForm.FrmEQWindow() },
+            { "FrmColumns", () => new Form.SubForm.FrmColumns(new Dictionary<int, string>(), new Dictionary<int, bool>()) },
+            { "FrmAMPParaSettings", () => new Form.SubForm.FrmAMPParaSettings() },
         };
 
         public MainWindow()

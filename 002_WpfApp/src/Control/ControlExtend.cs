@@ -5,7 +5,7 @@ using System.Windows;
 
 namespace WpfApp.Control
 {
-    /// <summary>Registers the controls' dependency properties.</summary>
+    /// <summary>Registers the controls' dependency properties; turns the texts the dialogs show.</summary>
     public static class ControlExtend
     {
         /// <summary>
@@ -31,6 +31,18 @@ namespace WpfApp.Control
             if (name.EndsWith("Property"))
                 name = name.Substring(0, name.Length - "Property".Length);
             return RegisterProperty(name, typeof(T), ownerType, DefaultValueProperty);
+        }
+
+        /// <summary>The dialogs' text of key (group 1.14 of the language table, as FrmWinBase.GetText).</summary>
+        public static string ToLang(this string key)
+        {
+            return new WpfApp.Operation.MultiLang().getByKeyV2("1.14", key);
+        }
+
+        /// <summary>The number text is ("3" gives 3).</summary>
+        public static byte ToByte(this string text)
+        {
+            return byte.Parse(text);
         }
     }
 }

@@ -24,7 +24,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using WpfApp.Control;
-using WpfApp.UserMgr;
 
 namespace WpfApp.Form.SubForm
 {

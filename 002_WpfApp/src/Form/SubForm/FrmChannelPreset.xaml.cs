@@ -93,6 +93,9 @@ namespace WpfApp.Form.SubForm
                 // own.
                 ChnParamSharedMap.Add((uint)PRO_PARA_INDEX.ChannelPolar, (uint)PRO_PARA_INDEX.ParamCompLow);
             });
+
+            updatePresetListboxPinStatus();
+            updateChannelListboxPinStatus();
         }
 
 
@@ -551,6 +554,33 @@ namespace WpfApp.Form.SubForm
             {
                 var selectChannelID = Master.Device.GetEnabledChannelID(lstChanelBox.SelectedIndex);
                 txtChannel.Text = Master.Device.Channels[selectChannelID - 1].Name;
+            }
+        }
+
+        /// <summary>
+        /// Shows each preset (IDs from 1) by name, whether it is mixed in, and whether the presets are
+        /// locked. The items stay and only their text changes, so the selection stays too.
+        /// </summary>
+        private void updatePresetListboxPinStatus()
+        {
+            var status = Master.Device.OutputSystem.PresetsStatus;
+            for (int id = 1; id < status.PresetNames.Length; id++)
+            {
+                if (lstPresetBox.Items.Count < id)
+                    lstPresetBox.Items.Add(new ListBoxItem());
+                ((ListBoxItem)lstPresetBox.Items[id - 1]).Content = (Master.Device.PresetLock.Status ? "[locked] " : "") + status.PresetNames[id] + (status.PresetMixState[id] ? " (mix)" : "");
+            }
+        }
+
+        /// <summary>Shows each channel in use by name, with its locks; like the presets, only the texts change.</summary>
+        private void updateChannelListboxPinStatus()
+        {
+            for (int i = 0; i < Master.Device.Channels.Count; i++)
+            {
+                DevChannel chan = Master.Device.Channels[Master.Device.GetEnabledChannelID(i) - 1];
+                if (lstChanelBox.Items.Count <= i)
+                    lstChanelBox.Items.Add(new ListBoxItem());
+                ((ListBoxItem)lstChanelBox.Items[i]).Content = (chan.Lock.Status ? "[locked] " : "") + (chan.Lock.ParamChannelName ? "[name locked] " : "") + chan.Name;
             }
         }
 

@@ -40,9 +40,9 @@ namespace WpfApp.Form.SubForm
 			MicNoiseGate mic0 = Master.Device.Mics[0].NoiseGate;
 			MicNoiseGate mic1 = Master.Device.Mics[1].NoiseGate;
 
-			cbxLine.IsChecked = line.Enabled;
-			cbxMic0.IsChecked = mic0.Enabled;
-			cbxMic1.IsChecked = mic1.Enabled;
+			cbxLine.IsChecked = line.NGEnabled;
+			cbxMic0.IsChecked = mic0.NGEnabled;
+			cbxMic1.IsChecked = mic1.NGEnabled;
 
 			// Each NoiseGate.Param must contain a threshold entry and a hold entry. Otherwise
 			// FirstOrDefault yields null and the member access throws NullReferenceException.

@@ -182,6 +182,15 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
+        /// Sets what depends on the language. The language is read once, when the program starts,
+        /// so setText runs once, now.
+        /// </summary>
+        protected void AddLang(Action setText)
+        {
+            setText();
+        }
+
+        /// <summary>
         /// Once the mouse is released after the size changed, a window other than the main one keeps
         /// its new size as its own.
         /// </summary>

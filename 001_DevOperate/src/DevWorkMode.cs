@@ -1,0 +1,9 @@
+namespace DevOperate
+{
+    /// <summary>Whether the program works with a device that answers.</summary>
+    public enum DevWorkMode
+    {
+        OffLine,
+        OnLine
+    }
+}
