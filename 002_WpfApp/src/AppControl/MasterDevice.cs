@@ -24,7 +24,7 @@ namespace AppControl
         {
             Rel = rel;
             for (int i = 0; i < 4; i++)
-                Lines.Add(new DevChannel(rel, Channels.Count + 1, "LINE " + (i + 1)));
+                Lines.Add(new DevChannel(rel, Lines.Count + 1, "LINE " + (i + 1)));
             Channels.AddRange(Lines);
             for (int i = 0; i < 2; i++)
                 Mics.Add(new DevChannel(rel, Channels.Count + Mics.Count + 1, "MIC " + (i + 1)));

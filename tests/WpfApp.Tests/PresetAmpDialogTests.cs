@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppControl;
+using DevOperate;
+using DevOperate.AMP;
+using DevOperate.Section;
+using Newtonsoft.Json;
+using WpfApp.Operation;
+using Xunit;
+using static WpfApp.Tests.DeviceDataTests;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The channel preset, noise gate, remote control and amplifier dialogs' path to the device.</summary>
+    public class PresetAmpDialogTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        private readonly DevRelatedInfo rel;
+        private readonly string path = Path.GetTempFileName();
+
+        public PresetAmpDialogTests()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+        }
+
+        public void Dispose()
+        {
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+            File.Delete(path);
+        }
+
+        private uint? Kept(string key)
+        {
+            lock (stub)
+            {
+                uint value;
+                return stub.Params.TryGetValue(key, out value) ? value : (uint?)null;
+            }
+        }
+
+        [Fact]
+        public void ChannelPresetIsSavedLoadedBackAndLocked()
+        {
+            MasterDevice dev = Master.Device;
+            Assert.Same(rel, dev.Rel);
+            dev.OutputPreset(true, "Talk");
+            WaitFor(() => stub.PresetName == "Talk");
+            Assert.True(stub.PresetMix);
+
+            dev.Channels[0].Lock.Lock();
+            dev.PresetLock.Lock();
+            Dictionary<string, Dictionary<string, string>> saved = ControlTools.DataContractSerializerWriteConfigINI(path);
+            Assert.Equal("True", saved[dev.Name]["CH1"]);
+            Assert.Equal("False", saved[dev.Name]["CH2"]);
+
+            // closing the dialog goes back to what was saved
+            dev.PresetLock.Unlock();
+            dev.PresetLock.SetDefault();
+            Assert.True(dev.PresetLock.Status);
+
+            dev.Channels[0].Lock.Keep(false, false);
+            dev.PresetLock.Keep(false, false);
+            ControlTools.DataContractSerializerReadConfigINI(path);
+            Assert.True(dev.Channels[0].Lock.Status);
+            Assert.False(dev.Channels[0].Lock.isChannelAllowReset());
+            Assert.False(dev.Channels[1].Lock.Status);
+            Assert.True(dev.PresetLock.Status);
+        }
+
+        [Fact]
+        public void NoiseGateThresholdAndAttackAreSentAndReadBack()
+        {
+            MicNoiseGate line = new MicNoiseGate { NGEnabled = true };
+            line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateThreshold).Value = -42;
+            line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).Value = 250;
+            IXTEDORSoundEngine.Instance.devicesSetMicNoiseGates(new List<MicNoiseGate> { line, line, line, line, new MicNoiseGate(), new MicNoiseGate() });
+
+            string threshold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateThreshold);
+            string hold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateHold);
+            WaitFor(() => Kept(hold) != null);
+            Assert.Equal(BitConverter.SingleToUInt32Bits(-42), Kept(threshold));
+
+            rel.DevMess = new DevMess(rel);
+            Assert.Equal(-60, Master.Device.Lines[1].NoiseGate.Param[0].Value);
+            rel.DevMess.ReadParam(threshold);
+            rel.DevMess.ReadParam(hold);
+            WaitFor(() => rel.DevMess.GetParamWithoutDefault(hold).IsValid());
+            MicNoiseGate read = Master.Device.Lines[1].NoiseGate;
+            Assert.Equal(-42, read.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateThreshold).Value);
+            Assert.Equal(250, read.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).Value);
+        }
+
+        [Fact]
+        public void RemoteControlSwitchesOnAndOff()
+        {
+            int answers = 0;
+            rel.Answered += (cmd, data) => answers += cmd == DataFrame.CmdRemoteKey ? 1 : 0;
+            Master.Device.KeyStart();
+            WaitFor(() => answers == 1);
+            Assert.True(stub.RemoteOn);
+            Master.Device.KeyStop();
+            WaitFor(() => answers == 2);
+            Assert.False(stub.RemoteOn);
+        }
+
+        [Fact]
+        public void AmplifierSettingsAreSentExportedAndImportedBackEqual()
+        {
+            DevMess dev = DataBase.MainDev;
+            Assert.Same(rel.DevMess, dev);
+            dev.SendAmpConfigParam(new List<Amplifier>
+            {
+                new Amplifier { Threshold = 2, V = 100, I = 3, ChannelLimit = 800, PathLimit = 600 },
+                new Amplifier { Threshold = 4, V = 70, I = 2, ChannelLimit = 400, PathLimit = 300 }
+            });
+            WaitFor(() => dev.AmpUpper.VIP_Upper.Count == 2);
+            Assert.Equal(400, dev.AmpUpper.VIP_Upper[1].ChannelLimit);
+            Assert.Equal(800f, stub.AmpChannels[0][3]);
+            dev.Magnification = 8;
+            dev.SendMagnification();
+            dev.SendWorkMode(2);
+            WaitFor(() => dev.AmpUpper.WorkMode == 2);
+            Assert.Equal(8f, stub.AmpMagnification);
+
+            // a status is taken only when the device answers with it
+            Assert.True(dev.SendTempStatus(3));
+            Assert.False(dev.SendTempStatus(4));
+            Assert.Equal(3, stub.AmpStatus[DevMess.AmpStatusTemp]);
+
+            string exported = JsonConvert.SerializeObject(new AMPConfigModel());
+            File.WriteAllText(path, exported);
+            dev.Magnification = 3;
+            AMPConfigModel imported = JsonConvert.DeserializeObject<AMPConfigModel>(File.ReadAllText(path));
+            Assert.Equal(exported, JsonConvert.SerializeObject(imported));
+            Assert.Equal(8, imported.Magnification);
+            Assert.Equal(2, imported.AmpUpper.VIP_Upper.Count);
+        }
+
+        [Fact]
+        public void ValidInputRefusesAValueOutOfRange()
+        {
+            DevMess dev = DataBase.MainDev;
+            int code;
+            Assert.False(dev.ValidInput("ChannelLimit", "20000", out code));
+            Assert.Equal(2, code);
+            Assert.False(dev.ValidInput("Magnification", "x5", out code));
+            Assert.Equal(1, code);
+            Assert.True(dev.ValidInput("Magnification", "7.5", out code));
+        }
+    }
+}
