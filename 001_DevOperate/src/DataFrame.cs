@@ -33,6 +33,20 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // GPIO, GPIO standby and centre-control dialogs
+        /// <summary>One GPIO row: port, operate (0: param, 1: arge and act time), param or arge (uint32 LE), [act time (uint32 LE)]; answered with the same.</summary>
+        public const byte CmdGPIOOperate = 0xC0;
+        /// <summary>Write a GPIO port's setting: port, direction, action type (COMNO), table name (DevIDInfo.Text), setting text (UTF-8, the rest); answered with the same.</summary>
+        public const byte CmdGPIOSetting = 0xC1;
+        /// <summary>Read a GPIO port's setting: port, table name (DevIDInfo.Text); answered as CmdGPIOSetting (direction and action 0, empty text: none kept).</summary>
+        public const byte CmdGPIOReadSetting = 0xC2;
+        /// <summary>Read the names of a kind of channel: kind (ASCII, the whole data); answered with kind (DevIDInfo.Text), then "name:value,..." (UTF-8, the rest).</summary>
+        public const byte CmdReadChannelNames = 0xC3;
+        /// <summary>Standby: 1 on, 0 off; answered with the state kept.</summary>
+        public const byte CmdGPIOStandby = 0xC4;
+        /// <summary>Pass a centre-control frame on: head, type (uint16 LE), control (uint16 LE), values (uint16 LE each), end (low byte of the sum of the bytes before it); answered with the same.</summary>
+        public const byte CmdCenterControl = 0xC5;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -108,5 +108,11 @@ namespace DevOperate
             int len = data[0];
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
+
+        // GPIO and centre-control dialogs
+        /// <summary>The GPIO settings the device last reported: "port/table" to the setting text.</summary>
+        public Dictionary<string, string> GPIOSettings = new Dictionary<string, string>();
+        /// <summary>The channel names the device last reported: kind to "name:value,...".</summary>
+        public Dictionary<string, string> ChannelNames = new Dictionary<string, string>();
     }
 }

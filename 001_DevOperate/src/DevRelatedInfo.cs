@@ -195,5 +195,22 @@ namespace DevOperate
             }
             return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
         }
+
+        // centre-control dialog
+        /// <summary>
+        /// Builds a centre-control frame (head, type, control, values, end: see DataFrame.CmdCenterControl),
+        /// hands it to the device to pass on and returns it.
+        /// </summary>
+        public byte[] DevCenterControl(byte[] head, ushort type, ushort control, IEnumerable<uint> values)
+        {
+            List<byte> frame = new List<byte>(head);
+            frame.AddRange(BitConverter.GetBytes(type));
+            frame.AddRange(BitConverter.GetBytes(control));
+            foreach (uint value in values)
+                frame.AddRange(BitConverter.GetBytes((ushort)value));
+            frame.Add(DataFrame.CheckSum(frame.ToArray(), frame.Count));
+            Send(DataFrame.CmdCenterControl, frame.ToArray());
+            return frame.ToArray();
+        }
     }
 }

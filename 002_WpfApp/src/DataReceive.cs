@@ -77,6 +77,24 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
+                // GPIO dialog
+                case DataFrame.CmdGPIOSetting:
+                case DataFrame.CmdGPIOReadSetting:
+                {
+                    int pos = 3;
+                    string table = DevIDInfo.ReadText(f.Data, ref pos);
+                    lock (rel.DevMess.GPIOSettings)
+                        rel.DevMess.GPIOSettings[f.Data[0] + "/" + table] = System.Text.Encoding.UTF8.GetString(f.Data, pos, f.Data.Length - pos);
+                    break;
+                }
+                case DataFrame.CmdReadChannelNames:
+                {
+                    int pos = 0;
+                    string kind = DevIDInfo.ReadText(f.Data, ref pos);
+                    lock (rel.DevMess.ChannelNames)
+                        rel.DevMess.ChannelNames[kind] = System.Text.Encoding.UTF8.GetString(f.Data, pos, f.Data.Length - pos);
+                    break;
+                }
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -28,6 +28,9 @@ namespace WpfApp
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<Window>> dialogs = new Dictionary<string, Func<Window>>
         {
+            { "FrmGPIO", () => new Form.SubForm.FrmGPIO() },
+            { "FrmGPIO_STBY", () => new Form.SubForm.FrmGPIO_STBY() },
+            { "FrmCenterControl", () => new Form.SubForm.FrmCenterControl() },
         };
 
         public MainWindow()

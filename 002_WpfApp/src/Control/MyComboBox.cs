@@ -188,5 +188,29 @@ namespace WpfApp.Control
         public static readonly DependencyProperty DisableForegroundProperty;
 
         public static readonly DependencyProperty DisableBackgroundProperty;
+
+        // GPIO dialog: combo boxes built from database rows
+        /// <summary>The name of the table (TableCName) whose rows BindSource holds.</summary>
+        public string BindName { get; set; }
+
+        /// <summary>The rows the combo box lists once its dialog binds it; or, for a list built item by item, the row chosen.</summary>
+        public object BindSource { get; set; }
+
+        /// <summary>The style of the template's drop-down button.</summary>
+        public Style ButtonStyle
+        {
+            get => (Style)GetValue(ButtonStyleProperty);
+            set => SetValue(ButtonStyleProperty, value);
+        }
+
+        public static readonly DependencyProperty ButtonStyleProperty =
+            ControlExtend.RegisterProperty("ButtonStyle", typeof(Style), typeof(MyComboBox));
+
+        /// <summary>The style of the items: the ItemContainerStyle.</summary>
+        public Style ComboBoxItemStyle
+        {
+            get => ItemContainerStyle;
+            set => ItemContainerStyle = value;
+        }
     }
 }

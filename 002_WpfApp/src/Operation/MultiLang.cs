@@ -56,5 +56,11 @@ namespace WpfApp.Operation
         {
             return getByKeyV2(type.Name, key);
         }
+
+        /// <summary>Every text of the table, keyed by "group/key".</summary>
+        public static IEnumerable<KeyValuePair<string, string>> Texts
+        {
+            get { return Table; }
+        }
     }
 }

@@ -163,6 +163,7 @@ namespace WpfApp.Form.SubForm
                 box.BorderBrush = new SolidColorBrush(Colors.Gray);
                 box.FontSize = 14;
                 box.Margin = new Thickness(5, 2, 5, 2);
+                box.TextChanged += Box_TextChanged;
                 grid.Children.Add(box);
 
             }
@@ -262,14 +263,38 @@ namespace WpfApp.Form.SubForm
 
         private void Box_TextChanged(object sender, TextChangedEventArgs e)
         {
+            buildFrame();
         }
 
         private void Com_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            buildFrame();
         }
 
+        /// <summary>
+        /// Builds the centre-control frame of the chosen type and control from the parameter boxes,
+        /// headed by the chosen row's register, sends it to the device and shows it as the code.
+        /// </summary>
         private void buildFrame()
         {
+            frameHead = BitConverter.GetBytes((ushort)PublicMethod.StringConvertUInt32(MainCfg.FrmControl_register));
+            valType = Convert.ToUInt16(comControlType.SelectedValue);
+            valControl = Convert.ToUInt16(comControl.SelectedValue);
+            List<uint> vals = gridControl.Children.OfType<TextBox>().Select(b => PublicMethod.StringConvertUInt32(b.Text)).ToList();
+
+            byte[] frame = DevRel.DevCenterControl(frameHead, valType, valControl, vals);
+            frameEnd = frame[frame.Length - 1];
+            txtCodeStr.Text = BitConverter.ToString(frame).Replace("-", " ");
+        }
+
+        /// <summary>Removes the element named name from gridControl, if it holds one.</summary>
+        private void DeleteControl(string name)
+        {
+            FrameworkElement element = gridControl.Children.OfType<FrameworkElement>().FirstOrDefault(c => c.Name == name);
+            if (element != null)
+            {
+                gridControl.Children.Remove(element);
+            }
         }
     }
 }

@@ -276,8 +276,8 @@ namespace WpfApp.Form.SubForm
                         combo.Height = 25;
 
                         combo.BindName = TableCName.GPIOTYPE;
-                        combo.SetBinding(MyComboBox.DisplayMemberPathProperty, "TYPENAME");
-                        combo.SetBinding(MyComboBox.SelectedValuePathProperty, "TYPENO");
+                        combo.DisplayMemberPath = "TYPENAME";
+                        combo.SelectedValuePath = "TYPENO";
 
                         combo.ButtonStyle = this.Resources["MetroComboBoxButton"] as Style;
                         combo.ComboBoxItemStyle = this.Resources["ComboBoxItemStyle1"] as Style;
@@ -518,8 +518,8 @@ namespace WpfApp.Form.SubForm
                         combo.FontSize = 14;
 
                         combo.BindName = TableCName.GPIOTYPE;
-                        combo.SetBinding(MyComboBox.DisplayMemberPathProperty, "TYPENAME");
-                        combo.SetBinding(MyComboBox.SelectedValuePathProperty, "TYPENO");
+                        combo.DisplayMemberPath = "TYPENAME";
+                        combo.SelectedValuePath = "TYPENO";
                         combo.BindSource = gt;
                         ele = combo;
 
@@ -572,8 +572,8 @@ namespace WpfApp.Form.SubForm
                         combo.Height = 25;
 
                         combo.BindName = TableCName.GPIOTYPE;
-                        combo.SetBinding(MyComboBox.DisplayMemberPathProperty, "TYPENAME");
-                        combo.SetBinding(MyComboBox.SelectedValuePathProperty, "TYPENO");
+                        combo.DisplayMemberPath = "TYPENAME";
+                        combo.SelectedValuePath = "TYPENO";
                         ele = combo;
 
                         // Same naming without the trailing "1": i = 2 and TYPENO = 3 give "box23".
@@ -677,7 +677,7 @@ namespace WpfApp.Form.SubForm
                 strSQL += ";";
             }
 
-            GPIOTypeAndParam cType = (GPIOTypeAndParam)comActType.SelectedItem;
+            GPIOTypeAndParam cType = (GPIOTypeAndParam)comActType.BindSource;
 
             Dictionary<string, string> paraMap = new Dictionary<string, string>();
             // The whole tuple list is stored under the single TableCName.GPIOGeneral key.
@@ -694,8 +694,62 @@ namespace WpfApp.Form.SubForm
             MakeGPIOInfo(paraMap);
         }
 
+        /// <summary>
+        /// Shows the port's setting in the editors: the n-th "(type,value,0)" tuple goes to the n-th
+        /// editor grid, its type to the combo box and its value to the value box.
+        /// </summary>
         private void MakeGPIOInfo(Dictionary<string, string> paraMap)
         {
+            string setting;
+            if (paraMap == null || !paraMap.TryGetValue(TableCName.GPIOGeneral, out setting))
+            {
+                return;
+            }
+
+            string[] tuples = setting.TrimEnd(';').Split(new string[] { "),(" }, StringSplitOptions.RemoveEmptyEntries);
+            List<Grid> grids = gridControl.Children.OfType<Grid>().ToList();
+            for (int i = 0; i < tuples.Length && i < grids.Count; i++)
+            {
+                string[] vals = tuples[i].Trim('(', ')').Split(',');
+                MyComboBox combo = grids[i].Children.OfType<MyComboBox>().FirstOrDefault();
+                TextBox box = grids[i].Children.OfType<TextBox>().FirstOrDefault();
+                if (combo != null)
+                {
+                    combo.SelectedValue = PublicMethod.StringConvertUInt32(vals[0]);
+                }
+                if (box != null && vals.Length > 1)
+                {
+                    box.Text = vals[1];
+                }
+            }
+        }
+
+        /// <summary>
+        /// Binds the editors built into panel: each combo box lists its BindSource rows, and each named
+        /// element is registered under its name, so FindName finds it.
+        /// </summary>
+        private void BindControlOperate(Panel panel)
+        {
+            foreach (FrameworkElement element in panel.Children.OfType<FrameworkElement>())
+            {
+                MyComboBox combo = element as MyComboBox;
+                if (combo != null && combo.BindSource != null)
+                {
+                    combo.ItemsSource = (System.Collections.IEnumerable)combo.BindSource;
+                }
+                if (!string.IsNullOrEmpty(element.Name))
+                {
+                    if (FindName(element.Name) != null)
+                    {
+                        UnregisterName(element.Name);
+                    }
+                    RegisterName(element.Name, element);
+                }
+                if (element is Panel)
+                {
+                    BindControlOperate((Panel)element);
+                }
+            }
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using DevOperate;
 using System.Windows;
 using WpfApp.Control;
 
@@ -31,6 +32,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnSTBY_Click(object sender, RoutedEventArgs e)
         {
+            DevRel.Send(DataFrame.CmdGPIOStandby, new byte[] { (byte)(sender == btnSTBYOn ? 1 : 0) });
         }
     }
 }
