@@ -33,6 +33,14 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // delay page
+        /// <summary>Write a channel's alignment entry: block (TX.AL, RX.AL), channel, delay (ms, float), level (float), on (1/0).</summary>
+        public const byte CmdSetAudioPara = 0x50;
+        /// <summary>Write an AL unit value: DSP, card, kind (ASIO.eALDeviceValues), channel (u16), value (float).</summary>
+        public const byte CmdALData = 0x51;
+        /// <summary>Read an AL unit value: laid out as CmdALData (its value unread); answered as CmdALData with the value kept.</summary>
+        public const byte CmdALRead = 0x52;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -108,5 +108,49 @@ namespace DevOperate
             int len = data[0];
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
+
+        // delay page: the delay blocks, the AL unit's gains and how the device works. The sections
+        // the pages open with Val (DA.DEV, DA.DM, DA.DAT, the delay block) are all kept here.
+        public readonly AlgniData TxAL = new AlgniData();
+        public readonly AlgniData RxAL = new AlgniData();
+        public readonly AlGains AL = new AlGains();
+        public WorkBaseInfo WorkBaseInfo = new WorkBaseInfo();
+        /// <summary>The routes the AL unit's gains make: main, each input, delay and output channel's.</summary>
+        public Route.RouteInfo RouteMMess;
+        public Route.RouteInfo[] RouteIGMess = new Route.RouteInfo[AlgniData.Channels];
+        public Route.RouteInfo[] RouteDMess = new Route.RouteInfo[AlgniData.Channels];
+        public Route.RouteInfo[] RouteOGMess = new Route.RouteInfo[AlgniData.Channels];
+        /// <summary>The AL unit's DSP, the console's main DSP, and the DSP whose values load into the data fake DSP.</summary>
+        public int apeDspIndex;
+        public int MainDSP;
+        public int HasDataDSP;
+        private ValueData values;
+
+        /// <summary>The device's state; indexed by channel, its input channels' delays.</summary>
+        public ValueData val
+        {
+            get
+            {
+                lock (TxAL)
+                    return values ?? (values = new ValueData { channels = TxAL });
+            }
+        }
+
+        /// <summary>The input channels, by number.</summary>
+        public Dictionary<short, AlgniChannel> items
+        {
+            get { return TxAL.items; }
+        }
+
+        /// <summary>The section at key: a part of this same DevMess.</summary>
+        public DevMess Val(string key)
+        {
+            return this;
+        }
+
+        public byte[] CopyNotVal(byte block, byte ch)
+        {
+            return TxAL.CopyNotVal(block, ch);
+        }
     }
 }

@@ -195,5 +195,37 @@ namespace DevOperate
             }
             return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
         }
+
+        // delay page
+        public DevMess Mess
+        {
+            get { return DevMess; }
+        }
+
+        public string Guid
+        {
+            get { return guid.ToString(); }
+        }
+
+        /// <summary>The device's family; in family 0 delays count whole samples.</summary>
+        public int TabletFamily;
+
+        /// <summary>A device parameter; set, it is written to the device when it differs from what is kept.</summary>
+        public uint this[string key]
+        {
+            get { return DevMess.GetParam(key).Value; }
+            set
+            {
+                if (DevMess.GetParam(key).Value != value)
+                    DevMess.SetParam(new Param(key, value), true);
+            }
+        }
+
+        /// <summary>A switch among the device's parameters, set by hand (the page that sets it).</summary>
+        public bool this[string key, object hand]
+        {
+            get { return this[key] != 0; }
+            set { this[key] = value ? 1u : 0u; }
+        }
     }
 }

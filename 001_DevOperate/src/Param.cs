@@ -17,6 +17,8 @@ namespace DevOperate
         public uint DefaVal;
         public List<Param> Vals = new List<Param>();
         private bool valid;
+        /// <summary>The value of a delay page write (its alignment entry), for DevFactory.SetAudioPara.</summary>
+        public ValueData val;
 
         public Param()
         {

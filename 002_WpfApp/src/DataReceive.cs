@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using DevOperate;
+using WpfApp.CommonData;
 using WpfApp.Operation;
 
 namespace WpfApp
@@ -77,8 +78,35 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
+                // delay page
+                case DataFrame.CmdSetAudioPara:
+                    DevFactory.KeepAudioPara(rel.DevMess, f.Data);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdALData:
+                case DataFrame.CmdALRead:
+                    ASIO.KeepALData(rel.DevMess, f.Data);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
+        }
+
+        // delay page: the receive centre's text commands ("GGain <result>")
+        public static DataReceive TheDataReceiveCenter
+        {
+            get { return Instance; }
+        }
+
+        /// <summary>A main-gain read ended: "GGain" and its result (ASIO.SBBgetconcommandresult).</summary>
+        public event Action<string, uint> ReadGGainEvents;
+
+        /// <summary>Tells the listeners of a command's result, given as "name result".</summary>
+        public void SetCommand(string command)
+        {
+            string[] parts = command.Split(' ');
+            if (parts[0] == "GGain")
+                ReadGGainEvents?.Invoke(parts[0], uint.Parse(parts[1]));
         }
     }
 }

@@ -345,6 +345,7 @@ namespace WpfApp.Control
 		private void slMainGain_ThumbPositionChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
 			UpdateText();
+			ThumbPositionChanged?.Invoke(this, e);
 			// The text is refreshed now and again 20 ms later; the delayed call goes back through
 			// the Dispatcher because the continuation runs off the UI thread.
 			Task.Delay(20).ContinueWith(delegate
@@ -357,6 +358,27 @@ namespace WpfApp.Control
 		{
 			// A binding update can change the slider's range, so the ticks are rebuilt.
 			ResetTick();
+		}
+
+		// delay page: the slider's range, value and thumb moves, as its own.
+		public event RoutedPropertyChangedEventHandler<double> ThumbPositionChanged;
+
+		public double Minimum
+		{
+			get { return slMainGain.Minimum; }
+			set { slMainGain.Minimum = value; }
+		}
+
+		public double Maximum
+		{
+			get { return slMainGain.Maximum; }
+			set { slMainGain.Maximum = value; }
+		}
+
+		public double Value
+		{
+			get { return slMainGain.Value; }
+			set { slMainGain.Value = value; }
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace WpfApp.Operation
     /// </summary>
     public class MultiLang
     {
-        private static readonly string TablePath = Path.Combine(AppContext.BaseDirectory, "Lang", "Lang.ini");
+        internal static readonly string TablePath = Path.Combine(AppContext.BaseDirectory, "Lang", "Lang.ini");
 
         private static Dictionary<string, string> table;
 
