@@ -23,6 +23,7 @@ namespace WpfApp
         /// <summary>The pages it hosts, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<FrmBase>> pages = new Dictionary<string, Func<FrmBase>>
         {
+            { "FrmALDelay", () => new FrmALDelay() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>

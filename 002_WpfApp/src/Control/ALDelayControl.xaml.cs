@@ -9,8 +9,8 @@
  */
 using DevOperate;
 using DevOperate.Sound;
-using NewControl;
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Timers;
 using System.Windows;
@@ -43,7 +43,7 @@ namespace WpfApp.Control
             // position 1000.
             TextToSlider = (a) =>
             {
-                a = EffPublicOperate.CheckNumRange(a.ToString(), MinValue, MaxValue).ToDouble();
+                a = EffPublicOperate.CheckNumRange((string)a.ToString(), MinValue, MaxValue).ToDouble();
                 var b = (a - MinValue) / Step;
                 return b;
             };
@@ -51,7 +51,7 @@ namespace WpfApp.Control
             // clamp. With Step 0.1 and Min 0, position 25 gives 2.5 in "0.0" format.
             SliderToText = (a) =>
             {
-                var b = a * Step + MinValue;
+                double b = a * Step + MinValue;
                 var c = EffPublicOperate.CheckNumRange(EffPublicOperate.NumFormat(b, GetFormatString()), MinValue, MaxValue);
                 return c.ToDouble();
             };
@@ -96,7 +96,7 @@ namespace WpfApp.Control
         {
             // The button's checked state is taken as the new enable flag, encoded as 1 or 0 for
             // the device command.
-            var b = btnMute.IsChecked.Value.ToInt();
+            var b = btnMute.IsSelected.ToInt();
             var d = CSystemInfo.CurDevMess.WorkBaseInfo.workModel;
             if (ChannelType == "InGain")
             {
@@ -223,10 +223,10 @@ namespace WpfApp.Control
                     // The same round-up block index as btnMute_Click, so the button shows the
                     // block that click wrote.
                     var index = channel % 64 == 0 ? (channel / 64) : (channel / 64 + 1);
-                    btnMute.IsChecked = CSystemInfo.GetCurMess(DevType.CalInGain, 0, 0).AL.InGain[index].vEnable;
+                    btnMute.IsSelected = CSystemInfo.GetCurMess(DevType.CalInGain, 0, 0).AL.InGain[index].vEnable;
                 }else
                 {
-                    btnMute.IsChecked = mMess.AL.InGain[channel].vEnable;
+                    btnMute.IsSelected = mMess.AL.InGain[channel].vEnable;
                 }
                
             }
@@ -234,20 +234,20 @@ namespace WpfApp.Control
             {
                 {
                     var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, 0);
-                    btnMute.IsChecked = curMess.AL.MGain.vEnable;
+                    btnMute.IsSelected = curMess.AL.MGain.vEnable;
                 }
             }
             else if (ChannelType == "Delay")
             {
                 var mess = DevMessStore.GetByGuid(DevRel.Guid);
                 int channel = Channel.ToInt16();
-                btnMute.IsChecked = mess.AL.DGain[channel].vEnable;
+                btnMute.IsSelected = mess.AL.DGain[channel].vEnable;
             }
             else if (ChannelType == "OutGain")
             {
                 var mMess = CSystemInfo.GetMess(Channel);
                 var channel = Channel.ToInt16();
-                btnMute.IsChecked = mMess.AL.OutGain[channel].vEnable;
+                btnMute.IsSelected = mMess.AL.OutGain[channel].vEnable;
             }
         }
 
@@ -346,5 +346,99 @@ namespace WpfApp.Control
             return format;
         }
 
+        // delay page: what FrmALDelay gives each strip and reads from it.
+        /// <summary>The side of the device a strip's channel is on.</summary>
+        public enum ALChType
+        {
+            IN,
+            OUT,
+        }
+
+        public byte ch;
+        public string name;
+        /// <summary>The device the strip works on and its data; null when there was none.</summary>
+        public DevRelatedInfo _rel;
+        public DevMess _mess;
+        /// <summary>The channels a strip in the second mode follows.</summary>
+        public List<short> maser = new List<short>();
+        public DelayUnit CurrentUnit { get; set; }
+        /// <summary>Writes the strip's delay (name, device, data, on, delay in CurrentUnit); FrmALDelay builds it.</summary>
+        public Func<string, DevRelatedInfo, DevMess, byte, double, Param> funcDelayPreset;
+
+        /// <summary>The strip stands for its own writes.</summary>
+        public object handler
+        {
+            get { return this; }
+        }
+
+        /// <summary>Makes the strip the current device's input or output channel; its mute is that channel's gain mute.</summary>
+        public void SetFacContent(ALChType type, ushort channel)
+        {
+            ChannelType = type == ALChType.IN ? "InGain" : "OutGain";
+            Channel = channel.ToString();
+            _rel = SystemHelper.GetCurDevRel();
+            _mess = _rel == null ? null : _rel.Mess;
+        }
+
+        public double OtherToMs(double value, DelayUnit unit)
+        {
+            return FrmDelay.OtherToMs(value, unit);
+        }
+
+        public double FtToMs(double value)
+        {
+            return FrmDelay.FtToMs(value);
+        }
+
+        public double CmToMs(double value)
+        {
+            return FrmDelay.CmToMs(value);
+        }
+
+        /// <summary>While its page shows, the mute button follows the device's data.</summary>
+        public void curControlTouch()
+        {
+            CSystemInfo.Instance.CurDMChanged -= CurDMChanged;
+            CSystemInfo.Instance.CurDMChanged += CurDMChanged;
+            ResetButton();
+        }
+
+        public void curControlTouchLost()
+        {
+            CSystemInfo.Instance.CurDMChanged -= CurDMChanged;
+        }
+
+        private void CurDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            ResetButton();
+        }
+
+        /// <summary>The first mode: the channel has a delay of its own and follows no channel.</summary>
+        public void rbtn1_Checked(object sender, RoutedEventArgs e)
+        {
+            maser = new List<short>();
+        }
+
+        /// <summary>A delay the user sets with the slider (in ms) is written in CurrentUnit; the page's own loads are not.</summary>
+        private void sl_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (funcDelayPreset != null && (sl.IsMouseCaptureWithin || sl.IsKeyboardFocusWithin))
+                funcDelayPreset(name, _rel, _mess, (byte)btnMute.IsSelected.ToInt(), FrmDelay.MsToOther(e.NewValue, CurrentUnit));
+        }
+
+        private double GetDelayValue()
+        {
+            return numDelay.Value;
+        }
+
+        private void SetDelayValue(double value)
+        {
+            numDelay.Value = value;
+        }
+
+        private void SetUnitText(string text)
+        {
+            numDelay.Unit = text;
+        }
     }
 }

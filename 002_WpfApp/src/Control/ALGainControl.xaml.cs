@@ -8,7 +8,6 @@
  */
 using AppCore;
 using DevOperate;
-using NewControl;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +54,7 @@ namespace WpfApp.Control
         {
             updateTimer.Elapsed += UpdateTimer_Elapsed;
             updateTimer.Start();
+            DataReceive.TheDataReceiveCenter.ReadGGainEvents += DataReceive_ReadGGainEvents;
             GetGGain();
             if (DevRel != null)
             {
@@ -168,9 +168,9 @@ namespace WpfApp.Control
                 {
                     var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, 0);
                     {
-                        curMess.AL.MGain.vEnable = btnGainMute.IsChecked.Value.ToInt() == 1;
+                        curMess.AL.MGain.vEnable = btnGainMute.IsSelected.ToInt() == 1;
                         curMess.RouteMMess = new Route.RouteInfo(curMess.AL.MGain.AudioIndex, curMess.AL.MGain.vEnable);
-                        ASIO.ALDataCommand(DevRel.Guid, curMess.MainDSP, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN_MUTE, alGainControl.btnGainMute.IsChecked.Value.ToInt());
+                        ASIO.ALDataCommand(DevRel.Guid, curMess.MainDSP, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN_MUTE, alGainControl.btnGainMute.IsSelected.ToInt());
                     }
                 }
                 if (CSystemInfo.UseMainRules)
@@ -184,7 +184,7 @@ namespace WpfApp.Control
                             {
                                 var ruleMess = CSystemInfo.GetRuleMess(groupIndex, linkIndex);
                                 var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, linkIndex);
-                                ruleMess.AL.MGain.vEnable = curMess.AL.MGain.vEnable = btnGainMute.IsChecked.Value.ToInt() == 1;
+                                ruleMess.AL.MGain.vEnable = curMess.AL.MGain.vEnable = btnGainMute.IsSelected.ToInt() == 1;
                                 CSystemInfo.CurDevMess.RouteMMess = new Route.RouteInfo(ruleMess.AL.MGain.AudioIndex, ruleMess.AL.MGain.vEnable);
                             }
                         }
@@ -194,9 +194,9 @@ namespace WpfApp.Control
             
             else if (DevRel != null)
             {
-                Mess.AL.MGain.vEnable = btnGainMute.IsChecked.Value.ToInt() == 1;
+                Mess.AL.MGain.vEnable = btnGainMute.IsSelected.ToInt() == 1;
                 Mess.RouteMMess = new Route.RouteInfo(Mess.AL.MGain.AudioIndex, Mess.AL.MGain.vEnable);
-                ASIO.ALDataCommand(DevRel.Guid, Mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN_MUTE, alGainControl.btnGainMute.IsChecked.Value.ToInt());
+                ASIO.ALDataCommand(DevRel.Guid, Mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN_MUTE, alGainControl.btnGainMute.IsSelected.ToInt());
             }
         }
 
@@ -214,7 +214,7 @@ namespace WpfApp.Control
                     curMess.AL.MGain.vEnable = CSystemInfo.GetRuleMess(groupIndex, 0).AL.MGain.vEnable;
                 }
             }
-            btnGainMute.IsChecked = Mess.AL.MGain.vEnable;
+            btnGainMute.IsSelected = Mess.AL.MGain.vEnable;
         }
 
         /// <summary>
@@ -317,5 +317,26 @@ namespace WpfApp.Control
 
         double min;
         double max;
+
+        /// <summary>The device whose main gain the control shows: the current one.</summary>
+        private string SingleGuid
+        {
+            get { return DevRel == null ? null : DevRel.Guid; }
+        }
+
+        /// <summary>Shows dm's kept main gain and mute; oldGGain moves first, so nothing is sent back.</summary>
+        private void GetOnly(DevMess dm)
+        {
+            oldGGain = dm.AL.MGain.Value;
+            slider.Value = oldGGain;
+            ResetButton();
+        }
+
+        /// <summary>Shows the tips, one a line, and runs done once the user has read them (every id and kind alike).</summary>
+        private void ShowTips(int id, List<string> tips, Action done, int kind)
+        {
+            MessageBox.Show(Window.GetWindow(this), string.Join(Environment.NewLine, tips));
+            done();
+        }
     }
 }

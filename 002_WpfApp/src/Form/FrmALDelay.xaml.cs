@@ -10,10 +10,12 @@
 using DevOperate;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using WpfApp.Control;
+using WpfApp.Operation;
 
 
 namespace WpfApp.Form
@@ -434,11 +436,11 @@ namespace WpfApp.Form
                     // Expects al_wear to be non-null for any input channel that is in the second
                     // mode; txMess.val is indexed by the key parsed as Int16.
                     inMap[item.Key.ToString()].maser = txMess.val[Convert.ToInt16(item.Key)].al_wear.Keys.ToList();
-                    // Same 20 / 6 pattern as DelayChanged, but converted with this form's FtToMs
+                    // Same 20 / 6 pattern as DelayChanged, but converted with FrmDelay's FtToMs
                     // and CmToMs. txt shows the value one step higher: "21" in MS, FtToMs(21) in
                     // FT, CmToMs(7) in CM.
-                    inMap[item.Key.ToString()].Unit = CurUnit == DelayUnit.FT ? FtToMs(20) + "" : CurUnit == DelayUnit.CM ? CmToMs(6) + "" : "20";
-                    inMap[item.Key.ToString()].txt.Text = CurUnit == DelayUnit.FT ? FtToMs(20 + 1) + "" : CurUnit == DelayUnit.CM ? CmToMs(6 + 1) + "" : "21";
+                    inMap[item.Key.ToString()].Unit = CurUnit == DelayUnit.FT ? FrmDelay.FtToMs(20) + "" : CurUnit == DelayUnit.CM ? FrmDelay.CmToMs(6) + "" : "20";
+                    inMap[item.Key.ToString()].txt.Text = CurUnit == DelayUnit.FT ? FrmDelay.FtToMs(20 + 1) + "" : CurUnit == DelayUnit.CM ? FrmDelay.CmToMs(6 + 1) + "" : "21";
                 }
                 else
                 {
@@ -456,8 +458,8 @@ namespace WpfApp.Form
                     // Output channels in the second mode read wear from wdMess.RxAL.val, which
                     // must be non-null for that channel.
                     outMap[item.Key.ToString()].maser = wdMess.RxAL.val[Convert.ToInt16(item.Key)].wear.Keys.ToList();
-                    outMap[item.Key.ToString()].Unit = CurUnit == DelayUnit.FT ? FtToMs(20) + "" : CurUnit == DelayUnit.CM ? CmToMs(6) + "" : "20";
-                    outMap[item.Key.ToString()].txt.Text = CurUnit == DelayUnit.FT ? FtToMs(20 + 1) + "" : CurUnit == DelayUnit.CM ? CmToMs(6 + 1) + "" : "21";
+                    outMap[item.Key.ToString()].Unit = CurUnit == DelayUnit.FT ? FrmDelay.FtToMs(20) + "" : CurUnit == DelayUnit.CM ? FrmDelay.CmToMs(6) + "" : "20";
+                    outMap[item.Key.ToString()].txt.Text = CurUnit == DelayUnit.FT ? FrmDelay.FtToMs(20 + 1) + "" : CurUnit == DelayUnit.CM ? FrmDelay.CmToMs(6 + 1) + "" : "21";
                 }
                 else
                 {
@@ -638,17 +640,7 @@ namespace WpfApp.Form
             {
                 inMap[item.Key.ToString()].sl.Value = 0;
             }
-            foreach (var item in txMess.items)
-            {
-                Param d = new Param();
-                d.val = new ValueData();
-                d.val.al = new List<AlgniItemData> {
-                    new AlgniItemData() {
-                        dl=0,level=0,on=txMess.Get(item.Key,A.AL_CH).Val(0).Get(A.AL).Val(0).on
-                    }
-                };
-                DevFactory.GetInstance().SetAudioPara(this.CreateHandler(), rel, txMess.CopyNotVal(TX.AL, Convert.ToByte(item.Key)), d);
-            }
+            DevFactory.GetInstance().ZeroInDelays(this.CreateHandler(), rel, txMess);
         }
         /// <summary>
         /// Sends the same device writes as btnMuteInAll. The slider value comes from the control's
@@ -661,17 +653,7 @@ namespace WpfApp.Form
             {
                 inMap[item.Key.ToString()].sl.Value = inMap[item.Key.ToString()].OtherToMs(0.00, inMap.Values.FirstOrDefault().lab.Content.ToString() == "ms" ? DelayUnit.MS : inMap.Values.FirstOrDefault().lab.Content.ToString() == "cm" ? DelayUnit.CM : DelayUnit.FT);
             }
-            foreach (var item in txMess.items)
-            {
-                Param d = new Param();
-                d.val = new ValueData();
-                d.val.al = new List<AlgniItemData> {
-                    new AlgniItemData() {
-                        dl=0,level=0,on=txMess.Get(item.Key,A.AL_CH).Val(0).Get(A.AL).Val(0).on
-                    }
-                };
-                DevFactory.GetInstance().SetAudioPara(this.CreateHandler(), rel, txMess.CopyNotVal(TX.AL, Convert.ToByte(item.Key)), d);
-            }
+            DevFactory.GetInstance().ZeroInDelays(this.CreateHandler(), rel, txMess);
         }
         private void btnMuteOutAll_Click(object sender, RoutedEventArgs e)
         {
@@ -681,17 +663,7 @@ namespace WpfApp.Form
             {
                 outMap[item.Key.ToString()].sl.Value = 0;
             }
-            foreach (var item in wdMess.RxAL.items)
-            {
-                Param d = new Param();
-                d.val = new ValueData();
-                d.val.al = new List<AlgniItemData> {
-                    new AlgniItemData() {
-                        dl=0,level=wdMess.RxAL.Val(item.Key).al.level,on=wdMess.RxAL.Val(item.Key).al.on
-                    }
-                };
-                DevFactory.GetInstance().SetAudioPara(this.CreateHandler(), rel, wdMess.RxAL.CopyNotVal(RX.AL, Convert.ToByte(item.Key)), d);
-            }
+            DevFactory.GetInstance().ZeroOutDelays(this.CreateHandler(), rel, wdMess);
         }
         /// <summary>
         /// Output counterpart of btnRefreshInAll: the unit again comes from the first output
@@ -704,17 +676,7 @@ namespace WpfApp.Form
             {
                 outMap[item.Key.ToString()].sl.Value = outMap[item.Key.ToString()].OtherToMs(0.00, outMap.Values.FirstOrDefault().lab.Content.ToString() == "ms" ? DelayUnit.MS : outMap.Values.FirstOrDefault().lab.Content.ToString() == "cm" ? DelayUnit.CM : DelayUnit.FT);
             }
-            foreach (var item in wdMess.RxAL.items)
-            {
-                Param d = new Param();
-                d.val = new ValueData();
-                d.val.al = new List<AlgniItemData> {
-                    new AlgniItemData() {
-                        dl=0,level=wdMess.RxAL.Val(item.Key).al.level,on=wdMess.RxAL.Val(item.Key).al.on
-                    }
-                };
-                DevFactory.GetInstance().SetAudioPara(this.CreateHandler(), rel, wdMess.RxAL.CopyNotVal(RX.AL, Convert.ToByte(item.Key)), d);
-            }
+            DevFactory.GetInstance().ZeroOutDelays(this.CreateHandler(), rel, wdMess);
         }
 
         private void btnMs_Click(object sender, RoutedEventArgs e)
@@ -750,62 +712,33 @@ namespace WpfApp.Form
             }
         }
 
-        private double MsToCm(double val)
+        // delay page: what the page reads of itself that FrmBase does not have.
+        /// <summary>The page stands for its own device writes.</summary>
+        private object CreateHandler()
         {
-            // Milliseconds to centimetres: multiply by MS_TO_METRE and then Sound_Mesure. CmToMs
-            // divides by the same two constants, so CmToMs(MsToCm(v)) returns v up to rounding.
-            return val * Consts.MS_TO_METRE * Consts.Sound_Mesure;
-        }
-        private double MsToFt(double val)
-        {
-            // Equals MsToCm(val) / FT_TO_METRE, so FtToMs, which multiplies by FT_TO_METRE, undoes
-            // it.
-            return val * Consts.MS_TO_METRE * Consts.Sound_Mesure / Consts.FT_TO_METRE;
+            return this;
         }
 
-        private double CmToMs(double val)
+        private bool IsDesignMode
         {
-            return val * 1.0000f / Consts.MS_TO_METRE / Consts.Sound_Mesure;
-        }
-        private double FtToMs(double val)
-        {
-            // FtToMs(x) gives the same result as CmToMs(x * FT_TO_METRE), since both divide by
-            // Sound_Mesure and MS_TO_METRE.
-            return val * Consts.FT_TO_METRE / Consts.Sound_Mesure / Consts.MS_TO_METRE;
+            get { return DesignerProperties.GetIsInDesignMode(this); }
         }
 
-        //将单位为cm-->ms;ft-->ms
-        public double OtherToMs(double currentV, DelayUnit unit)
+        /// <summary>The AVB state of the device's channels, which ResetButton follows.</summary>
+        public ChannelStatus Status { get; set; }
+
+        private readonly DataGuard _dataOutGU = new DataGuard();
+
+        private bool autoDelay;
+
+        /// <summary>Automatic delay on, as ResetButton last set it; kept only where apply (outside the designer).</summary>
+        private bool this[bool apply]
         {
-            // Converts a value in the given unit to milliseconds. MS returns the value unchanged,
-            // and a unit outside the three yields 0 instead of throwing.
-            switch (unit)
+            get { return autoDelay; }
+            set
             {
-                case DelayUnit.MS:
-                    return currentV;
-                case DelayUnit.CM:
-                    return CmToMs(currentV);
-                case DelayUnit.FT:
-                    return FtToMs(currentV);
-                default:
-                    return 0;
-            }
-        }
-        //将单位为ms-->others
-        public double MsToOther(double currentV, DelayUnit unit)
-        {
-            // Inverse of OtherToMs: for each of the three units MsToOther(OtherToMs(v, u), u)
-            // returns v up to rounding, and an unknown unit again yields 0.
-            switch (unit)
-            {
-                case DelayUnit.MS:
-                    return currentV;
-                case DelayUnit.CM:
-                    return MsToCm(currentV);
-                case DelayUnit.FT:
-                    return MsToFt(currentV);
-                default:
-                    return 0;
+                if (apply)
+                    autoDelay = value;
             }
         }
     }
