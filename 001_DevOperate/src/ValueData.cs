@@ -11,7 +11,7 @@ namespace DevOperate
     {
         public List<AlgniItemData> al = new List<AlgniItemData>();
         public Dictionary<short, float> al_wear = new Dictionary<short, float>();
-        /// <summary>2: the device's AVB link is down.</summary>
+        /// <summary>The state of the device's AVB link; at 2 its delays cannot be edited.</summary>
         public int link_state;
         /// <summary>1 to 3: the input (tx) or output (rx) side is being aligned.</summary>
         public int tx_al_status;

@@ -50,7 +50,7 @@ namespace WpfApp.CommonData
             return CurDevMess;
         }
 
-        /// <summary>The data of a console unit (type, index) on link: link 0 is the current device, the others are kept here.</summary>
+        /// <summary>The data of a console unit (type, index) on link: on link 0 the current device's, on the others the data kept here for the whole link.</summary>
         public static DevMess GetCurMess(DevType type, int index, int link)
         {
             if (link == 0)
