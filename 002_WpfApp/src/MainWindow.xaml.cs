@@ -25,6 +25,7 @@ namespace WpfApp
         /// <summary>The pages it hosts, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<FrmBase>> pages = new Dictionary<string, Func<FrmBase>>
         {
+            { "FrmALDelay", () => new FrmALDelay() },
             { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
         };
 
