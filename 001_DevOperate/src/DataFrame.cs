@@ -33,6 +33,10 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // auto-mix page
+        /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
+        public const byte CmdSetMixer = 0x70;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

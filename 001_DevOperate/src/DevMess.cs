@@ -108,5 +108,48 @@ namespace DevOperate
             int len = data[0];
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
+
+        // auto-mix page
+        private MixInfo mix;
+
+        /// <summary>The device's automatic mixer and the parameters its page writes; made on first use.</summary>
+        public MixInfo mixInfo
+        {
+            get { return mix ?? (mix = new MixInfo(this)); }
+        }
+
+        // DEQ page
+        /// <summary>
+        /// Writes band (from 0) of the dynamic EQ of the channel whose parameter path is chan
+        /// (e.g. "a100"), as the parameters chan + "d" + band and then "0": frequency (Hz), "1": gain
+        /// (tenths of a dB, offset by 32768), "2": Q (hundredths).
+        /// </summary>
+        public void SetDEQBand(string chan, int band, Peq peq)
+        {
+            string path = chan + "d" + band.ToString("x");
+            SetParam(new Param(path + "0", (uint)peq.Freq), true);
+            SetParam(new Param(path + "1", (uint)(Math.Round(peq.Gain * 10) + 32768)), true);
+            SetParam(new Param(path + "2", (uint)Math.Round(peq.Q * 100)), true);
+        }
+
+        // matrix mix page
+        /// <summary>
+        /// The parameter of a matrix mix cell: "a4", the matrix, then the input and the output (two
+        /// hex digits each); 1 mixes the input into the output.
+        /// </summary>
+        public static string MatrixCellKey(int matrix, int input, int output)
+        {
+            return "a4" + matrix.ToString("x") + input.ToString("x2") + output.ToString("x2");
+        }
+
+        public void SetMatrixCell(int matrix, int input, int output, bool on)
+        {
+            SetParam(new Param(MatrixCellKey(matrix, input, output), on ? 1u : 0u), true);
+        }
+
+        public bool GetMatrixCell(int matrix, int input, int output)
+        {
+            return GetParam(MatrixCellKey(matrix, input, output)).Level == 1;
+        }
     }
 }

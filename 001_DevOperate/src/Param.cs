@@ -12,6 +12,8 @@ namespace DevOperate
     {
         public string Key;
         public string Name;
+        /// <summary>The control that writes this parameter, for those a page finds by control name.</summary>
+        public string CtrlName;
         public uint Value;
         /// <summary>The value the device starts with (for the definitions in DevMess.Pdlst).</summary>
         public uint DefaVal;

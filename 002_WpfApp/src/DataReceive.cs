@@ -77,6 +77,12 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
+                // auto-mix page
+                case DataFrame.CmdSetMixer:
+                    ProMixer pm = ProMixer.Parse(f.Data);
+                    rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -23,6 +23,9 @@ namespace WpfApp
         /// <summary>The pages it hosts, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<FrmBase>> pages = new Dictionary<string, Func<FrmBase>>
         {
+            { "AutoMix", () => new FrmAutoMix() },
+            { "DEQ", () => new FrmDEQ() },
+            { "MatrixMix", () => new FrmGPAMatrixMix() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>

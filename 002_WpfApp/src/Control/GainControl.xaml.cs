@@ -21,7 +21,6 @@ using System.Windows.Media;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Data;
-using WpfApp.Global;
 using WpfApp.Curve;
 using NAudio.CoreAudioApi;
 using WpfApp.Plugin;

@@ -13,8 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevOperate;
-using AppHelper;
-using WpfApp.Lib;
 using WpfApp.Control;
 
 namespace WpfApp.Form
@@ -78,6 +76,17 @@ namespace WpfApp.Form
             ToolTipService.SetInitialShowDelay(brDisable, 0);
             AutoOutList = new SelectableButton[] { btnOut1, btnOut2, btnOut3, btnOut4, btnOut5, btnOut6, btnOut7, btnOut8, btnOut9, btnOut10, btnOut11, btnOut12, btnOut13, btnOut14, btnOut15, btnOut16 };
             AutoInList = new AutoMixChannel[] { amIn0, amIn1, amIn2, amIn3, amIn4, amIn5, amIn6, amIn7, amIn8, amIn9, amIn10, amIn11, amIn12, amIn13, amIn14, amIn15 };
+        }
+
+        /// <summary>The current device and its data changes (FrmBase's) drive the two CSysMess handlers.</summary>
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
+        {
+            CSysMess_CurDeviceChanged(guid, rel, dm);
+        }
+
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess dm)
+        {
+            CSysMess_CurDMChanged(guid, rel, dm);
         }
 
         /// <summary>

@@ -253,5 +253,14 @@ namespace WpfApp.Form
             // rather than FrmBase's.
             return Common.GetClassText(GetType(), key);
         }
+
+        /// <summary>
+        /// The grid that holds the page's view (the element its view names grdFrmContent), where a
+        /// page puts the panels it keeps out of its view until it is built.
+        /// </summary>
+        public Grid grdFrmContent
+        {
+            get { return FindName("grdFrmContent") as Grid; }
+        }
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using WpfApp.UserControls;
 
 namespace WpfApp.Form
 {
@@ -40,6 +39,7 @@ namespace WpfApp.Form
         public FrmDEQ()
         {
             this.InitializeComponent();
+            foreach (SelectableButton btn in new[] { btnChan0, btnChan1, btnChan2, btnChan3 }) btnChanList[btn.Name] = btn;
             this.grdFrmContent.Children.Add(myGrid);
             this.IsVisibleChanged += FrmDEQ_IsVisibleChanged;
         }
@@ -123,12 +123,12 @@ namespace WpfApp.Form
         }
         public void ChannelChange()
         {
-            this.deq1.InputChan = this.InChannel;
-            this.deq2.InputChan = this.InChannel;
-            this.deq3.InputChan = this.InChannel;
-            this.deq1.OutputChan = this.OutChannel;
-            this.deq2.OutputChan = this.OutChannel;
-            this.deq3.OutputChan = this.OutChannel;
+            this.deq1.InputChan = InChannel;
+            this.deq2.InputChan = InChannel;
+            this.deq3.InputChan = InChannel;
+            this.deq1.OutputChan = OutChannel;
+            this.deq2.OutputChan = OutChannel;
+            this.deq3.OutputChan = OutChannel;
         }
         #endregion
 
@@ -191,7 +191,7 @@ namespace WpfApp.Form
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/WpfApp;component/form/frmdeq.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/WpfApp;component/src/form/frmdeq.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

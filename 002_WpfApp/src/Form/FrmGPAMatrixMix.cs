@@ -36,14 +36,17 @@ namespace WpfApp.Form
         }
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            ResetMixer(mess);
         }
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            ResetMixer(mess);
         }
 
 
         private void FrmGPAMatrixMix_Loaded(object sender, RoutedEventArgs e)
         {
+            ResetButton();
         }
 
         public override void SetLanguage()
@@ -52,6 +55,7 @@ namespace WpfApp.Form
 
         internal void ResetButton()
         {
+            ctrlMatrix1.IsEnabled = ctrlMatrix2.IsEnabled = ctrlMatrix3.IsEnabled = Global.PWMode != PrivateWordsMode.SimpleUsers;
         }
 
         internal void ResetWorkMode(string workModeKey, uint oldmode)
@@ -60,6 +64,9 @@ namespace WpfApp.Form
 
         internal void ResetMixer(DevMess mess)
         {
+            ctrlMatrix1.Reset(mess);
+            ctrlMatrix2.Reset(mess);
+            ctrlMatrix3.Reset(mess);
         }
     }
 }

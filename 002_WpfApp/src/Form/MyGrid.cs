@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
@@ -401,6 +402,19 @@ namespace WpfApp.Form
 
         private void pathMouseLeave(object s1, MouseEventArgs e1)
         {
+        }
+
+        /// <summary>The panel's channel buttons, which its page lists here.</summary>
+        public List<SelectableButton> btnChanList = new List<SelectableButton>();
+
+        /// <summary>The channel buttons that are shown; the page picks them.</summary>
+        public List<SelectableButton> VisibleList = new List<SelectableButton>();
+
+        /// <summary>Shows the channel buttons of VisibleList and hides the others.</summary>
+        public void InitButton()
+        {
+            foreach (SelectableButton btn in btnChanList)
+                btn.Visibility = VisibleList.Contains(btn) ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }
