@@ -15,6 +15,16 @@ namespace WpfApp
     {
         public static readonly DataReceive Instance = new DataReceive();
 
+        // input pages
+        /// <summary>The parser, as the DIF440 pages name it.</summary>
+        public static DataReceive dataReceive
+        {
+            get { return Instance; }
+        }
+
+        /// <summary>A device reported its inputs' signal presence (now in its DevMess): its guid.</summary>
+        public event Action<string> ReadSignalPresenceEvent;
+
         private Thread thread;
         private volatile bool running;
 
@@ -76,6 +86,34 @@ namespace WpfApp
                     break;
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
+                    break;
+                // input pages
+                case DataFrame.CmdSignalPresence:
+                    rel.DevMess.SignalPresence = f.Data;
+                    ReadSignalPresenceEvent?.Invoke(rel.guid.ToString());
+                    break;
+                // amplifier dialog (issue 14): what the device applied becomes its data
+                case DataFrame.CmdAmpConfig:
+                    rel.DevMess.AmpUpper.VIP_Upper = DevMess.ParseAmpConfigData(f.Data);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpWorkMode:
+                    rel.DevMess.AmpUpper.WorkMode = f.Data[0];
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpOutMode:
+                    rel.DevMess.AmpUpper.OutMode = f.Data[0];
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpMagnification:
+                    rel.DevMess.Magnification = BitConverter.ToSingle(f.Data, 0);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                case DataFrame.CmdAmpLineThreshold:
+                    rel.DevMess.AmpLineThresholdSwitch.Threshold = BitConverter.ToSingle(f.Data, 0);
+                    rel.DevMess.AmpLineThresholdSwitch.ThresholdEnable = f.Data[4] == 1;
+                    rel.DevMess.AmpLineThresholdSwitch.LineThresholdSwitch = f.Data[5] == 1;
+                    DevDataOpr.Instance.OnDMChanged(rel);
                     break;
                 // auto-mix page
                 case DataFrame.CmdSetMixer:
