@@ -111,6 +111,12 @@ namespace DevOperate
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
 
+        // GPIO and centre-control dialogs
+        /// <summary>The GPIO settings the device last reported: "port/table" to the setting text.</summary>
+        public Dictionary<string, string> GPIOSettings = new Dictionary<string, string>();
+        /// <summary>The channel names the device last reported: kind to "name:value,...".</summary>
+        public Dictionary<string, string> ChannelNames = new Dictionary<string, string>();
+
         // input pages
         /// <summary>Whether each input has a signal, as the device last reported it (CmdSignalPresence): one byte per input, 1 for a signal.</summary>
         public byte[] SignalPresence = new byte[0];
