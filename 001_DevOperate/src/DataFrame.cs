@@ -77,6 +77,9 @@ namespace DevOperate
         public const byte CmdAmpLineThreshold = 0xB6;
         /// <summary>Amplifier status: which (DevMess.AmpStatus...), value 1-3; answered with the two bytes the device applied.</summary>
         public const byte CmdAmpStatus = 0xB7;
+        // auto-mix page
+        /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
+        public const byte CmdSetMixer = 0x70;
 
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;

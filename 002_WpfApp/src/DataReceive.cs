@@ -144,6 +144,12 @@ namespace WpfApp
                     rel.DevMess.AmpLineThresholdSwitch.LineThresholdSwitch = f.Data[5] == 1;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // auto-mix page
+                case DataFrame.CmdSetMixer:
+                    ProMixer pm = ProMixer.Parse(f.Data);
+                    rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -27,6 +27,9 @@ namespace WpfApp
         {
             { "FrmALDelay", () => new FrmALDelay() },
             { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
+            { "AutoMix", () => new FrmAutoMix() },
+            { "DEQ", () => new FrmDEQ() },
+            { "MatrixMix", () => new FrmGPAMatrixMix() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
