@@ -158,13 +158,13 @@ namespace DevOperate
         /// </summary>
         public static void AddReceiveData(string key, byte[] frame)
         {
+            SetOnlineState(key);
             lock (ReceiveDataList)
             {
                 if (!ReceiveDataList.ContainsKey(key))
                     ReceiveDataList[key] = new Queue<byte[]>();
                 ReceiveDataList[key].Enqueue(frame);
             }
-            SetOnlineState(key);
         }
 
          /// <summary>

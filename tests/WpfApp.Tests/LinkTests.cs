@@ -83,8 +83,9 @@ namespace WpfApp.Tests
         public void DeviceThatStopsAnsweringRaisesOffLineThenReconnect()
         {
             string offline = null, back = null;
-            OffLine onOff = k => offline = k;
-            Reconnect onBack = k => back = k;
+            // other tests' devices may come and go on the same links: only this device counts
+            OffLine onOff = k => offline = k == key ? k : offline;
+            Reconnect onBack = k => back = k == key ? k : back;
             UdpSend.DevOffLine += onOff;
             UdpSend.DevReconnect += onBack;
             try

@@ -77,6 +77,8 @@ namespace WpfApp.Tests
         [Fact]
         public void NoiseGateThresholdAndAttackAreSentAndReadBack()
         {
+            int answered = 0;
+            rel.Answered += (cmd, data) => answered += cmd == DataFrame.CmdSetParam ? 1 : 0;
             MicNoiseGate line = new MicNoiseGate { NGEnabled = true };
             line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateThreshold).Value = -42;
             line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).Value = 250;
@@ -84,7 +86,9 @@ namespace WpfApp.Tests
 
             string threshold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateThreshold);
             string hold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateHold);
-            WaitFor(() => Kept(hold) != null);
+            // every write is answered: wait for all answers before the data is replaced
+            int written = rel.DevMess.Params.Count;
+            WaitFor(() => answered == written);
             Assert.Equal(BitConverter.SingleToUInt32Bits(-42), Kept(threshold));
 
             rel.DevMess = new DevMess(rel);
