@@ -33,6 +33,20 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // device dialogs (issue 11): lock, baud rate, test signal, virtual devices; numbers little-endian
+        /// <summary>Lock or unlock: unit (1 the device, 2 its slave), DevState, DevLockSwitch, password (uint); answered with lock type, result (the unit, 0: refused), DevState now.</summary>
+        public const byte CmdLockUnlock = 0x80;
+        /// <summary>Communication baud rate: baud (uint); answered with the baud applied.</summary>
+        public const byte CmdComWayConfig = 0x81;
+        /// <summary>Test signal on: source (int, device type in the top byte, channel below), SignalType, level, sine frequency (short).</summary>
+        public const byte CmdTestSignalOn = 0x82;
+        /// <summary>Test signal off: no data.</summary>
+        public const byte CmdTestSignalOff = 0x83;
+        /// <summary>Test signal input: device type, channel.</summary>
+        public const byte CmdTestSignalIptSet = 0x84;
+        /// <summary>Add a virtual device behind this one: device type, main channel, control-mode channel, help id.</summary>
+        public const byte CmdPushDevice = 0x85;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

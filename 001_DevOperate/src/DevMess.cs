@@ -108,5 +108,52 @@ namespace DevOperate
             int len = data[0];
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
+
+        // device dialogs (issue 11)
+        /// <summary>The data of a device without a link of its own (a virtual device).</summary>
+        public DevMess()
+        {
+        }
+
+        /// <summary>A virtual device's kind, main channel and control-mode channel.</summary>
+        public DevType key;
+        public byte mainChannel;
+        public byte CtrlModeChannel;
+        /// <summary>Whether the device is locked, as its last accepted lock command left it.</summary>
+        public DevState LockState;
+        /// <summary>The baud rate of the device's back network (0: it has none) and of the local (485) port.</summary>
+        public uint backNetBaudrate { get; set; }
+        public uint LocalBaudrate { get; set; }
+        /// <summary>The devices of the system, by kind; virtual devices pushed to this one are listed here.</summary>
+        public DeviceParams DeviceParams = new DeviceParams();
+        /// <summary>
+        /// The test signal as the device last reported it: which one is on (0: none), its level, the
+        /// sine's frequency, and the type of the device it comes from (None while off); the test
+        /// input channel of each microphone kind.
+        /// </summary>
+        public SignalType TestSignal;
+        public byte TestLevel;
+        public short SineFreq = 1000;
+        public DevType MicTest = DevType.None;
+        public int MainMicChannel = 1;
+        public int StationMicChannel = 1;
+
+        public bool WhiteNoiseTest
+        {
+            get { return TestSignal == SignalType.White; }
+            set { TestSignal = value ? SignalType.White : 0; }
+        }
+
+        public bool PinkNoiseTest
+        {
+            get { return TestSignal == SignalType.Pink; }
+            set { TestSignal = value ? SignalType.Pink : 0; }
+        }
+
+        public bool SineWaveTest
+        {
+            get { return TestSignal == SignalType.Sine; }
+            set { TestSignal = value ? SignalType.Sine : 0; }
+        }
     }
 }

@@ -195,5 +195,54 @@ namespace DevOperate
             }
             return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
         }
+
+        // device dialogs (issue 11)
+        /// <summary>Where the dialogs wait for this device's acknowledgements.</summary>
+        public DevPlugin Plugin = new DevPlugin();
+
+        /// <summary>
+        /// Locks (state DeviceLock) or unlocks unit (1: this device, 2: its slave) with password. The
+        /// device's DeviceLock_UnlockAck reaches the dialogs through DataReceive; the result here is
+        /// message applied to the unit when the device took the command, null when it refused it or
+        /// did not answer.
+        /// </summary>
+        public async Task<string> DevLockUnlock(byte unit, uint password, DevState state, DevLockSwitch lockType, Func<string, string> message)
+        {
+            byte[] data = new byte[7];
+            data[0] = unit;
+            data[1] = (byte)state;
+            data[2] = (byte)lockType;
+            BitConverter.GetBytes(password).CopyTo(data, 3);
+            byte[] answer = await Request(DataFrame.CmdLockUnlock, data);
+            return answer != null && answer[1] != 0 ? message(unit.ToString()) : null;
+        }
+
+        /// <summary>Sets the baud rate of the device's communication port; DataReceive keeps what it applied in DevMess.backNetBaudrate.</summary>
+        public void ComWayConfig(uint baudrate)
+        {
+            Send(DataFrame.CmdComWayConfig, BitConverter.GetBytes(baudrate));
+        }
+
+        /// <summary>Switches test signal type on at level, from source (device type in the top byte, channel below); freq is the sine's frequency.</summary>
+        public void DevTestSignalOn(int source, SignalType type, byte level, short freq = 0)
+        {
+            byte[] data = new byte[8];
+            BitConverter.GetBytes(source).CopyTo(data, 0);
+            data[4] = (byte)type;
+            data[5] = level;
+            BitConverter.GetBytes(freq).CopyTo(data, 6);
+            Send(DataFrame.CmdTestSignalOn, data);
+        }
+
+        public void DevTestSignalOff()
+        {
+            Send(DataFrame.CmdTestSignalOff, new byte[0]);
+        }
+
+        /// <summary>Sets the input the test signal goes to: a channel of a device type.</summary>
+        public void DevTestSignalIptSet(DevType device, int channel)
+        {
+            Send(DataFrame.CmdTestSignalIptSet, new byte[] { (byte)device, (byte)channel });
+        }
     }
 }

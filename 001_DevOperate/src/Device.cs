@@ -8,5 +8,14 @@ namespace DevOperate
         public Guid guid = Guid.NewGuid();
         public bool OnLine;
         public DevType FactoryType;
+
+        // device dialogs (issue 11): a virtual device, kept behind the device it was pushed to
+        public uint DevType;
+        public DevMess DeviceMess;
+        public DevOther DeviceOther;
+        public ConnPara Searchlink;
+        public ConnPara Hostlink;
+        public DeviceState state;
+        public byte HelpId;
     }
 }

@@ -77,8 +77,59 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
+                // device dialogs (issue 11)
+                case DataFrame.CmdLockUnlock:
+                case DataFrame.CmdComWayConfig:
+                case DataFrame.CmdTestSignalOn:
+                case DataFrame.CmdTestSignalOff:
+                case DataFrame.CmdTestSignalIptSet:
+                case DataFrame.CmdPushDevice:
+                    ParseDeviceDialogs(key, rel, f);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
+        }
+
+        // device dialogs (issue 11)
+        /// <summary>A device (its key) answered a lock command.</summary>
+        public event Action<string, DeviceLock_UnlockAck> DataReceive_UnLockAckEvents;
+
+        private void ParseDeviceDialogs(string key, DevRelatedInfo rel, DataFrame f)
+        {
+            DevMess dm = rel.DevMess;
+            byte[] d = f.Data;
+            switch (f.Cmd)
+            {
+                case DataFrame.CmdLockUnlock:
+                    if (d[1] != 0)
+                        dm.LockState = (DevState)d[2];
+                    DataReceive_UnLockAckEvents?.Invoke(key, new DeviceLock_UnlockAck { LockType = d[0], UnlockResult = d[1] });
+                    break;
+                case DataFrame.CmdComWayConfig:
+                    dm.backNetBaudrate = BitConverter.ToUInt32(d, 0);
+                    break;
+                case DataFrame.CmdTestSignalOn:
+                    dm.MicTest = (DevType)BitConverter.ToInt32(d, 0).GenDevSrc();
+                    dm.TestSignal = (SignalType)d[4];
+                    dm.TestLevel = d[5];
+                    if (dm.TestSignal == SignalType.Sine)
+                        dm.SineFreq = BitConverter.ToInt16(d, 6);
+                    break;
+                case DataFrame.CmdTestSignalOff:
+                    dm.TestSignal = 0;
+                    dm.MicTest = DevType.None;
+                    break;
+                case DataFrame.CmdTestSignalIptSet:
+                    if ((DevType)d[0] == DevType.ANC)
+                        dm.MainMicChannel = d[1];
+                    else if ((DevType)d[0] == DevType.AI)
+                        dm.StationMicChannel = d[1];
+                    break;
+                case DataFrame.CmdPushDevice:
+                    dm.DeviceParams.GetDeviceList((DevType)d[0]).Add(new Param((DevType)d[0] + "." + d[3], ((uint)d[0] << 24) + d[1]));
+                    break;
+            }
         }
     }
 }

@@ -28,6 +28,11 @@ namespace WpfApp
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<Window>> dialogs = new Dictionary<string, Func<Window>>
         {
+            // device dialogs (issue 11)
+            { "DeviceName", () => new Form.SubForm.FrmDeviceName(DevDataOpr.Instance.CurRelatedInfo) },
+            { "ComSetting", () => new Form.SubForm.FrmComSetting() },
+            { "TestSignalDAP", () => new Form.SubForm.FrmTestSignal_DAP() },
+            { "VirtualDeviceManage", () => new Form.SubForm.FrmVirtualDeviceManage() },
         };
 
         public MainWindow()

@@ -51,6 +51,15 @@ namespace WpfApp.Operation
             return Table.TryGetValue(group + "/" + key, out text) ? text : key;
         }
 
+        /// <summary>The key of group whose text is text; text itself when the table has none.</summary>
+        public string getKeyByText(string group, string text)
+        {
+            foreach (KeyValuePair<string, string> entry in Table)
+                if (entry.Value == text && entry.Key.StartsWith(group + "/"))
+                    return entry.Key.Substring(group.Length + 1);
+            return text;
+        }
+
         /// <summary>The text of key for a class: its group is the class's name.</summary>
         public string GetClassText(Type type, string key)
         {

@@ -27,7 +27,11 @@ namespace WpfApp.Form.SubForm
 
         public FrmComSetting(string key)
         {
+            InitializeComponent();
         }
+
+        /// <summary>Set when OK sent the baud rate.</summary>
+        public bool ISSave;
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {

@@ -109,7 +109,7 @@ namespace WpfApp.Form.SubForm
                 // byte and the ID into the low bits, using ANC on the first pass and AI on the
                 // second whatever the entry's own key; for example, ID 3 on the first pass gives
                 // ((uint)ANC << 24) + 3.
-                var p = new Param() { Key = chlist.Item1, Value = ((uint)(i == 0 ? DevType.ANC : DevType.AI)<<24) + chlist.Item1 };
+                var p = new Param() { Key = chlist.Item1.ToString(), Value = ((uint)(i == 0 ? DevType.ANC : DevType.AI)<<24) + chlist.Item1 };
                 comSrcIn.Add(p);
             }
 
@@ -157,9 +157,9 @@ namespace WpfApp.Form.SubForm
             SineSelected = false;
             WhiteSelected = false;
             PinkSelected = false;
-            btnWhite.SetBinding(SelectableButton.SelectedProperty, new Binding("WhiteNoiseTest") { Mode = BindingMode.TwoWay, });
-            btnPink.SetBinding(SelectableButton.SelectedProperty, new Binding("PinkNoiseTest") { Mode = BindingMode.TwoWay, });
-            btnSine.SetBinding(SelectableButton.SelectedProperty, new Binding("SineWaveTest") { Mode = BindingMode.TwoWay, });
+            btnWhite.SetBinding(SelectableButton.IsSelectedProperty, new Binding("WhiteNoiseTest") { Mode = BindingMode.TwoWay, });
+            btnPink.SetBinding(SelectableButton.IsSelectedProperty, new Binding("PinkNoiseTest") { Mode = BindingMode.TwoWay, });
+            btnSine.SetBinding(SelectableButton.IsSelectedProperty, new Binding("SineWaveTest") { Mode = BindingMode.TwoWay, });
         }
 
         private void ResetComboBoxItem()
@@ -397,7 +397,7 @@ namespace WpfApp.Form.SubForm
         private void btnWhiteSelected_Click(object sender, RoutedEventArgs e)
         {
             int sel = comSrcIn0.SelectedValue.Cast<int>();
-            btnWhiteSelected.SetBinding(SelectableButton.SelectedProperty, new Binding("WhiteSelected") { Mode = BindingMode.TwoWay, });
+            btnWhiteSelected.SetBinding(SelectableButton.IsSelectedProperty, new Binding("WhiteSelected") { Mode = BindingMode.TwoWay, });
             WhiteSelected = !WhiteSelected;
             DevRelated.DevTestSignalOn(sel, SignalType.White, 0);
             if (WhiteSelected == false)
@@ -407,7 +407,7 @@ namespace WpfApp.Form.SubForm
         private void btnSineSelected_Click(object sender, RoutedEventArgs e)
         {
             int sel = comSrcIn0.SelectedValue.Cast<int>();
-            btnSineSelected.SetBinding(SelectableButton.SelectedProperty, new Binding("SineSelected") { Mode = BindingMode.TwoWay, });
+            btnSineSelected.SetBinding(SelectableButton.IsSelectedProperty, new Binding("SineSelected") { Mode = BindingMode.TwoWay, });
             SineSelected = !SineSelected;
             DevRelated.DevTestSignalOn(sel, SignalType.Sine, 0, DevRelated.DevMess.SineFreq);
             if (SineSelected == false)
@@ -417,7 +417,7 @@ namespace WpfApp.Form.SubForm
         private void btnPinkSelected_Click(object sender, RoutedEventArgs e)
         {
             int sel = comSrcIn0.SelectedValue.Cast<int>();
-            btnPinkSelected.SetBinding(SelectableButton.SelectedProperty, new Binding("PinkSelected") { Mode = BindingMode.TwoWay, });
+            btnPinkSelected.SetBinding(SelectableButton.IsSelectedProperty, new Binding("PinkSelected") { Mode = BindingMode.TwoWay, });
             PinkSelected = !PinkSelected;
             DevRelated.DevTestSignalOn(sel, SignalType.Pink, 0);
             if (PinkSelected == false)
@@ -450,6 +450,68 @@ namespace WpfApp.Form.SubForm
                 loadingDM = false;
                 MMessageBox.Show("ох▓Р║НлС", "Уо╛ь╜Ыг║" + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// The sources chosen in rows 0 to 3 (device type in the top byte, channel below), and the
+        /// one UpdateSource last sent (null: none yet).
+        /// </summary>
+        public int SelectedSource1 { get; set; }
+        public int SelectedSource2 { get; set; }
+        public int SelectedSource3 { get; set; }
+        public int SelectedSource4 { get; set; }
+        private int? lastSetSource;
+        /// <summary>The generators the selection buttons chose.</summary>
+        public bool WhiteSelected { get; set; }
+        public bool PinkSelected { get; set; }
+        public bool SineSelected { get; set; }
+
+        /// <summary>
+        /// The selection buttons bind to this dialog, the signal buttons (ResetButton) to the
+        /// device's data.
+        /// </summary>
+        private void ResetBinding()
+        {
+            DataContext = this;
+            btnWhite.DataContext = btnPink.DataContext = btnSine.DataContext = DevRelated.DevMess;
+            ResetButton();
+        }
+
+        /// <summary>
+        /// Switches the generator: 0 off, otherwise that SignalType from the first row's source, at
+        /// the level of its slider.
+        /// </summary>
+        private void SetTestSignal(ushort param)
+        {
+            if (param == 0)
+            {
+                DevRelated.DevTestSignalOff();
+                return;
+            }
+            TextSlider slider = param == (ushort)SignalType.White ? sliderWhite : param == (ushort)SignalType.Pink ? sliderPink : sliderSine;
+            DevRelated.DevTestSignalOn(SelectedSource1, (SignalType)param, (byte)(int)slider.Value, DevRelated.DevMess.SineFreq);
+        }
+
+        /// <summary>
+        /// A new sine frequency is kept; a new level or frequency reaches the device only for the
+        /// generator that is on (null keeps the one it has).
+        /// </summary>
+        private void SetTestSignalPara(SignalType type, short? freq, byte? level)
+        {
+            DevMess dm = DevRelated.DevMess;
+            if (freq.HasValue)
+                dm.SineFreq = freq.Value;
+            if (dm.TestSignal == type)
+                DevRelated.DevTestSignalOn(SelectedSource1, type, level ?? dm.TestLevel, dm.SineFreq);
+        }
+
+        /// <summary>Sends the first row's source to the device when it is not the one last sent.</summary>
+        private void UpdateSource()
+        {
+            if (lastSetSource == SelectedSource1)
+                return;
+            DevRelated.DevTestSignalIptSet((DevType)SelectedSource1.GenDevSrc(), SelectedSource1.GenChanSrc());
+            lastSetSource = SelectedSource1;
         }
     }
 }

@@ -83,5 +83,17 @@ namespace WpfApp.Form.SubForm
             frm.Tag = this.comSelect.SelectedIndex;
             frm.DialogResult = false;
         }
+
+        /// <summary>comKey lists the keys of the layout chosen, numbered from 1 to its leading number ("4-Key": 4).</summary>
+        private void ComSelect_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            comKey.Items.Clear();
+            if (comSelect.SelectedItem == null)
+                return;
+            int keys = int.Parse(comSelect.SelectedItem.ToString().Split('-')[0]);
+            for (int i = 1; i <= keys; i++)
+                comKey.Items.Add(i);
+            comKey.SelectedIndex = 0;
+        }
     }
 }

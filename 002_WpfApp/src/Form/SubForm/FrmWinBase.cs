@@ -24,7 +24,7 @@ namespace WpfApp.Form.SubForm
             }
         }
 
-        protected DevOperate.DevRelatedInfo DevRel
+        protected DevOperate.DevRelatedInfo DevRelated
         {
             get { return this.device.getDevRelatedInfo(this.device.CurGuid); }
         }
@@ -33,7 +33,7 @@ namespace WpfApp.Form.SubForm
         {
             get
             {
-                return this.device.getDevMess(this.DevRel.guid.Value);
+                return this.device.getDevMess(this.DevRelated.guid.Value);
             }
         }
 
@@ -154,7 +154,7 @@ namespace WpfApp.Form.SubForm
 
         public static int WindowCount { get; set; }
 
-        /// <summary>The keeper of the devices; DevRel and Mess are its current device.</summary>
+        /// <summary>The keeper of the devices; DevRelated and Mess are its current device.</summary>
         protected device device = DevDataOpr.Instance;
 
         /// <summary>The template's grid that fades in when the window is shown.</summary>
@@ -246,9 +246,9 @@ namespace WpfApp.Form.SubForm
             {
                 // Size is stored only for the 交换机 and 分支器 kinds or when IsOutput() holds. The int
                 // cast truncates, so 812.6 is stored as 812.
-                if (this.DevRel.explan == device.en_Device.交换机.ToString() ||
-                    this.DevRel.explan == device.en_Device.分支器.ToString() ||
-                    this.DevRel.explan.IsOutput()
+                if (this.DevRelated.explan == device.en_Device.交换机.ToString() ||
+                    this.DevRelated.explan == device.en_Device.分支器.ToString() ||
+                    this.DevRelated.explan.IsOutput()
                     )//只保存矩阵和设备的大小
                 {
                     Mess.FormWidth = (int)e.NewSize.Width;

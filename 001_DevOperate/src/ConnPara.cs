@@ -1,0 +1,7 @@
+namespace DevOperate
+{
+    /// <summary>How a device is reached (Device.Searchlink, Device.Hostlink).</summary>
+    public class ConnPara
+    {
+    }
+}

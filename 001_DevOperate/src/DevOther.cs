@@ -1,0 +1,7 @@
+namespace DevOperate
+{
+    /// <summary>What else is known of a device (Device.DeviceOther).</summary>
+    public class DevOther
+    {
+    }
+}
