@@ -204,5 +204,26 @@ namespace WpfApp.Form.SubForm
         private void frm_PreviewKeyDown(object sender, KeyEventArgs e)
         {
         }
+
+        /// <summary>
+        /// The units OK addresses (1: the device, 2: its slave; null: OK only checks the input),
+        /// whether OK locks or unlocks, and the messages of lock, admin lock, unlock, admin unlock.
+        /// </summary>
+        private byte[] btAdm;
+        private DevState LockOrUnLock;
+        private string[] MsgList = { "密码锁定：", "管理员锁定：", "密码解锁：", "管理员解锁：" };
+
+        /// <summary>
+        /// With a device, OK unlocks it and its slave when dm says it is locked and locks them
+        /// otherwise; their acknowledgements reach DataReceive_UnLockAckEvents.
+        /// </summary>
+        private void DevCeate(DevRelatedInfo related, DevMess dm)
+        {
+            if (related == null)
+                return;
+            btAdm = new byte[] { 1, 2 };
+            LockOrUnLock = dm.LockState == DevState.DeviceLock ? DevState.DeviceUnLock : DevState.DeviceLock;
+            related.Plugin.ReceiveNotifyClass.DataReceive_UnLockAckEvents += DataReceive_UnLockAckEvents;
+        }
     }
 }

@@ -1,9 +1,12 @@
 using System;
 using System.Globalization;
 
-namespace DevOperate
+namespace WpfApp
 {
-    /// <summary>Conversions of the values views hand over (selected values, texts, device data).</summary>
+    /// <summary>
+    /// Conversions of the values views hand over (selected values, texts, device data). In WpfApp, so
+    /// that the views (in namespaces below it) find Cast before System.Linq's Cast on a text.
+    /// </summary>
     public static class ObjectExtend
     {
         /// <summary>value as a T; throws when it is not one (an empty or non-numeric text as a number, a number out of range).</summary>
