@@ -6,5 +6,16 @@ namespace WpfApp.Control
     /// </summary>
     public class TextSlider : NewSlider
     {
+        /// <summary>The unit its text box shows with the value.</summary>
+        public string Unit
+        {
+            get { return txtValue?.Unit; }
+            set
+            {
+                ApplyTemplate();
+                if (txtValue != null)
+                    txtValue.Unit = value;
+            }
+        }
     }
 }

@@ -45,9 +45,9 @@ namespace WpfApp.Form.SubForm
             this.updateTimer.AutoReset = false;
             this.updateTimer.Interval = 1000;
             this.updateTimer.Elapsed += this.UpdateTimer_Elapsed;
-            this.btnSine.Selected += this.btnSine_Click;
-            this.btnPink.Selected += this.btnPink_Click;
-            this.btnWhite.Selected += this.btnWhite_Click;
+            this.btnSine.Click += this.btnSine_Click;
+            this.btnPink.Click += this.btnPink_Click;
+            this.btnWhite.Click += this.btnWhite_Click;
             this.sliderWhite.SliderValueChanged += this.sliderWhite_SliderValueChanged;
             this.sliderPink.SliderValueChanged += this.sliderPink_SliderValueChanged;
             this.sliderSine.SliderValueChanged += this.sliderSine_SliderValueChanged;
@@ -74,19 +74,19 @@ namespace WpfApp.Form.SubForm
         }
         /// <summary>
         /// Handlers are detached while the three buttons are cleared, so the assignments cannot run
-        /// the click handlers through Selected.
+        /// the click handlers through Click.
         /// </summary>
         private void ResetButton()
         {
-            this.btnWhite.Selected -= this.btnWhite_Click;
-            this.btnPink.Selected -= this.btnPink_Click;
-            this.btnSine.Selected -= this.btnSine_Click;
+            this.btnWhite.Click -= this.btnWhite_Click;
+            this.btnPink.Click -= this.btnPink_Click;
+            this.btnSine.Click -= this.btnSine_Click;
             this.btnWhite.IsSelected = false;
             this.btnPink.IsSelected = false;
             this.btnSine.IsSelected = false;
-            this.btnWhite.Selected += this.btnWhite_Click;
-            this.btnPink.Selected += this.btnPink_Click;
-            this.btnSine.Selected += this.btnSine_Click;
+            this.btnWhite.Click += this.btnWhite_Click;
+            this.btnPink.Click += this.btnPink_Click;
+            this.btnSine.Click += this.btnSine_Click;
         }
 
         private void btnSine_Click(object sender, RoutedEventArgs e)
@@ -259,6 +259,25 @@ namespace WpfApp.Form.SubForm
 
         private void InputSourceChannel_BeforeSelectedChanged(object sender, EventArgs e)
         {
+        }
+
+        /// <summary>
+        /// A generator switched off gives the routing it replaced ("!guid,AUDIO.INPUTn,1"), which is
+        /// sent back to the device; switching on has sent its own routing already.
+        /// </summary>
+        private void FrmTestSignal_SourceSelectedChanged(object source, SourceChangeEventArgs e)
+        {
+            if (e.Source.StartsWith("!"))
+                this.device.Send("D2>INPUT:" + e.Source, e.Guid);
+        }
+
+        /// <summary>The texts of the dialog in the language of the table.</summary>
+        private void international()
+        {
+            this.Title = GetText("TestSignal");
+            this.btnWhite.Content = GetText("WhiteNoise");
+            this.btnPink.Content = GetText("PinkNoise");
+            this.btnSine.Content = GetText("SineWave");
         }
     }
 }

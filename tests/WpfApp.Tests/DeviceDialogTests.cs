@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DevOperate;
+using WpfApp.Operation;
+using Xunit;
+using static WpfApp.Tests.DeviceDataTests;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The device dialogs' commands (name, lock, baud rate, test signal, virtual devices) against the stand-in.</summary>
+    public class DeviceDialogTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        private readonly DevRelatedInfo rel;
+
+        public DeviceDialogTests()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+        }
+
+        public void Dispose()
+        {
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+        }
+
+        [Fact]
+        public async Task NameAndFactoryNameAreWrittenAndReadBackAsFrmDeviceNameDoes()
+        {
+            int type = (int)DevType.ANC;
+            rel.DevWriteIDInfo(Tuple.Create("Hall".TransType(), "Maker".TransFacName("en"), "Floor 1".GetSpecifiedGroupNameByAppName(type)));
+            WaitFor(() => stub.DeviceName == "Hall");
+            DevIDInfo? info = await rel.DevReadIDInfo(DevType.ANC);
+            Assert.Equal("Hall", StringData.TransName(info.Value.DeviceName));
+            Assert.Equal("Maker", info.Value.FactoryName.TransFacName("zh"));
+            var group = await rel.DevGetDeviceGroup();
+            Assert.Equal("Floor 1", group.Value.First(g => g.GroupId == group.Key).GroupName.TransAppDevInfoGroup(type));
+        }
+
+        [Fact]
+        public async Task LockedDeviceRefusesAnUnlockWithTheWrongPasswordAndTakesTheRightOne()
+        {
+            List<DeviceLock_UnlockAck> acks = new List<DeviceLock_UnlockAck>();
+            Action<string, DeviceLock_UnlockAck> onAck = (key, ack) => { if (key == rel.Equipment) lock (acks) acks.Add(ack); };
+            rel.Plugin.ReceiveNotifyClass.DataReceive_UnLockAckEvents += onAck;
+            try
+            {
+                // the dialog's rule: a password is a uint; 16 digits do not fit
+                Assert.False("1234567890123456".TryConvert(out uint tooLong));
+                uint password = "1234".Cast<uint>();
+
+                Assert.Equal("lock 1", await rel.DevLockUnlock(1, password, DevState.DeviceLock, DevLockSwitch.LockButton, x => "lock " + x));
+                Assert.True(stub.Locked);
+                Assert.Equal(DevState.DeviceLock, rel.DevMess.LockState);
+
+                Assert.Null(await rel.DevLockUnlock(1, 4321, DevState.DeviceUnLock, DevLockSwitch.Unlock, x => x));
+                Assert.True(stub.Locked);
+                Assert.Equal(DevState.DeviceLock, rel.DevMess.LockState);
+
+                Assert.NotNull(await rel.DevLockUnlock(2, password, DevState.DeviceUnLock, DevLockSwitch.Unlock, x => x));
+                Assert.False(stub.Locked);
+                WaitFor(() => rel.DevMess.LockState == DevState.DeviceUnLock);
+                WaitFor(() => acks.Count == 3);
+                Assert.Equal(new byte[] { 1, 0, 2 }, acks.Select(a => a.UnlockResult));
+                Assert.Equal((byte)DevLockSwitch.Unlock, acks[2].LockType);
+            }
+            finally
+            {
+                rel.Plugin.ReceiveNotifyClass.DataReceive_UnLockAckEvents -= onAck;
+            }
+        }
+
+        [Fact]
+        public void BaudRateChosenFromTheOptionListReachesTheDevice()
+        {
+            Param option = Operations.GetParamByKey("通讯波特率").Single(p => p.Key == "9600");
+            rel.ComWayConfig(option.Value);
+            WaitFor(() => rel.DevMess.backNetBaudrate == 9600);
+            Assert.Equal(9600u, stub.Baudrate);
+        }
+
+        [Fact]
+        public void TestSignalIsSwitchedOnSetAndSwitchedOff()
+        {
+            int source = ((int)DevType.ANC << 24) + 1;
+            rel.DevTestSignalOn(source, SignalType.Sine, 20, 440);
+            WaitFor(() => rel.DevMess.SineWaveTest);
+            Assert.Equal(DevType.ANC, rel.DevMess.MicTest);
+            Assert.Equal(440, rel.DevMess.SineFreq);
+
+            rel.DevTestSignalOn(source, SignalType.Sine, 35, rel.DevMess.SineFreq);
+            rel.DevTestSignalIptSet(DevType.AI, 2);
+            WaitFor(() => rel.DevMess.StationMicChannel == 2);
+            Assert.Equal(35, stub.TestLevel);
+            Assert.Equal((byte)DevType.AI, stub.TestInputDevice);
+
+            rel.DevTestSignalOff();
+            WaitFor(() => rel.DevMess.MicTest == DevType.None);
+            Assert.Equal(0, stub.TestSignal);
+            Assert.False(rel.DevMess.SineWaveTest);
+        }
+
+        [Fact]
+        public async Task VirtualKeyPanelIsAddedBehindTheCurrentDevice()
+        {
+            DevType key = (DevType)(uint)btCTRLKEY001WHT.Device.FeatureVal;
+            Device dev = new Device
+            {
+                DevType = (uint)DevType.All,
+                DeviceMess = new DevMess { key = key, mainChannel = btCTRLKEY001WHT.you4645, CtrlModeChannel = 1 },
+                state = DeviceState.Virtual,
+                HelpId = 0
+            };
+            Assert.True(await Task.Run(() => Operations.PushDevice(dev)));
+            Assert.Single(stub.VirtualDevices);
+            WaitFor(() => rel.DevMess.DeviceParams.GetDeviceList(key).Count == 1);
+            Assert.Equal(((uint)key << 24) + btCTRLKEY001WHT.you4645, rel.DevMess.DeviceParams.GetDeviceList(key)[0].Value);
+
+            stub.Silent = true;
+            rel.Timeout = 200;
+            Assert.False(await Task.Run(() => Operations.PushDevice(dev)));
+        }
+    }
+}
