@@ -9,9 +9,14 @@ namespace WpfApp
     /// </summary>
     public static class ObjectExtend
     {
-        /// <summary>value as a T; throws when it is not one (an empty or non-numeric text as a number, a number out of range).</summary>
+        /// <summary>
+        /// value as a T, null (nothing selected) as T's default; throws when it is not one (an empty
+        /// or non-numeric text as a number, a number out of range).
+        /// </summary>
         public static T Cast<T>(this object value)
         {
+            if (value == null)
+                return default(T);
             return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
         }
 
