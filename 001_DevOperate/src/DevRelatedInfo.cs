@@ -36,7 +36,7 @@ namespace DevOperate
             Equipment = equipment;
             CommandMethod = commandMethod;
             MyDevice = new Device();
-            guid = MyDevice.guid;
+            guid = System.Guid.Parse(MyDevice.guid);
             DevMess = new DevMess(this);
         }
 

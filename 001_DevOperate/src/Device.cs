@@ -5,7 +5,7 @@ namespace DevOperate
     /// <summary>The device itself: who it is and whether it answers.</summary>
     public class Device
     {
-        public Guid guid = Guid.NewGuid();
+        public string guid = Guid.NewGuid().ToString();
         public bool OnLine;
         public DevType FactoryType;
 

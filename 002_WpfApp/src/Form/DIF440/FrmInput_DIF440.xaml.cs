@@ -72,7 +72,7 @@ namespace WpfApp.Form.DIF440
         {
             // The receive event is shared by all devices, so keys other than this form's device
             // guid are ignored.
-            if (key.CompareTo(this.Mess.device.guid.ToString()) != 0)
+            if (key.CompareTo(this.Mess.device.guid) != 0)
             {
                 return;
             }
