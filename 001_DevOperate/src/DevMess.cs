@@ -139,6 +139,8 @@ namespace DevOperate
         public DevType MicTest = DevType.None;
         public int MainMicChannel = 1;
         public int StationMicChannel = 1;
+        /// <summary>The inputs switched to (DevDataOpr.eSwtichInput), first the one the 4-source test signal goes to.</summary>
+        public int[] selectInput = { 1 };
 
         public bool WhiteNoiseTest
         {

@@ -17,5 +17,12 @@ namespace DevOperate
         public ConnPara Hostlink;
         public DeviceState state;
         public byte HelpId;
+
+        // 4-source test signal (issue 11)
+        /// <summary>Sends a text command (CmdText) to this device.</summary>
+        public void Send(string text)
+        {
+            WpfApp.Operation.DevDataOpr.Instance.Send(text, guid);
+        }
     }
 }

@@ -39,6 +39,7 @@ namespace WpfApp
             { "DeviceName", () => new Form.SubForm.FrmDeviceName(DevDataOpr.Instance.CurRelatedInfo) },
             { "ComSetting", () => new Form.SubForm.FrmComSetting() },
             { "TestSignalDAP", () => new Form.SubForm.FrmTestSignal_DAP() },
+            { "TestSignal", () => new Form.SubForm.FrmTestSignal() },
             { "VirtualDeviceManage", () => new Form.SubForm.FrmVirtualDeviceManage() },
             { "FrmGPIO", () => new Form.SubForm.FrmGPIO() },
             { "FrmGPIO_STBY", () => new Form.SubForm.FrmGPIO_STBY() },

@@ -107,6 +107,21 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void FourSourceTestSignalGoesToTheInputSwitchedToAndIsSwitchedOff()
+        {
+            DevDataOpr device = DevDataOpr.Instance;
+            string guid = rel.MyDevice.guid;
+            // FrmTestSignal: the third channel chosen, then a generator switched on and off
+            rel.MyDevice.Send(device.eSwtichInput(guid, new string[] { "INPUT", "3" }));
+            device.Send($"D2>INPUT:!{guid},AUDIO.INPUT{device.DevMessMap[guid].selectInput[0]},1", guid);
+            WaitFor(() => stub.TextSettings.ContainsKey(guid + ",AUDIO.INPUT3"));
+            Assert.Equal("3", stub.TextSettings[guid + ",AUDIO.INPUT"]);
+
+            device.Send("D2>INPUT:!OUTPUT,AUDIO.INPUT" + guid + ",1", guid);
+            WaitFor(() => stub.TextSettings.ContainsKey("OUTPUT,AUDIO.INPUT" + guid));
+        }
+
+        [Fact]
         public async Task VirtualKeyPanelIsAddedBehindTheCurrentDevice()
         {
             DevType key = (DevType)(uint)btCTRLKEY001WHT.Device.FeatureVal;

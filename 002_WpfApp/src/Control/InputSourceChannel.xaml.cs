@@ -32,6 +32,24 @@ namespace WpfApp.Control
             get { return this._comSource; }
         }
 
+        /// <summary>The plug this channel switches its device to ({ kind, number }), for DevDataOpr.eSwtichInput.</summary>
+        public string[] plugInfo;
+
+        /// <summary>
+        /// The source chosen in the box (null: none). Set by code it raises no SelectedChanged, as
+        /// FrmTestSignal.ResetButton sets its buttons.
+        /// </summary>
+        public object selectedInputSource
+        {
+            get { return comSource.SelectedItem; }
+            set
+            {
+                comSource.SelectionChanged -= comSource_SelectionChanged;
+                comSource.SelectedItem = value;
+                comSource.SelectionChanged += comSource_SelectionChanged;
+            }
+        }
+
         public InputSourceChannel()
         {
             InitializeComponent();

@@ -114,5 +114,28 @@ namespace WpfApp.Operation
                     return new List<DevRelatedInfo>(devices);
             }
         }
+
+        // 4-source test signal (issue 11)
+        /// <summary>The data of each device kept, by its device's guid.</summary>
+        public Dictionary<string, DevMess> DevMessMap
+        {
+            get
+            {
+                Dictionary<string, DevMess> map = new Dictionary<string, DevMess>();
+                foreach (DevRelatedInfo rel in Devices)
+                    map[rel.MyDevice.guid] = rel.DevMess;
+                return map;
+            }
+        }
+
+        /// <summary>
+        /// Switches the device whose guid is guid to the plug plugInfo ({ kind, number }, e.g.
+        /// { "INPUT", "2" }) and keeps it as its first selected input: the text command to send.
+        /// </summary>
+        public string eSwtichInput(string guid, string[] plugInfo)
+        {
+            DevMessMap[guid].selectInput[0] = int.Parse(plugInfo[1]);
+            return $"D2>{plugInfo[0]}:!{guid},AUDIO.{plugInfo[0]},{plugInfo[1]}";
+        }
     }
 }

@@ -212,9 +212,11 @@ namespace WpfApp.Form.SubForm
 
         }
 
+        /// <summary>Sends the sine's new frequency; the timer runs off the window's thread.</summary>
         private void UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-
+            int freq = this.Dispatcher.Invoke(() => System.Convert.ToInt32(sliderSineFreq.Value));
+            this.device.Send($"D2>SET:!{Mess.device.guid},AUDIO.SINEFREQ,{freq}", Mess.device.guid);
         }
 
         private void sliderWhite_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -262,8 +264,8 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// A generator switched off gives the routing it replaced ("!guid,AUDIO.INPUTn,1"), which is
-        /// sent back to the device; switching on has sent its own routing already.
+        /// A generator switched off gives the entry on top of its stack ("!OUTPUT,AUDIO.INPUTguid,1"),
+        /// which is sent to the device; switching on has sent its own routing already.
         /// </summary>
         private void FrmTestSignal_SourceSelectedChanged(object source, SourceChangeEventArgs e)
         {
