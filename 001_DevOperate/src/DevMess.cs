@@ -48,7 +48,7 @@ namespace DevOperate
                 return p;
             Param def = Pdlst.Find(d => string.Equals(d.Key, key, StringComparison.OrdinalIgnoreCase));
             if (def != null)
-                p.Value = def.DefaVal;
+                p.Value = BitConverter.ToUInt32(def.DefaVal, 0);
             return p;
         }
 
@@ -77,7 +77,7 @@ namespace DevOperate
                 if (known != null)
                     known.Value = p.Value;
                 else
-                    Params.Add(new Param(p.Key, p.Value) { Mess = this });
+                    Params.Add(new Param(p.Key, p.Value) { Owner = this });
             }
             if (send)
                 RelatedInfo.Send(DataFrame.CmdSetParam, ParamData(p.Key, p.Value));
@@ -229,6 +229,92 @@ namespace DevOperate
             {
                 featureDelay = outer;
             }
+        }
+
+        // output pages
+        /// <summary>What the device's flash is doing.</summary>
+        public FlashOperation FlashState;
+        /// <summary>The sound device of this PC that carries the device's channels, when there is one.</summary>
+        public WpfApp.Operation.NAudioDevice usbDevice;
+        /// <summary>The mute, phase and gain the output page last gave each channel, by channel name.</summary>
+        public readonly Dictionary<string, byte> SoftMute = new Dictionary<string, byte>();
+        public readonly Dictionary<string, byte> Phase = new Dictionary<string, byte>();
+        public readonly Dictionary<string, byte> Gain = new Dictionary<string, byte>();
+
+        /// <summary>Whether the device answers the client.</summary>
+        public bool GetClientState()
+        {
+            return device.OnLine;
+        }
+
+        public void SetSoftMute(string chan, byte mute)
+        {
+            lock (SoftMute)
+                SoftMute[chan] = mute;
+        }
+
+        public void SetPhase(string chan, byte phase)
+        {
+            lock (Phase)
+                Phase[chan] = phase;
+        }
+
+        /// <summary>Keeps the gain of chan (at index; -1 when it names several): "ALL" gives it to every channel of the output page.</summary>
+        public void SetGain(string chan, byte gain, int index)
+        {
+            lock (Gain)
+            {
+                if (chan != "ALL")
+                    Gain[chan] = gain;
+                else
+                    foreach (string name in RelatedInfo.ChannelSum)
+                        Gain[name] = gain;
+            }
+        }
+
+        /// <summary>Writes the device command code (the parameter it names) with value: a number, or a code in hex text.</summary>
+        public void Set(string code, object value)
+        {
+            uint v = value is string ? Convert.ToUInt32((string)value, 16) : Convert.ToUInt32(value);
+            SetParam(new Param(code, v), true);
+        }
+
+        /// <summary>The parameter that holds channel chan's link group (0: not linked).</summary>
+        public static string LinkKey(string chan)
+        {
+            return chan + "_Link";
+        }
+
+        /// <summary>Asks the device for the link groups of channels.</summary>
+        public void ReadLinkInfo(string[] channels)
+        {
+            foreach (string chan in channels)
+                ReadParam(LinkKey(chan));
+        }
+
+        /// <summary>The link groups of channels, as the device last reported them: the names of each group's channels, joined with ','.</summary>
+        public string[] GetLinkInfo(string[] channels)
+        {
+            SortedDictionary<uint, List<string>> groups = new SortedDictionary<uint, List<string>>();
+            foreach (string chan in channels)
+            {
+                Param p = Find(LinkKey(chan));
+                if (p == null || p.Value == 0)
+                    continue;
+                if (!groups.ContainsKey(p.Value))
+                    groups.Add(p.Value, new List<string>());
+                groups[p.Value].Add(chan);
+            }
+            List<string> links = new List<string>();
+            foreach (List<string> group in groups.Values)
+                links.Add(string.Join(",", group));
+            return links.ToArray();
+        }
+
+        /// <summary>Has the pages reset their controls to this device's data (raises its data changed).</summary>
+        public void ResetCtr()
+        {
+            WpfApp.Operation.DevDataOpr.Instance.OnDMChanged(RelatedInfo);
         }
     }
 }

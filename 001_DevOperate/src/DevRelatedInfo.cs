@@ -260,5 +260,27 @@ namespace DevOperate
                 return names;
             }
         }
+
+        // output pages
+        /// <summary>The device's id ("Virtual..." for a device that is not there), what it is used as and how its channels are laid out.</summary>
+        public string Id = "";
+        public DeviceType Type;
+        public DevPattern DevPattern;
+        /// <summary>The names of its input and output channels, and of the channels its output page shows.</summary>
+        public string[] Input = new string[0];
+        public string[] Output = new string[0];
+        public string[] ChannelSum = new string[0];
+
+        /// <summary>The device's key on the links (its Equipment).</summary>
+        public string Key
+        {
+            get { return Equipment; }
+        }
+
+        /// <summary>The device's product kind: its factory type.</summary>
+        public string SKU
+        {
+            get { return MyDevice.FactoryType.ToString(); }
+        }
     }
 }

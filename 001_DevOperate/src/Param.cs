@@ -14,8 +14,8 @@ namespace DevOperate
         public string Key;
         public string Name;
         public uint Value;
-        /// <summary>The value the device starts with (for the definitions in DevMess.Pdlst).</summary>
-        public uint DefaVal;
+        /// <summary>The value the device starts with, byte by byte from the lowest (for the definitions in DevMess.Pdlst).</summary>
+        public byte[] DefaVal = new byte[4];
         public List<Param> Vals = new List<Param>();
         private bool valid;
         /// <summary>The value of a delay page write (its alignment entry), for DevFactory.SetAudioPara.</summary>
@@ -52,7 +52,7 @@ namespace DevOperate
 
         // input pages
         /// <summary>The device data that keeps this parameter (set for the parameters a DevMess keeps).</summary>
-        public DevMess Mess;
+        public DevMess Owner;
         /// <summary>The value as a device's feature list names it, and the value's display name.</summary>
         public string FeatureVal;
         public string ValueName;
@@ -68,9 +68,9 @@ namespace DevOperate
         {
             Param p = new Param(Key, value);
             if (delay <= 0)
-                Mess.SetParam(p, true);
+                Owner.SetParam(p, true);
             else
-                Task.Delay(delay).ContinueWith(t => Mess.SetParam(p, true));
+                Task.Delay(delay).ContinueWith(t => Owner.SetParam(p, true));
         }
 
         /// <summary>Runs action as one user action: IsAction() is true while it runs.</summary>
@@ -92,5 +92,28 @@ namespace DevOperate
         {
             return actions > 0;
         }
+
+        // output pages
+        /// <summary>
+        /// A step a page queues for channel name: mess is its code in hex text ("004" up, "005"
+        /// down); Cmd is the channel's command code, the first of the pair ("0x04").
+        /// </summary>
+        public Param(string name, string mess)
+        {
+            Name = name;
+            Mess = mess;
+            Cmd = "0x" + (Convert.ToInt32(mess, 16) & ~1).ToString("x2");
+        }
+
+        public string Cmd;
+        public string Mess;
+        /// <summary>A definition's place among the device's parameters, its navigation path ("IV/..." for inputs, "OV/..." for outputs), its help text.</summary>
+        public int Addr;
+        public string Navigate = "";
+        public string Help;
+        /// <summary>Whether the user sets it.</summary>
+        public bool IsUser;
+        /// <summary>The fields of a bit-coded parameter.</summary>
+        public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
     }
 }

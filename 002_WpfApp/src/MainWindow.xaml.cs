@@ -27,6 +27,8 @@ namespace WpfApp
         {
             { "FrmALDelay", () => new FrmALDelay() },
             { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
+            // output pages (issue 7)
+            { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
@@ -206,5 +208,9 @@ namespace WpfApp
         {
             CurMess.SetFeature(option, "1");
         }
+
+        // output pages
+        /// <summary>Raised when the level meters start being read: the channel strips make their meters anew.</summary>
+        public static event Action ReadVUChanged;
     }
 }

@@ -71,7 +71,7 @@ namespace WpfApp.Tests
             Assert.Equal(7, p.Vals[1].Level);
             Assert.Equal(0x00020005, p.Level);
 
-            DevMess.Pdlst.Add(new Param { Key = "a100c03", DefaVal = 3 });
+            DevMess.Pdlst.Add(new Param { Key = "a100c03", DefaVal = BitConverter.GetBytes(3u) });
             Assert.Equal(3, rel.DevMess.GetParam("a100c03").A0);
             Assert.Equal(0, rel.DevMess.GetParamWithoutDefault("a100c03").A0);
         }

@@ -19,7 +19,7 @@ namespace WpfApp.Control
 			}
 		}
 
-		public TextBlock Txt
+		public TextBlock Text
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
@@ -33,5 +33,9 @@ namespace WpfApp.Control
 		{
 			InitializeComponent();
 		}
+
+		// output pages
+		/// <summary>The group model the button belongs to (GroupTask.GetGroupProperty).</summary>
+		public string Model { get; set; }
 	}
 }

@@ -22,9 +22,7 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Data;
 using WpfApp.Global;
-using WpfApp.Curve;
 using NAudio.CoreAudioApi;
-using WpfApp.Plugin;
 using Microsoft.Win32;
 
 namespace WpfApp.Control
@@ -116,7 +114,7 @@ namespace WpfApp.Control
         /// GetNAudioDevice and SetSelectedGainControl(string, string) only ever see the control
         /// loaded last for a channel.
         /// </summary>
-        private static Dictionary<string, GainControl> _gainControlMap = new Dictionary<string, GainControl>();
+        private static Dictionary<string, GainControl> _gainControlMap = GlobalVar.GainControlMap;
 
         /// <summary>
         /// 包含所有被选中的GainControl的字典
@@ -1655,6 +1653,12 @@ namespace WpfApp.Control
             this.sliderGain.ThumbButtonVisibility = Visibility.Visible;
         }
         #endregion
+
+        /// <summary>Shows the gain the device has (dB) on the slider.</summary>
+        public void UpdateGainValue(double vol)
+        {
+            this.sliderGain.Value = vol;
+        }
 
         private void gainControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {

@@ -12,6 +12,8 @@ using System.Windows.Media;
 using WpfApp.Form;
 using System.Windows.Controls.Primitives;
 using DevOperate;
+using System.Collections.Generic;
+using WpfApp.Operation;
 
 namespace WpfApp.Control
 {
@@ -172,6 +174,79 @@ namespace WpfApp.Control
         
         public static readonly DependencyProperty IsSelectedProperty;
         public static readonly DependencyProperty MainBrushProperty;
+
+        // output pages
+        /// <summary>The device's name for the channel, which the page's commands go by.</summary>
+        public string ChannelName { get; set; }
+
+        /// <summary>Whether the channel is one of several the device carries on one (DevPattern.Mul).</summary>
+        public bool IsMul { get; set; }
+
+        /// <summary>The title over the strip.</summary>
+        public string MyTitle
+        {
+            get { return _txtChannel == null ? null : _txtChannel.Text; }
+            set
+            {
+                if (_txtChannel != null)
+                    _txtChannel.Text = value;
+            }
+        }
+
+        public bool MuteSelect
+        {
+            get { return _btnMute != null && _btnMute.IsSelected; }
+            set
+            {
+                if (_btnMute != null)
+                    _btnMute.IsSelected = value;
+            }
+        }
+
+        public bool PhaseSelect
+        {
+            get { return _btnPhase != null && _btnPhase.IsSelected; }
+            set
+            {
+                if (_btnPhase != null)
+                    _btnPhase.IsSelected = value;
+            }
+        }
+
+        public Visibility MuteVisibility
+        {
+            get { return _btnMute == null ? Visibility.Visible : _btnMute.Visibility; }
+            set
+            {
+                if (_btnMute != null)
+                    _btnMute.Visibility = value;
+            }
+        }
+
+        /// <summary>The slider's settings, by name (Consts.MessLow, MessMax, MessChan, MessStep); RefreshSlider applies them.</summary>
+        private List<Param> sliderSettings = new List<Param>();
+
+        public void SetSlider(List<Param> settings)
+        {
+            sliderSettings = settings;
+        }
+
+        public void RefreshSlider()
+        {
+            if (_slider == null || _slider.slMainGain == null)
+                return;
+            foreach (Param p in sliderSettings)
+            {
+                if (p.Name == Consts.MessLow)
+                    _slider.slMainGain.Minimum = (int)p.Value;
+                else if (p.Name == Consts.MessMax)
+                    _slider.slMainGain.Maximum = (int)p.Value;
+                else if (p.Name == Consts.MessStep)
+                    _slider.slMainGain.Step = (int)p.Value;
+                else if (p.Name == Consts.MessChan)
+                    Channel = p.Value.ToString();
+            }
+        }
 
     }
 

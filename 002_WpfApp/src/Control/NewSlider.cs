@@ -352,5 +352,20 @@ namespace WpfApp.Control
             // Sets this control's own Value, not the template slider's.
             this.Value = value;
         }
+
+        // output pages
+        /// <summary>The group model the slider belongs to (GroupTask.GetGroupProperty).</summary>
+        public string Model { get; set; }
+
+        /// <summary>Whether the thumb shows.</summary>
+        public Visibility ThumbButtonVisibility
+        {
+            get { return _thumb == null ? Visibility.Visible : _thumb.Visibility; }
+            set
+            {
+                if (_thumb != null)
+                    _thumb.Visibility = value;
+            }
+        }
     }
 }

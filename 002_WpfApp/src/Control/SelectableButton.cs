@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -172,6 +173,73 @@ namespace WpfApp.Control
             // see IsSelected as true.
             base.OnClick();
         }
-    }
 
+        // output pages: the channel strips' group buttons
+        /// <summary>The group model the button belongs to (GroupTask.GetGroupProperty).</summary>
+        public string Model { get; set; }
+
+        /// <summary>The most devices (keys) one group takes.</summary>
+        public static int GroupMaximum = 8;
+
+        /// <summary>The keys that took each group, by rule (channel type "." button name).</summary>
+        private static readonly Dictionary<string, List<string>> selectedGroups = new Dictionary<string, List<string>>();
+
+        public static string CreateRule(string chanType, string name)
+        {
+            return chanType + "." + name;
+        }
+
+        public static bool IsBeyondMaximum(string rule)
+        {
+            lock (selectedGroups)
+                return selectedGroups.ContainsKey(rule) && selectedGroups[rule].Count >= GroupMaximum;
+        }
+
+        /// <summary>Whether the rule's button is already taken under another channel type (inputs and outputs share no group).</summary>
+        public static bool IsInvalidComb(string rule)
+        {
+            string name = rule.Substring(rule.IndexOf('.') + 1);
+            lock (selectedGroups)
+                foreach (KeyValuePair<string, List<string>> group in selectedGroups)
+                    if (group.Key != rule && group.Key.EndsWith("." + name) && group.Value.Count > 0)
+                        return true;
+            return false;
+        }
+
+        /// <summary>key takes the group rule.</summary>
+        public static void SelectTask(string rule, string key)
+        {
+            lock (selectedGroups)
+            {
+                if (!selectedGroups.ContainsKey(rule))
+                    selectedGroups.Add(rule, new List<string>());
+                if (!selectedGroups[rule].Contains(key))
+                    selectedGroups[rule].Add(key);
+            }
+        }
+
+        /// <summary>key leaves the groups of chanType (only the group rule, when it is given).</summary>
+        public static void RemoveFromSelectedGroup(string chanType, string key, string rule)
+        {
+            lock (selectedGroups)
+                foreach (KeyValuePair<string, List<string>> group in selectedGroups)
+                    if (rule == null ? group.Key.StartsWith(chanType + ".") : group.Key == rule)
+                        group.Value.Remove(key);
+        }
+
+        /// <summary>Selects the group buttons (keyed by bit number) whose bit is set in the message's value.</summary>
+        public static void OpenOrSelect(string mess, Dictionary<string, SelectableButton> buttons)
+        {
+            string key;
+            uint value;
+            if (!DevOperate.BitOperation.ParseMess(mess, out key, out value))
+                return;
+            foreach (KeyValuePair<string, SelectableButton> button in buttons)
+            {
+                int bit;
+                if (int.TryParse(button.Key, out bit))
+                    button.Value.IsSelected = (value >> bit & 1) == 1;
+            }
+        }
+    }
 }

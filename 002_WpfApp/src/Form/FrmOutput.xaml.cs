@@ -19,7 +19,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DevOperate;
 using WpfApp.Control;
-using WpfApp.Driver;
 using WpfApp.Operation;
 using WpfApp.Tools;
 using System.Timers;
@@ -1022,10 +1021,10 @@ namespace WpfApp.Form
                     // and the level constants lose any fractional part.
                     List<Param> list = new List<Param>()
                     {
-                        new Param() {Name = Consts.MessLow,Value = (int) Consts.SliderMininumLevel },
-                        new Param() {Name = Consts.MessMax,Value = (int) Consts.SliderMaximumLevel },
-                        new Param() {Name = Consts.MessChan,Value = index },
-                        new Param() {Name = Consts.MessStep,Value = (int) GainStep },
+                        new Param() {Name = Consts.MessLow,Value = (uint)(int) Consts.SliderMininumLevel },
+                        new Param() {Name = Consts.MessMax,Value = (uint)(int) Consts.SliderMaximumLevel },
+                        new Param() {Name = Consts.MessChan,Value = (uint)index },
+                        new Param() {Name = Consts.MessStep,Value = (uint)(int) GainStep },
                     };
 
                     item.Value.SetSlider(list);
@@ -1037,10 +1036,10 @@ namespace WpfApp.Form
 
                     List<Param> list = new List<Param>()
                     {
-                        new Param() {Name = Consts.MessLow,Value = (int) Consts.SliderMininumLevel },
-                        new Param() {Name = Consts.MessMax,Value = (int) Consts.SliderMaximumLevel },
-                        new Param() {Name = Consts.MessChan,Value = index },
-                        new Param() {Name = Consts.MessStep,Value = (int) GainStep },
+                        new Param() {Name = Consts.MessLow,Value = (uint)(int) Consts.SliderMininumLevel },
+                        new Param() {Name = Consts.MessMax,Value = (uint)(int) Consts.SliderMaximumLevel },
+                        new Param() {Name = Consts.MessChan,Value = (uint)index },
+                        new Param() {Name = Consts.MessStep,Value = (uint)(int) GainStep },
                     };
 
                     item.Value.SetSlider(list);
@@ -1143,6 +1142,30 @@ namespace WpfApp.Form
                 cgc.Focus();//选中控件  
             }
         }
+        /// <summary>Sends the device command code with value (a number, or a code in hex text).</summary>
+        private void Set(string code, object value)
+        {
+            this.CurMess.Set(code, value);
+        }
+
+        /// <summary>Asks the device for access to a channel's command code, sending mess (a code in hex text) under it.</summary>
+        private void Access(int code, string mess)
+        {
+            Set("0x" + code.ToString("x2"), mess);
+        }
+
+        /// <summary>Gives the PC sound device the global output gain (dB).</summary>
+        private void SetOutGain()
+        {
+            usbDevice.Volume = (float)slOutGain.Value;
+        }
+
+        /// <summary>Asks the device for this page's data: its channels' link groups.</summary>
+        private void Updatedata()
+        {
+            this.CurMess.ReadLinkInfo(CurDevRel.ChannelSum);
+        }
+
         private void FrmBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (this.Visibility == Visibility.Visible)

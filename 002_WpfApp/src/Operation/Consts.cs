@@ -16,5 +16,26 @@ namespace WpfApp.Operation
         public const double Sound_Mesure = 343;
         /// <summary>Metres in a foot.</summary>
         public const double FT_TO_METRE = 0.3048;
+
+        // output pages: the names of a channel strip's slider settings, its range (dB), the highest
+        // gain, how long slider moves are gathered before they go out (ms), the input strips' name
+        // and the suffixes of the output channels' titles (after OutChannel)
+        public const string MessLow = "Low";
+        public const string MessMax = "Max";
+        public const string MessChan = "Chan";
+        public const string MessStep = "Step";
+        public static double SliderMininumLevel = -80;
+        public static double SliderMaximumLevel = 12;
+        public static double MaxGainValue = 12;
+        public static double UpdateTimeInterval = 100;
+        public const string InputChannel = "InputChannel";
+        public const string OutChannel0 = "0";
+        public const string OutChannel1 = "1";
+        public const string OutChannel2 = "2";
+        public const string OutChannel3 = "3";
+        public const string OutChannel4 = "4";
+        public const string OutChannel5 = "5";
+        public const string OutChannel6 = "6";
+        public const string OutChannel7 = "7";
     }
 }

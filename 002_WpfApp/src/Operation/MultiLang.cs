@@ -62,5 +62,12 @@ namespace WpfApp.Operation
         {
             get { return Table; }
         }
+
+        // output pages
+        /// <summary>The language the texts are in: the table's name.</summary>
+        public string Language
+        {
+            get { return Path.GetFileNameWithoutExtension(TablePath); }
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.XPath;
 using System.Windows.Media.Animation;
-using WpfApp.Protocol;
 using WpfApp.Control;
 using WpfApp.Common;
 using static WpfApp.DataReceive;
@@ -19,7 +18,6 @@ namespace WpfApp.Form.DIF440
     public partial class FrmOutput_DIF440 : FrmBase
     {
         #region 成员定义
-        private DIF440_Channel _chan0;
         public DIF440_Channel chan0
         {
             get
@@ -27,7 +25,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan0;
             }
         }
-        private DIF440_Channel _chan1;
         public DIF440_Channel chan1
         {
             get
@@ -35,7 +32,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan1;
             }
         }
-        private DIF440_Channel _chan2;
         public DIF440_Channel chan2
         {
             get
@@ -43,7 +39,6 @@ namespace WpfApp.Form.DIF440
                 return this._chan2;
             }
         }
-        private DIF440_Channel _chan3;
         public DIF440_Channel chan3
         {
             get
@@ -78,7 +73,7 @@ namespace WpfApp.Form.DIF440
         }
         private void DataReceive_ReadSignalPresenceEvent(string key)
         {
-            if (key.CompareTo(this.Mess.device.guid) != 0)
+            if (key.CompareTo(this.Mess.device.guid.ToString()) != 0)
             {
                 return;
             }
@@ -118,7 +113,7 @@ namespace WpfApp.Form.DIF440
                 return;
             }
             // Only the offline state is handled; the other states leave the channels as they are.
-            if (mess.device.OnLine == "offline")
+            if (!mess.device.OnLine)
             {
                 this.SetOffLine();
                 return;
