@@ -13,6 +13,8 @@ namespace DevOperate
     {
         public string Key;
         public string Name;
+        /// <summary>The control that writes this parameter, for those a page finds by control name.</summary>
+        public string CtrlName;
         public uint Value;
         /// <summary>The value the device starts with, byte by byte from the lowest (for the definitions in DevMess.Pdlst).</summary>
         public byte[] DefaVal = new byte[4];

@@ -27,6 +27,9 @@ namespace WpfApp
         {
             { "FrmALDelay", () => new FrmALDelay() },
             { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
+            { "AutoMix", () => new FrmAutoMix() },
+            { "DEQ", () => new FrmDEQ() },
+            { "MatrixMix", () => new FrmGPAMatrixMix() },
             // output pages (issue 7)
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
         };

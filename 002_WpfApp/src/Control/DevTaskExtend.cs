@@ -3,7 +3,7 @@ using System.Threading;
 using DevOperate;
 using WpfApp.Operation;
 
-namespace WpfApp.Global
+namespace WpfApp.Control
 {
     public static class DevTaskExtend
     {
