@@ -359,5 +359,44 @@ namespace DevOperate
         {
             WpfApp.Operation.DevDataOpr.Instance.OnDMChanged(RelatedInfo);
         }
+
+        /// <summary>Whether the device's data is there to work on: the device answers.</summary>
+        public bool IsLoaded
+        {
+            get { return device.OnLine; }
+        }
+
+        /// <summary>Where the main level goes: 0 the device, 1 this PC's sound output.</summary>
+        public int CurMainIndex;
+
+        /// <summary>A device value in min..max as dB in bottom..top (the same place in its range).</summary>
+        public static double ValTodB(double value, double min, double max, int top, int bottom)
+        {
+            return bottom + (value - min) * (top - bottom) / (max - min);
+        }
+
+        /// <summary>A level in dB (bottom..top) as a device value in min..max (the same place in its range).</summary>
+        public static double GetValue(int db, double min, double max, int top, int bottom)
+        {
+            return min + (db - bottom) * (max - min) / (top - bottom);
+        }
+
+        /// <summary>Gives this PC's sound output the level db.</summary>
+        public void SetRenderVol(double db)
+        {
+            AppHelper.SingletonProvider<AppControl.AudioOut>.CreateInstance().Gain = (float)Math.Min(1, Math.Pow(10, db / 20));
+        }
+
+        /// <summary>The parameter at address addr of the device's data of kind type ("20" + "1520").</summary>
+        public static string HLKey(int type, int addr)
+        {
+            return type.ToString("x2") + addr.ToString("x4");
+        }
+
+        /// <summary>Writes value at address addr of the device's data of kind type.</summary>
+        public void setCurDevHLData(int type, int addr, uint value)
+        {
+            SetParam(new Param(HLKey(type, addr), value), true);
+        }
     }
 }

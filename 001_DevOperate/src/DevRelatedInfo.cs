@@ -282,5 +282,21 @@ namespace DevOperate
         {
             get { return MyDevice.FactoryType.ToString(); }
         }
+
+        private Dev dev;
+
+        /// <summary>The device as its data is reached (Dev.Mess is DevMess).</summary>
+        public Dev Dev
+        {
+            get { return dev ?? (dev = new Dev { Mess = DevMess }); }
+        }
+
+        /// <summary>The kind of component the device is (a COMP_TYPE_E; 0 none).</summary>
+        public int CompID;
+
+        public string DevName
+        {
+            get { return DevMess.DeviceName; }
+        }
     }
 }

@@ -31,6 +31,7 @@ namespace WpfApp
             { "DEQ", () => new FrmDEQ() },
             { "MatrixMix", () => new FrmGPAMatrixMix() },
             // output pages (issue 7)
+            { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
         };
 

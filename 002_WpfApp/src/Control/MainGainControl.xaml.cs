@@ -173,6 +173,17 @@ namespace WpfApp.Control
                 dm.setCurDevHLData(0x20, 0x1520, val);
         }
 
+        /// <summary>Shows the main level the device has: queues it for the timer, which puts it on the slider.</summary>
+        public void UpdataSliderValue()
+        {
+            if (this.CurMess == null)
+                return;
+            string key = DevMess.HLKey(0x20, 0x1520);
+            lock (this)
+                dicStack.Push(new DictionaryEntry(key, this.CurMess.GetParam(key).Value));
+            updateTimer.Start();
+        }
+
         public DevRelatedInfo CurDevRel
         {
             set

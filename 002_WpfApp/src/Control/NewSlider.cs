@@ -367,5 +367,18 @@ namespace WpfApp.Control
                     _thumb.Visibility = value;
             }
         }
+
+        /// <summary>The value the slider shows (its Value).</summary>
+        public double SliderValue
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        /// <summary>Puts the slider back to 0.</summary>
+        public void Reset()
+        {
+            Value = 0;
+        }
     }
 }
