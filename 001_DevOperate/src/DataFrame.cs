@@ -55,6 +55,10 @@ namespace DevOperate
         /// <summary>Pass a centre-control frame on: head, type (uint16 LE), control (uint16 LE), values (uint16 LE each), end (low byte of the sum of the bytes before it); answered with the same.</summary>
         public const byte CmdCenterControl = 0xC5;
 
+        // output pages
+        /// <summary>Read the channels' levels: no data; answered with one level (float, little-endian) a channel, from channel 0.</summary>
+        public const byte CmdLevels = 0x40;
+
         // input pages
         /// <summary>A text command of the DIF440 protocol ("addr>VERB:args"): ASCII text.</summary>
         public const byte CmdText = 0x30;

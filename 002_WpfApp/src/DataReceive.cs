@@ -116,6 +116,12 @@ namespace WpfApp
                         rel.DevMess.ChannelNames[kind] = System.Text.Encoding.UTF8.GetString(f.Data, pos, f.Data.Length - pos);
                     break;
                 }
+                // output pages: the levels go to the meters' table, a slot a channel
+                case DataFrame.CmdLevels:
+                    lock (Control.OnlyShowVU.UsbVU)
+                        for (int i = 0; i < f.Data.Length / 4 && i < Control.OnlyShowVU.UsbVU.Length; i++)
+                            Control.OnlyShowVU.UsbVU[i] = new float[] { BitConverter.ToSingle(f.Data, i * 4) };
+                    break;
                 // input pages
                 case DataFrame.CmdSignalPresence:
                     rel.DevMess.SignalPresence = f.Data;

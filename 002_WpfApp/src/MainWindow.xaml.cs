@@ -216,5 +216,28 @@ namespace WpfApp
         // output pages
         /// <summary>Raised when the level meters start being read: the channel strips make their meters anew.</summary>
         public static event Action ReadVUChanged;
+
+        /// <summary>Asks the current device for its levels every 200 ms while it answers; the meters start at the first ask.</summary>
+        private readonly System.Windows.Threading.DispatcherTimer vuTimer = StartVUTimer();
+
+        private static System.Windows.Threading.DispatcherTimer StartVUTimer()
+        {
+            bool reading = false;
+            System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromMilliseconds(200) };
+            timer.Tick += (s, e) =>
+            {
+                DevRelatedInfo rel = DevDataOpr.Instance.CurRelatedInfo;
+                if (rel == null || !rel.MyDevice.OnLine)
+                    return;
+                if (!reading)
+                {
+                    reading = true;
+                    ReadVUChanged?.Invoke();
+                }
+                rel.Send(DataFrame.CmdLevels, new byte[0]);
+            };
+            timer.Start();
+            return timer;
+        }
     }
 }

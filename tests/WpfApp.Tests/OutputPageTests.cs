@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using DevOperate;
+using WpfApp.Control;
+using WpfApp.Operation;
+using Xunit;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The output pages' gain tasks, mute, phase, steps, link groups and levels against the device stand-in.</summary>
+    public class OutputPageTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        private readonly DevRelatedInfo rel;
+        // the input gain of a strip: gain in the low byte, channel in the byte above
+        private static readonly BitcRodeRules gainRule = new BitcRodeRules { RuleName = "01", StartBit = 0, BitCount = 8 };
+        private static readonly BitcRodeRules chanRule = new BitcRodeRules { RuleName = "10", StartBit = 8, BitCount = 8 };
+        private readonly Param gainDef = new Param
+        {
+            Key = "a20010",
+            Name = ManuParamName.InputAudioGain + "'",
+            Navigate = ManuParamName.InAudioGainCHAN + " LR",
+            IsUser = true,
+            Rules = { gainRule, chanRule }
+        };
+
+        public OutputPageTests()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+            lock (DevMess.Pdlst)
+                DevMess.Pdlst.Add(gainDef);
+        }
+
+        public void Dispose()
+        {
+            lock (DevMess.Pdlst)
+                DevMess.Pdlst.Remove(gainDef);
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+        }
+
+        [Fact]
+        public void GainTaskReachesTheDeviceWithItsChannelAndGain()
+        {
+            DevTaskMess task = new DevTaskMess { Par = new GainPar { Gain = -6, Navi = gainDef.Navigate, Id = 3 }.ToPar(), Task = TaskType.NN };
+            lock (DevTaskInfoQueue.FloVcaMap)
+                DevTaskInfoQueue.FloVcaMap[3] = new Stack<DevTaskMess>();
+            DevTaskInfoQueue.FloVcaMap[3].Enqueue(task);
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("a20010"));
+            List<byte> sent = new List<byte>(BitConverter.GetBytes(stub.Params["a20010"]));
+            Assert.Equal(3, BitOperation.ReadBoolMess(chanRule, ref sent));
+            Assert.Equal(-6, GroupTask.GetGain(new StackItem { Send = BitOperation.WriteMess(gainDef, (int)stub.Params["a20010"]) }));
+            Assert.Empty(DevTaskInfoQueue.FloVcaMap[3]);
+        }
+
+        [Fact]
+        public void SwitchFieldsOfAMessageFollowTheirRules()
+        {
+            Param p = new Param { Key = "a2", Rules = { new BitcRodeRules { StartBit = 0 }, new BitcRodeRules { StartBit = 8, BitCount = 4 } } };
+            string mess = BitOperation.WriteMess(p, 0x12f0);
+            Assert.Equal("0xa2000015f1", BitOperation.WriteBoolMess(p, new byte[] { 1, 5 }, ref mess));
+            Assert.Equal("0xa200000200", BitOperation.WriteBoolMess(p, null, ref mess));
+            string off = BitOperation.WriteMess(p, 0xf0);
+            Assert.Equal("", BitOperation.WriteBoolMess(p, null, ref off));
+        }
+
+        [Fact]
+        public void MutePhaseAndStepGoOutUnderTheirChannelCodes()
+        {
+            // what FrmOutput does for CH0's mute, CH3's phase and a step down of CH5
+            DevMess mess = rel.DevMess;
+            mess.Set("0x07", (byte)1);
+            mess.SetSoftMute("CH0", 1);
+            mess.Set("0x22", (byte)1);
+            mess.SetPhase("CH3", 1);
+            Param step = new Param("CH5", "029");
+            Assert.Equal("0x28", step.Cmd);
+            mess.Set("0x29", step.Mess);
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("0x29"));
+            Assert.Equal(1u, stub.Params["0x07"]);
+            Assert.Equal(1u, stub.Params["0x22"]);
+            Assert.Equal(0x29u, stub.Params["0x29"]);
+            Assert.Equal(1, mess.SoftMute["CH0"]);
+            Assert.Equal(1, mess.Phase["CH3"]);
+        }
+
+        [Fact]
+        public void LinkedChannelsComeBackInTheirGroups()
+        {
+            string[] chans = { "CH0", "CH4", "CH5", "CH6", "CH7" };
+            stub.Params["ch4_link"] = 1;
+            stub.Params["ch5_link"] = 1;
+            stub.Params["ch6_link"] = 2;
+            stub.Params["ch7_link"] = 2;
+            rel.DevMess.ReadLinkInfo(chans);
+            DeviceDataTests.WaitFor(() => rel.DevMess.Find("CH7_Link") != null && rel.DevMess.Find("CH0_Link") != null);
+            Assert.Equal(new[] { "CH4,CH5", "CH6,CH7" }, rel.DevMess.GetLinkInfo(chans));
+        }
+
+        [Fact]
+        public void LevelsTheDeviceReportsReachTheMeters()
+        {
+            stub.Levels[2] = 0.75f;
+            rel.Send(DataFrame.CmdLevels, new byte[0]);
+            DeviceDataTests.WaitFor(() => OnlyShowVU.UsbVU[2] != null && OnlyShowVU.UsbVU[2][0] == 0.75f);
+            Assert.Equal(0f, OnlyShowVU.UsbVU[1][0]);
+        }
+    }
+}
