@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using DevOperate;
 using WpfApp.Control;
 using WpfApp.Operation;
@@ -12,6 +13,7 @@ namespace WpfApp.Tests
     {
         private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
         private readonly DevRelatedInfo rel;
+        private int answered;
         // the input gain of a strip: gain in the low byte, channel in the byte above
         private static readonly BitcRodeRules gainRule = new BitcRodeRules { RuleName = "01", StartBit = 0, BitCount = 8 };
         private static readonly BitcRodeRules chanRule = new BitcRodeRules { RuleName = "10", StartBit = 8, BitCount = 8 };
@@ -29,6 +31,7 @@ namespace WpfApp.Tests
             DataReceive.Instance.Start();
             rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
             DevDataOpr.Instance.SetCurrent(rel);
+            rel.Answered += (cmd, data) => Interlocked.Increment(ref answered);
             Assert.True(rel.Connect());
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Add(gainDef);
@@ -36,6 +39,8 @@ namespace WpfApp.Tests
 
         public void Dispose()
         {
+            // every answer in: none of this device's is left for the next test to parse
+            DeviceDataTests.WaitFor(() => answered >= stub.FramesReceived);
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Remove(gainDef);
             DataReceive.Instance.Stop();
@@ -97,7 +102,7 @@ namespace WpfApp.Tests
             stub.Params["ch6_link"] = 2;
             stub.Params["ch7_link"] = 2;
             rel.DevMess.ReadLinkInfo(chans);
-            DeviceDataTests.WaitFor(() => rel.DevMess.Find("CH7_Link") != null && rel.DevMess.Find("CH0_Link") != null);
+            DeviceDataTests.WaitFor(() => Array.TrueForAll(chans, c => rel.DevMess.Find(DevMess.LinkKey(c)) != null));
             Assert.Equal(new[] { "CH4,CH5", "CH6,CH7" }, rel.DevMess.GetLinkInfo(chans));
         }
 
