@@ -21,9 +21,7 @@ using System.Windows.Media;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Data;
-using WpfApp.Curve;
 using NAudio.CoreAudioApi;
-using WpfApp.Plugin;
 using Microsoft.Win32;
 
 namespace WpfApp.Control
@@ -115,7 +113,7 @@ namespace WpfApp.Control
         /// GetNAudioDevice and SetSelectedGainControl(string, string) only ever see the control
         /// loaded last for a channel.
         /// </summary>
-        private static Dictionary<string, GainControl> _gainControlMap = new Dictionary<string, GainControl>();
+        private static Dictionary<string, GainControl> _gainControlMap = GlobalVar.GainControlMap;
 
         /// <summary>
         /// 包含所有被选中的GainControl的字典
@@ -1654,6 +1652,12 @@ namespace WpfApp.Control
             this.sliderGain.ThumbButtonVisibility = Visibility.Visible;
         }
         #endregion
+
+        /// <summary>Shows the gain the device has (dB) on the slider.</summary>
+        public void UpdateGainValue(double vol)
+        {
+            this.sliderGain.Value = vol;
+        }
 
         private void gainControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
