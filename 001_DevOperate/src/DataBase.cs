@@ -15,6 +15,9 @@ namespace DevOperate
         /// <summary>Whether the amplifier templates are the program's own; false once a .amp file is being imported.</summary>
         public static bool UseLocalFauPreset = true;
 
+        /// <summary>The language the program's texts are in (the language table is English).</summary>
+        public static Language Language = Language.EN;
+
         /// <summary>The current device's data.</summary>
         public static DevMess MainDev
         {

@@ -78,6 +78,43 @@ namespace DevOperate
         /// <summary>Amplifier status: which (DevMess.AmpStatus...), value 1-3; answered with the two bytes the device applied.</summary>
         public const byte CmdAmpStatus = 0xB7;
 
+        // camera, test-signal and lock dialogs (issue 12). Their data is built by DevCommand.CmdSetBy:
+        // dev part (length, bytes), who (4 bytes), connector (6 bytes: type, source, operate, channel,
+        // operate type, by source), then the command's own data below. Answered with the result
+        // (Return_ErrCode) first, then the data given below.
+        /// <summary>Camera preset: connector operate 0 save, 1 use, 2 clear; preset number (from 1, 0 to clear).</summary>
+        public const byte CmdCamPrefix = 0x90;
+        /// <summary>Read the camera settings: dev part = the device lock's password; answered with CamSet's data (CamSet.Trans).</summary>
+        public const byte CmdGetCamPrefix = 0x91;
+        /// <summary>Pan and tilt start/stop: connector operate (CamMotion); camera (address high nibble, port low nibble).</summary>
+        public const byte CmdCamMotion = 0x92;
+        /// <summary>Zoom start/stop: connector operate (CamZoom); camera as CmdCamMotion.</summary>
+        public const byte CmdCamZoom = 0x93;
+        /// <summary>Focus start/stop: connector operate (CamFocus); camera as CmdCamMotion.</summary>
+        public const byte CmdCamFocus = 0x94;
+        /// <summary>Iris start/stop: connector operate (CamIris); camera as CmdCamMotion.</summary>
+        public const byte CmdCamIris = 0x95;
+        /// <summary>Voice tracking: WhatCamTrack's data.</summary>
+        public const byte CmdCamArrayPara = 0x96;
+        /// <summary>Save the work mode: work mode, save byte; answered with the work mode kept.</summary>
+        public const byte CmdSendSaveInfo = 0x97;
+        /// <summary>Take up the work mode again (no data); answered with the work mode.</summary>
+        public const byte CmdChangeMode = 0x98;
+        /// <summary>Route a source to a channel: connector source (from 1) and channel; answered with channel, source.</summary>
+        public const byte CmdSourceIn_Out = 0x99;
+        /// <summary>Mute a channel: connector type (AudioType), by source and channel; mute (1/0).</summary>
+        public const byte CmdChannelMute = 0x9A;
+        /// <summary>Test signal on a channel: connector operate type, by source and channel; send index, mute (1/0).</summary>
+        public const byte CmdSignalControl = 0x9B;
+        /// <summary>Test-signal levels: white, pink, sine level, sine frequency (a byte each).</summary>
+        public const byte CmdSetHundredOtherSet = 0x9C;
+        /// <summary>Read the test-signal levels (no data of its own); answered with them as CmdSetHundredOtherSet.</summary>
+        public const byte CmdGetHundredOtherSet = 0x9D;
+        /// <summary>Panel lock: who = password (4 bytes), connector operate (ProLock); in EDID, out EDID, route (1/0 each), text (DevIDInfo.Text).</summary>
+        public const byte CmdSendPressLock = 0x9E;
+        /// <summary>Unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset); refused (CMD_ERR) when it is not the lock's.</summary>
+        public const byte CmdSendLock = 0x9F;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -230,5 +230,71 @@ namespace DevOperate
                 featureDelay = outer;
             }
         }
+
+        // camera, test-signal and lock dialogs (issue 12)
+        /// <summary>The camera settings the device last reported (CmdGetCamPrefix).</summary>
+        public CamSet CamSet = new CamSet();
+        public DeviceLock DeviceLock = new DeviceLock();
+        public ModeBase ModeBase = new ModeBase();
+        public SaveByte SaveByte = new SaveByte();
+        public DevInfoSet Set = new DevInfoSet();
+        /// <summary>Bit 0: the camera switch is on.</summary>
+        public ushort SwitchAttr;
+        /// <summary>
+        /// The tracking mics' gains and speeds as last saved, comma-separated by mic; MicArrayGain1 to 7
+        /// and MicArraySpeed1 are the values of single mics.
+        /// </summary>
+        public string MicArrayGain = "0";
+        public string MicArrayGain1 = "0";
+        public string MicArrayGain2 = "0";
+        public string MicArrayGain3 = "0";
+        public string MicArrayGain4 = "0";
+        public string MicArrayGain5 = "0";
+        public string MicArrayGain6 = "0";
+        public string MicArrayGain7 = "0";
+        public string MicArraySpeed = "0";
+        public string MicArraySpeed1 = "0";
+        /// <summary>The mic that comes first, from 1 (0: none set).</summary>
+        public byte MicPriority;
+        /// <summary>What the dialogs keep about the device, by name (DevInfoService).</summary>
+        public readonly Dictionary<string, object> Info = new Dictionary<string, object>();
+        /// <summary>The panel locks, by preset slot (the device has one).</summary>
+        public readonly List<ProPresetLockParam> ProPresetLock = new List<ProPresetLockParam> { new ProPresetLockParam() };
+        /// <summary>Whether the panel is locked: the device confirmed a lock that has a password.</summary>
+        public bool LockStatus;
+        public readonly DspEventInterface DspEventInterface = new DspEventInterface();
+
+        /// <summary>Keeps what the dialogs keep about the device in the program's folder, DevInfo/{address}.json.</summary>
+        public void Save()
+        {
+            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "DevInfo");
+            System.IO.Directory.CreateDirectory(dir);
+            string text;
+            lock (Info)
+                text = Newtonsoft.Json.JsonConvert.SerializeObject(new { Info, ProPresetLock });
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, RelatedInfo.Equipment.Replace(':', '_') + ".json"), text);
+        }
+
+        /// <summary>Asks the device to unlock with the lock's Password (CmdSendLock); its answer comes as DspEventInterface.DataReceive_LockEvent.</summary>
+        public void SendLock(ProPresetLockParam lockParam)
+        {
+            SendLock(0, lockParam.Password);
+        }
+
+        public void SendLock(ProEQLock lockParam)
+        {
+            SendLock(1, lockParam.Password);
+        }
+
+        public void SendLock(ChannelPreset preset)
+        {
+            SendLock(2, preset.Password);
+        }
+
+        private void SendLock(byte kind, string password)
+        {
+            Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
+            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind }, null));
+        }
     }
 }

@@ -260,5 +260,34 @@ namespace DevOperate
                 return names;
             }
         }
+
+        // camera, test-signal and lock dialogs (issue 12)
+        /// <summary>Sends frames built by DevCommand.CmdSetBy to this device, one after the other; false when its link is not open.</summary>
+        public bool SendData(params DataFrame[] frames)
+        {
+            foreach (DataFrame frame in frames)
+                Send(frame.Cmd, frame.Data);
+            switch (CommandMethod)
+            {
+                case CommandType.TCP:
+                    return tcp != null;
+                case CommandType.Usb:
+                    return usb != null;
+                default:
+                    return true;
+            }
+        }
+
+        /// <summary>Tells the device its configuration changed, so that it takes its work mode up again (CmdChangeMode).</summary>
+        public void SendConfigInterrupt()
+        {
+            SendData(Params.DevSet.DevCmdMng[(int)CmdType.ModeCmd].ModeCmdSet[(int)Cmd_Type.ChangeMode].CmdSetBy());
+        }
+
+        /// <summary>Whether the device's panel is locked by this client (DevMess.LockStatus).</summary>
+        public bool hasAppLock
+        {
+            get { return DevMess.LockStatus; }
+        }
     }
 }

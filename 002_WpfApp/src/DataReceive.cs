@@ -144,6 +144,20 @@ namespace WpfApp
                     rel.DevMess.AmpLineThresholdSwitch.LineThresholdSwitch = f.Data[5] == 1;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // camera, test-signal and lock dialogs (issue 12): the result comes first
+                case DataFrame.CmdGetCamPrefix:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.CamSet = new CamSet().Trans<CamSet>(frame);
+                    break;
+                case DataFrame.CmdSendSaveInfo:
+                case DataFrame.CmdChangeMode:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.ModeBase.Mode = f.Data[1];
+                    break;
+                case DataFrame.CmdSendPressLock:
+                case DataFrame.CmdSendLock:
+                    rel.DevMess.DspEventInterface.OnLockAnswer(((Cmd_Type)f.Cmd).ToString(), f.Data[0]);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

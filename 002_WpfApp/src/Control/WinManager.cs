@@ -18,5 +18,11 @@ namespace WpfApp.Control
             Foreground = Brushes.Red;
             Text = text;
         }
+
+        /// <summary>Tells that something failed, from any thread (a device's answer comes on the parser's).</summary>
+        public void FailedNodice(string text)
+        {
+            Dispatcher.Invoke(() => Stop(text));
+        }
     }
 }

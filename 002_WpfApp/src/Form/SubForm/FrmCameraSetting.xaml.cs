@@ -48,6 +48,26 @@ namespace WpfApp.Form.SubForm
         /// ranges) to the first Loaded event, so a second load does not add the MIC items again.
         /// </summary>
         private bool loading = true;
+        /// <summary>The camera settings the controls show (the current device's, Params.DevCurInfo.CamSet).</summary>
+        private CamSet CamSet;
+        /// <summary>The mic whose values the threshold slider and speed combo hold; -1 while none.</summary>
+        private int currentIndex = -1;
+        /// <summary>True while ComMicNum_SelectionChanged swaps the mic values.</summary>
+        private bool disFlag;
+        /// <summary>The mics' "gain:speed" entries as last saved into the "MIC_Speed_Gain" cache.</summary>
+        private string tmpGainValue = "";
+
+        /// <summary>Shows the message numbered no (the language table's "Message{no}").</summary>
+        private void ShowMessage(int no)
+        {
+            ControlHelper.ShowMessage(GetLangByKey("Message" + no));
+        }
+
+        /// <summary>Tells how the device took a camera command.</summary>
+        private void ShowMessage(Return_ErrCode code)
+        {
+            ControlHelper.ShowMessage(code, GetLangByKey("CameraControl"));
+        }
         #endregion
 
         #region 构造函数
@@ -164,8 +184,8 @@ namespace WpfApp.Form.SubForm
                 loading = false;
                 // Bit 0 of SwitchAttr holds the camera-switch state: SwitchAttr 0x0003 checks the
                 // button, 0x0002 leaves it clear.
-                btnCamSwith.IsChecked = (Params.DevCurInfo.SwitchAttr & 0x0001) != 0;
-                if(btnCamSwith.IsChecked==true)
+                btnCamSwith.IsSelected = (Params.DevCurInfo.SwitchAttr & 0x0001) != 0;
+                if(btnCamSwith.IsSelected==true)
                 {
                     // With the switch on, the sliders start from CamSet; with it off, they start
                     // from zero and the duration maximum is 100.
@@ -331,7 +351,7 @@ namespace WpfApp.Form.SubForm
                             // Bit 0 of SwitchAttr follows the switch button and the other bits are
                             // kept: 0x0004 becomes 0x0005 when checked, and 0x0005 becomes 0x0004
                             // when cleared.
-                            curInfo.SwitchAttr = (ushort)(btnCamSwith.IsChecked == true ? (curInfo.SwitchAttr | 0x0001) : (curInfo.SwitchAttr & ~0x0001));
+                            curInfo.SwitchAttr = (ushort)(btnCamSwith.IsSelected == true ? (curInfo.SwitchAttr | 0x0001) : (curInfo.SwitchAttr & ~0x0001));
                             DevInfoService.UpdataCurInfo(what, prop: this.GetType().GetProperty("MicArraySet"), keyStr: "MicArraySet");
                             // The local save runs only when EnableLocalSave is set, and the guide
                             // advances only while it is at the SettingCamra step.

@@ -24,11 +24,11 @@ namespace WpfApp.Form.SubForm
             InitializeComponent();
             txtConfirmPwd.SetBinding(TextBlock.NameProperty, "confirmPassword");
             txtPwd.SetBinding(TextBlock.NameProperty, "password");
-            if (DataBase.Language == Language.CN)
+            if (DataBase.Language == DevOperate.Language.CN)
             {
                 tbxPwd.Width = 96;
             }
-            else if (DataBase.Language == Language.TW)
+            else if (DataBase.Language == DevOperate.Language.TW)
             {
                 tbxPwd.Width = 96;
             }
@@ -39,11 +39,11 @@ namespace WpfApp.Form.SubForm
             InitializeComponent();
             txtConfirmPwd.SetBinding(TextBlock.NameProperty, "confirmPassword");
             txtPwd.SetBinding(TextBlock.NameProperty, "password");
-            if (DataBase.Language == Language.CN)
+            if (DataBase.Language == DevOperate.Language.CN)
             {
                 tbxPwd.Width = 96;
             }
-            else if (DataBase.Language == Language.TW)
+            else if (DataBase.Language == DevOperate.Language.TW)
             {
                 tbxPwd.Width = 96;
             }
@@ -59,11 +59,11 @@ namespace WpfApp.Form.SubForm
             InitializeComponent();
             txtConfirmPwd.SetBinding(TextBlock.NameProperty, "confirmPassword");
             txtPwd.SetBinding(TextBlock.NameProperty, "password");
-            if (DataBase.Language == Language.CN)
+            if (DataBase.Language == DevOperate.Language.CN)
             {
                 tbxPwd.Width = 96;
             }
-            else if (DataBase.Language == Language.TW)
+            else if (DataBase.Language == DevOperate.Language.TW)
             {
                 tbxPwd.Width = 96;
             }

@@ -266,5 +266,44 @@ namespace WpfApp.Form.SubForm
                 this._init = true;
             }
         }
+
+        // lock and waiting members of the command dialogs (issue 12)
+        /// <summary>The panel lock the dialog works with; a dialog that saves a lock points it at that one.</summary>
+        protected DevOperate.ProPresetLockParam LockParam = new DevOperate.ProPresetLockParam();
+
+        protected readonly QMessageBox qMessageBox = new QMessageBox();
+
+        /// <summary>Whether the current device's panel is locked: its operations need the lock's password first.</summary>
+        protected bool IsLock
+        {
+            get { return this.Mess != null && this.Mess.LockStatus; }
+        }
+
+        /// <summary>
+        /// Asks for the panel lock's password (the prompt's title says what for: qMessageBox.LockMsg) and
+        /// lets the device check it (FrmSaveUnLock); true once the device accepts it.
+        /// </summary>
+        protected bool LockVerify()
+        {
+            FrmSaveUnLock unlock = new FrmSaveUnLock(LockParam, 4) { Owner = this, Title = qMessageBox.LockMsg };
+            return unlock.ShowDialog() == true;
+        }
+
+        /// <summary>Hides the lock frame: the loading cursor the program shows while a dialog waits.</summary>
+        protected void LockFrmHidden()
+        {
+            Advertise.ShowAdvertise.HideLoadingSaving();
+        }
+
+        /// <summary>Shows (updating) or stops the window's progress cursor while a change is written.</summary>
+        protected void UpdatingBar(bool updating = false)
+        {
+            this.Cursor = updating ? System.Windows.Input.Cursors.Wait : null;
+        }
+
+        protected string GetLangByKey(string key)
+        {
+            return GetText(key);
+        }
     }
 }

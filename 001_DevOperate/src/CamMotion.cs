@@ -1,0 +1,12 @@
+namespace DevOperate
+{
+    /// <summary>Which way a camera pans or tilts (CmdCamMotion).</summary>
+    public enum CamMotion
+    {
+        Stop,
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

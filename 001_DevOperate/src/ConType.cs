@@ -1,0 +1,8 @@
+namespace DevOperate
+{
+    /// <summary>Where a connector's source is.</summary>
+    public enum ConType
+    {
+        LocalPort = 1
+    }
+}
