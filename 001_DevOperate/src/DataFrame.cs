@@ -33,6 +33,20 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
+        // device dialogs (issue 11): lock, baud rate, test signal, virtual devices; numbers little-endian
+        /// <summary>Lock or unlock: unit (1 the device, 2 its slave), DevState, DevLockSwitch, password (uint); answered with lock type, result (the unit, 0: refused), DevState now.</summary>
+        public const byte CmdLockUnlock = 0x80;
+        /// <summary>Communication baud rate: baud (uint); answered with the baud applied.</summary>
+        public const byte CmdComWayConfig = 0x81;
+        /// <summary>Test signal on: source (int, device type in the top byte, channel below), SignalType, level, sine frequency (short).</summary>
+        public const byte CmdTestSignalOn = 0x82;
+        /// <summary>Test signal off: no data.</summary>
+        public const byte CmdTestSignalOff = 0x83;
+        /// <summary>Test signal input: device type, channel.</summary>
+        public const byte CmdTestSignalIptSet = 0x84;
+        /// <summary>Add a virtual device behind this one: device type, main channel, control-mode channel, help id.</summary>
+        public const byte CmdPushDevice = 0x85;
+
         // delay page
         /// <summary>Write a channel's alignment entry: block (TX.AL, RX.AL), channel, delay (ms, float), level (float), on (1/0).</summary>
         public const byte CmdSetAudioPara = 0x50;
@@ -77,6 +91,9 @@ namespace DevOperate
         public const byte CmdAmpLineThreshold = 0xB6;
         /// <summary>Amplifier status: which (DevMess.AmpStatus...), value 1-3; answered with the two bytes the device applied.</summary>
         public const byte CmdAmpStatus = 0xB7;
+        // auto-mix page
+        /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
+        public const byte CmdSetMixer = 0x70;
 
         // camera, test-signal and lock dialogs (issue 12). Their data is built by DevCommand.CmdSetBy:
         // dev part (length, bytes), who (4 bytes), connector (6 bytes: type, source, operate, channel,

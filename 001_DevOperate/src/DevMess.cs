@@ -111,6 +111,53 @@ namespace DevOperate
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
 
+        // device dialogs (issue 11)
+        /// <summary>The data of a device without a link of its own (a virtual device).</summary>
+        public DevMess()
+        {
+        }
+
+        /// <summary>A virtual device's kind, main channel and control-mode channel.</summary>
+        public DevType key;
+        public byte mainChannel;
+        public byte CtrlModeChannel;
+        /// <summary>Whether the device is locked, as its last accepted lock command left it.</summary>
+        public DevState LockState;
+        /// <summary>The baud rate of the device's back network (0: it has none) and of the local (485) port.</summary>
+        public uint backNetBaudrate { get; set; }
+        public uint LocalBaudrate { get; set; }
+        /// <summary>The devices of the system, by kind; virtual devices pushed to this one are listed here.</summary>
+        public DeviceParams DeviceParams = new DeviceParams();
+        /// <summary>
+        /// The test signal as the device last reported it: which one is on (0: none), its level, the
+        /// sine's frequency, and the type of the device it comes from (None while off); the test
+        /// input channel of each microphone kind.
+        /// </summary>
+        public SignalType TestSignal;
+        public byte TestLevel;
+        public short SineFreq = 1000;
+        public DevType MicTest = DevType.None;
+        public int MainMicChannel = 1;
+        public int StationMicChannel = 1;
+
+        public bool WhiteNoiseTest
+        {
+            get { return TestSignal == SignalType.White; }
+            set { TestSignal = value ? SignalType.White : 0; }
+        }
+
+        public bool PinkNoiseTest
+        {
+            get { return TestSignal == SignalType.Pink; }
+            set { TestSignal = value ? SignalType.Pink : 0; }
+        }
+
+        public bool SineWaveTest
+        {
+            get { return TestSignal == SignalType.Sine; }
+            set { TestSignal = value ? SignalType.Sine : 0; }
+        }
+
         // delay page: the delay blocks, the AL unit's gains and how the device works. The sections
         // the pages open with Val (DA.DEV, DA.DM, DA.DAT, the delay block) are all kept here.
         public readonly AlgniData TxAL = new AlgniData();
@@ -229,6 +276,49 @@ namespace DevOperate
             {
                 featureDelay = outer;
             }
+        }
+
+        // auto-mix page
+        private MixInfo mix;
+
+        /// <summary>The device's automatic mixer and the parameters its page writes; made on first use.</summary>
+        public MixInfo mixInfo
+        {
+            get { return mix ?? (mix = new MixInfo(this)); }
+        }
+
+        // DEQ page
+        /// <summary>
+        /// Writes band (from 0) of the dynamic EQ of the channel whose parameter path is chan
+        /// (e.g. "a100"), as the parameters chan + "d" + band and then "0": frequency (Hz), "1": gain
+        /// (tenths of a dB, offset by 32768), "2": Q (hundredths).
+        /// </summary>
+        public void SetDEQBand(string chan, int band, Peq peq)
+        {
+            string path = chan + "d" + band.ToString("x");
+            SetParam(new Param(path + "0", (uint)peq.Freq), true);
+            SetParam(new Param(path + "1", (uint)(Math.Round(peq.Gain * 10) + 32768)), true);
+            SetParam(new Param(path + "2", (uint)Math.Round(peq.Q * 100)), true);
+        }
+
+        // matrix mix page
+        /// <summary>
+        /// The parameter of a matrix mix cell: "a4", the matrix, then the input and the output (two
+        /// hex digits each); 1 mixes the input into the output.
+        /// </summary>
+        public static string MatrixCellKey(int matrix, int input, int output)
+        {
+            return "a4" + matrix.ToString("x") + input.ToString("x2") + output.ToString("x2");
+        }
+
+        public void SetMatrixCell(int matrix, int input, int output, bool on)
+        {
+            SetParam(new Param(MatrixCellKey(matrix, input, output), on ? 1u : 0u), true);
+        }
+
+        public bool GetMatrixCell(int matrix, int input, int output)
+        {
+            return GetParam(MatrixCellKey(matrix, input, output)).Level == 1;
         }
 
         // camera, test-signal and lock dialogs (issue 12)

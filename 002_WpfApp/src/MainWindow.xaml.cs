@@ -27,11 +27,19 @@ namespace WpfApp
         {
             { "FrmALDelay", () => new FrmALDelay() },
             { "InputDIF440", () => new Form.DIF440.FrmInput_DIF440() },
+            { "AutoMix", () => new FrmAutoMix() },
+            { "DEQ", () => new FrmDEQ() },
+            { "MatrixMix", () => new FrmGPAMatrixMix() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<Window>> dialogs = new Dictionary<string, Func<Window>>
         {
+            // device dialogs (issue 11)
+            { "DeviceName", () => new Form.SubForm.FrmDeviceName(DevDataOpr.Instance.CurRelatedInfo) },
+            { "ComSetting", () => new Form.SubForm.FrmComSetting() },
+            { "TestSignalDAP", () => new Form.SubForm.FrmTestSignal_DAP() },
+            { "VirtualDeviceManage", () => new Form.SubForm.FrmVirtualDeviceManage() },
             { "FrmGPIO", () => new Form.SubForm.FrmGPIO() },
             { "FrmGPIO_STBY", () => new Form.SubForm.FrmGPIO_STBY() },
             { "FrmCenterControl", () => new Form.SubForm.FrmCenterControl() },

@@ -282,7 +282,7 @@ namespace WpfApp.Form.SubForm
             valControl = Convert.ToUInt16(comControl.SelectedValue);
             List<uint> vals = gridControl.Children.OfType<TextBox>().Select(b => PublicMethod.StringConvertUInt32(b.Text)).ToList();
 
-            byte[] frame = DevRel.DevCenterControl(frameHead, valType, valControl, vals);
+            byte[] frame = DevRelated.DevCenterControl(frameHead, valType, valControl, vals);
             frameEnd = frame[frame.Length - 1];
             txtCodeStr.Text = BitConverter.ToString(frame).Replace("-", " ");
         }

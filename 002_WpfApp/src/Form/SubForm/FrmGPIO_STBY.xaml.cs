@@ -32,7 +32,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnSTBY_Click(object sender, RoutedEventArgs e)
         {
-            DevRel.Send(DataFrame.CmdGPIOStandby, new byte[] { (byte)(sender == btnSTBYOn ? 1 : 0) });
+            DevRelated.Send(DataFrame.CmdGPIOStandby, new byte[] { (byte)(sender == btnSTBYOn ? 1 : 0) });
         }
     }
 }
