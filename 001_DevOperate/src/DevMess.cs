@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -385,6 +386,44 @@ namespace DevOperate
         {
             Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
             RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind }, null));
+        }
+
+        /// <summary>The source routed to each of the device's 16 input source channels (from 1, 0: none), as it last answered (CmdSourceIn_Out).</summary>
+        public readonly uint[] InSourceChans = new uint[16];
+        /// <summary>The input shown in each of the video wall's 4 partitions (0xFF: none).</summary>
+        public uint[] PartitionInputIndexs = { 0xFF, 0xFF, 0xFF, 0xFF };
+        public ProSwitch ProSwitch = new ProSwitch();
+        public ProMessage ProMessage = new ProMessage();
+        /// <summary>The events' states the dialogs keep (ProTools.GetEventStatus), by event.</summary>
+        public readonly Dictionary<short, bool> EventStatus = new Dictionary<short, bool>();
+        private string[] videoWallNames;
+
+        /// <summary>The name each input source channel shows; at first the inputs' own names.</summary>
+        public string[] VideoWallNameList
+        {
+            get { return videoWallNames ?? (videoWallNames = GetSingleInputNames()); }
+        }
+
+        /// <summary>The names of the device's single inputs, one for each input source channel (ResSet.InCh).</summary>
+        public string[] GetSingleInputNames()
+        {
+            string[] names = new string[InSourceChans.Length];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = WpfApp.ResSet.GetIns().InCh((i + 1).ToString());
+            return names;
+        }
+
+        /// <summary>
+        /// The names of a set of the device's inputs: with analog, its analog inputs from number from
+        /// (all its single inputs are). kinds asks for other kinds of channel, which these devices do
+        /// not have; so without analog the set is empty.
+        /// </summary>
+        public string[] GetNameBySet(bool analog, int from, params bool[] kinds)
+        {
+            if (!analog)
+                return new string[0];
+            string[] names = GetSingleInputNames();
+            return names.Skip(from - 1).ToArray();
         }
     }
 }

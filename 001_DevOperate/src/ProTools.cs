@@ -208,5 +208,51 @@ namespace DevOperate
             Array.Copy(text, pwd, Math.Min(text.Length, pwd.Length));
             return pwd;
         }
+
+        /// <summary>The state of the current device's event id (an EventName, or ProSwitch.signal); false until one is set.</summary>
+        public static bool GetEventStatus(short id)
+        {
+            Dictionary<short, bool> status = Params.DevCurInfo.EventStatus;
+            bool on;
+            lock (status)
+                return status.TryGetValue(id, out on) && on;
+        }
+
+        public static void SetEventStatus(short id, bool on)
+        {
+            Dictionary<short, bool> status = Params.DevCurInfo.EventStatus;
+            lock (status)
+                status[id] = on;
+        }
+
+        /// <summary>The video wall's partitions that have a name (Key: the partition's channel, from 0); op is what is to be done to them.</summary>
+        public static List<Param> CreateVWNameAndMute(DevMess info, OperateType op)
+        {
+            List<Param> partitions = new List<Param>();
+            for (int i = 0; i < info.PartitionInputIndexs.Length; i++)
+                if (!string.IsNullOrEmpty(info.VideoWallNameList[i]))
+                    partitions.Add(new Param(i.ToString(), 0));
+            return partitions;
+        }
+
+        /// <summary>The video wall's partitions op concerns (Key: the partition's channel): to open, those showing an input; to close, all.</summary>
+        public static List<Param> CreateVWOut(DevMess info, OperateType op)
+        {
+            List<Param> partitions = new List<Param>();
+            for (int i = 0; i < info.PartitionInputIndexs.Length; i++)
+                if (op == OperateType.Close || info.PartitionInputIndexs[i] != 0xFF)
+                    partitions.Add(new Param(i.ToString(), 0));
+            return partitions;
+        }
+
+        /// <summary>Each channel once for each attribute: Key the channel, Value the attribute (the send index).</summary>
+        public static List<Param> Combine1toN(this List<Param> channels, byte[] attributes)
+        {
+            List<Param> pairs = new List<Param>();
+            foreach (Param channel in channels)
+                foreach (byte attribute in attributes)
+                    pairs.Add(new Param(channel.Key, attribute));
+            return pairs;
+        }
     }
 }

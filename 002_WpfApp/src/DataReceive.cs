@@ -170,6 +170,10 @@ namespace WpfApp
                     if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
                         rel.DevMess.ModeBase.Mode = f.Data[1];
                     break;
+                case DataFrame.CmdSourceIn_Out:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS && f.Data[1] < rel.DevMess.InSourceChans.Length)
+                        rel.DevMess.InSourceChans[f.Data[1]] = f.Data[2];
+                    break;
                 case DataFrame.CmdSendPressLock:
                 case DataFrame.CmdSendLock:
                     rel.DevMess.DspEventInterface.OnLockAnswer(((Cmd_Type)f.Cmd).ToString(), f.Data[0]);

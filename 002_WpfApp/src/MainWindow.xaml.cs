@@ -51,11 +51,12 @@ namespace WpfApp
             { "FrmEQWindow", () => new Form.SubForm.FrmEQWindow() },
             { "FrmColumns", () => new Form.SubForm.FrmColumns(new Dictionary<int, string>(), new Dictionary<int, bool>()) },
             { "FrmAMPParaSettings", () => new Form.SubForm.FrmAMPParaSettings() },
-            // camera tracking, panel lock and unlock, channel lock dialogs (issue 12)
+            // camera tracking, panel lock and unlock, channel lock and 16-channel test-signal dialogs (issue 12)
             { "FrmCameraSetting", () => new Form.SubForm.FrmCameraSetting() },
             { "FrmSaveLock", () => new Form.SubForm.FrmSaveLock(DataBase.MainDev, 0) },
             { "FrmSaveUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ProPresetLock[0], 4) },
             { "FrmChannelLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, new ProEQLock()) },
+            { "FrmTestSignal_16", () => new Form.SubForm.FrmTestSignal_16() },
         };
 
         public MainWindow()

@@ -88,11 +88,33 @@ namespace WpfApp.Tests
             Tuple<FuncModel, byte[], int> answer = Send(FuncModel.GlobalModel, route);
             Assert.Equal((int)Return_ErrCode.SUCCESS, answer.Item3);
             Assert.Equal(3, stub.Routes[1]);
+            Assert.Equal(3u, rel.DevMess.InSourceChans[1]);
 
             // the "none" source (65279) goes out as source 0, which no device has
             DataFrame none = Command(CmdType.SetCmd, Cmd_Type.SourceIn_Out).CmdSetBy(con: new Connector((byte)ConType.LocalPort, unchecked((byte)(65279 + 1))) { OperateCh = 1 });
             Assert.Equal(Return_ErrCode.CMD_ERR, (Return_ErrCode)Send(FuncModel.GlobalModel, none).Item3);
             Assert.Equal(3, stub.Routes[1]);
+        }
+
+        [Fact]
+        public void EveryOpenWaitGetsTheAnswerButOnlyOneRunsOnceForIt()
+        {
+            DataFrame levels = Command(CmdType.SetCmd, Cmd_Type.SetHundredOtherSet).CmdSetBy(whatsID: new WhatHundredOtherSet { WhiteLevel = 10, PinkLevel = 20, SinLevel = 30, SinFre = 40 });
+            int answered = 0, ran = 0;
+            Func<FuncModel, byte[], int, bool> onAnswer = (key, da, value) =>
+            {
+                if (da == null || da[3] != levels.Cmd)
+                    return false;
+                System.Threading.Interlocked.Increment(ref answered);
+                if (ProTools.RunOneTime(FuncModel.GlobalModel))
+                    System.Threading.Interlocked.Increment(ref ran);
+                return true;
+            };
+            ProTools.WaitDeviceResponse(FuncModel.GlobalModel, false, () => true, onAnswer);
+            ProTools.WaitDeviceResponse(FuncModel.GlobalModel, false, () => Params.Device.SendData(levels), onAnswer);
+            WaitFor(() => answered == 2);
+            Assert.Equal(1, ran);
+            Assert.Equal(new byte[] { 10, 20, 30, 40 }, stub.SignalLevels);
         }
 
         [Fact]

@@ -416,5 +416,12 @@ namespace WpfApp.Form
             foreach (SelectableButton btn in btnChanList)
                 btn.Visibility = VisibleList.Contains(btn) ? Visibility.Visible : Visibility.Collapsed;
         }
+
+        // test-signal dialog (issue 12)
+        /// <summary>The summary line in the panel's title (the template's part of that name).</summary>
+        public Label summaryLabel
+        {
+            get { return GetTemplateChild("summaryLabel") as Label; }
+        }
     }
 }

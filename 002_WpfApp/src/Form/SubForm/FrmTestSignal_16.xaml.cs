@@ -59,6 +59,36 @@ namespace WpfApp.Form.SubForm
         /// Raised with FuncModel.TestSignal after each source-change reply.
         /// </summary>
         public event SourceChangeEvents SourceSelectedChanged;
+
+        /// <summary>Whether the current device is reached over the network (not over USB).</summary>
+        private bool GetLanStatus
+        {
+            get { return DevRelated.CommandMethod != CommandType.Usb; }
+        }
+
+        /// <summary>The controls that take a choice (combo boxes, check boxes) inside the element named name, by their names.</summary>
+        private Dictionary<string, System.Windows.Controls.Control> SerachWinsControls(string name)
+        {
+            Dictionary<string, System.Windows.Controls.Control> found = new Dictionary<string, System.Windows.Controls.Control>();
+            Stack<object> items = new Stack<object>();
+            items.Push(FindName(name));
+            while (items.Count > 0)
+            {
+                object item = items.Pop();
+                if (item is ComboBox || item is CheckBox)
+                    found[((FrameworkElement)item).Name] = (System.Windows.Controls.Control)item;
+                else if (item is DependencyObject)
+                    foreach (object child in LogicalTreeHelper.GetChildren((DependencyObject)item))
+                        items.Push(child);
+            }
+            return found;
+        }
+
+        /// <summary>Sets the input sources up again: rebind runs on the window's thread.</summary>
+        private void InitInSource(Action<object> rebind)
+        {
+            Dispatcher.Invoke(rebind, this);
+        }
         #endregion
 
         #region 构造函数
@@ -123,6 +153,11 @@ namespace WpfApp.Form.SubForm
                 var stack = new System.Collections.Stack(10);
                 dicStack.Add(dantechan[i], stack);
             }
+            // The source map, by the position of comSrcIn0's items: no source (65279) where its own
+            // name stands, then each single input's source.
+            arrMap = new Dictionary<string, uint> { { "", 65279 } };
+            for (int i = 0; i < dantechan.Length; i++)
+                arrMap.Add(dantechan[i], (uint)i);
             var curInfo = Params.DevCurInfo;
             // Only the first 16 input source channels are used. Labels cycle by i % 4, so channels
             // 0, 4, 8 and 12 all write txtSrcIn0 and the last write wins; with 16 channels
@@ -192,21 +227,21 @@ namespace WpfApp.Form.SubForm
                 // Only the button matching MonitorType takes the stored status and the other two
                 // are cleared; an unknown type leaves all three alone.
                 case SourceMonitorType.White:
-                    this.btnSine.IsChecked = false;
-                    this.btnPink.IsChecked = false;
+                    this.btnSine.IsSelected = false;
+                    this.btnPink.IsSelected = false;
                     // With grid_note visible the InSignalTest event status is read, otherwise the
                     // ProSwitch.signal status.
-                    this.btnWhite.IsChecked = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnWhite.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
                     break;
                 case SourceMonitorType.Pink:
-                    this.btnSine.IsChecked = false;
-                    this.btnWhite.IsChecked = false;
-                    this.btnPink.IsChecked = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnSine.IsSelected = false;
+                    this.btnWhite.IsSelected = false;
+                    this.btnPink.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
                     break;
                 case SourceMonitorType.Sine:
-                    this.btnPink.IsChecked = false;
-                    this.btnWhite.IsChecked = false;
-                    this.btnSine.IsChecked = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnPink.IsSelected = false;
+                    this.btnWhite.IsSelected = false;
+                    this.btnSine.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
                     break;
                 default:
                     break;
@@ -219,7 +254,7 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnSine.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
+                    this.btnSine.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
                     return;
                 }
             }
@@ -227,7 +262,7 @@ namespace WpfApp.Form.SubForm
             {
                 // Sends ChannelMute on the output with the input-test source. OperateCh is
                 // OutChMute plus one, so 0 becomes 1, and Mute follows the button state.
-                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnSine.IsChecked == true) }));
+                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnSine.IsSelected == true) }));
             }, (key, data, val) =>
             {
                 if (key == FuncModel.GlobalModel)
@@ -237,15 +272,15 @@ namespace WpfApp.Form.SubForm
                         // On success the button state is stored in the same event status that
                         // ResetButton reads.
                         if ((this.grid_note.Visibility == Visibility.Visible))
-                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnSine.IsChecked == true);
+                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnSine.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnSine.IsChecked == true);
+                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnSine.IsSelected == true);
                         return true;
                     }
                     // A CMD_ERR reply puts the button back to match MonitorType.
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnSine.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
+                        this.btnSine.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
                         return true;
                     }
                     return false;
@@ -263,13 +298,13 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnPink.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
+                    this.btnPink.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
                     return;
                 }
             }
             ProTools.WaitDeviceResponse(FuncModel.GlobalModel,true, () =>
             {
-                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnPink.IsChecked == true) }));
+                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnPink.IsSelected == true) }));
             }, (key, data, val) =>
             {
                 if (key == FuncModel.GlobalModel)
@@ -278,14 +313,14 @@ namespace WpfApp.Form.SubForm
                     {
 
                         if ((this.grid_note.Visibility == Visibility.Visible))
-                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnPink.IsChecked == true);
+                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnPink.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnPink.IsChecked == true);
+                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnPink.IsSelected == true);
                         return true;
                     }
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnPink.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
+                        this.btnPink.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
                         return true;
                     }
                     return false;
@@ -302,13 +337,13 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnWhite.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
+                    this.btnWhite.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
                     return;
                 }
             }
             ProTools.WaitDeviceResponse(FuncModel.GlobalModel,true, () =>
             {
-                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnWhite.IsChecked == true) }));
+                return Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.ChannelMute].CmdSetBy(con: new Connector((byte)AudioType.Output) { BySource = (byte)OutPutAudioSource.InputTest, OperateCh = (byte)(Params.DevCurInfo.ProMessage.OutChMute + 1) }, what: new WhatMute { Mute = (this.btnWhite.IsSelected == true) }));
             }, (key, data, val) =>
             {
                 if (key == FuncModel.GlobalModel)
@@ -316,14 +351,14 @@ namespace WpfApp.Form.SubForm
                     if (val == (int)Return_ErrCode.SUCCESS)
                     {
                         if ((this.grid_note.Visibility == Visibility.Visible))
-                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnWhite.IsChecked == true);
+                            ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnWhite.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnWhite.IsChecked == true);
+                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnWhite.IsSelected == true);
                         return true;
                     }
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnWhite.IsChecked = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
+                        this.btnWhite.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
                         return true;
                     }
                     return false;
@@ -462,7 +497,7 @@ namespace WpfApp.Form.SubForm
                              comSender.GetHashCode() == this.comSrcIn1.GetHashCode() ? (byte)1 :
                              comSender.GetHashCode() == this.comSrcIn2.GetHashCode() ? (byte)2 :
                              comSender.GetHashCode() == this.comSrcIn3.GetHashCode() ? (byte)3 :
-                                0
+                                (byte)0
             };
 
             // Stops any pending level upload. The connector above sends the source value plus one,
@@ -674,11 +709,11 @@ namespace WpfApp.Form.SubForm
                         {
                             OperateType = (byte)OperateType.Open,
                             BySource = (byte)OutPutAudioSource.InputTest,  // 输入测试
-                            OperateCh = (byte)param1.Key
+                            OperateCh = Convert.ToByte(param1.Key)
                         }, what: new WhatAttributes()
                         {
                             SendIndex = (byte)param1.Value,
-                            Mute = Convert.ToByte(this.btnWhite.IsChecked),
+                            Mute = Convert.ToByte(this.btnWhite.IsSelected),
                         }));
                     }, delegate
                     {
@@ -733,11 +768,11 @@ namespace WpfApp.Form.SubForm
                         {
                             OperateType = (byte)OperateType.Open,
                             BySource = (byte)OutPutAudioSource.InputTest,  // 输入测试
-                            OperateCh = (byte)param1.Key
+                            OperateCh = Convert.ToByte(param1.Key)
                         }, what: new WhatAttributes()
                         {
                             SendIndex = (byte)param1.Value,
-                            Mute = Convert.ToByte(this.btnSine.IsChecked),
+                            Mute = Convert.ToByte(this.btnSine.IsSelected),
                         }));
                     }, delegate
                     {
@@ -793,11 +828,11 @@ namespace WpfApp.Form.SubForm
                         {
                             OperateType = (byte)OperateType.Open,
                             BySource = (byte)OutPutAudioSource.InputTest,  // 输入测试
-                            OperateCh = (byte)param1.Key
+                            OperateCh = Convert.ToByte(param1.Key)
                         }, what: new WhatAttributes()
                         {
                             SendIndex = (byte)param1.Value,
-                            Mute = Convert.ToByte(this.btnPink.IsChecked),
+                            Mute = Convert.ToByte(this.btnPink.IsSelected),
                         }));
                     }, delegate
                     {
