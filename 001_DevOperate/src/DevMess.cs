@@ -414,9 +414,9 @@ namespace DevOperate
         }
 
         /// <summary>
-        /// The names of a set of the device's inputs: with analog, its analog inputs from number from
-        /// (all its single inputs are). kinds asks for other kinds of channel, which these devices do
-        /// not have; so without analog the set is empty.
+        /// The names of a set of the device's channels: with analog, its inputs from number from. kinds
+        /// asks for further kinds of channel, of which the client knows none; so without analog the set
+        /// is empty.
         /// </summary>
         public string[] GetNameBySet(bool analog, int from, params bool[] kinds)
         {
