@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -323,6 +324,110 @@ namespace DevOperate
             return GetParam(MatrixCellKey(matrix, input, output)).Level == 1;
         }
 
+        // camera, test-signal and lock dialogs (issue 12)
+        /// <summary>The camera settings the device last reported (CmdGetCamPrefix).</summary>
+        public CamSet CamSet = new CamSet();
+        public DeviceLock DeviceLock = new DeviceLock();
+        public ModeBase ModeBase = new ModeBase();
+        public SaveByte SaveByte = new SaveByte();
+        public DevInfoSet Set = new DevInfoSet();
+        /// <summary>Bit 0: the camera switch is on.</summary>
+        public ushort SwitchAttr;
+        /// <summary>
+        /// The tracking mics' gains and speeds as last saved, comma-separated by mic; MicArrayGain1 to 7
+        /// and MicArraySpeed1 are the values of single mics.
+        /// </summary>
+        public string MicArrayGain = "0";
+        public string MicArrayGain1 = "0";
+        public string MicArrayGain2 = "0";
+        public string MicArrayGain3 = "0";
+        public string MicArrayGain4 = "0";
+        public string MicArrayGain5 = "0";
+        public string MicArrayGain6 = "0";
+        public string MicArrayGain7 = "0";
+        public string MicArraySpeed = "0";
+        public string MicArraySpeed1 = "0";
+        /// <summary>The mic that comes first, from 1 (0: none set).</summary>
+        public byte MicPriority;
+        /// <summary>What the dialogs keep about the device, by name (DevInfoService).</summary>
+        public readonly Dictionary<string, object> Info = new Dictionary<string, object>();
+        /// <summary>The panel locks, by preset slot (the device has one).</summary>
+        public readonly List<ProPresetLockParam> ProPresetLock = new List<ProPresetLockParam> { new ProPresetLockParam() };
+        /// <summary>Whether the panel is locked: the device confirmed a lock that has a password.</summary>
+        public bool LockStatus;
+        public readonly DspEventInterface DspEventInterface = new DspEventInterface();
+
+        /// <summary>Keeps what the dialogs keep about the device in the program's folder, DevInfo/{address}.json.</summary>
+        public void Save()
+        {
+            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "DevInfo");
+            System.IO.Directory.CreateDirectory(dir);
+            string text;
+            lock (Info)
+                text = Newtonsoft.Json.JsonConvert.SerializeObject(new { Info, ProPresetLock });
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, RelatedInfo.Equipment.Replace(':', '_') + ".json"), text);
+        }
+
+        /// <summary>Asks the device to unlock with the lock's Password (CmdSendLock); its answer comes as DspEventInterface.DataReceive_LockEvent.</summary>
+        public void SendLock(ProPresetLockParam lockParam)
+        {
+            SendLock(0, lockParam.Password);
+        }
+
+        public void SendLock(ProEQLock lockParam)
+        {
+            SendLock(1, lockParam.Password);
+        }
+
+        public void SendLock(ChannelPreset preset)
+        {
+            SendLock(2, preset.Password);
+        }
+
+        private void SendLock(byte kind, string password)
+        {
+            Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
+            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind }, null));
+        }
+
+        /// <summary>The source routed to each of the device's 16 input source channels (from 1, 0: none), as it last answered (CmdSourceIn_Out).</summary>
+        public readonly uint[] InSourceChans = new uint[16];
+        /// <summary>The input shown in each of the video wall's 4 partitions (0xFF: none).</summary>
+        public uint[] PartitionInputIndexs = { 0xFF, 0xFF, 0xFF, 0xFF };
+        public ProSwitch ProSwitch = new ProSwitch();
+        public ProMessage ProMessage = new ProMessage();
+        /// <summary>The events' states the dialogs keep (ProTools.GetEventStatus), by event.</summary>
+        public readonly Dictionary<short, bool> EventStatus = new Dictionary<short, bool>();
+        private string[] videoWallNames;
+
+        /// <summary>The name each input source channel shows; at first the inputs' own names.</summary>
+        public string[] VideoWallNameList
+        {
+            get { return videoWallNames ?? (videoWallNames = GetSingleInputNames()); }
+        }
+
+        /// <summary>The names of the device's single inputs, one for each input source channel (ResSet.InCh).</summary>
+        public string[] GetSingleInputNames()
+        {
+            string[] names = new string[InSourceChans.Length];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = WpfApp.ResSet.GetIns().InCh((i + 1).ToString());
+            return names;
+        }
+
+        /// <summary>
+        /// The names of a set of the device's channels: with analog, its inputs from number from. kinds
+        /// asks for further kinds of channel, of which the client knows none; so without analog the set
+        /// is empty.
+        /// </summary>
+        public string[] GetNameBySet(bool analog, int from, params bool[] kinds)
+        {
+            if (!analog)
+                return new string[0];
+            string[] names = GetSingleInputNames();
+            return names.Skip(from - 1).ToArray();
+        }
+
         // output pages
         /// <summary>What the device's flash is doing.</summary>
         public FlashOperation FlashState;
@@ -365,7 +470,7 @@ namespace DevOperate
         }
 
         /// <summary>Writes the device command code (the parameter it names) with value: a number, or a code in hex text.</summary>
-        public void Set(string code, object value)
+        public void SetCode(string code, object value)
         {
             uint v = value is string ? Convert.ToUInt32((string)value, 16) : Convert.ToUInt32(value);
             SetParam(new Param(code, v), true);

@@ -166,6 +166,24 @@ namespace WpfApp
                     rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // camera, test-signal and lock dialogs (issue 12): the result comes first
+                case DataFrame.CmdGetCamPrefix:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.CamSet = new CamSet().Trans<CamSet>(frame);
+                    break;
+                case DataFrame.CmdSendSaveInfo:
+                case DataFrame.CmdChangeMode:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.ModeBase.Mode = f.Data[1];
+                    break;
+                case DataFrame.CmdSourceIn_Out:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS && f.Data[1] < rel.DevMess.InSourceChans.Length)
+                        rel.DevMess.InSourceChans[f.Data[1]] = f.Data[2];
+                    break;
+                case DataFrame.CmdSendPressLock:
+                case DataFrame.CmdSendLock:
+                    rel.DevMess.DspEventInterface.OnLockAnswer(((Cmd_Type)f.Cmd).ToString(), f.Data[0]);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -78,13 +78,13 @@ namespace WpfApp.Tests
         {
             // what FrmOutput does for CH0's mute, CH3's phase and a step down of CH5
             DevMess mess = rel.DevMess;
-            mess.Set("0x07", (byte)1);
+            mess.SetCode("0x07", (byte)1);
             mess.SetSoftMute("CH0", 1);
-            mess.Set("0x22", (byte)1);
+            mess.SetCode("0x22", (byte)1);
             mess.SetPhase("CH3", 1);
             Param step = new Param("CH5", "029");
             Assert.Equal("0x28", step.Cmd);
-            mess.Set("0x29", step.Mess);
+            mess.SetCode("0x29", step.Mess);
             DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("0x29"));
             Assert.Equal(1u, stub.Params["0x07"]);
             Assert.Equal(1u, stub.Params["0x22"]);

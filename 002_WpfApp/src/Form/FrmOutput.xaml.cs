@@ -1145,7 +1145,7 @@ namespace WpfApp.Form
         /// <summary>Sends the device command code with value (a number, or a code in hex text).</summary>
         private void Set(string code, object value)
         {
-            this.CurMess.Set(code, value);
+            this.CurMess.SetCode(code, value);
         }
 
         /// <summary>Asks the device for access to a channel's command code, sending mess (a code in hex text) under it.</summary>
