@@ -46,6 +46,8 @@ namespace DevOperate
         public const byte CmdTestSignalIptSet = 0x84;
         /// <summary>Add a virtual device behind this one: device type, main channel, control-mode channel, help id.</summary>
         public const byte CmdPushDevice = 0x85;
+        /// <summary>Read the admin change code the device keeps: no data; answered with the code (uint).</summary>
+        public const byte CmdReadChangeCode = 0x86;
 
         // delay page
         /// <summary>Write a channel's alignment entry: block (TX.AL, RX.AL), channel, delay (ms, float), level (float), on (1/0).</summary>

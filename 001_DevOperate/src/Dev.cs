@@ -4,5 +4,11 @@ namespace DevOperate
     public class Dev
     {
         public DevMess Mess;
+
+        /// <summary>The current device's data, as the lock dialog reads its change code.</summary>
+        public static DevMess DevModel
+        {
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurDevMess; }
+        }
     }
 }

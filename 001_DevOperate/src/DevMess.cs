@@ -141,6 +141,20 @@ namespace DevOperate
         public int StationMicChannel = 1;
         /// <summary>The inputs switched to (DevDataOpr.eSwtichInput), first the one the 4-source test signal goes to.</summary>
         public int[] selectInput = { 1 };
+        /// <summary>
+        /// The admin change code the device keeps, read from it each time (DataReceive keeps the
+        /// answer); as last read when it does not answer. It locks and unlocks like any password.
+        /// </summary>
+        public string ChangeCode
+        {
+            get
+            {
+                System.Threading.Tasks.Task.Run(() => RelatedInfo.Request(DataFrame.CmdReadChangeCode, new byte[0])).Wait();
+                return changeCode;
+            }
+            internal set { changeCode = value; }
+        }
+        private string changeCode;
 
         public bool WhiteNoiseTest
         {

@@ -95,6 +95,7 @@ namespace WpfApp
                 case DataFrame.CmdTestSignalOff:
                 case DataFrame.CmdTestSignalIptSet:
                 case DataFrame.CmdPushDevice:
+                case DataFrame.CmdReadChangeCode:
                     ParseDeviceDialogs(key, rel, f);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
@@ -207,6 +208,9 @@ namespace WpfApp
                     break;
                 case DataFrame.CmdPushDevice:
                     dm.DeviceParams.GetDeviceList((DevType)d[0]).Add(new Param((DevType)d[0] + "." + d[3], ((uint)d[0] << 24) + d[1]));
+                    break;
+                case DataFrame.CmdReadChangeCode:
+                    dm.ChangeCode = BitConverter.ToUInt32(d, 0).ToString();
                     break;
             }
         }

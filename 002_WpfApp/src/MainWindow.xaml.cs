@@ -44,6 +44,7 @@ namespace WpfApp
             { "TestSignalDAP", () => new Form.SubForm.FrmTestSignal_DAP() },
             { "TestSignal", () => new Form.SubForm.FrmTestSignal() },
             { "VirtualDeviceManage", () => new Form.SubForm.FrmVirtualDeviceManage() },
+            { "DeviceLockUnLock", () => new Form.SubForm.FrmDeviceLockUnLock(DevDataOpr.Instance.CurRelatedInfo, DevDataOpr.Instance.CurDevMess) },
             { "FrmGPIO", () => new Form.SubForm.FrmGPIO() },
             { "FrmGPIO_STBY", () => new Form.SubForm.FrmGPIO_STBY() },
             { "FrmCenterControl", () => new Form.SubForm.FrmCenterControl() },

@@ -77,6 +77,17 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public async Task AdminChangeCodeIsReadFromTheDeviceAndDoesNotPassAPasswordLock()
+        {
+            // what the lock dialog's admin choice fills in
+            string code = Dev.DevModel.ChangeCode;
+            Assert.Equal(stub.ChangeCode.ToString(), code);
+            Assert.NotNull(await rel.DevLockUnlock(1, 1234, DevState.DeviceLock, DevLockSwitch.LockButton, x => x));
+            Assert.Null(await rel.DevLockUnlock(1, code.Cast<uint>(), DevState.DeviceUnLock, DevLockSwitch.Unlock, x => x));
+            Assert.True(stub.Locked);
+        }
+
+        [Fact]
         public void BaudRateChosenFromTheOptionListReachesTheDevice()
         {
             Param option = Operations.GetParamByKey("通讯波特率").Single(p => p.Key == "9600");
