@@ -11,6 +11,12 @@ namespace DevOperate
     {
         public DevMess Mess;
 
+        /// <summary>The current device's data, as the lock dialog reads its change code.</summary>
+        public static DevMess DevModel
+        {
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurDevMess; }
+        }
+
         private byte[] key = new byte[0];
 
         public Dev SetByteArray(byte[] bytes)

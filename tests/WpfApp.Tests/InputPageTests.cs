@@ -33,7 +33,7 @@ namespace WpfApp.Tests
             // the control finds "{Channel}Mode" among what the device reported
             rel.DevMess.ReadParam("AMode");
             DeviceDataTests.WaitFor(() => rel.DevMess.Find("AMode") != null);
-            rel.DevMess.Find("AMode").SetAction((uint)ProInputMode.Mic, 500);
+            rel.DevMess.Find("AMode").SetAction((uint)ProInputMode.Mic, 1000);
             Assert.False(stub.Params.ContainsKey("amode"));
             DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("amode"));
             Assert.Equal((uint)ProInputMode.Mic, stub.Params["amode"]);
