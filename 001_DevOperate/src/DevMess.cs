@@ -447,5 +447,41 @@ namespace DevOperate
         {
             SetParam(new Param(HLKey(type, addr), value), true);
         }
+
+        // input page (FrmALInput)
+        /// <summary>The channel and the value (its low 16 bits) of the parameter the device last reported (see DevRelatedInfo.changed).</summary>
+        public string device_chan = "";
+        public ushort device_data;
+
+        /// <summary>The parameter name of channel chan: the channel, '_' and the name ("1_InDsp.Digital"); a name that begins with '_' is not given a second one.</summary>
+        public static string ChanKey(string chan, string name)
+        {
+            return chan + (name.StartsWith("_") ? "" : "_") + name;
+        }
+
+        /// <summary>The value of parameter name of channel chan; without withDefault, one never reported reads 0 rather than its default.</summary>
+        public uint GetUInt(string chan, string name, bool withDefault = true)
+        {
+            string key = ChanKey(chan, name);
+            return (withDefault ? GetParam(key) : GetParamWithoutDefault(key)).Value;
+        }
+
+        public int GetInt(string chan, string name)
+        {
+            return (int)GetUInt(chan, name);
+        }
+
+        /// <summary>The value of parameter name of channel chan as text.</summary>
+        public string GetStr(string chan, string name)
+        {
+            return GetUInt(chan, name).ToString();
+        }
+
+        /// <summary>Writes value to parameter name of each of the channels chans.</summary>
+        public void SetChanParam(string[] chans, string name, uint value)
+        {
+            foreach (string chan in chans)
+                SetParam(new Param(ChanKey(chan, name), value), true);
+        }
     }
 }

@@ -347,5 +347,28 @@ namespace DevOperate
         {
             get { return DevMess.DeviceName; }
         }
+
+        // input page (FrmALInput)
+        /// <summary>
+        /// What the device's last parameter report changed: one item whose t is the parameter's name
+        /// without its channel (see DevMess.ChanKey); the channel and the value go to DevMess.device_chan
+        /// and device_data.
+        /// </summary>
+        public List<dynamic> changed = new List<dynamic>();
+
+        /// <summary>The channel each input source of the device feeds, by source.</summary>
+        public Dictionary<uint, string> _DevChanMap = new Dictionary<uint, string>();
+
+        /// <summary>Keeps the parameter the device reported at key (as the client first named it) as the last change.</summary>
+        public void KeepChanged(string key)
+        {
+            Param p = DevMess.Find(key);
+            int i = p.Key.IndexOf('_');
+            DevMess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
+            DevMess.device_data = (ushort)p.Value;
+            dynamic change = new System.Dynamic.ExpandoObject();
+            change.t = i < 0 ? p.Key : p.Key.Substring(i);
+            changed = new List<dynamic> { change };
+        }
     }
 }

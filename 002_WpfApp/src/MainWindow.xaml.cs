@@ -33,6 +33,8 @@ namespace WpfApp
             // output pages (issue 7)
             { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
+            // input page (FrmALInput)
+            { "FrmALInput", () => new FrmALInput() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
@@ -244,6 +246,62 @@ namespace WpfApp
             };
             timer.Start();
             return timer;
+        }
+
+        // input page (FrmALInput)
+        /// <summary>The channel selection and the devices, as the input page reads them.</summary>
+        public readonly Config _config = new Config();
+
+        /// <summary>The current device's data, where the input page reads its channels' parameters.</summary>
+        public DevMess DevInfo
+        {
+            get { return CurMess; }
+        }
+
+        /// <summary>The current device's link key.</summary>
+        public static string sendIP
+        {
+            get { return DevDataOpr.Instance.CurRelatedInfo?.Equipment; }
+        }
+
+        public string _CurDevIdentify
+        {
+            get { return Guid; }
+        }
+
+        /// <summary>The selected input channels, joined with ','.</summary>
+        public string _CurChanID
+        {
+            get { return WpfApp.Control.GainControl.SelectedInChannel ?? ""; }
+        }
+
+        /// <summary>The window's main part, its output tab and its message line, as the input page names them: this window, whose status bar shows them.</summary>
+        public MainWindow _Main
+        {
+            get { return this; }
+        }
+
+        public MainWindow _tabOut
+        {
+            get { return this; }
+        }
+
+        public MainWindow _MessageTxt
+        {
+            get { return this; }
+        }
+
+        /// <summary>Shows text in the status bar, in red when warn.</summary>
+        public void ShowMessage(string text, bool warn)
+        {
+            txtMessage.Text = text;
+            txtMessage.Foreground = warn ? System.Windows.Media.Brushes.Red : SystemColors.ControlTextBrush;
+        }
+
+        /// <summary>Writes value to the parameter key of each channel of chans on the current device.</summary>
+        public void SettingDialog(string[] chans, string key, uint value)
+        {
+            CurMess.SetChanParam(chans, key, value);
         }
     }
 }

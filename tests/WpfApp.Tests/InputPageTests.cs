@@ -96,5 +96,17 @@ namespace WpfApp.Tests
                 DataReceive.dataReceive.ReadSignalPresenceEvent -= onReport;
             }
         }
+
+        [Fact]
+        public void ChannelSettingReachesTheDeviceAndComesBackAsThatChannelsChange()
+        {
+            // FrmALInput: MainWindow.SettingDialog writes for each selected channel, OnDeviceChanged reads the report
+            rel.DevMess.SetChanParam(new[] { "1", "3" }, "DECHO_INSEL.SRC", 2);
+            DeviceDataTests.WaitFor(() => rel.DevMess.device_chan == "3" && rel.changed.Count > 0);
+            Assert.Equal(2u, stub.Params["1_decho_insel.src"]);
+            Assert.Equal(2u, stub.Params["3_decho_insel.src"]);
+            Assert.Equal("_DECHO_INSEL.SRC", (string)rel.changed[0].t);
+            Assert.Equal(2, rel.DevMess.device_data);
+        }
     }
 }

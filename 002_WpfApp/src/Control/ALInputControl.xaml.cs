@@ -1347,5 +1347,24 @@ namespace WpfApp.Control
             }
         }
         #endregion
+
+        #region input page (FrmALInput)
+        /// <summary>The channel strip of this control's channel (see SetChannel).</summary>
+        public GainControl GainControl { get; private set; }
+
+        /// <summary>Binds the control to channel and to that channel's strip.</summary>
+        public void SetChannel(string channel, GainControl gainControl)
+        {
+            Channel = channel;
+            GainControl = gainControl;
+        }
+
+        /// <summary>Resets the buttons (ResetButton()) when channel is this control's.</summary>
+        internal void ResetButton(string channel)
+        {
+            if (channel == Channel)
+                ResetButton();
+        }
+        #endregion
     }
 }

@@ -1671,5 +1671,34 @@ namespace WpfApp.Control
             }
 
         }
+
+        // input page (FrmALInput)
+        /// <summary>Shows the channel's detection threshold (slider), which can be changed while the input is neither digital nor bypassed.</summary>
+        public void ResetAlSlider(uint mode, uint vBypass)
+        {
+            slider.IsEnabled = mode != (uint)DevOperate.EIN_MODE.DIGITAL && vBypass == 0;
+            slider.Value = CurMess.GetInt(Channel, "_InAna.DGExp_Threold");
+        }
+
+        /// <summary>Shows the channel's digital gain (slider_dig, txt_dig) as the device keeps it.</summary>
+        public void ResetDgSlider()
+        {
+            slider_dig.Value = CurMess.GetInt(Channel, "_InDsp.Digital");
+            txt_dig.IsModified = false;
+        }
+
+        /// <summary>A slider of the channel changed: its parameter (named by its Tag) is written when the device has another value.</summary>
+        private void InputParam_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (CurRel != null)
+                CurRel[DevOperate.DevMess.ChanKey(Channel, (string)((FrameworkElement)sender).Tag)] = (uint)e.NewValue;
+        }
+
+        /// <summary>A switch of the channel was clicked: its parameter (named by its Tag) is written, 1 for on.</summary>
+        private void InputParam_Click(object sender, RoutedEventArgs e)
+        {
+            if (CurRel != null)
+                CurRel[DevOperate.DevMess.ChanKey(Channel, (string)((FrameworkElement)sender).Tag)] = ((CheckBox)sender).IsChecked == true ? 1u : 0u;
+        }
     }
 }

@@ -113,6 +113,13 @@ namespace WpfApp.Control
         /// </summary>
         public static bool IsPopupClosed { get; set; } = true;
 
+        // input page (FrmALInput)
+        /// <summary>The position of the selected item.</summary>
+        public uint ItemIndex
+        {
+            get { return (uint)SelectedIndex; }
+        }
+
         /// <summary>Whether the drop-down is open: a selection made now is the user's.</summary>
         public bool IsDrapDown
         {

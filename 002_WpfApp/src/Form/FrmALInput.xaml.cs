@@ -513,5 +513,23 @@ namespace WpfApp.Form
                 return;
 			}
 		}
+
+		// input page: the strip of a channel, its input mode, and the user's choice of source
+		/// <summary>The channel strip of chan.</summary>
+		GainControl FindGainControl(string chan)
+		{
+			return GlobalVar.GainControlMap[chan];
+		}
+		/// <summary>The input mode (an EIN_MODE) the current device keeps for chan.</summary>
+		uint GetInMode(string chan)
+		{
+			return MainWindow._mw.DevInfo.GetUInt(chan, "In.Mode");
+		}
+		/// <summary>A source picked by the user goes to the selected channels.</summary>
+		void InputSource_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if ((sender as MyComboBox).IsDrapDown)
+				InputSourceChange(MainWindow._mw._CurChanID, e);
+		}
 	}
 }
