@@ -98,6 +98,11 @@ namespace DevOperate
         // auto-mix page
         /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
         public const byte CmdSetMixer = 0x70;
+        // AGC page (issue 9)
+        /// <summary>AGC curve packet: the current device's AGC curve values (AGC.CurvePacket of each channel), each as DevMess.ParamData (key length, key, value); answered with what the device applied.</summary>
+        public const byte CmdAgc25 = 0x60;
+        /// <summary>AGC attack-threshold packet: each channel's AGC.HighPacket values, laid out as CmdAgc25; answered with what the device applied.</summary>
+        public const byte CmdAgc30 = 0x61;
 
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;

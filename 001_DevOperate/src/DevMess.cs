@@ -447,5 +447,24 @@ namespace DevOperate
         {
             SetParam(new Param(HLKey(type, addr), value), true);
         }
+
+        // AEC and AFC panels (issue 9)
+        /// <summary>The matrix section: a part of this same DevMess, as Val's sections.</summary>
+        public DevMess MATRIX
+        {
+            get { return this; }
+        }
+
+        /// <summary>The matrix's state (parameter "matrixstate"): 0 or 1 while it works.</summary>
+        public int STATE
+        {
+            get { return GetParam("matrixstate").Level; }
+        }
+
+        /// <summary>Which unit of its linked pair the device is: the remote one when it is not the primary.</summary>
+        public Common.DevUnitType ID
+        {
+            get { return RelatedInfo.Primary == RelatedInfo ? Common.DevUnitType.Local : Common.DevUnitType.Remote; }
+        }
     }
 }

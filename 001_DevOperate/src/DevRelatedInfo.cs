@@ -347,5 +347,65 @@ namespace DevOperate
         {
             get { return DevMess.DeviceName; }
         }
+
+        // AGC, AEC and reverb panels (issue 9): two linked units, each a device kept by DevDataOpr
+        private DevRelatedInfo remote;
+        private DevRelatedInfo primary;
+
+        /// <summary>This unit, and the unit it is linked with (this one while it is linked with none).</summary>
+        public DevRelatedInfo Local
+        {
+            get { return this; }
+        }
+
+        public DevRelatedInfo Remote
+        {
+            get { return remote ?? this; }
+            set { remote = value; }
+        }
+
+        /// <summary>The primary unit of the pair (this one while it is alone), and the other one.</summary>
+        public DevRelatedInfo Primary
+        {
+            get { return primary ?? this; }
+            set { primary = value; }
+        }
+
+        public DevRelatedInfo Secondary
+        {
+            get { return Primary == this ? Remote : this; }
+        }
+
+        /// <summary>Whether a remote unit is linked and answers.</summary>
+        public bool RemoteValid
+        {
+            get { return remote != null && remote.MyDevice.OnLine; }
+        }
+
+        /// <summary>The pair's channels: this unit's inputs and outputs, the remote unit's inputs.</summary>
+        public string[] LocalIn { get { return Input; } }
+        public int LocalInCount { get { return LocalIn.Length; } }
+        public string[] RemoteIn { get { return Remote.Input; } }
+        public int RemoteInCount { get { return RemoteIn.Length; } }
+        public string[] LocalOut { get { return Output; } }
+        public int LocalOutCount { get { return LocalOut.Length; } }
+
+        /// <summary>The device's link, as the reverb panel reaches it through its connection (CSysMess.CurDevConn).</summary>
+        public DevRelatedInfo Rel
+        {
+            get { return this; }
+        }
+
+        /// <summary>The switches of module mod, by name: each the parameter "mod.name" (e.g. "reverb.eqbypass") of this device's data.</summary>
+        public Dictionary<ParamName, Parameter<bool>> this[ModName mod]
+        {
+            get
+            {
+                Dictionary<ParamName, Parameter<bool>> ps = new Dictionary<ParamName, Parameter<bool>>();
+                foreach (ParamName name in Enum.GetValues(typeof(ParamName)))
+                    ps[name] = new Parameter<bool>(DevMess, (mod + "." + name).ToLowerInvariant());
+                return ps;
+            }
+        }
     }
 }

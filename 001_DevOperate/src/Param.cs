@@ -117,5 +117,9 @@ namespace DevOperate
         public bool IsUser;
         /// <summary>The fields of a bit-coded parameter.</summary>
         public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
+
+        // reverb panel (issue 9)
+        /// <summary>The value a control gives it before it is written.</summary>
+        public double tempValue;
     }
 }

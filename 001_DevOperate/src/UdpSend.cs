@@ -422,6 +422,32 @@ namespace DevOperate
             }
         }
       
+        // AGC page (issue 9)
+        private static readonly UdpSend instance = new UdpSend();
+
+        public static UdpSend GetInstance()
+        {
+            return instance;
+        }
+
+        /// <summary>Sends the current device its AGC curve (CmdAgc25).</summary>
+        public void SendCommandSetDataAgc25()
+        {
+            SendAgc(DataFrame.CmdAgc25, AGC.CurvePacket);
+        }
+
+        /// <summary>Sends the current device its AGC attack thresholds (CmdAgc30).</summary>
+        public void SendCommandSetDataAgc30()
+        {
+            SendAgc(DataFrame.CmdAgc30, AGC.HighPacket);
+        }
+
+        private static void SendAgc(byte cmd, string[] names)
+        {
+            DevRelatedInfo rel = WpfApp.Operation.DevDataOpr.Instance.CurRelatedInfo;
+            if (rel != null)
+                rel.Send(cmd, AGC.Packet(rel.DevMess, names));
+        }
 
 
 

@@ -28,6 +28,20 @@ namespace WpfApp
             get { return DevDataOpr.Instance.CurRelatedInfo; }
         }
 
+        // reverb panel (issue 9)
+        /// <summary>The current device's connection: its link (Rel) and data (Mess); null while there is none.</summary>
+        public static DevRelatedInfo CurDevConn
+        {
+            get { return DevDataOpr.Instance.CurRelatedInfo; }
+        }
+
+        /// <summary>The current device's data changed (DevDataOpr's event).</summary>
+        public static event Action<string, DevRelatedInfo, DevMess> CurDMChanged
+        {
+            add { DevDataOpr.Instance.CurDMChanged += value; }
+            remove { DevDataOpr.Instance.CurDMChanged -= value; }
+        }
+
         /// <summary>The data of every device kept, by its key (DevRelatedInfo.Key).</summary>
         public static Dictionary<string, DevMess> MessageMap
         {

@@ -166,6 +166,13 @@ namespace WpfApp
                     rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // AGC page (issue 9): the values of the AGC packets the device applied
+                case DataFrame.CmdAgc25:
+                case DataFrame.CmdAgc30:
+                    foreach (Param p in AGC.ParsePacket(f.Data))
+                        rel.DevMess.SetParam(p, false);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }

@@ -33,6 +33,8 @@ namespace WpfApp
             // output pages (issue 7)
             { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
+            // AGC page with the AGC, AEC, AFC and reverb panels (issue 9)
+            { "FrmAGC", () => new FrmAGC() },
         };
 
         /// <summary>The dialogs it opens, by their name in the language table.</summary>

@@ -114,34 +114,34 @@ namespace WpfApp.Control
                 // and a missing key throws. For i = 10, "{0:x}" gives "a", so the key is e10a1a.
                 for (int i = 0; i < CGlobalVar.m_gUnitInfo.LocalInCount; i++)
                 {
-                    localBtnList[string.Format("e10a1{0:x}", i)].BtnText = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalIn[i]);
-                    localBtnList[string.Format("e10a1{0:x}", i)].IsChecked = false; ;
+                    localBtnList[string.Format("e10a1{0:x}", i)].Text = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalIn[i]);
+                    localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = false; ;
                     // A local button reflects the e11a1 parameter of the same index, with Level 0
                     // meaning checked; LocalBtn_Click writes that same path when the button is
                     // checked.
                     Param p = CurMess.GetParam(string.Format("e11a1{0:x}", i));
                     if (p.IsValid() && p.Level == 0)
-                        localBtnList[string.Format("e10a1{0:x}", i)].IsChecked = true;
+                        localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = true;
                 }
 
                 for (int i = 0; i < CGlobalVar.m_gUnitInfo.RemoteInCount; i++)
                 {
-                    remoteBtnList[string.Format("e11a1{0:x}", i)].BtnText = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.RemoteIn[i]);
-                    remoteBtnList[string.Format("e11a1{0:x}", i)].IsChecked = false;
+                    remoteBtnList[string.Format("e11a1{0:x}", i)].Text = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.RemoteIn[i]);
+                    remoteBtnList[string.Format("e11a1{0:x}", i)].IsSelected = false;
                     Param p = CurMess.GetParam(string.Format("e10a1{0:x}", i));
                     if (p.IsValid() && p.Level == 0)
-                        remoteBtnList[string.Format("e11a1{0:x}", i)].IsChecked = true;
+                        remoteBtnList[string.Format("e11a1{0:x}", i)].IsSelected = true;
                 }
 
                 // With the reversed map, index 0 labels btnOut7 and index 8 labels btnOut15; the
                 // checked state comes from b21b1 of the same index having a first A0 of 0.
                 for (int i = 0; i < CGlobalVar.m_gUnitInfo.LocalOutCount; i++)
                 {
-                    outputBtnList[string.Format("b43b1{0:x}", i)].BtnText = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalOut[i]);
-                    outputBtnList[string.Format("b43b1{0:x}", i)].IsChecked = false;
+                    outputBtnList[string.Format("b43b1{0:x}", i)].Text = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalOut[i]);
+                    outputBtnList[string.Format("b43b1{0:x}", i)].IsSelected = false;
                     Param p = CurMess.GetParam(string.Format("b21b1{0:x}", i));
                     if (p.IsValid() && p.Vals[0].A0 == 0)
-                        outputBtnList[string.Format("b43b1{0:x}", i)].IsChecked = true;
+                        outputBtnList[string.Format("b43b1{0:x}", i)].IsSelected = true;
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace WpfApp.Control
             SelectableButton thisBtn = (SelectableButton)sender;
             try
             {
-                if (thisBtn.IsChecked == true)
+                if (thisBtn.IsSelected == true)
                     SysControl.SetParam(CurMess, "e11a1" + thisBtn.Title.ToLower(), 0);
                 else
                     SysControl.SetParam(CurMess, "e10a1" + thisBtn.Title.ToLower(), 0);
@@ -169,7 +169,7 @@ namespace WpfApp.Control
             SelectableButton thisBtn = (SelectableButton)sender;
             try
             {
-                if (thisBtn.IsChecked == true)
+                if (thisBtn.IsSelected == true)
                     SysControl.SetParam(CurMess, "e10a1" + thisBtn.Title.ToLower(), 0);
                 else
                     SysControl.SetParam(CurMess, "e11a1" + thisBtn.Title.ToLower(), 0);
@@ -185,7 +185,7 @@ namespace WpfApp.Control
             SelectableButton thisBtn = (SelectableButton)sender;
             try
             {
-                if (thisBtn.IsChecked == true)
+                if (thisBtn.IsSelected == true)
                     SysControl.SetParam(CurMess, "b43b1" + thisBtn.Title.ToLower(), 0);
                 else
                     SysControl.SetParam(CurMess, "b21b1" + thisBtn.Title.ToLower(), 0);

@@ -86,6 +86,8 @@ namespace WpfApp.Control
         public AGCControl()
         {
             InitializeComponent();
+            btnChanList = new[] { btnChan0, btnChan1, btnChan2, btnChan3, btnChan4, btnChan5, btnChan6, btnChan7,
+                btnChan8, btnChan9, btnChan10, btnChan11, btnChan12, btnChan13, btnChan14, btnChan15 }.ToDictionary(b => b.Name);
             dicStack = new Dictionary<string, Stack>() { { "a10", new Stack() }, { "a20", new Stack() } };
             dicRelStack = new Dictionary<string, Stack>() { { "a10", new Stack() }, { "a20", new Stack() } };
 
@@ -175,22 +177,22 @@ namespace WpfApp.Control
             // idx 1 to 16 checks btnChan0 to btnChan15, so idx 5 checks btnChan4; 0 or any other
             // value leaves every channel button unchecked.
             int idx = CurMess.GetParamWithoutDefault(OutChannel + "c03").A0;
-            btnChan0.IsChecked = idx == 1;
-            btnChan1.IsChecked = idx == 2;
-            btnChan2.IsChecked = idx == 3;
-            btnChan3.IsChecked = idx == 4;
-            btnChan4.IsChecked = idx == 5;
-            btnChan5.IsChecked = idx == 6;
-            btnChan6.IsChecked = idx == 7;
-            btnChan7.IsChecked = idx == 8;
-            btnChan8.IsChecked = idx == 9;
-            btnChan9.IsChecked = idx == 10;
-            btnChan10.IsChecked = idx == 11;
-            btnChan11.IsChecked = idx == 12;
-            btnChan12.IsChecked = idx == 13;
-            btnChan13.IsChecked = idx == 14;
-            btnChan14.IsChecked = idx == 15;
-            btnChan15.IsChecked = idx == 16;
+            btnChan0.IsSelected = idx == 1;
+            btnChan1.IsSelected = idx == 2;
+            btnChan2.IsSelected = idx == 3;
+            btnChan3.IsSelected = idx == 4;
+            btnChan4.IsSelected = idx == 5;
+            btnChan5.IsSelected = idx == 6;
+            btnChan6.IsSelected = idx == 7;
+            btnChan7.IsSelected = idx == 8;
+            btnChan8.IsSelected = idx == 9;
+            btnChan9.IsSelected = idx == 10;
+            btnChan10.IsSelected = idx == 11;
+            btnChan11.IsSelected = idx == 12;
+            btnChan12.IsSelected = idx == 13;
+            btnChan13.IsSelected = idx == 14;
+            btnChan14.IsSelected = idx == 15;
+            btnChan15.IsSelected = idx == 16;
 
             string path;
             foreach (var item in btnChanList)
@@ -198,7 +200,7 @@ namespace WpfApp.Control
                 // The first checked button whose Name contains "a10" supplies the path: "a10"
                 // becomes "a20" and c425 (attack) or c426 (target) is appended. The slider value
                 // is truncated to uint before scaling, so 12.7 becomes 12 and sends 3072.
-                if (item.Value.IsChecked == true && item.Value.Name.Contains(InChannel))
+                if (item.Value.IsSelected == true && item.Value.Name.Contains(InChannel))
                 {
                     path = item.Value.Name.Replace(InChannel, OutChannel) + "c425";
                     chart.SetAttackLine(new Param(path, (uint)sliderAttackThrd.Value * 256), true);
@@ -235,22 +237,22 @@ namespace WpfApp.Control
             }
 
             int idx = CurMess.GetParamWithoutDefault(OutChannel + "c03").A0;
-            btnChan0.IsChecked = idx == 1;
-            btnChan1.IsChecked = idx == 2;
-            btnChan2.IsChecked = idx == 3;
-            btnChan3.IsChecked = idx == 4;
-            btnChan4.IsChecked = idx == 5;
-            btnChan5.IsChecked = idx == 6;
-            btnChan6.IsChecked = idx == 7;
-            btnChan7.IsChecked = idx == 8;
-            btnChan8.IsChecked = idx == 9;
-            btnChan9.IsChecked = idx == 10;
-            btnChan10.IsChecked = idx == 11;
-            btnChan11.IsChecked = idx == 12;
-            btnChan12.IsChecked = idx == 13;
-            btnChan13.IsChecked = idx == 14;
-            btnChan14.IsChecked = idx == 15;
-            btnChan15.IsChecked = idx == 16;
+            btnChan0.IsSelected = idx == 1;
+            btnChan1.IsSelected = idx == 2;
+            btnChan2.IsSelected = idx == 3;
+            btnChan3.IsSelected = idx == 4;
+            btnChan4.IsSelected = idx == 5;
+            btnChan5.IsSelected = idx == 6;
+            btnChan6.IsSelected = idx == 7;
+            btnChan7.IsSelected = idx == 8;
+            btnChan8.IsSelected = idx == 9;
+            btnChan9.IsSelected = idx == 10;
+            btnChan10.IsSelected = idx == 11;
+            btnChan11.IsSelected = idx == 12;
+            btnChan12.IsSelected = idx == 13;
+            btnChan13.IsSelected = idx == 14;
+            btnChan14.IsSelected = idx == 15;
+            btnChan15.IsSelected = idx == 16;
 
             // The path embeds idx in hex, so idx 11 gives "a20c42b5"; with idx 0 no release line
             // is set.
@@ -375,7 +377,7 @@ namespace WpfApp.Control
             // whichever channel button is checked at that moment.
             foreach (var item in btnChanList)
             {
-                if (item.Value.IsChecked == true && item.Value.Name.Contains(InChannel))
+                if (item.Value.IsSelected == true && item.Value.Name.Contains(InChannel))
                 {
                     path = item.Value.Name.Replace(InChannel, OutChannel) + "c425";
                     chart.SetAttackLine(new Param(path, (uint)sliderAttackThrd.Value * 256), true);
@@ -384,7 +386,7 @@ namespace WpfApp.Control
                     break;
                 }
             }
-            thisBtn.IsChecked = true;
+            thisBtn.IsSelected = true;
             // SetParam's second entry must parse as an unsigned integer or uint.Parse throws. The
             // same index goes to local a1032, remote a2031 and local a20c03, which is the value
             // ResetButton reads back.

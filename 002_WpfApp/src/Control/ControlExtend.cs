@@ -44,5 +44,13 @@ namespace WpfApp.Control
         {
             return byte.Parse(text);
         }
+
+        // reverb panel (issue 9)
+        /// <summary>p becomes tag where tag is a T (a control's Tag holding its parameter); otherwise p stays.</summary>
+        public static void GetValue<T>(object tag, ref T p)
+        {
+            if (tag is T value)
+                p = value;
+        }
     }
 }

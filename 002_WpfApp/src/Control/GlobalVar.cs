@@ -25,6 +25,10 @@ namespace WpfApp.Control
         /// <summary>The strip each channel has, by channel (filled as the strips load).</summary>
         public static readonly Dictionary<string, GainControl> GainControlMap = new Dictionary<string, GainControl>();
 
+        // AGC panel (issue 9)
+        /// <summary>Whether the devices are powered on: the AGC panel's switches go out only then.</summary>
+        public static bool m_isPowerOn = true;
+
         /// <summary>
         /// The task collection (DevTaskInfoQueue.FloVcaMap) of each channel of the current device,
         /// by language and channel name: its inputs from 0, then its outputs.

@@ -62,7 +62,7 @@ namespace WpfApp.Control
 		internal void ResetButton()
 		{
 			bool flag = ((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true;
-			btnreverb_bypass.IsActive = flag;
+			btnreverb_bypass.IsSelected = flag;
 			SliderVolume.IsEnabled = !flag;
 			SliderDry.IsEnabled = !flag;
 			SliderHigh.IsEnabled = !flag;
@@ -92,7 +92,7 @@ namespace WpfApp.Control
 			if (((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true)
 			{
 				((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(false);
-				btnreverb_bypass.IsActive = false;
+				btnreverb_bypass.IsSelected = false;
 				SliderVolume.IsEnabled = true;
 				SliderDry.IsEnabled = true;
 				SliderHigh.IsEnabled = true;
@@ -103,7 +103,7 @@ namespace WpfApp.Control
 			else if (((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == false)
 			{
 				((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(true);
-				btnreverb_bypass.IsActive = true;
+				btnreverb_bypass.IsSelected = true;
 				SliderVolume.IsEnabled = false;
 				SliderDry.IsEnabled = false;
 				SliderHigh.IsEnabled = false;

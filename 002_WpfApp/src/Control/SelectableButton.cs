@@ -241,5 +241,12 @@ namespace WpfApp.Control
                     button.Value.IsSelected = (value >> bit & 1) == 1;
             }
         }
+
+        // AEC and AGC panels (issue 9)
+        /// <summary>What the button stands for among its panel's buttons (the AEC panel's: a channel's hex digit).</summary>
+        public string Title { get; set; }
+
+        /// <summary>What its click writes (the AGC panel's channel buttons: a kind, then the channel's index).</summary>
+        public List<string> SetParam { get; } = new List<string>();
     }
 }

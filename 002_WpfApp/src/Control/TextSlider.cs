@@ -17,5 +17,17 @@ namespace WpfApp.Control
                     txtValue.Unit = value;
             }
         }
+
+        // AGC page (issue 9)
+        /// <summary>Its slider (the control itself) and the text box of its value.</summary>
+        public System.Windows.Controls.Slider valueSlider
+        {
+            get { return this; }
+        }
+
+        public System.Windows.Controls.TextBox textSlider
+        {
+            get { return txtValue; }
+        }
     }
 }

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using WpfApp.Control;
-using WpfApp.UserControls;
+using System.Windows.Shapes;
 
 namespace WpfApp.Form
 {
@@ -52,6 +52,14 @@ namespace WpfApp.Form
         public FrmAGC()
         {
             this.InitializeComponent();
+            // the channel buttons, each named as its Tag, with their undo stacks and their curves on the chart
+            foreach (SelectableButton btn in ((Panel)myGrid.Content).Children)
+            {
+                this.btnChanList[btn.Name = (string)btn.Tag] = btn;
+                this.dicStack[this.ChannelType + btn.Name.Replace("Channel", "")] = new Stack();
+                this.dicRelStack[this.ChannelType + btn.Name.Replace("Channel", "")] = new Stack();
+                this.chart.GetLine(btn.Name.Replace("Channel", "") + "_AGCEnable");
+            }
             grdFrmContent.Children.Add(myGrid);
             this.IsVisibleChanged += FrmAGC_IsVisibleChanged;
         }
@@ -111,6 +119,14 @@ namespace WpfApp.Form
         private TextSlider sliderRelease => _sliderRelease;
         private Grid gridAGC => _gridAGC;
         private Chart chart => _chart;
+        private Chart gridChartHelper => _chart;
+        private TextBlock guiUnSyncTip => this.FindName("guiUnSyncTip") as TextBlock;
+        private bool IsLinked => this.linkChans.Length > 0;
+        /// <summary>Whether the channels are set together (the page's host sets it).</summary>
+        public bool IsMuteSetChecked { get; set; }
+        /// <summary>The curve the sliders give: from (attack threshold, release) to (attack + target threshold, release + attack).</summary>
+        private Point[] BaseParam => new[] { new Point(sliderAttackThrd.Value, sliderRelease.Value),
+            new Point(sliderAttackThrd.Value + sliderTargetThrd.Value, sliderRelease.Value + sliderAttack.Value) };
         #endregion
         #region function
 
@@ -238,6 +254,20 @@ namespace WpfApp.Form
             }
         }
 
+        private void setAttack(uint v) => this.SetCurve("AGC_Attack", v);
+        private void setRelease(uint v) => this.SetCurve("AGC_Release", v);
+        private void setRatio(uint v) => this.SetCurve("AGC_Ratio", v);
+
+        /// <summary>Keeps name of the channel (and of the channel linked with it) as v and sends the curve.</summary>
+        private void SetCurve(string name, uint v)
+        {
+            var result = string.Empty;
+            AGC.Instance().SetValue(v, name, this.ChannelType, this.Channel, false, out result);
+            if (!bool.Parse(result)) return;
+            if (this.IsLinked) AGC.Instance().SetValue(v, name, ChannelType, linkChans[0], false, out result);
+            UdpSend.GetInstance().SendCommandSetDataAgc25();
+        }
+
         private void GetLinkInfo(string para)
         {
             var resCode = "";
@@ -259,9 +289,9 @@ namespace WpfApp.Form
             AGC.Instance().SetThrd((int)v, this.ChannelType, this.Channel, out result);
             if (!bool.Parse(result)) return;
             if (this.IsLinked) AGC.Instance().SetThrd((int)v, ChannelType, linkChans[0], out result);
-            UDPSend.GetInstance().SendCommandSetDataAgc25();
+            UdpSend.GetInstance().SendCommandSetDataAgc25();
             this.dicStack[channelchoose].Push(new Group<string, int, string>(ChannelType, x, channel));
-            this.dicRelStack.Clear();
+            this.dicRelStack.Values.ToList().ForEach(p => p.Clear());
         }
 
         private void SliderAttack_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -329,9 +359,9 @@ namespace WpfApp.Form
             AGC.Instance().SetVolHighThrd((int)v, this.ChannelType, this.Channel, out result);
             if (!bool.Parse(result)) return;
             if (this.IsLinked) AGC.Instance().SetVolHighThrd((int)v, ChannelType, linkChans[0], out result);
-            UDPSend.GetInstance().SendCommandSetDataAgc30();
+            UdpSend.GetInstance().SendCommandSetDataAgc30();
             this.dicRelStack[channelchoose].Push(new Group<string, int, string>(ChannelType, x, channel));
-            this.dicStack.Clear();
+            this.dicStack.Values.ToList().ForEach(p => p.Clear());
         }
         #endregion
 
@@ -443,7 +473,7 @@ namespace WpfApp.Form
                 var v = !this.btnAGCEnable.IsSelected;
 
                 AGC.Instance().SetInHPFEnable(v, this.ChannelType, this.Channel, out result);
-                if (result.ConvertToBool() == true)
+                if (result.Cast<bool>() == true)
                 {
                     if (this.IsLinked)
                         AGC.Instance().SetInHPFEnable(v, ChannelType, linkChans[0], out result);
@@ -468,7 +498,7 @@ namespace WpfApp.Form
             }
             var msg = "";
             AGC.Instance().SetAGCressBypass(pre, val, channel, out msg);
-            if (msg.ToBool() && chanLink)
+            if (msg.Cast<bool>() && chanLink)
             {
                 if (AppConfig.GetInstance().IsUnSync)
                     this.ResetSmallAGC();
@@ -499,9 +529,9 @@ namespace WpfApp.Form
                         AGC.Instance().SetVolHighThrd((int)pos.X, this.ChannelType, this.Channel, out result);
                         if (!bool.Parse(result)) return;
                         if (this.IsLinked) AGC.Instance().SetVolHighThrd((int)pos.X, this.ChannelType, linkChans[0], out result);
-                        UDPSend.GetInstance().SendCommandSetDataAgc30();
+                        UdpSend.GetInstance().SendCommandSetDataAgc30();
                         this.dicRelStack[channelchoose].Push(new Group<string, int, string>(ChannelType, (int)this.maxValue, channel));
-                        this.dicStack.Clear();
+                        this.dicStack.Values.ToList().ForEach(p => p.Clear());
                     }
 
                     if (this.minValue != pos.Y)
@@ -530,9 +560,9 @@ namespace WpfApp.Form
                         if (!bool.Parse(result)) return;
                         if (this.IsLinked) AGC.Instance().SetThrd((int)pos.X - int.Parse(this.sliderAttackThrd.textSlider.Text),
                             ChannelType, linkChans[0], out result);
-                        UDPSend.GetInstance().SendCommandSetDataAgc25();
+                        UdpSend.GetInstance().SendCommandSetDataAgc25();
                         this.dicStack[channelchoose].Push(new Group<string, int, string>(ChannelType, (int)this.virtualMinValue - int.Parse(this.sliderAttackThrd.textSlider.Text), channel));
-                        this.dicRelStack.Clear();
+                        this.dicRelStack.Values.ToList().ForEach(p => p.Clear());
                     }
                     if (this.virtualMaxValue != pos.Y)
                     {
@@ -577,7 +607,7 @@ namespace WpfApp.Form
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/WpfApp;component/form/frmagc.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/WpfApp;component/src/form/frmagc.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]

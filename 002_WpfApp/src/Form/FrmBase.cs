@@ -272,5 +272,16 @@ namespace WpfApp.Form
         {
             get { return FindName("grdFrmContent") as Grid; }
         }
+
+        // AGC page (issue 9)
+        /// <summary>
+        /// Draws line (one of helper.linesDic: helper is the chart that keeps it) from the first to the
+        /// second point of param, a curve in chart's levels; the line shows while enable.
+        /// </summary>
+        public static void ResetSliderInfo(Point[] param, Control.Chart helper, Control.Chart chart, System.Windows.Shapes.Line line, bool enable = true)
+        {
+            chart.SetLine(line, param[0], param[1]);
+            line.Visibility = enable ? Visibility.Visible : Visibility.Collapsed;
+        }
     }
 }

@@ -1,0 +1,68 @@
+using WpfApp.Operation;
+
+namespace DevOperate
+{
+    /// <summary>
+    /// The device's set points as the AGC page reads them: setpt[0] is the current device's and each
+    /// member a step down them; a value at the end is the parameter of the device's data (DevMess)
+    /// whose key is the path of names, e.g. setpt[0].AGC.Packet.Ch1.AGCGainMax is
+    /// "agc.packet.ch1.agcgainmax".
+    /// </summary>
+    public class DevPara
+    {
+        private static readonly DevPara instance = new DevPara(null, "");
+        private readonly DevMess mess;
+        private readonly string path;
+
+        private DevPara(DevMess mess, string path)
+        {
+            this.mess = mess;
+            this.path = path;
+        }
+
+        public static DevPara GetInstance()
+        {
+            return instance;
+        }
+
+        /// <summary>The set points: [0] the current device's, null while there is none.</summary>
+        public DevPara[] setpt
+        {
+            get
+            {
+                DevMess cur = DevDataOpr.Instance.CurDevMess;
+                return new[] { cur == null ? null : new DevPara(cur, "") };
+            }
+        }
+
+        public DevPara AGC { get { return Down("agc"); } }
+        public DevPara Mixer { get { return Down("mixer"); } }
+        public DevPara Packet { get { return Down("packet"); } }
+        public DevPara MugeChannel { get { return Down("mugechannel"); } }
+        public DevPara Ch1 { get { return Ch(1); } }
+        public DevPara Ch2 { get { return Ch(2); } }
+        public DevPara Ch3 { get { return Ch(3); } }
+        public DevPara Ch4 { get { return Ch(4); } }
+
+        /// <summary>Channel n, from 1.</summary>
+        public DevPara Ch(int n)
+        {
+            return Down("ch" + n);
+        }
+
+        /// <summary>The AGC's mode (0: its times and ratio scaled), a channel's greatest gain (0: its AGC off), whether the mixer merges channels.</summary>
+        public Param ModeAGC { get { return Value("modeagc"); } }
+        public Param AGCGainMax { get { return Value("agcgainmax"); } }
+        public Param En { get { return Value("en"); } }
+
+        private DevPara Down(string name)
+        {
+            return new DevPara(mess, path + name + ".");
+        }
+
+        private Param Value(string name)
+        {
+            return mess.GetParam(path + name);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using DevOperate;
+using WpfApp.Control;
+using WpfApp.Operation;
+using Xunit;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The AGC page's curve and the AEC, AFC and reverb panels' writes, through the device data they call.</summary>
+    public class AgcPanelsTests : IDisposable
+    {
+        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        private readonly DevRelatedInfo rel;
+
+        public AgcPanelsTests()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+        }
+
+        public void Dispose()
+        {
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+        }
+
+        [Fact]
+        public void AgcCurveChangeReachesTheDeviceAsTheCurvePacket()
+        {
+            // as the target threshold slider and the attack slider of input 1 set them
+            string result;
+            AGC.Instance().SetThrd(-20, "Input", "Input_Channel0", out result);
+            Assert.Equal("True", result);
+            AGC.Instance().SetValue(300, "AGC_Attack", "Input", "Input_Channel0", false, out result);
+            AGC.Instance().SetVolHighThrd(-40, "Input", "Input_Channel0", out result);
+            bool answered = false;
+            rel.Answered += (cmd, data) => answered |= cmd == DataFrame.CmdAgc25;
+            UdpSend.GetInstance().SendCommandSetDataAgc25();
+            DeviceDataTests.WaitFor(() => answered);
+            Assert.Equal(unchecked((uint)-20), stub.Params["input.input_channel0.thrd"]);
+            Assert.Equal(300u, stub.Params["input.input_channel0.agc_attack"]);
+            // the attack threshold goes in the other packet
+            Assert.False(stub.Params.ContainsKey("input.input_channel0.volhighthrd_value"));
+        }
+
+        [Fact]
+        public void AgcPacketTheDeviceAppliedBecomesItsData()
+        {
+            byte[] data = DevMess.ParamData("input.input_channel1.volhighthrd_value", 7)
+                .Concat(DevMess.ParamData("input.input_channel2.volhighthrd_value", 9)).ToArray();
+            DataReceive.Instance.Parse(rel.Equipment, DeviceStub.DeviceStub.Build(DataFrame.CmdAgc30, data));
+            Assert.Equal(7, rel.DevMess.GetParam("input.input_channel1.volhighthrd_value").Level);
+            Assert.Equal(9, rel.DevMess.GetParam("input.input_channel2.volhighthrd_value").Level);
+        }
+
+        [Fact]
+        public void AecRoutingToggleWritesOneOfItsTwoPaths()
+        {
+            // LocalBtn_Click on local input 10 (Title "A"), checked
+            SysControl.SetParam(rel.DevMess, "e11a1" + "A".ToLower(), 0);
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("e11a1a"));
+            Assert.Equal(0u, stub.Params["e11a1a"]);
+            Assert.False(stub.Params.ContainsKey("e10a1a"));
+            // ResetButton: the local button is checked (e11a1a valid, level 0), the remote one not
+            Param p = rel.DevMess.GetParam("e11a1a");
+            Assert.True(p.IsValid() && p.Level == 0);
+            Assert.False(rel.DevMess.GetParam("e10a1a").IsValid());
+        }
+
+        [Fact]
+        public void AfcOnOffWrittenAtItsPathReadsBackOnTheChannel()
+        {
+            // SetAFCBypass of the local unit (channel "1" + "1") for InChannel a1011
+            SysControl.SetParam(rel.DevMess, "a10" + "11" + "950", 1);
+            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("a1011950"));
+            Assert.Equal(1u, stub.Params["a1011950"]);
+
+            rel.DevMess = new DevMess(rel);
+            rel.DevMess.ReadParam("a1011950");
+            DeviceDataTests.WaitFor(() => rel.DevMess.GetParamWithoutDefault("a1011950").IsValid());
+            // ResetButton reads the on/off at InChannel + "95"
+            Assert.Equal(1, rel.DevMess.GetParam("a1011" + "95").Level);
+        }
+
+        [Fact]
+        public void ReverbBypassIsWrittenAndReadBack()
+        {
+            ((Parameter<bool>)rel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(true);
+            uint kept = 0;
+            DeviceDataTests.WaitFor(() => stub.Params.TryGetValue("reverb.eqbypass", out kept) && kept == 1);
+
+            rel.DevMess = new DevMess(rel);
+            Assert.False(rel[ModName.Reverb][ParamName.EqBypass].Value);
+            rel.DevMess.ReadParam("reverb.eqbypass");
+            DeviceDataTests.WaitFor(() => rel[ModName.Reverb][ParamName.EqBypass].Value);
+        }
+    }
+}
