@@ -33,6 +33,8 @@ namespace WpfApp
             // output pages (issue 7)
             { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
+            // AGC page with the AGC, AEC, AFC and reverb panels (issue 9)
+            { "FrmAGC", () => new FrmAGC() },
             // input page (FrmALInput)
             { "FrmALInput", () => new FrmALInput() },
         };
