@@ -63,11 +63,11 @@ namespace WpfApp.Operation
             CurDeviceChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
         }
 
-        /// <summary>The device whose link key is key, or null.</summary>
+        /// <summary>The device whose link key is key (the one added last, where a later one took its address), or null.</summary>
         public DevRelatedInfo FindByKey(string key)
         {
             lock (devices)
-                return devices.Find(d => d.Equipment == key);
+                return devices.FindLast(d => d.Equipment == key);
         }
 
         public DevRelatedInfo getDevRelatedInfo(Guid? guid)
