@@ -8,25 +8,8 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The AGC page's curve and the AEC, AFC and reverb panels' writes, through the device data they call.</summary>
-    public class AgcPanelsTests : IDisposable
+    public class AgcPanelsTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public AgcPanelsTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public void AgcCurveChangeReachesTheDeviceAsTheCurvePacket()
@@ -40,7 +23,7 @@ namespace WpfApp.Tests
             bool answered = false;
             rel.Answered += (cmd, data) => answered |= cmd == DataFrame.CmdAgc25;
             UdpSend.GetInstance().SendCommandSetDataAgc25();
-            DeviceDataTests.WaitFor(() => answered);
+            WaitFor(() => answered);
             Assert.Equal(unchecked((uint)-20), stub.Params["input.input_channel0.thrd"]);
             Assert.Equal(300u, stub.Params["input.input_channel0.agc_attack"]);
             // the attack threshold goes in the other packet
@@ -62,7 +45,7 @@ namespace WpfApp.Tests
         {
             // LocalBtn_Click on local input 10 (Title "A"), checked
             SysControl.SetParam(rel.DevMess, "e11a1" + "A".ToLower(), 0);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("e11a1a"));
+            WaitFor(() => stub.Params.ContainsKey("e11a1a"));
             Assert.Equal(0u, stub.Params["e11a1a"]);
             Assert.False(stub.Params.ContainsKey("e10a1a"));
             // ResetButton: the local button is checked (e11a1a valid, level 0), the remote one not
@@ -76,12 +59,12 @@ namespace WpfApp.Tests
         {
             // SetAFCBypass of the local unit (channel "1" + "1") for InChannel a1011
             SysControl.SetParam(rel.DevMess, "a10" + "11" + "950", 1);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("a1011950"));
+            WaitFor(() => stub.Params.ContainsKey("a1011950"));
             Assert.Equal(1u, stub.Params["a1011950"]);
 
             rel.DevMess = new DevMess(rel);
             rel.DevMess.ReadParam("a1011950");
-            DeviceDataTests.WaitFor(() => rel.DevMess.GetParamWithoutDefault("a1011950").IsValid());
+            WaitFor(() => rel.DevMess.GetParamWithoutDefault("a1011950").IsValid());
             // ResetButton reads the on/off at InChannel + "95"
             Assert.Equal(1, rel.DevMess.GetParam("a1011" + "95").Level);
         }
@@ -91,12 +74,12 @@ namespace WpfApp.Tests
         {
             ((Parameter<bool>)rel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(true);
             uint kept = 0;
-            DeviceDataTests.WaitFor(() => stub.Params.TryGetValue("reverb.eqbypass", out kept) && kept == 1);
+            WaitFor(() => stub.Params.TryGetValue("reverb.eqbypass", out kept) && kept == 1);
 
             rel.DevMess = new DevMess(rel);
             Assert.False(rel[ModName.Reverb][ParamName.EqBypass].Value);
             rel.DevMess.ReadParam("reverb.eqbypass");
-            DeviceDataTests.WaitFor(() => rel[ModName.Reverb][ParamName.EqBypass].Value);
+            WaitFor(() => rel[ModName.Reverb][ParamName.EqBypass].Value);
         }
     }
 }

@@ -2,30 +2,12 @@ using System;
 using DevOperate;
 using WpfApp.Operation;
 using Xunit;
-using static WpfApp.Tests.DeviceDataTests;
 
 namespace WpfApp.Tests
 {
     /// <summary>The camera, test-signal and lock dialogs' commands: CmdSetBy, SendData, the device stand-in, DataReceive and WaitDeviceResponse.</summary>
-    public class CommandDialogTests : IDisposable
+    public class CommandDialogTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public CommandDialogTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         private static DevCommand Command(CmdType type, Cmd_Type cmd)
         {

@@ -8,25 +8,8 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The delay page's writes (DevFactory) and the main gain (ASIO) against the device stand-in.</summary>
-    public class DelayTests : IDisposable
+    public class DelayTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public DelayTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public void DelayPresetIsWrittenInMsAndKeptInRange()
@@ -34,7 +17,7 @@ namespace WpfApp.Tests
             // 10 ft is 8.9 ms of sound; 50 m (145.8 ms) is past the range and writes its end
             DevFactory.GetInstance().SetDelayPreset("In 4", rel, rel.Mess, 3, (int)DelayUnit.FT, false, 1, 10);
             DevFactory.GetInstance().SetDelayPreset("Out 6", rel, rel.Mess, 5, (int)DelayUnit.CM, true, 1, 50);
-            DeviceDataTests.WaitFor(() => stub.Delays.ContainsKey("1/5") && rel.Mess.RxAL.Val(5).dl != 0);
+            WaitFor(() => stub.Delays.ContainsKey("1/5") && rel.Mess.RxAL.Val(5).dl != 0);
             Assert.Equal(new float[] { 8.9f, 0, 1 }, stub.Delays["0/3"]);
             Assert.Equal((float)DevFactory.MaxDelay, stub.Delays["1/5"][0]);
             Assert.Equal(8.9f, rel.Mess.TxAL.Val(3).dl);
@@ -46,7 +29,7 @@ namespace WpfApp.Tests
         {
             ASIO.ALDataCommand(rel.Guid, 0, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN, ASIO.ALAddress, 0.5f);
             ASIO.ALDataCommand(rel.Guid, 0, 0, true, ASIO.eALDeviceValues.AL_IN_GAIN_MUTE, 2, "AL_IN_GAIN_MUTE", 0);
-            DeviceDataTests.WaitFor(() => rel.Mess.AL.MGain.Value == 0.5f && !rel.Mess.AL.InGain[2].vEnable);
+            WaitFor(() => rel.Mess.AL.MGain.Value == 0.5f && !rel.Mess.AL.InGain[2].vEnable);
             Assert.Equal(0.5f, stub.AL["0/0/0/" + ASIO.ALAddress]);
             Assert.Equal(0f, stub.AL["0/0/2/2"]);
 
@@ -66,11 +49,11 @@ namespace WpfApp.Tests
         {
             DevFactory.GetInstance().SetDelayPreset("In 8", rel, rel.Mess, 7, (int)DelayUnit.MS, false, 1, 20);
             rel.Mess.RxAL.Val(2).al.level = 3;
-            DeviceDataTests.WaitFor(() => rel.Mess.TxAL.Val(7).dl == 20);
+            WaitFor(() => rel.Mess.TxAL.Val(7).dl == 20);
 
             DevFactory.GetInstance().ZeroInDelays(this, rel, rel.Mess.Val(DA.DAT));
             DevFactory.GetInstance().ZeroOutDelays(this, rel, rel.Mess.Val(DA.DEV.Val(WD.DEVWD_DELAY)));
-            DeviceDataTests.WaitFor(() => stub.Delays.Count == 2 * AlgniData.Channels && rel.Mess.TxAL.Val(7).dl == 0);
+            WaitFor(() => stub.Delays.Count == 2 * AlgniData.Channels && rel.Mess.TxAL.Val(7).dl == 0);
             foreach (float[] entry in stub.Delays.Values)
                 Assert.Equal(0f, entry[0]);
             // inputs keep their on flag, outputs their level too

@@ -7,32 +7,8 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The device and its data: commands through DevRelatedInfo / DevMess, answers through DataReceive.</summary>
-    public class DeviceDataTests : IDisposable
+    public class DeviceDataTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public DeviceDataTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
-
-        internal static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 300 && !done(); i++)
-                Thread.Sleep(10);
-            Assert.True(done());
-        }
 
         [Fact]
         public void ParameterWrittenToTheDeviceReadsBackIntoAFreshDevMess()

@@ -5,30 +5,12 @@ using System.Threading.Tasks;
 using DevOperate;
 using WpfApp.Operation;
 using Xunit;
-using static WpfApp.Tests.DeviceDataTests;
 
 namespace WpfApp.Tests
 {
     /// <summary>The device dialogs' commands (name, lock, baud rate, test signal, virtual devices) against the stand-in.</summary>
-    public class DeviceDialogTests : IDisposable
+    public class DeviceDialogTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public DeviceDialogTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public async Task NameAndFactoryNameAreWrittenAndReadBackAsFrmDeviceNameDoes()

@@ -9,27 +9,10 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The GPIO and centre-control dialogs: their database rows, and their commands to the device stand-in.</summary>
-    public class GpioCenterControlTests : IDisposable
+    public class GpioCenterControlTests : StandInTest
     {
         private const string ControlColumns =
             "TYPE,CONTROLNO,CONTROLNAME,CONTROLVARARGE,CONTROLRANGE,COMNO,COMNAME,TYPEDESC,TYPERANGE,TYPEVARARGE,VARFUNCTION,REGISTER";
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public GpioCenterControlTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public void GpioTypesAndControlTypesReadFromTheShippedDatabase()
@@ -101,7 +84,7 @@ namespace WpfApp.Tests
             byte[] frame = rel.DevCenterControl(head, (ushort)param.COMNO, (ushort)param.CONTROLNO, new uint[] { 12 });
 
             Assert.Equal(new byte[] { 0x02, 0x7B, 2, 0, 21, 0, 12, 0, (byte)(0x02 + 0x7B + 2 + 21 + 12) }, frame);
-            DeviceDataTests.WaitFor(() => stub.CenterControlFrames.Count == 1);
+            WaitFor(() => stub.CenterControlFrames.Count == 1);
             Assert.Equal(frame, stub.CenterControlFrames[0]);
         }
     }

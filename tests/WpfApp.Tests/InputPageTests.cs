@@ -7,35 +7,18 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The input pages' commands (ALInputControl, FrmInput_DIF440) through DevMess / DevDataOpr, answers through DataReceive.</summary>
-    public class InputPageTests : IDisposable
+    public class InputPageTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public InputPageTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public void SourceButtonWritesTheChannelModeAfterItsDelay()
         {
             // the control finds "{Channel}Mode" among what the device reported
             rel.DevMess.ReadParam("AMode");
-            DeviceDataTests.WaitFor(() => rel.DevMess.Find("AMode") != null);
+            WaitFor(() => rel.DevMess.Find("AMode") != null);
             rel.DevMess.Find("AMode").SetAction((uint)ProInputMode.Mic, 1000);
             Assert.False(stub.Params.ContainsKey("amode"));
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("amode"));
+            WaitFor(() => stub.Params.ContainsKey("amode"));
             Assert.Equal((uint)ProInputMode.Mic, stub.Params["amode"]);
             Assert.False(stub.Params.ContainsKey("bmode"));
         }
@@ -56,7 +39,7 @@ namespace WpfApp.Tests
             });
             foreach (string item in rel.NameInIQAudio)
                 mess.SetFeature($"{item}_A_SmallShock", "2");
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_smallshock"));
+            WaitFor(() => stub.Params.ContainsKey("hall_a_smallshock"));
             Assert.Equal(1u, stub.Params["hall_b_src_gain_mute"]);
             Assert.Equal(0u, stub.Params["hall_b_smartsignal_mute"]);
             Assert.Equal(2u, stub.Params["hall_a_smallshock"]);
@@ -67,14 +50,14 @@ namespace WpfApp.Tests
         public void FeatureTheDeviceAlreadyHasIsSentAgainOnlyWhenForced()
         {
             rel.DevMess.SetFeature("Hall_A_Phase", "1");
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
+            WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
             stub.Params.Remove("hall_a_phase");
             rel.DevMess.SetFeature("Hall_A_Phase", "1");
             rel.DevMess.SetFeature("Hall_A_48V_Phantom", "1");
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_48v_phantom"));
+            WaitFor(() => stub.Params.ContainsKey("hall_a_48v_phantom"));
             Assert.False(stub.Params.ContainsKey("hall_a_phase"));
             rel.DevMess.SetFeature("Hall_A_Phase", "1", true);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
+            WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
         }
 
         [Fact]
@@ -88,7 +71,7 @@ namespace WpfApp.Tests
             {
                 string guid = rel.guid.ToString();
                 DevDataOpr.Instance.Send($"12>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
-                DeviceDataTests.WaitFor(() => reported == guid);
+                WaitFor(() => reported == guid);
                 Assert.Equal(new byte[] { 0, 0, 1, 0 }, rel.DevMess.SignalPresence);
             }
             finally
@@ -102,7 +85,7 @@ namespace WpfApp.Tests
         {
             // FrmALInput: MainWindow.SettingDialog writes for each selected channel, OnDeviceChanged reads the report
             rel.DevMess.SetChanParam(new[] { "1", "3" }, "DECHO_INSEL.SRC", 2);
-            DeviceDataTests.WaitFor(() => rel.DevMess.device_chan == "3" && rel.changed.Count > 0);
+            WaitFor(() => rel.DevMess.device_chan == "3" && rel.changed.Count > 0);
             Assert.Equal(2u, stub.Params["1_decho_insel.src"]);
             Assert.Equal(2u, stub.Params["3_decho_insel.src"]);
             Assert.Equal("_DECHO_INSEL.SRC", (string)rel.changed[0].t);

@@ -6,25 +6,8 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The auto-mix, DEQ and matrix mix pages' commands, through the device data they call.</summary>
-    public class MixPagesTests : IDisposable
+    public class MixPagesTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
-
-        public MixPagesTests()
-        {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
-        }
 
         [Fact]
         public void AutoMixSettingWrittenByControlNameReachesTheDevice()
@@ -33,7 +16,7 @@ namespace WpfApp.Tests
             Global.ms.mixInfo.SetPropertyByCtrolName("P_GAIN", 0, 12.7, "", 32768);
             Global.ms.mixInfo.SetPropertyByCtrolName("P_SENIOR_MIX", 0, 1);
             string gain = Global.ms.mixInfo.mParamList.Find(p => p.CtrlName == "P_GAIN").Key;
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey(MixInfo.SeniorMixKey));
+            WaitFor(() => stub.Params.ContainsKey(MixInfo.SeniorMixKey));
             Assert.Equal(32780u, stub.Params[gain]);
             Assert.Equal(1u, stub.Params[MixInfo.SeniorMixKey]);
             Assert.True(Global.ms.mixInfo.mMixerDevice.MaxInOutChangeVol);
@@ -51,12 +34,12 @@ namespace WpfApp.Tests
             bool answered = false;
             rel.Answered += (cmd, data) => answered |= cmd == DataFrame.CmdSetParam;
             rel.DevMess.SetParam(new Param("a2000c", 1), true);
-            DeviceDataTests.WaitFor(() => answered);
+            WaitFor(() => answered);
             Assert.Empty(stub.Mixer);
 
             // as btnExcu sends each input
             p.Send(rel, md.RunTeleSetList[0]);
-            DeviceDataTests.WaitFor(() => md.ProMixerList["CH13"] != p);
+            WaitFor(() => md.ProMixerList["CH13"] != p);
             Assert.Equal(new ushort[] { 0, 0, 0, 3, 4, 1 }, stub.Mixer["0/CH13"]);
             Assert.Equal(3, md.ProMixerList["CH13"].Priority);
             Assert.True(md.ProMixerList["CH13"].IsMix);
@@ -66,7 +49,7 @@ namespace WpfApp.Tests
         public void DEQBandChangeReachesTheDeviceForItsChannel()
         {
             rel.DevMess.SetDEQBand(Consts.OutChannel, 2, new Peq { Freq = 1000, Gain = -3.5, Q = 2 });
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey(Consts.OutChannel + "d22"));
+            WaitFor(() => stub.Params.ContainsKey(Consts.OutChannel + "d22"));
             Assert.Equal(1000u, stub.Params[Consts.OutChannel + "d20"]);
             Assert.Equal(32733u, stub.Params[Consts.OutChannel + "d21"]);
             Assert.Equal(200u, stub.Params[Consts.OutChannel + "d22"]);
@@ -77,12 +60,12 @@ namespace WpfApp.Tests
         public void MatrixCellChangeReachesTheDeviceAndReadsBack()
         {
             rel.DevMess.SetMatrixCell(1, 2, 15, true);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey(DevMess.MatrixCellKey(1, 2, 15)));
+            WaitFor(() => stub.Params.ContainsKey(DevMess.MatrixCellKey(1, 2, 15)));
             Assert.Equal(1u, stub.Params[DevMess.MatrixCellKey(1, 2, 15)]);
 
             rel.DevMess = new DevMess(rel);
             rel.DevMess.ReadParam(DevMess.MatrixCellKey(1, 2, 15));
-            DeviceDataTests.WaitFor(() => rel.DevMess.GetMatrixCell(1, 2, 15));
+            WaitFor(() => rel.DevMess.GetMatrixCell(1, 2, 15));
             Assert.False(rel.DevMess.GetMatrixCell(1, 15, 2));
         }
     }

@@ -9,10 +9,8 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>The output pages' gain tasks, mute, phase, steps, link groups and levels against the device stand-in.</summary>
-    public class OutputPageTests : IDisposable
+    public class OutputPageTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
         private int answered;
         // the input gain of a strip: gain in the low byte, channel in the byte above
         private static readonly BitcRodeRules gainRule = new BitcRodeRules { RuleName = "01", StartBit = 0, BitCount = 8 };
@@ -28,24 +26,18 @@ namespace WpfApp.Tests
 
         public OutputPageTests()
         {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
             rel.Answered += (cmd, data) => Interlocked.Increment(ref answered);
-            Assert.True(rel.Connect());
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Add(gainDef);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             // every answer in: none of this device's is left for the next test to parse
-            DeviceDataTests.WaitFor(() => answered >= stub.FramesReceived);
+            WaitFor(() => answered >= stub.FramesReceived);
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Remove(gainDef);
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
+            base.Dispose();
         }
 
         [Fact]
@@ -55,7 +47,7 @@ namespace WpfApp.Tests
             lock (DevTaskInfoQueue.FloVcaMap)
                 DevTaskInfoQueue.FloVcaMap[3] = new Stack<DevTaskMess>();
             DevTaskInfoQueue.FloVcaMap[3].Enqueue(task);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("a20010"));
+            WaitFor(() => stub.Params.ContainsKey("a20010"));
             List<byte> sent = new List<byte>(BitConverter.GetBytes(stub.Params["a20010"]));
             Assert.Equal(3, BitOperation.ReadBoolMess(chanRule, ref sent));
             Assert.Equal(-6, GroupTask.GetGain(new StackItem { Send = BitOperation.WriteMess(gainDef, (int)stub.Params["a20010"]) }));
@@ -85,7 +77,7 @@ namespace WpfApp.Tests
             Param step = new Param("CH5", "029");
             Assert.Equal("0x28", step.Cmd);
             mess.SetCode("0x29", step.Mess);
-            DeviceDataTests.WaitFor(() => stub.Params.ContainsKey("0x29"));
+            WaitFor(() => stub.Params.ContainsKey("0x29"));
             Assert.Equal(1u, stub.Params["0x07"]);
             Assert.Equal(1u, stub.Params["0x22"]);
             Assert.Equal(0x29u, stub.Params["0x29"]);
@@ -102,7 +94,7 @@ namespace WpfApp.Tests
             stub.Params["ch6_link"] = 2;
             stub.Params["ch7_link"] = 2;
             rel.DevMess.ReadLinkInfo(chans);
-            DeviceDataTests.WaitFor(() => Array.TrueForAll(chans, c => rel.DevMess.Find(DevMess.LinkKey(c)) != null));
+            WaitFor(() => Array.TrueForAll(chans, c => rel.DevMess.Find(DevMess.LinkKey(c)) != null));
             Assert.Equal(new[] { "CH4,CH5", "CH6,CH7" }, rel.DevMess.GetLinkInfo(chans));
         }
 
@@ -111,7 +103,7 @@ namespace WpfApp.Tests
         {
             stub.Levels[2] = 0.75f;
             rel.Send(DataFrame.CmdLevels, new byte[0]);
-            DeviceDataTests.WaitFor(() => OnlyShowVU.UsbVU[2] != null && OnlyShowVU.UsbVU[2][0] == 0.75f);
+            WaitFor(() => OnlyShowVU.UsbVU[2] != null && OnlyShowVU.UsbVU[2][0] == 0.75f);
             Assert.Equal(0f, OnlyShowVU.UsbVU[1][0]);
         }
     }

@@ -9,30 +9,17 @@ using DevOperate.Section;
 using Newtonsoft.Json;
 using WpfApp.Operation;
 using Xunit;
-using static WpfApp.Tests.DeviceDataTests;
 
 namespace WpfApp.Tests
 {
     /// <summary>The channel preset, noise gate, remote control and amplifier dialogs' path to the device.</summary>
-    public class PresetAmpDialogTests : IDisposable
+    public class PresetAmpDialogTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
         private readonly string path = Path.GetTempFileName();
 
-        public PresetAmpDialogTests()
+        public override void Dispose()
         {
-            DataReceive.Instance.Start();
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
-        }
-
-        public void Dispose()
-        {
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
+            base.Dispose();
             File.Delete(path);
         }
 

@@ -1,0 +1,41 @@
+using System;
+using System.Threading;
+using DevOperate;
+using WpfApp.Operation;
+using Xunit;
+
+namespace WpfApp.Tests
+{
+    /// <summary>
+    /// A test against the device stand-in: the stand-in runs in process on free loopback ports, it is
+    /// the current device, connected, and the parser runs.
+    /// </summary>
+    public abstract class StandInTest : IDisposable
+    {
+        protected readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
+        protected readonly DevRelatedInfo rel;
+
+        protected StandInTest()
+        {
+            DataReceive.Instance.Start();
+            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
+            DevDataOpr.Instance.SetCurrent(rel);
+            Assert.True(rel.Connect());
+        }
+
+        public virtual void Dispose()
+        {
+            DataReceive.Instance.Stop();
+            rel.Close();
+            stub.Dispose();
+        }
+
+        /// <summary>Polls until done holds, for at most 3 s, and asserts it.</summary>
+        internal static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+                Thread.Sleep(10);
+            Assert.True(done());
+        }
+    }
+}
