@@ -87,9 +87,9 @@ namespace WpfApp.Tests
             {
                 if (da == null || da[3] != levels.Cmd)
                     return false;
-                System.Threading.Interlocked.Increment(ref answered);
                 if (ProTools.RunOneTime(FuncModel.GlobalModel))
                     System.Threading.Interlocked.Increment(ref ran);
+                System.Threading.Interlocked.Increment(ref answered);
                 return true;
             };
             ProTools.WaitDeviceResponse(FuncModel.GlobalModel, false, () => true, onAnswer);
