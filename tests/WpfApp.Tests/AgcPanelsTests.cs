@@ -75,6 +75,7 @@ namespace WpfApp.Tests
             ((Parameter<bool>)rel[ModName.Reverb][ParamName.EqBypass]).ExtendSet(true);
             uint kept = 0;
             WaitFor(() => stub.Params.TryGetValue("reverb.eqbypass", out kept) && kept == 1);
+            Settle();
 
             rel.DevMess = new DevMess(rel);
             Assert.False(rel[ModName.Reverb][ParamName.EqBypass].Value);

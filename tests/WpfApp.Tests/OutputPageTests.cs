@@ -11,7 +11,6 @@ namespace WpfApp.Tests
     /// <summary>The output pages' gain tasks, mute, phase, steps, link groups and levels against the device stand-in.</summary>
     public class OutputPageTests : StandInTest
     {
-        private int answered;
         // the input gain of a strip: gain in the low byte, channel in the byte above
         private static readonly BitcRodeRules gainRule = new BitcRodeRules { RuleName = "01", StartBit = 0, BitCount = 8 };
         private static readonly BitcRodeRules chanRule = new BitcRodeRules { RuleName = "10", StartBit = 8, BitCount = 8 };
@@ -26,7 +25,6 @@ namespace WpfApp.Tests
 
         public OutputPageTests()
         {
-            rel.Answered += (cmd, data) => Interlocked.Increment(ref answered);
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Add(gainDef);
         }
@@ -34,7 +32,7 @@ namespace WpfApp.Tests
         public override void Dispose()
         {
             // every answer in: none of this device's is left for the next test to parse
-            WaitFor(() => answered >= stub.FramesReceived);
+            Settle();
             lock (DevMess.Pdlst)
                 DevMess.Pdlst.Remove(gainDef);
             base.Dispose();

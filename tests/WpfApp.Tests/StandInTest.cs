@@ -14,13 +14,21 @@ namespace WpfApp.Tests
     {
         protected readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
         protected readonly DevRelatedInfo rel;
+        private int answers;
 
         protected StandInTest()
         {
             DataReceive.Instance.Start();
             rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
             DevDataOpr.Instance.SetCurrent(rel);
+            rel.Answered += (cmd, data) => Interlocked.Increment(ref answers);
             Assert.True(rel.Connect());
+        }
+
+        /// <summary>Waits until every frame the stand-in took is answered and parsed.</summary>
+        protected void Settle()
+        {
+            WaitFor(() => answers >= stub.FramesReceived);
         }
 
         public virtual void Dispose()
