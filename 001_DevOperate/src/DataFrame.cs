@@ -99,6 +99,14 @@ namespace DevOperate
         /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
         public const byte CmdSetMixer = 0x70;
 
+        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode; answered with an error code (0: copied).</summary>
+        public const byte CmdChannelCopy = 0xA0;
+        /// <summary>Set a camera function: function (DataSpecialFunctionCamera), value (uint32 LE); answered with what was applied.</summary>
+        public const byte CmdCameraFunction = 0xA1;
+        /// <summary>Read the camera functions: no data; answered with function and value (uint32 LE) of each function set.</summary>
+        public const byte CmdCameraRead = 0xA2;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -447,5 +447,64 @@ namespace DevOperate
         {
             SetParam(new Param(HLKey(type, addr), value), true);
         }
+   
+        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        /// <summary>The device's presets as this PC keeps them (DevMessData.Load), and the one in use (from 0).</summary>
+        public DevPresentParam PresentMess = new DevPresentParam();
+        public int CurrentChannel;
+        public uint ProductNumber;
+
+        public DevPresentParam Pd
+        {
+            get { return PresentMess; }
+        }
+
+        /// <summary>The parameters each preset sets, by its number.</summary>
+        public Dictionary<int, Dictionary<string, uint>> PresentSendCodeDic
+        {
+            get { return PresentMess.Params; }
+        }
+
+        /// <summary>Which presets are there, a bit each from bit 0; a bit cleared leaves its preset out.</summary>
+        public uint Presets
+        {
+            get
+            {
+                uint bits = 0;
+                for (int i = 0; i < DevPresentParam.Count; i++)
+                    if (PresentMess._Preset[i] > 0)
+                        bits |= 1u << i;
+                return bits;
+            }
+            set
+            {
+                for (int i = 0; i < DevPresentParam.Count; i++)
+                    if ((value >> i & 1) == 0)
+                    {
+                        PresentMess._Preset[i] = 0;
+                        PresentMess.PresetName[i] = null;
+                    }
+            }
+        }
+
+        /// <summary>The number (from 1) of the preset in use.</summary>
+        public int PGPreset
+        {
+            get { return CurrentChannel + 1; }
+        }
+
+        public DevRelatedInfo RelatedDevice
+        {
+            get { return RelatedInfo; }
+        }
+
+        /// <summary>Keeps what the device has now as the preset in use and writes its presets to the PC.</summary>
+        public void SaveMess()
+        {
+            DevMessData.Save(RelatedInfo.DevGuid, RelatedInfo.Channel, new PresentDefine { Preset = PGPreset });
+        }
+
+        /// <summary>The device's data blocks: at DataParam.COUNT its camera's (DevCameraParam).</summary>
+        public List<object> Data = new List<object> { new DevCameraParam() };
     }
 }

@@ -27,6 +27,7 @@ namespace DevOperate
 
         private AsyncTcpSession tcp;
         private SpecifiedDevice usb;
+        private System.IO.Ports.SerialPort serial;
 
         /// <summary>Raised for every frame the device sends back: command code, data.</summary>
         public event Action<byte, byte[]> Answered;
@@ -66,6 +67,19 @@ namespace DevOperate
                         }
                     };
                     return true;
+                case CommandType.Serial:
+                    serial = new System.IO.Ports.SerialPort(Equipment, BackUpType);
+                    List<byte> pending = new List<byte>();
+                    serial.DataReceived += (s, e) => CutFrames(pending, serial);
+                    try
+                    {
+                        serial.Open();
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                    return true;
                 default:
                     UdpSend.SendThreadStart();
                     return UdpSend.ConnectUDP(Equipment);
@@ -85,6 +99,11 @@ namespace DevOperate
             {
                 usb.Dispose();
                 usb = null;
+            }
+            if (serial != null)
+            {
+                serial.Close();
+                serial = null;
             }
             UdpSend.CloseUDP(Equipment);
         }
@@ -106,6 +125,13 @@ namespace DevOperate
                 case CommandType.Usb:
                     if (usb != null)
                         usb.SendData(frame.ToBytes());
+                    break;
+                case CommandType.Serial:
+                    if (serial != null)
+                    {
+                        byte[] bytes = frame.ToBytes();
+                        serial.Write(bytes, 0, bytes.Length);
+                    }
                     break;
                 default:
                     lock (UdpSend.DevFrameList)
@@ -311,9 +337,9 @@ namespace DevOperate
         }
 
         // output pages
-        /// <summary>The device's id ("Virtual..." for a device that is not there), what it is used as and how its channels are laid out.</summary>
+        /// <summary>The device's id ("Virtual..." for a device that is not there), what it is used as (a DeviceType, as a number) and how its channels are laid out.</summary>
         public string Id = "";
-        public DeviceType Type;
+        public int Type;
         public DevPattern DevPattern;
         /// <summary>The names of its input and output channels, and of the channels its output page shows.</summary>
         public string[] Input = new string[0];
@@ -346,6 +372,66 @@ namespace DevOperate
         public string DevName
         {
             get { return DevMess.DeviceName; }
+        }
+   
+        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        /// <summary>The address the device is reached by when its own does not answer, and the baud rate of its serial link.</summary>
+        public string BackupEquipment = "";
+        public int BackUpType = 115200;
+        /// <summary>The channel the dialogs work on (from 0), whose presets are the current ones.</summary>
+        public int Channel;
+
+        public int CurrentPGChannel
+        {
+            get { return Channel; }
+        }
+
+        public string DevGuid
+        {
+            get { return Guid; }
+        }
+
+        /// <summary>Whether the device takes commands: it answers.</summary>
+        public bool IsCommand
+        {
+            get { return MyDevice.OnLine; }
+        }
+
+        /// <summary>The device's presets (their ids by number in Values).</summary>
+        public DevPresentParam PGDic
+        {
+            get { return DevMess.PresentMess; }
+        }
+
+        /// <summary>Takes the link chosen in FrmConnection: closes the one in use and opens method to equipment; false when it cannot be opened.</summary>
+        public bool ChangeLink(CommandType method, string equipment)
+        {
+            Close();
+            CommandMethod = method;
+            Equipment = equipment;
+            return Connect();
+        }
+
+        /// <summary>Reads what the serial port has, and queues each whole frame (DataFrame) it completes for the parser.</summary>
+        private void CutFrames(List<byte> pending, System.IO.Ports.SerialPort port)
+        {
+            byte[] buf = new byte[port.BytesToRead];
+            pending.AddRange(UdpSend.GetByteData(buf, 0, port.Read(buf, 0, buf.Length)));
+            while (pending.Count >= DataFrame.MinLength)
+            {
+                int len = pending[1] | (pending[2] << 8);
+                if (pending[0] != DataFrame.Head || len < DataFrame.MinLength)
+                {
+                    pending.RemoveAt(0);
+                    continue;
+                }
+                if (pending.Count < len)
+                    break;
+                byte[] frame = pending.GetRange(0, len).ToArray();
+                pending.RemoveRange(0, len);
+                if (UdpSend.IsFrameIntegrity(frame, (uint)len))
+                    UdpSend.AddReceiveData(Equipment, frame);
+            }
         }
     }
 }

@@ -24,5 +24,37 @@ namespace DevOperate
         {
             WpfApp.Operation.DevDataOpr.Instance.Send(text, guid);
         }
+   
+        // PC preset dialog (issue 13)
+        /// <summary>The current device.</summary>
+        public static Device Instance
+        {
+            get { return WpfApp.Operation.DevDataOpr.Instance.CurRelatedInfo?.MyDevice; }
+        }
+
+        private DevRelatedInfo Related
+        {
+            get { return WpfApp.Operation.DevDataOpr.Instance.Devices.Find(r => r.MyDevice == this); }
+        }
+
+        /// <summary>The name of this device's preset at index (from 0), of the kind of name kind.</summary>
+        public string GetPresetName(int index, DataHelper.eParam kind)
+        {
+            return Related.DevMess.PresentMess.PresetName[index];
+        }
+
+        /// <summary>Keeps presets as the flags of this device's presets and writes them to the PC as those of channel.</summary>
+        public void SaveCurrentChannel(int channel, uint[] presets)
+        {
+            Related.DevMess.PresentMess._Preset = presets;
+            DevMessData.Write(Related, channel);
+        }
+
+        /// <summary>Keeps names as the names of this device's presets and writes them to the PC as those of channel.</summary>
+        public void SaveArrayPresetName(int channel, string[] names)
+        {
+            Related.DevMess.PresentMess.PresetName = names;
+            DevMessData.Write(Related, channel);
+        }
     }
 }

@@ -117,5 +117,9 @@ namespace DevOperate
         public bool IsUser;
         /// <summary>The fields of a bit-coded parameter.</summary>
         public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
+   
+        // camera dialog (issue 13)
+        /// <summary>The camera function the parameter holds (DataSpecialFunctionCamera).</summary>
+        public uint Index;
     }
 }

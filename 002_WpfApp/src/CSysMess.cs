@@ -82,5 +82,23 @@ namespace WpfApp
                     button.Value.IsSelected = ((d ^ v) >> bit & 1) == 1;
             }
         }
+   
+        // PC preset dialog (issue 13)
+        /// <summary>DevDataOpr's CurDMChanged, raised on the user interface's thread (CSystemInfo).</summary>
+        public static event Action<string, DevRelatedInfo, DevMess> CurDMChanged
+        {
+            add { CommonData.CSystemInfo.Instance.CurDMChanged += value; }
+            remove { CommonData.CSystemInfo.Instance.CurDMChanged -= value; }
+        }
+
+        /// <summary>The current device's data as the preset dialog reads it; null when there is no device.</summary>
+        public DevPresentMess CurrentDM
+        {
+            get
+            {
+                DevMess mess = DevDataOpr.Instance.CurDevMess;
+                return mess == null ? null : new DevPresentMess(mess);
+            }
+        }
     }
 }

@@ -166,6 +166,15 @@ namespace WpfApp
                     rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // channel copy and camera dialogs (issue 13)
+                case DataFrame.CmdChannelCopy:
+                    OnRecAck(rel.DevGuid, f.Data[0]);
+                    break;
+                case DataFrame.CmdCameraFunction:
+                case DataFrame.CmdCameraRead:
+                    DevParam.CurrentParam.Keep(f.Data);
+                    ReadCameraSetEvent?.Invoke(rel.DevGuid, DevParam.CurrentParam);
+                    break;
             }
             rel.OnAnswer(f.Cmd, f.Data);
         }
@@ -226,6 +235,24 @@ namespace WpfApp
             string[] parts = command.Split(' ');
             if (parts[0] == "GGain")
                 ReadGGainEvents?.Invoke(parts[0], uint.Parse(parts[1]));
+        }
+   
+        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        /// <summary>A device (its guid) acknowledged a channel copy: 0 done, else its error code (DataTimeOut.ErrTimeOut: no answer in time).</summary>
+        public event Action<string, uint> RecAckEvents;
+        /// <summary>A device (its guid) reported its camera functions (now in DevParam.CurrentParam).</summary>
+        public event Action<string, ProCameraFunctionSet> ReadCameraSetEvent;
+        /// <summary>A device's presets were read (DataAccess.GetPresent).</summary>
+        public event Action<DevRelatedInfo> ReadDevFinished;
+
+        public void OnRecAck(string guid, uint err)
+        {
+            RecAckEvents?.Invoke(guid, err);
+        }
+
+        public void OnReadDevFinished(DevRelatedInfo rel)
+        {
+            ReadDevFinished?.Invoke(rel);
         }
     }
 }

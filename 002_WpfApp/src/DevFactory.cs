@@ -103,5 +103,19 @@ namespace WpfApp
             a.level = BitConverter.ToSingle(data, 6);
             a.on = data[10];
         }
+   
+        // PC preset dialog (issue 13): a preset file (FileWork) is a DevFactory
+        /// <summary>The type of the devices it is for (-1: any), and whether it holds one device's presets or a package.</summary>
+        public int Type;
+        public FactoryType eFType;
+        /// <summary>The devices and presets it holds, and, in FrmMask, those offered to choose from.</summary>
+        public List<PresentImportDev> Details = new List<PresentImportDev>();
+        public List<PresentCheckedDev> SingleData = new List<PresentCheckedDev>();
+
+        /// <summary>Fills Details (given as the list) as it is set.</summary>
+        public Action<object> DataProcess
+        {
+            set { value(Details); }
+        }
     }
 }

@@ -55,6 +55,10 @@ namespace WpfApp
             { "FrmEQWindow", () => new Form.SubForm.FrmEQWindow() },
             { "FrmColumns", () => new Form.SubForm.FrmColumns(new Dictionary<int, string>(), new Dictionary<int, bool>()) },
             { "FrmAMPParaSettings", () => new Form.SubForm.FrmAMPParaSettings() },
+            // connection, camera, channel copy and PC preset dialogs (issue 13)
+            { "FrmConnection", () => new Form.SubForm.FrmConnection() },
+            { "FrmChannelCopy", () => new Form.SubForm.FrmChannelCopy() },
+            { "PresentPackList", () => new Form.SubForm.PresentPackList(DevFactory.GetInstance()) },
         };
 
         public MainWindow()

@@ -137,5 +137,13 @@ namespace WpfApp.Operation
             DevMessMap[guid].selectInput[0] = int.Parse(plugInfo[1]);
             return $"D2>{plugInfo[0]}:!{guid},AUDIO.{plugInfo[0]},{plugInfo[1]}";
         }
+   
+        // PC preset dialog (issue 13)
+        /// <summary>DataReceive's ReadDevFinished.</summary>
+        public event Action<DevRelatedInfo> ReadDevFinished
+        {
+            add { DataReceive.Instance.ReadDevFinished += value; }
+            remove { DataReceive.Instance.ReadDevFinished -= value; }
+        }
     }
 }

@@ -26,6 +26,9 @@ namespace WpfApp.Form.SubForm
         private Dictionary<string, CheckBox> _checkBoxMap;
         private Queue<DataFrame> _tempDic;
         private bool OutFIR;
+        // the input and output channel windows, by name
+        private const string window1_in = "IN1", window2_in = "IN2", window3_in = "IN3", window4_in = "IN4", window5_in = "IN5", window6_in = "IN6", window7_in = "IN7", window8_in = "IN8";
+        private const string window1_out = "OUT1", window2_out = "OUT2", window3_out = "OUT3", window4_out = "OUT4", window5_out = "OUT5", window6_out = "OUT6", window7_out = "OUT7", window8_out = "OUT8";
         
         public FrmChannelCopy()
         {
@@ -39,6 +42,8 @@ namespace WpfApp.Form.SubForm
             tmTimeOut.Elapsed += TmTimeOut_Elapsed;
             iarr = new string[] { window1_in, window2_in, window3_in, window4_in, window5_in, window6_in, window7_in, window8_in,  };
             oarr = new string[] { window1_out, window2_out, window3_out, window4_out, window5_out, window6_out, window7_out, window8_out };
+            DataReceive.Instance.RecAckEvents += DataReceive_RecAckEvents;
+            Closed += (s, e) => DataReceive.Instance.RecAckEvents -= DataReceive_RecAckEvents;
         }
 
         private void TmTimeOut_Elapsed(object sender, ElapsedEventArgs e)
@@ -80,6 +85,7 @@ namespace WpfApp.Form.SubForm
         {
             ResetItems();
             SetTree(SystemData.Instance.CurrentDev.DevGuid);
+            FillLists();
 
         }
         private void ResetItems()
@@ -116,8 +122,8 @@ namespace WpfApp.Form.SubForm
         private void btnOut_Click(object sender, RoutedEventArgs e)
         {
 
-            btnOut.IsSelect = true;
-            btnIn.IsSelect = false;
+            btnOut.IsSelected = true;
+            btnIn.IsSelected = false;
             btnOK.IsEnabled = true;
 
         }
@@ -125,8 +131,8 @@ namespace WpfApp.Form.SubForm
         private void btnIn_Click(object sender, RoutedEventArgs e)
         {
 
-            btnOut.IsSelect = false;
-            btnIn.IsSelect = true;
+            btnOut.IsSelected = false;
+            btnIn.IsSelected = true;
 
             btnOK.IsEnabled = false;
         }
@@ -140,12 +146,12 @@ namespace WpfApp.Form.SubForm
         private void CbxChannel_Checked(object sender, RoutedEventArgs e)
         {
             if (!_editing)
-                cbxSelectAll.IsChecked = gridIn.Children.Cast<CheckBox>().All(p => p.IsChecked == true);
+                cbxSelectAll.IsChecked = gridIn.Children.OfType<CheckBox>().All(p => p.IsChecked == true);
         }
         private void CbxFunc_Checked(object sender, RoutedEventArgs e)
         {
             if (!_editing)
-                cbxSelectAllFunc.IsChecked = gridParams.Children.Cast<CheckBox>().All(p => p.IsChecked == true);
+                cbxSelectAllFunc.IsChecked = gridParams.Children.OfType<CheckBox>().All(p => p.IsChecked == true);
         }
 
         private void ResetChecked(StackPanel stk, CheckBox cbx)
@@ -184,7 +190,7 @@ namespace WpfApp.Form.SubForm
                 if ((((CheckBox)item).Uid == "2"|| ((CheckBox)item).Uid == "3"))
                     index = (uint)(index | (itemInt[1] << 8) | itemInt[3]);
             }
-            if (btnIn.IsSelect)
+            if (btnIn.IsSelected)
             {
                 if (gridIn.Children.Count == zeroCount)
                 {
@@ -283,7 +289,36 @@ namespace WpfApp.Form.SubForm
             ResetChecked(gridParams, cbxSelectAllFunc);
         }
 
+        /// <summary>Lists the devices kept (as sources and targets) and the source channels.</summary>
+        private void FillLists()
+        {
+            comSrcDevice.ItemsSource = SystemData.Instance.HavedImportDev.Select(r => WPFExtension.GridItem(r.DevName ?? r.Equipment,
+                new object[] { r.Equipment, WPFExtension.GridItem(r.Equipment, r) })).ToList();
+            comDstDevice.ItemsSource = SystemData.Instance.HavedImportDev.Select(r => WPFExtension.GridItem(r.DevName ?? r.Equipment, r.Type)).ToList();
+            comSrcChannel.ItemsSource = DevData._input3.Select((name, i) => WPFExtension.GridItem(name, i + 1)).ToList();
+            comSrcDevice.SelectedIndex = comDstDevice.SelectedIndex = comSrcChannel.SelectedIndex = 0;
+        }
 
+        /// <summary>Shows the loading screen with text (offlineText while the device does not answer) until timeout ms have passed or an answer closes it.</summary>
+        private void LockScreenShow(int timeout, string text, string offlineText)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                LoadingInfo.Instance.Show(text, offlineText, "");
+                DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(timeout) };
+                timer.Tick += (s, e) =>
+                {
+                    timer.Stop();
+                    LoadingInfo.Instance.Close();
+                };
+                timer.Start();
+            }));
+        }
 
+        /// <summary>The same while the device works; animation names the animation shown (none ships: the sending text is shown).</summary>
+        private void LockScreenShow(int timeout, string animation, bool wait)
+        {
+            LockScreenShow(timeout, Res.ConnectRes.Instance.CurrentRes.ConnectionSuccess2, Res.ConnectRes.Instance.CurrentRes.Disconnect);
+        }
     }
 }

@@ -41,9 +41,9 @@ namespace WpfApp.Form.SubForm
             grdCom.IsEnabled = false;
             SetSelected(btnTCP);
             comPrimary.Text = SystemData.Instance.CurrentDev.Equipment;
-            comPrimary.Source = null;
+            comPrimary.BindSource = null;
             comSecond.Text = SystemData.Instance.CurrentDev.BackupEquipment;
-            comSecond.Source = null;
+            comSecond.BindSource = null;
             comBaute.SelectedValue = SystemData.Instance.CurrentDev.BackUpType;
         }
 
@@ -52,9 +52,9 @@ namespace WpfApp.Form.SubForm
             grdCom.IsEnabled = false;
             SetSelected(btnUDP);
             comPrimary.Text = SystemData.Instance.CurrentDev.Equipment;
-            comPrimary.Source = null;
+            comPrimary.BindSource = null;
             comSecond.Text = SystemData.Instance.CurrentDev.BackupEquipment;
-            comSecond.Source = null;
+            comSecond.BindSource = null;
             comBaute.SelectedValue = SystemData.Instance.CurrentDev.BackUpType;
         }
 
@@ -65,13 +65,17 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            if (comPrimary.SelectedItem == null || comBaute.SelectedItem == null)
+            if (string.IsNullOrEmpty(comPrimary.Text) || comBaute.SelectedItem == null)
             {
                 WarningBox.FormShow(Res.ConnectRes.Instance.CurrentRes.NetworkSet);
                 return;
             }
             SystemData.Instance.CurrentDev.BackupEquipment = comSecond.Text;
             SystemData.Instance.CurrentDev.BackUpType = Convert.ToInt32(((Grid)comBaute.SelectedItem).Tag);
+            // the link chosen is the one the device is reached by from now on
+            CommandType method = btnCOM.IsSelected ? CommandType.Serial : btnUSB.IsSelected ? CommandType.Usb : btnTCP.IsSelected ? CommandType.TCP : CommandType.UDP;
+            SystemData.Instance.CurrentDev.ChangeLink(method, method == CommandType.Serial ? comPort.Text :
+                method == CommandType.Usb ? SystemData.Instance.CurrentDev.Equipment : comPrimary.Text);
             DialogResult = true;
             this.Close();
         }
@@ -97,11 +101,11 @@ namespace WpfApp.Form.SubForm
         /// <param name="btn"></param>
         private void SetSelected(Control.SelectableButton btn)
         {
-            btnCOM.IsSelect = false;
-            btnUSB.IsSelect = false;
-            btnTCP.IsSelect = false;
-            btnUDP.IsSelect = false;
-            btn.IsSelect = true;
+            btnCOM.IsSelected = false;
+            btnUSB.IsSelected = false;
+            btnTCP.IsSelected = false;
+            btnUDP.IsSelected = false;
+            btn.IsSelected = true;
         }
         #endregion
 
@@ -111,16 +115,19 @@ namespace WpfApp.Form.SubForm
             switch (SystemData.Instance.CurrentDev.CommandMethod)
             {
                 case CommandType.Serial:
-                    btnCOM.IsSelect = true; break;
+                    btnCOM.IsSelected = true; break;
                 case CommandType.Usb:
-                    btnUSB.IsSelect = true; break;
+                    btnUSB.IsSelected = true; break;
                 case CommandType.TCP:
-                    btnTCP.IsSelect = true; break;
+                    btnTCP.IsSelected = true; break;
                 case CommandType.UDP:
-                    btnUDP.IsSelect = true; break;
+                    btnUDP.IsSelected = true; break;
                 default:
                     break;
             }
+            comPrimary.Text = SystemData.Instance.CurrentDev.Equipment;
+            comSecond.Text = SystemData.Instance.CurrentDev.BackupEquipment;
+            AddCom();
         }
     }
 }
