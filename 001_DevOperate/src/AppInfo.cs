@@ -7,7 +7,7 @@ namespace DevOperate
     {
         /// <summary>The user the program runs for (there is no sign-in: the system's user).</summary>
         public string Username = Environment.UserName;
-   
+
         // channel copy and PC preset dialogs (issue 13)
         /// <summary>How long a done message stays, in ms.</summary>
         public const int DELTIMEOUT = 1500;

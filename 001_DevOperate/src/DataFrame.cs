@@ -46,6 +46,8 @@ namespace DevOperate
         public const byte CmdTestSignalIptSet = 0x84;
         /// <summary>Add a virtual device behind this one: device type, main channel, control-mode channel, help id.</summary>
         public const byte CmdPushDevice = 0x85;
+        /// <summary>Read the admin change code the device keeps: no data; answered with the code (uint).</summary>
+        public const byte CmdReadChangeCode = 0x86;
 
         // delay page
         /// <summary>Write a channel's alignment entry: block (TX.AL, RX.AL), channel, delay (ms, float), level (float), on (1/0).</summary>
@@ -98,6 +100,48 @@ namespace DevOperate
         // auto-mix page
         /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
         public const byte CmdSetMixer = 0x70;
+        // AGC page (issue 9)
+        /// <summary>AGC curve packet: the current device's AGC curve values (AGC.CurvePacket of each channel), each as DevMess.ParamData (key length, key, value); answered with what the device applied.</summary>
+        public const byte CmdAgc25 = 0x60;
+        /// <summary>AGC attack-threshold packet: each channel's AGC.HighPacket values, laid out as CmdAgc25; answered with what the device applied.</summary>
+        public const byte CmdAgc30 = 0x61;
+
+        // camera, test-signal and lock dialogs (issue 12). Their data is built by DevCommand.CmdSetBy:
+        // dev part (length, bytes), who (4 bytes), connector (6 bytes: type, source, operate, channel,
+        // operate type, by source), then the command's own data below. Answered with the result
+        // (Return_ErrCode) first, then the data given below.
+        /// <summary>Camera preset: connector operate 0 save, 1 use, 2 clear; preset number (from 1, 0 to clear).</summary>
+        public const byte CmdCamPrefix = 0x90;
+        /// <summary>Read the camera settings: dev part = the device lock's password; answered with CamSet's data (CamSet.Trans).</summary>
+        public const byte CmdGetCamPrefix = 0x91;
+        /// <summary>Pan and tilt start/stop: connector operate (CamMotion); camera (address high nibble, port low nibble).</summary>
+        public const byte CmdCamMotion = 0x92;
+        /// <summary>Zoom start/stop: connector operate (CamZoom); camera as CmdCamMotion.</summary>
+        public const byte CmdCamZoom = 0x93;
+        /// <summary>Focus start/stop: connector operate (CamFocus); camera as CmdCamMotion.</summary>
+        public const byte CmdCamFocus = 0x94;
+        /// <summary>Iris start/stop: connector operate (CamIris); camera as CmdCamMotion.</summary>
+        public const byte CmdCamIris = 0x95;
+        /// <summary>Voice tracking: WhatCamTrack's data.</summary>
+        public const byte CmdCamArrayPara = 0x96;
+        /// <summary>Save the work mode: work mode, save byte; answered with the work mode kept.</summary>
+        public const byte CmdSendSaveInfo = 0x97;
+        /// <summary>Take up the work mode again (no data); answered with the work mode.</summary>
+        public const byte CmdChangeMode = 0x98;
+        /// <summary>Route a source to a channel: connector source (from 1) and channel; answered with channel, source.</summary>
+        public const byte CmdSourceIn_Out = 0x99;
+        /// <summary>Mute a channel: connector type (AudioType), by source and channel; mute (1/0).</summary>
+        public const byte CmdChannelMute = 0x9A;
+        /// <summary>Test signal on a channel: connector operate type, by source and channel; send index, mute (1/0).</summary>
+        public const byte CmdSignalControl = 0x9B;
+        /// <summary>Test-signal levels: white, pink, sine level, sine frequency (a byte each).</summary>
+        public const byte CmdSetHundredOtherSet = 0x9C;
+        /// <summary>Read the test-signal levels (no data of its own); answered with them as CmdSetHundredOtherSet.</summary>
+        public const byte CmdGetHundredOtherSet = 0x9D;
+        /// <summary>Panel lock: who = password (4 bytes), connector operate (ProLock); in EDID, out EDID, route (1/0 each), text (DevIDInfo.Text).</summary>
+        public const byte CmdSendPressLock = 0x9E;
+        /// <summary>Unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset); refused (CMD_ERR) when it is not the lock's.</summary>
+        public const byte CmdSendLock = 0x9F;
 
         // connection, camera, channel copy and PC preset dialogs (issue 13)
         /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode; answered with an error code (0: copied).</summary>

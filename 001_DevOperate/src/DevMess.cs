@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -141,6 +142,20 @@ namespace DevOperate
         public int StationMicChannel = 1;
         /// <summary>The inputs switched to (DevDataOpr.eSwtichInput), first the one the 4-source test signal goes to.</summary>
         public int[] selectInput = { 1 };
+        /// <summary>
+        /// The admin change code the device keeps, read from it each time (DataReceive keeps the
+        /// answer); as last read when it does not answer. It locks and unlocks like any password.
+        /// </summary>
+        public string ChangeCode
+        {
+            get
+            {
+                System.Threading.Tasks.Task.Run(() => RelatedInfo.Request(DataFrame.CmdReadChangeCode, new byte[0])).Wait();
+                return changeCode;
+            }
+            internal set { changeCode = value; }
+        }
+        private string changeCode;
 
         public bool WhiteNoiseTest
         {
@@ -323,6 +338,110 @@ namespace DevOperate
             return GetParam(MatrixCellKey(matrix, input, output)).Level == 1;
         }
 
+        // camera, test-signal and lock dialogs (issue 12)
+        /// <summary>The camera settings the device last reported (CmdGetCamPrefix).</summary>
+        public CamSet CamSet = new CamSet();
+        public DeviceLock DeviceLock = new DeviceLock();
+        public ModeBase ModeBase = new ModeBase();
+        public SaveByte SaveByte = new SaveByte();
+        public DevInfoSet Set = new DevInfoSet();
+        /// <summary>Bit 0: the camera switch is on.</summary>
+        public ushort SwitchAttr;
+        /// <summary>
+        /// The tracking mics' gains and speeds as last saved, comma-separated by mic; MicArrayGain1 to 7
+        /// and MicArraySpeed1 are the values of single mics.
+        /// </summary>
+        public string MicArrayGain = "0";
+        public string MicArrayGain1 = "0";
+        public string MicArrayGain2 = "0";
+        public string MicArrayGain3 = "0";
+        public string MicArrayGain4 = "0";
+        public string MicArrayGain5 = "0";
+        public string MicArrayGain6 = "0";
+        public string MicArrayGain7 = "0";
+        public string MicArraySpeed = "0";
+        public string MicArraySpeed1 = "0";
+        /// <summary>The mic that comes first, from 1 (0: none set).</summary>
+        public byte MicPriority;
+        /// <summary>What the dialogs keep about the device, by name (DevInfoService).</summary>
+        public readonly Dictionary<string, object> Info = new Dictionary<string, object>();
+        /// <summary>The panel locks, by preset slot (the device has one).</summary>
+        public readonly List<ProPresetLockParam> ProPresetLock = new List<ProPresetLockParam> { new ProPresetLockParam() };
+        /// <summary>Whether the panel is locked: the device confirmed a lock that has a password.</summary>
+        public bool LockStatus;
+        public readonly DspEventInterface DspEventInterface = new DspEventInterface();
+
+        /// <summary>Keeps what the dialogs keep about the device in the program's folder, DevInfo/{address}.json.</summary>
+        public void Save()
+        {
+            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "DevInfo");
+            System.IO.Directory.CreateDirectory(dir);
+            string text;
+            lock (Info)
+                text = Newtonsoft.Json.JsonConvert.SerializeObject(new { Info, ProPresetLock });
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, RelatedInfo.Equipment.Replace(':', '_') + ".json"), text);
+        }
+
+        /// <summary>Asks the device to unlock with the lock's Password (CmdSendLock); its answer comes as DspEventInterface.DataReceive_LockEvent.</summary>
+        public void SendLock(ProPresetLockParam lockParam)
+        {
+            SendLock(0, lockParam.Password);
+        }
+
+        public void SendLock(ProEQLock lockParam)
+        {
+            SendLock(1, lockParam.Password);
+        }
+
+        public void SendLock(ChannelPreset preset)
+        {
+            SendLock(2, preset.Password);
+        }
+
+        private void SendLock(byte kind, string password)
+        {
+            Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
+            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind }, null));
+        }
+
+        /// <summary>The source routed to each of the device's 16 input source channels (from 1, 0: none), as it last answered (CmdSourceIn_Out).</summary>
+        public readonly uint[] InSourceChans = new uint[16];
+        /// <summary>The input shown in each of the video wall's 4 partitions (0xFF: none).</summary>
+        public uint[] PartitionInputIndexs = { 0xFF, 0xFF, 0xFF, 0xFF };
+        public ProSwitch ProSwitch = new ProSwitch();
+        public ProMessage ProMessage = new ProMessage();
+        /// <summary>The events' states the dialogs keep (ProTools.GetEventStatus), by event.</summary>
+        public readonly Dictionary<short, bool> EventStatus = new Dictionary<short, bool>();
+        private string[] videoWallNames;
+
+        /// <summary>The name each input source channel shows; at first the inputs' own names.</summary>
+        public string[] VideoWallNameList
+        {
+            get { return videoWallNames ?? (videoWallNames = GetSingleInputNames()); }
+        }
+
+        /// <summary>The names of the device's single inputs, one for each input source channel (ResSet.InCh).</summary>
+        public string[] GetSingleInputNames()
+        {
+            string[] names = new string[InSourceChans.Length];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = WpfApp.ResSet.GetIns().InCh((i + 1).ToString());
+            return names;
+        }
+
+        /// <summary>
+        /// The names of a set of the device's channels: with analog, its inputs from number from. kinds
+        /// asks for further kinds of channel, of which the client knows none; so without analog the set
+        /// is empty.
+        /// </summary>
+        public string[] GetNameBySet(bool analog, int from, params bool[] kinds)
+        {
+            if (!analog)
+                return new string[0];
+            string[] names = GetSingleInputNames();
+            return names.Skip(from - 1).ToArray();
+        }
+
         // output pages
         /// <summary>What the device's flash is doing.</summary>
         public FlashOperation FlashState;
@@ -365,7 +484,7 @@ namespace DevOperate
         }
 
         /// <summary>Writes the device command code (the parameter it names) with value: a number, or a code in hex text.</summary>
-        public void Set(string code, object value)
+        public void SetCode(string code, object value)
         {
             uint v = value is string ? Convert.ToUInt32((string)value, 16) : Convert.ToUInt32(value);
             SetParam(new Param(code, v), true);
@@ -447,7 +566,62 @@ namespace DevOperate
         {
             SetParam(new Param(HLKey(type, addr), value), true);
         }
-   
+
+        // AEC and AFC panels (issue 9)
+        /// <summary>The matrix section: a part of this same DevMess, as Val's sections.</summary>
+        public DevMess MATRIX
+        {
+            get { return this; }
+        }
+
+        /// <summary>The matrix's state (parameter "matrixstate"): 0 or 1 while it works.</summary>
+        public int STATE
+        {
+            get { return GetParam("matrixstate").Level; }
+        }
+
+        /// <summary>Which unit of its linked pair the device is: the remote one when it is not the primary.</summary>
+        public Common.DevUnitType ID
+        {
+            get { return RelatedInfo.Primary == RelatedInfo ? Common.DevUnitType.Local : Common.DevUnitType.Remote; }
+        }
+
+        // input page (FrmALInput)
+        /// <summary>The channel and the value (its low 16 bits) of the parameter the device last reported (see DevRelatedInfo.changed).</summary>
+        public string device_chan = "";
+        public ushort device_data;
+
+        /// <summary>The parameter name of channel chan: the channel, '_' and the name ("1_InDsp.Digital"); a name that begins with '_' is not given a second one.</summary>
+        public static string ChanKey(string chan, string name)
+        {
+            return chan + (name.StartsWith("_") ? "" : "_") + name;
+        }
+
+        /// <summary>The value of parameter name of channel chan; without withDefault, one never reported reads 0 rather than its default.</summary>
+        public uint GetUInt(string chan, string name, bool withDefault = true)
+        {
+            string key = ChanKey(chan, name);
+            return (withDefault ? GetParam(key) : GetParamWithoutDefault(key)).Value;
+        }
+
+        public int GetInt(string chan, string name)
+        {
+            return (int)GetUInt(chan, name);
+        }
+
+        /// <summary>The value of parameter name of channel chan as text.</summary>
+        public string GetStr(string chan, string name)
+        {
+            return GetUInt(chan, name).ToString();
+        }
+
+        /// <summary>Writes value to parameter name of each of the channels chans.</summary>
+        public void SetChanParam(string[] chans, string name, uint value)
+        {
+            foreach (string chan in chans)
+                SetParam(new Param(ChanKey(chan, name), value), true);
+        }
+
         // connection, camera, channel copy and PC preset dialogs (issue 13)
         /// <summary>The device's presets as this PC keeps them (DevMessData.Load), and the one in use (from 0).</summary>
         public DevPresentParam PresentMess = new DevPresentParam();

@@ -336,6 +336,35 @@ namespace DevOperate
             }
         }
 
+        // camera, test-signal and lock dialogs (issue 12)
+        /// <summary>Sends frames built by DevCommand.CmdSetBy to this device, one after the other; false when its link is not open.</summary>
+        public bool SendData(params DataFrame[] frames)
+        {
+            foreach (DataFrame frame in frames)
+                Send(frame.Cmd, frame.Data);
+            switch (CommandMethod)
+            {
+                case CommandType.TCP:
+                    return tcp != null;
+                case CommandType.Usb:
+                    return usb != null;
+                default:
+                    return true;
+            }
+        }
+
+        /// <summary>Tells the device its configuration changed, so that it takes its work mode up again (CmdChangeMode).</summary>
+        public void SendConfigInterrupt()
+        {
+            SendData(Params.DevSet.DevCmdMng[(int)CmdType.ModeCmd].ModeCmdSet[(int)Cmd_Type.ChangeMode].CmdSetBy());
+        }
+
+        /// <summary>Whether the device's panel is locked by this client (DevMess.LockStatus).</summary>
+        public bool hasAppLock
+        {
+            get { return DevMess.LockStatus; }
+        }
+
         // output pages
         /// <summary>The device's id ("Virtual..." for a device that is not there), what it is used as (a DeviceType, as a number) and how its channels are laid out.</summary>
         public string Id = "";
@@ -373,7 +402,90 @@ namespace DevOperate
         {
             get { return DevMess.DeviceName; }
         }
-   
+
+        // AGC, AEC and reverb panels (issue 9): two linked units, each a device kept by DevDataOpr
+        private DevRelatedInfo remote;
+        private DevRelatedInfo primary;
+
+        /// <summary>This unit, and the unit it is linked with (this one while it is linked with none).</summary>
+        public DevRelatedInfo Local
+        {
+            get { return this; }
+        }
+
+        public DevRelatedInfo Remote
+        {
+            get { return remote ?? this; }
+            set { remote = value; }
+        }
+
+        /// <summary>The primary unit of the pair (this one while it is alone), and the other one.</summary>
+        public DevRelatedInfo Primary
+        {
+            get { return primary ?? this; }
+            set { primary = value; }
+        }
+
+        public DevRelatedInfo Secondary
+        {
+            get { return Primary == this ? Remote : this; }
+        }
+
+        /// <summary>Whether a remote unit is linked and answers.</summary>
+        public bool RemoteValid
+        {
+            get { return remote != null && remote.MyDevice.OnLine; }
+        }
+
+        /// <summary>The pair's channels: this unit's inputs and outputs, the remote unit's inputs.</summary>
+        public string[] LocalIn { get { return Input; } }
+        public int LocalInCount { get { return LocalIn.Length; } }
+        public string[] RemoteIn { get { return Remote.Input; } }
+        public int RemoteInCount { get { return RemoteIn.Length; } }
+        public string[] LocalOut { get { return Output; } }
+        public int LocalOutCount { get { return LocalOut.Length; } }
+
+        /// <summary>The device's link, as the reverb panel reaches it through its connection (CSysMess.CurDevConn).</summary>
+        public DevRelatedInfo Rel
+        {
+            get { return this; }
+        }
+
+        /// <summary>The switches of module mod, by name: each the parameter "mod.name" (e.g. "reverb.eqbypass") of this device's data.</summary>
+        public Dictionary<ParamName, Parameter<bool>> this[ModName mod]
+        {
+            get
+            {
+                Dictionary<ParamName, Parameter<bool>> ps = new Dictionary<ParamName, Parameter<bool>>();
+                foreach (ParamName name in Enum.GetValues(typeof(ParamName)))
+                    ps[name] = new Parameter<bool>(DevMess, (mod + "." + name).ToLowerInvariant());
+                return ps;
+            }
+        }
+
+        // input page (FrmALInput)
+        /// <summary>
+        /// What the device's last parameter report changed: one item whose t is the parameter's name
+        /// without its channel (see DevMess.ChanKey); the channel and the value go to DevMess.device_chan
+        /// and device_data.
+        /// </summary>
+        public List<dynamic> changed = new List<dynamic>();
+
+        /// <summary>The channel each input source of the device feeds, by source.</summary>
+        public Dictionary<uint, string> _DevChanMap = new Dictionary<uint, string>();
+
+        /// <summary>Keeps the parameter the device reported at key (as the client first named it) as the last change.</summary>
+        public void KeepChanged(string key)
+        {
+            Param p = DevMess.Find(key);
+            int i = p.Key.IndexOf('_');
+            DevMess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
+            DevMess.device_data = (ushort)p.Value;
+            dynamic change = new System.Dynamic.ExpandoObject();
+            change.t = i < 0 ? p.Key : p.Key.Substring(i);
+            changed = new List<dynamic> { change };
+        }
+
         // connection, camera, channel copy and PC preset dialogs (issue 13)
         /// <summary>The address the device is reached by when its own does not answer, and the baud rate of its serial link.</summary>
         public string BackupEquipment = "";

@@ -24,7 +24,7 @@ namespace DevOperate
         {
             WpfApp.Operation.DevDataOpr.Instance.Send(text, guid);
         }
-   
+
         // PC preset dialog (issue 13)
         /// <summary>The current device.</summary>
         public static Device Instance

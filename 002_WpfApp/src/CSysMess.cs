@@ -28,6 +28,20 @@ namespace WpfApp
             get { return DevDataOpr.Instance.CurRelatedInfo; }
         }
 
+        // reverb panel (issue 9)
+        /// <summary>The current device's connection: its link (Rel) and data (Mess); null while there is none.</summary>
+        public static DevRelatedInfo CurDevConn
+        {
+            get { return DevDataOpr.Instance.CurRelatedInfo; }
+        }
+
+        /// <summary>The current device's data changed (DevDataOpr's event).</summary>
+        public static event Action<string, DevRelatedInfo, DevMess> CurDMChanged
+        {
+            add { DevDataOpr.Instance.CurDMChanged += value; }
+            remove { DevDataOpr.Instance.CurDMChanged -= value; }
+        }
+
         /// <summary>The data of every device kept, by its key (DevRelatedInfo.Key).</summary>
         public static Dictionary<string, DevMess> MessageMap
         {
@@ -82,15 +96,8 @@ namespace WpfApp
                     button.Value.IsSelected = ((d ^ v) >> bit & 1) == 1;
             }
         }
-   
-        // PC preset dialog (issue 13)
-        /// <summary>DevDataOpr's CurDMChanged, raised on the user interface's thread (CSystemInfo).</summary>
-        public static event Action<string, DevRelatedInfo, DevMess> CurDMChanged
-        {
-            add { CommonData.CSystemInfo.Instance.CurDMChanged += value; }
-            remove { CommonData.CSystemInfo.Instance.CurDMChanged -= value; }
-        }
 
+        // PC preset dialog (issue 13)
         /// <summary>The current device's data as the preset dialog reads it; null when there is no device.</summary>
         public DevPresentMess CurrentDM
         {

@@ -83,6 +83,8 @@ namespace WpfApp
                 case DataFrame.CmdSetParam:
                 case DataFrame.CmdReadParam:
                     rel.DevMess.SetParam(DevMess.ParseParamData(f.Data), false);
+                    // input page (FrmALInput): what changed, for its channel
+                    rel.KeepChanged(DevMess.ParseParamData(f.Data).Key);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
                 case DataFrame.CmdOnlineTest:
@@ -95,6 +97,7 @@ namespace WpfApp
                 case DataFrame.CmdTestSignalOff:
                 case DataFrame.CmdTestSignalIptSet:
                 case DataFrame.CmdPushDevice:
+                case DataFrame.CmdReadChangeCode:
                     ParseDeviceDialogs(key, rel, f);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
@@ -166,6 +169,31 @@ namespace WpfApp
                     rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // AGC page (issue 9): the values of the AGC packets the device applied
+                case DataFrame.CmdAgc25:
+                case DataFrame.CmdAgc30:
+                    foreach (Param p in AGC.ParsePacket(f.Data))
+                        rel.DevMess.SetParam(p, false);
+                    DevDataOpr.Instance.OnDMChanged(rel);
+                    break;
+                // camera, test-signal and lock dialogs (issue 12): the result comes first
+                case DataFrame.CmdGetCamPrefix:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.CamSet = new CamSet().Trans<CamSet>(frame);
+                    break;
+                case DataFrame.CmdSendSaveInfo:
+                case DataFrame.CmdChangeMode:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
+                        rel.DevMess.ModeBase.Mode = f.Data[1];
+                    break;
+                case DataFrame.CmdSourceIn_Out:
+                    if (f.Data[0] == (byte)Return_ErrCode.SUCCESS && f.Data[1] < rel.DevMess.InSourceChans.Length)
+                        rel.DevMess.InSourceChans[f.Data[1]] = f.Data[2];
+                    break;
+                case DataFrame.CmdSendPressLock:
+                case DataFrame.CmdSendLock:
+                    rel.DevMess.DspEventInterface.OnLockAnswer(((Cmd_Type)f.Cmd).ToString(), f.Data[0]);
+                    break;
                 // channel copy and camera dialogs (issue 13)
                 case DataFrame.CmdChannelCopy:
                     OnRecAck(rel.DevGuid, f.Data[0]);
@@ -217,6 +245,9 @@ namespace WpfApp
                 case DataFrame.CmdPushDevice:
                     dm.DeviceParams.GetDeviceList((DevType)d[0]).Add(new Param((DevType)d[0] + "." + d[3], ((uint)d[0] << 24) + d[1]));
                     break;
+                case DataFrame.CmdReadChangeCode:
+                    dm.ChangeCode = BitConverter.ToUInt32(d, 0).ToString();
+                    break;
             }
         }
 
@@ -236,7 +267,7 @@ namespace WpfApp
             if (parts[0] == "GGain")
                 ReadGGainEvents?.Invoke(parts[0], uint.Parse(parts[1]));
         }
-   
+
         // connection, camera, channel copy and PC preset dialogs (issue 13)
         /// <summary>A device (its guid) acknowledged a channel copy: 0 done, else its error code (DataTimeOut.ErrTimeOut: no answer in time).</summary>
         public event Action<string, uint> RecAckEvents;
