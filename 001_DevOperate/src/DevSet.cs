@@ -28,6 +28,37 @@ namespace DevOperate
             get { return Params.DevCurInfo.ModeBase.Mode; }
         }
 
+        // camera and PC preset dialogs (issue 13)
+        /// <summary>The current device.</summary>
+        public static DevRelatedInfo GetRelated()
+        {
+            return SystemData.Instance.CurrentDev;
+        }
+
+        /// <summary>The channel of the current device the dialogs work on (from 0).</summary>
+        public static int GetChannel()
+        {
+            return GetRelated().Channel;
+        }
+
+        /// <summary>How many channels the current device has: its inputs (DevData._input3).</summary>
+        public static int GetChannelCountByRelated()
+        {
+            return DevData._input3.Length;
+        }
+
+        /// <summary>The colour that marks channel (its number as text); the colours repeat.</summary>
+        public static ColorName GetColor(string channel)
+        {
+            return (ColorName)(int.Parse(channel) % System.Enum.GetValues(typeof(ColorName)).Length);
+        }
+
+        /// <summary>Whether devices of types a and b (DevRelatedInfo.Type) are of one type.</summary>
+        public static bool IsSameType(int a, int b)
+        {
+            return a == b;
+        }
+
         private static void Add(Dictionary<int, DevCommand> table, params Cmd_Type[] commands)
         {
             foreach (Cmd_Type cmd in commands)

@@ -69,6 +69,8 @@ namespace WpfApp
             // connection, camera, channel copy and PC preset dialogs (issue 13)
             { "FrmConnection", () => new Form.SubForm.FrmConnection() },
             { "FrmChannelCopy", () => new Form.SubForm.FrmChannelCopy() },
+            { "FrmCamera", () => new Form.SubForm.FrmCamera() },
+            { "FrmPCPresent", () => new Form.SubForm.FrmPCPresent() },
             { "PresentPackList", () => new Form.SubForm.PresentPackList(DevFactory.GetInstance()) },
         };
 

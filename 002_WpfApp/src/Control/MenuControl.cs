@@ -486,6 +486,7 @@ namespace WpfApp.Control
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ColorItem()
 		{
+			AddHandler(MouseLeftButtonUpEvent, new RoutedEventHandler(OnItemEvent), true);
 		}
 
 		/// <summary>
@@ -495,6 +496,21 @@ namespace WpfApp.Control
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnItemEvent(object s, RoutedEventArgs e)
 		{
+			ItemClick?.Invoke(this);
+		}
+
+		// PC preset dialog (issue 13)
+		/// <summary>The preset the item stands for (its number, from 1; 0: none).</summary>
+		public int PresentChannel;
+
+		/// <summary>Raised with the item when it is clicked.</summary>
+		public event Action<object> ItemClick;
+
+		/// <summary>Marks the item as the current one, its rectangle in the colour colorName (none: empty), or as not current.</summary>
+		public void ApplyColor(bool isCurrent, DevOperate.ColorName? colorName)
+		{
+			RectBrush = isCurrent && colorName != null ? (Brush)new BrushConverter().ConvertFromString(colorName.ToString()) : null;
+			FontWeight = isCurrent ? FontWeights.Bold : FontWeights.Normal;
 		}
 	}
 }

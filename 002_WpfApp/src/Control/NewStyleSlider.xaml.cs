@@ -380,5 +380,12 @@ namespace WpfApp.Control
 			get { return slMainGain.Value; }
 			set { slMainGain.Value = value; }
 		}
+
+		// camera dialog (issue 13): the value as NewSlider names it
+		public double SliderValue
+		{
+			get { return Value; }
+			set { Value = value; }
+		}
 	}
 }

@@ -39,6 +39,9 @@ namespace WpfApp.Form.SubForm
             int type = SystemData.Instance.CurrentDev.Type;
             UserOperateHelper.UserOperRecord(DevicePublic.GetDevTypeAndAdd(), UserOper.BNT_Camar, "通道参数");
 
+            Action<string, DevOperate.ProCameraFunctionSet> onSet = (k, set) => Dispatcher.BeginInvoke(new Action(() => DataReceive_ReadCameraSetEvent(k, set)));
+            DataReceive.Instance.ReadCameraSetEvent += onSet;
+            Closed += (s, e) => DataReceive.Instance.ReadCameraSetEvent -= onSet;
             if (SystemData.Instance.CurrentDev.IsCommand)
             {
                 SaveRec.Instance.GetCameraSet();
@@ -49,7 +52,7 @@ namespace WpfApp.Form.SubForm
         {
             foreach (var item in ButtonList)
             {
-                item.IsSelect = false;
+                item.IsSelected = false;
             }
         }
 
@@ -109,7 +112,7 @@ namespace WpfApp.Form.SubForm
                 }
                 txtSelect.Text = (p[0].Value & 0x01) > 0 ? Res.DevMessage.Instance.CurrentRes.SelectButtonOn :
                     Res.DevMessage.Instance.CurrentRes.SelectButtonOff;
-                btnOnOff.IsSelect = false;
+                btnOnOff.IsSelected = false;
 
                 List<object> ls = DevOperate.DataAccess.Instance.GetDevMess(DevSet.GetRelated().DevGuid).Data;
                 if (ls.Count > 0 && ls[DataParam.COUNT] is DevCameraParam)
@@ -117,14 +120,14 @@ namespace WpfApp.Form.SubForm
 
                 for (int i = 0; i < ButtonList.Length; i++)
                 {
-                    btnIn0.IsSelect = false;
-                    btnIn1.IsSelect = false;
-                    btnIn2.IsSelect = false;
-                    btnIn3.IsSelect = false;
-                    btnIn4.IsSelect = false;
-                    btnIn5.IsSelect = false;
-                    btnIn6.IsSelect = false;
-                    btnIn7.IsSelect = false;
+                    btnIn0.IsSelected = false;
+                    btnIn1.IsSelected = false;
+                    btnIn2.IsSelected = false;
+                    btnIn3.IsSelected = false;
+                    btnIn4.IsSelected = false;
+                    btnIn5.IsSelected = false;
+                    btnIn6.IsSelected = false;
+                    btnIn7.IsSelected = false;
                 }
             }
 
@@ -143,14 +146,14 @@ namespace WpfApp.Form.SubForm
 
                     if ((p[0].Value >> i & 1) == 1)
                     {
-                        btnIn0.IsSelect = false;
-                        btnIn1.IsSelect = false;
-                        btnIn2.IsSelect = false;
-                        btnIn3.IsSelect = false;
-                        btnIn4.IsSelect = false;
-                        btnIn5.IsSelect = false;
-                        btnIn6.IsSelect = false;
-                        btnIn7.IsSelect = false;
+                        btnIn0.IsSelected = false;
+                        btnIn1.IsSelected = false;
+                        btnIn2.IsSelected = false;
+                        btnIn3.IsSelected = false;
+                        btnIn4.IsSelected = false;
+                        btnIn5.IsSelected = false;
+                        btnIn6.IsSelected = false;
+                        btnIn7.IsSelected = false;
                     }
                 }
             }
@@ -159,7 +162,7 @@ namespace WpfApp.Form.SubForm
             {
                 txtSelect.Text = (p[0].Value & 0x01) > 0 ? Res.DevMessage.Instance.CurrentRes.SelectButtonOn :
                     Res.DevMessage.Instance.CurrentRes.SelectButtonOff;
-                btnOnOff.IsSelect = false;
+                btnOnOff.IsSelected = false;
 
                 List<object> ls = DevOperate.DataAccess.Instance.GetDevMess(DevSet.GetRelated().DevGuid).Data;
                 if (ls.Count > 0 && ls[DataParam.COUNT] is DevCameraParam)
@@ -175,13 +178,13 @@ namespace WpfApp.Form.SubForm
                     timer.Start();
                     LoadingInfo.Instance.Show(Res.ConnectRes.Instance.CurrentRes.ConnectionSuccess2,
                         Res.ConnectRes.Instance.CurrentRes.Disconnect, "");
-                    CTcpPacket.SinglePackSend(DataCamera.GetPicture((int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
+                    CTcpPacket.SinglePackSend(DataCamera.GetPicture(DataSpecialFunctionCamera.THRESHOLDVALUE, (int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
                     break;
                 case "2":
-                    CTcpPacket.SinglePackSend(DataCamera.GetPicture((int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
+                    CTcpPacket.SinglePackSend(DataCamera.GetPicture(DataSpecialFunctionCamera.ATTACKTIME, (int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
                     break;
                 case "3":
-                    CTcpPacket.SinglePackSend(DataCamera.GetPicture((int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
+                    CTcpPacket.SinglePackSend(DataCamera.GetPicture(DataSpecialFunctionCamera.RELEASETIME, (int)e.NewValue), SystemData.Instance.CurrentDev.Equipment);
                     break;
                 default:
                     break;

@@ -63,7 +63,7 @@ namespace WpfApp.Form.SubForm
             {
                 return;
             }
-            DeviceHelper_ReadDevFinished(related);
+            Dispatcher.BeginInvoke(new Action(() => DeviceHelper_ReadDevFinished(related)));
         }
         private Control.ColorItem SelectedItem
         {
@@ -173,7 +173,7 @@ namespace WpfApp.Form.SubForm
             if (mask.DialogResult == false) return;
             mask.IsCover = false;
             _fac.Details = (List<PresentImportDev>)mask.Result;
-            MultiCip.CheackAuthenType(out _fac.Details);
+            MultiCip.CheackAuthenType(ref _fac.Details);
             foreach (var imp in _fac.Details.ToList())
             {
                 imp.Set = 0x02;
@@ -329,7 +329,7 @@ namespace WpfApp.Form.SubForm
                     {
                         return;
                     }
-                    switch (related.Type)
+                    switch ((DevType)related.Type)
                     {
                         case DevType.MainMats4032:
                         case DevType.MainMats4064:
@@ -343,7 +343,7 @@ namespace WpfApp.Form.SubForm
                         case DevType.MainMats32128V31:
                             Device_Hdmi_Mats.Instance.Save_HDMI(c, related, mess, (uint)(selectobj as Control.ColorItem).PresentChannel);
                             break;
-                        case 0x0406:
+                        case (DevType)0x0406:
                             Device_LED_Mats.Instance.Save_HDMI(c, related, mess, (uint)(selectobj as Control.ColorItem).PresentChannel);
                             break;
                         case DevType.MainVou2021:
@@ -365,7 +365,7 @@ namespace WpfApp.Form.SubForm
                             Device_Sdi_Mats.Instance.Save_HDMI(c, related, mess, (uint)(selectobj as Control.ColorItem).PresentChannel);
                             break;
                         default:
-                            DevMessData.Save(related.DevGuid, related.Channel);
+                            DevMessData.Save(related.DevGuid, related.Channel, new PresentDefine { Preset = (selectobj as Control.ColorItem).PresentChannel, Name = c.Replace(DeviceConst.SpectialPreset, "") });
                             break;
                     }
                     ResetItemColor();
@@ -687,6 +687,18 @@ namespace WpfApp.Form.SubForm
             CSysMess.CurDMChanged -= CSysMess_CurDMChanged;
         }
 
+        /// <summary>Takes the deleted preset's item off the list and writes the device's presets to the PC.</summary>
+        private void DeleteSaveEvent(Control.ColorItem item, DevRelatedInfo rel, DevMess mess)
+        {
+            lstBox.Items.Remove(item);
+            DevMessData.Write(rel, rel.Channel);
+        }
 
+        /// <summary>A preset was clicked: the preset buttons apply to it; changed tells whether its settings changed.</summary>
+        private void SettingChange(bool changed)
+        {
+            btnUse.IsEnabled = !changed;
+            ResetItemColor();
+        }
     }
 }
