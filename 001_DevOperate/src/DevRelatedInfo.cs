@@ -68,12 +68,12 @@ namespace DevOperate
                     };
                     return true;
                 case CommandType.Serial:
-                    serial = new System.IO.Ports.SerialPort(Equipment, BackUpType);
+                    System.IO.Ports.SerialPort port = serial = new System.IO.Ports.SerialPort(Equipment, BackUpType);
                     List<byte> pending = new List<byte>();
-                    serial.DataReceived += (s, e) => CutFrames(pending, serial);
+                    port.DataReceived += (s, e) => CutFrames(pending, port);
                     try
                     {
-                        serial.Open();
+                        port.Open();
                     }
                     catch (Exception)
                     {

@@ -18,6 +18,7 @@ namespace WpfApp.Tests
         private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
         private readonly DevRelatedInfo rel;
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly string presetFolder = DevMessData.Folder;
         private readonly List<KeyValuePair<string, uint>> acks = new List<KeyValuePair<string, uint>>();
 
         public ConnectionPresetTests()
@@ -36,6 +37,7 @@ namespace WpfApp.Tests
             DataReceive.Instance.Stop();
             rel.Close();
             stub.Dispose();
+            DevMessData.Folder = presetFolder;
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
         }

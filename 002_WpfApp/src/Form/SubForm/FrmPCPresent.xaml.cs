@@ -694,10 +694,9 @@ namespace WpfApp.Form.SubForm
             DevMessData.Write(rel, rel.Channel);
         }
 
-        /// <summary>A preset was clicked: the preset buttons apply to it; changed tells whether its settings changed.</summary>
+        /// <summary>A preset was clicked (changed: whether the device's settings changed with it; a click changes none): the marks are redrawn.</summary>
         private void SettingChange(bool changed)
         {
-            btnUse.IsEnabled = !changed;
             ResetItemColor();
         }
     }
