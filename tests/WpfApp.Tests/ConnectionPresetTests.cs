@@ -6,17 +6,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevOperate;
 using Newtonsoft.Json;
-using WpfApp.Operation;
 using Xunit;
-using static WpfApp.Tests.DeviceDataTests;
 
 namespace WpfApp.Tests
 {
     /// <summary>The connection, channel-copy, PC preset and camera dialogs' path to the device stand-in and to the PC.</summary>
-    public class ConnectionPresetTests : IDisposable
+    public class ConnectionPresetTests : StandInTest
     {
-        private readonly DeviceStub.DeviceStub stub = new DeviceStub.DeviceStub();
-        private readonly DevRelatedInfo rel;
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string presetFolder = DevMessData.Folder;
         private readonly List<KeyValuePair<string, uint>> acks = new List<KeyValuePair<string, uint>>();
@@ -24,19 +20,13 @@ namespace WpfApp.Tests
         public ConnectionPresetTests()
         {
             DevMessData.Folder = folder;
-            DataReceive.Instance.Start();
             DataReceive.Instance.RecAckEvents += OnAck;
-            rel = DevDataOpr.Instance.AddDevice("127.0.0.1:" + stub.UdpPort);
-            DevDataOpr.Instance.SetCurrent(rel);
-            Assert.True(rel.Connect());
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             DataReceive.Instance.RecAckEvents -= OnAck;
-            DataReceive.Instance.Stop();
-            rel.Close();
-            stub.Dispose();
+            base.Dispose();
             DevMessData.Folder = presetFolder;
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
