@@ -106,6 +106,9 @@ namespace WpfApp.Tests
             Assert.Same(rel, read);
             Assert.Equal(DeviceConst.FactoryPreset, maxRank);
 
+            int written = 0;
+            rel.Answered += (cmd, data) => { if (cmd == DataFrame.CmdSetParam) System.Threading.Interlocked.Increment(ref written); };
+
             // saved as FrmPCPresent's Set does, under the name given when adding
             rel.DevMess.SetParam(new Param("a10095", 7), false);
             Device_Hdmi_Mats.Instance.Save_HDMI("Hall" + DeviceConst.SpectialPreset, rel, rel.DevMess, 3);
@@ -138,6 +141,7 @@ namespace WpfApp.Tests
                 stub.Params.Clear();
             CTcpPacket.NormalSend(rel.Equipment, new ArrayList { back.Details[0].DefineGuids[0], DataAccess.Instance.GetCurrentDevMess() });
             WaitFor(() => { lock (stub) return stub.Params.ContainsKey("a10095"); });
+            WaitFor(() => written == 2);
 
             File.WriteAllText(file, "not a preset file");
             Assert.Equal(1, FileWork.InToJsFile(out back, file));
