@@ -143,6 +143,14 @@ namespace DevOperate
         /// <summary>Unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset); refused (CMD_ERR) when it is not the lock's.</summary>
         public const byte CmdSendLock = 0x9F;
 
+        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode; answered with an error code (0: copied).</summary>
+        public const byte CmdChannelCopy = 0xA0;
+        /// <summary>Set a camera function: function (DataSpecialFunctionCamera), value (uint32 LE); answered with what was applied.</summary>
+        public const byte CmdCameraFunction = 0xA1;
+        /// <summary>Read the camera functions: no data; answered with function and value (uint32 LE) of each function set.</summary>
+        public const byte CmdCameraRead = 0xA2;
+
         /// <summary>The device the frame goes to (the link's device key, "ip:port").</summary>
         public string Key;
         public byte Cmd;

@@ -121,5 +121,9 @@ namespace DevOperate
         // reverb panel (issue 9)
         /// <summary>The value a control gives it before it is written.</summary>
         public double tempValue;
+
+        // camera dialog (issue 13)
+        /// <summary>The camera function the parameter holds (DataSpecialFunctionCamera).</summary>
+        public uint Index;
     }
 }

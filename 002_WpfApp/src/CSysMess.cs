@@ -96,5 +96,16 @@ namespace WpfApp
                     button.Value.IsSelected = ((d ^ v) >> bit & 1) == 1;
             }
         }
+
+        // PC preset dialog (issue 13)
+        /// <summary>The current device's data as the preset dialog reads it; null when there is no device.</summary>
+        public DevPresentMess CurrentDM
+        {
+            get
+            {
+                DevMess mess = DevDataOpr.Instance.CurDevMess;
+                return mess == null ? null : new DevPresentMess(mess);
+            }
+        }
     }
 }

@@ -66,6 +66,12 @@ namespace WpfApp
             { "FrmSaveUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ProPresetLock[0], 4) },
             { "FrmChannelLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, new ProEQLock()) },
             { "FrmTestSignal_16", () => new Form.SubForm.FrmTestSignal_16() },
+            // connection, camera, channel copy and PC preset dialogs (issue 13)
+            { "FrmConnection", () => new Form.SubForm.FrmConnection() },
+            { "FrmChannelCopy", () => new Form.SubForm.FrmChannelCopy() },
+            { "FrmCamera", () => new Form.SubForm.FrmCamera() },
+            { "FrmPCPresent", () => new Form.SubForm.FrmPCPresent() },
+            { "PresentPackList", () => new Form.SubForm.PresentPackList(DevFactory.GetInstance()) },
         };
 
         public MainWindow()
