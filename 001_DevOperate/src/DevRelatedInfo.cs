@@ -474,13 +474,13 @@ namespace DevOperate
         /// <summary>The channel each input source of the device feeds, by source.</summary>
         public Dictionary<uint, string> _DevChanMap = new Dictionary<uint, string>();
 
-        /// <summary>Keeps the parameter the device reported at key (as the client first named it) as the last change.</summary>
-        public void KeepChanged(string key)
+        /// <summary>Keeps the parameter the device reported at key (as the client first named it) in mess as the last change.</summary>
+        public void KeepChanged(DevMess mess, string key)
         {
-            Param p = DevMess.Find(key);
+            Param p = mess.Find(key);
             int i = p.Key.IndexOf('_');
-            DevMess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
-            DevMess.device_data = (ushort)p.Value;
+            mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
+            mess.device_data = (ushort)p.Value;
             dynamic change = new System.Dynamic.ExpandoObject();
             change.t = i < 0 ? p.Key : p.Key.Substring(i);
             changed = new List<dynamic> { change };

@@ -82,11 +82,14 @@ namespace WpfApp
             {
                 case DataFrame.CmdSetParam:
                 case DataFrame.CmdReadParam:
-                    rel.DevMess.SetParam(DevMess.ParseParamData(f.Data), false);
+                {
+                    DevMess mess = rel.DevMess;
+                    mess.SetParam(DevMess.ParseParamData(f.Data), false);
                     // input page (FrmALInput): what changed, for its channel
-                    rel.KeepChanged(DevMess.ParseParamData(f.Data).Key);
+                    rel.KeepChanged(mess, DevMess.ParseParamData(f.Data).Key);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                }
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
