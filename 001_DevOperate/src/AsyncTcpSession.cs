@@ -115,6 +115,8 @@ namespace DevOperate
 
 		private SocketAsyncEventArgs connectArgs;
 
+		private readonly System.Collections.Generic.List<byte> pending = new System.Collections.Generic.List<byte>();
+
 		private void ConnectCompleted(object sender, SocketAsyncEventArgs e)
 		{
 			e.Completed -= ConnectCompleted;
@@ -147,6 +149,7 @@ namespace DevOperate
 		protected override void OnConnected()
 		{
 			base.OnConnected();
+			pending.Clear();
 			_nConnectedHandler?.Invoke(_guid);
 			conResetEvent.Set();
 		}
@@ -154,6 +157,7 @@ namespace DevOperate
 		protected override void OnClosed()
 		{
 			base.OnClosed();
+			UdpSend.SetOfflineState(_guid);
 			recResetEvent.Set();
 		}
 
@@ -170,11 +174,9 @@ namespace DevOperate
 		/// </summary>
 		protected override void OnDataReceived(byte[] data, int offset, int length)
 		{
-			byte[] frame = UdpSend.GetByteData(data, offset, length);
-			if (UdpSend.IsFrameIntegrity(frame, (uint)length))
-			{
-				UdpSend.AddReceiveData(_guid, frame);
-			}
+			// a read may hold several frames, or part of one: they are cut from the stream
+			pending.AddRange(UdpSend.GetByteData(data, offset, length));
+			UdpSend.CutFrames(pending, _guid);
 			base.OnDataReceived(data, offset, length);
 			recResetEvent.Set();
 		}

@@ -140,7 +140,7 @@ namespace DevOperate
         public const byte CmdGetHundredOtherSet = 0x9D;
         /// <summary>Panel lock: who = password (4 bytes), connector operate (ProLock); in EDID, out EDID, route (1/0 each), text (DevIDInfo.Text).</summary>
         public const byte CmdSendPressLock = 0x9E;
-        /// <summary>Unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset); refused (CMD_ERR) when it is not the lock's.</summary>
+        /// <summary>Lock or unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset), operate type (OperateType) Open unlocks, Close locks kind 1 or 2 with the password; an unlock is refused (CMD_ERR) when it is not the lock's.</summary>
         public const byte CmdSendLock = 0x9F;
 
         // connection, camera, channel copy and PC preset dialogs (issue 13)

@@ -401,7 +401,7 @@ namespace DevOperate
         private void SendLock(byte kind, string password)
         {
             Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
-            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind }, null));
+            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind, OperateType = (byte)OperateType.Open }, null));
         }
 
         /// <summary>The source routed to each of the device's 16 input source channels (from 1, 0: none), as it last answered (CmdSourceIn_Out).</summary>

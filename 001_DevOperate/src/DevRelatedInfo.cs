@@ -41,8 +41,16 @@ namespace DevOperate
             DevMess = new DevMess(this);
         }
 
-        /// <summary>Opens the device's link; false when it cannot be opened.</summary>
+        /// <summary>Opens the device's link and sends it the online test, so that it is online from its first answer; false when the link cannot be opened.</summary>
         public bool Connect()
+        {
+            bool open = Open();
+            if (open)
+                Send(DataFrame.CmdOnlineTest, new byte[0]);
+            return open;
+        }
+
+        private bool Open()
         {
             switch (CommandMethod)
             {
@@ -82,6 +90,8 @@ namespace DevOperate
                     return true;
                 default:
                     UdpSend.SendThreadStart();
+                    // a device that leaves a command unanswered goes offline, and comes back with its next answer
+                    UdpSend.SetWait(true);
                     return UdpSend.ConnectUDP(Equipment);
             }
         }
@@ -529,21 +539,7 @@ namespace DevOperate
         {
             byte[] buf = new byte[port.BytesToRead];
             pending.AddRange(UdpSend.GetByteData(buf, 0, port.Read(buf, 0, buf.Length)));
-            while (pending.Count >= DataFrame.MinLength)
-            {
-                int len = pending[1] | (pending[2] << 8);
-                if (pending[0] != DataFrame.Head || len < DataFrame.MinLength)
-                {
-                    pending.RemoveAt(0);
-                    continue;
-                }
-                if (pending.Count < len)
-                    break;
-                byte[] frame = pending.GetRange(0, len).ToArray();
-                pending.RemoveRange(0, len);
-                if (UdpSend.IsFrameIntegrity(frame, (uint)len))
-                    UdpSend.AddReceiveData(Equipment, frame);
-            }
+            UdpSend.CutFrames(pending, Equipment);
         }
     }
 }

@@ -175,14 +175,15 @@ namespace DevOperate
             bool wasOffline;
             lock (OnlineTestList)
             {
-                wasOffline = OnlineTestList.TryGetValue(key, out bool online) && !online;
+                // a device is online from its first answer on
+                wasOffline = !OnlineTestList.TryGetValue(key, out bool online) || !online;
                 OnlineTestList[key] = true;
             }
             if (wasOffline)
                 DevReconnect?.Invoke(key);
          }
 
-        private static void SetOfflineState(string key)
+        public static void SetOfflineState(string key)
         {
             bool wasOnline;
             lock (OnlineTestList)
@@ -192,6 +193,26 @@ namespace DevOperate
             }
             if (wasOnline)
                 DevOffLine?.Invoke(key);
+        }
+
+        /// <summary>Cuts each whole frame (DataFrame) off the front of a byte stream from the device at key and queues the checked ones; what is left waits for more.</summary>
+        public static void CutFrames(List<byte> pending, string key)
+        {
+            while (pending.Count >= DataFrame.MinLength)
+            {
+                int len = pending[1] | (pending[2] << 8);
+                if (pending[0] != DataFrame.Head || len < DataFrame.MinLength)
+                {
+                    pending.RemoveAt(0);
+                    continue;
+                }
+                if (pending.Count < len)
+                    break;
+                byte[] frame = pending.GetRange(0, len).ToArray();
+                pending.RemoveRange(0, len);
+                if (IsFrameIntegrity(frame, (uint)len))
+                    AddReceiveData(key, frame);
+            }
         }
 
         /// <summary>

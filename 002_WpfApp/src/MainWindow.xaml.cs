@@ -123,6 +123,8 @@ namespace WpfApp
             if (!Enum.TryParse(ConfigurationManager.AppSettings["DeviceLink"], true, out link))
                 link = CommandType.UDP;
             DevRelatedInfo rel = DevDataOpr.Instance.AddDevice(UdpSend.HostKey, link);
+            rel.UsbVendorId = int.Parse(ConfigurationManager.AppSettings["UsbVendorId"] ?? "0", System.Globalization.NumberStyles.HexNumber);
+            rel.UsbProductId = int.Parse(ConfigurationManager.AppSettings["UsbProductId"] ?? "0", System.Globalization.NumberStyles.HexNumber);
             DevDataOpr.Instance.CurDMChanged += (guid, r, m) => Dispatcher.BeginInvoke(new Action(ShowDevice));
             DataReceive.Instance.Start();
             rel.Connect();
@@ -240,7 +242,7 @@ namespace WpfApp
         /// <summary>Raised when the level meters start being read: the channel strips make their meters anew.</summary>
         public static event Action ReadVUChanged;
 
-        /// <summary>Asks the current device for its levels every 200 ms while it answers; the meters start at the first ask.</summary>
+        /// <summary>Asks the current device for its levels every 200 ms while it answers, else whether it is back (the online test); the meters start at the first ask.</summary>
         private readonly System.Windows.Threading.DispatcherTimer vuTimer = StartVUTimer();
 
         private static System.Windows.Threading.DispatcherTimer StartVUTimer()
@@ -250,8 +252,13 @@ namespace WpfApp
             timer.Tick += (s, e) =>
             {
                 DevRelatedInfo rel = DevDataOpr.Instance.CurRelatedInfo;
-                if (rel == null || !rel.MyDevice.OnLine)
+                if (rel == null)
                     return;
+                if (!rel.MyDevice.OnLine)
+                {
+                    rel.Send(DataFrame.CmdOnlineTest, new byte[0]);
+                    return;
+                }
                 if (!reading)
                 {
                     reading = true;

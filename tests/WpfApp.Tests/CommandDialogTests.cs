@@ -136,6 +136,28 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void ChannelLockAndChannelPresetLockRefuseAWrongPasswordAndOpenWithTheRightOne()
+        {
+            byte? unlocked = null;
+            rel.DevMess.DspEventInterface.DataReceive_LockEvent += (key, result) => unlocked = result;
+            foreach (byte kind in new byte[] { 1, 2 })
+            {
+                DataFrame lockIt = Command(CmdType.AppCmd, Cmd_Type.SendLock).CmdSetBy(null, new Who().SetByteArray(ProTools.FourCharTransByte("42" + kind)), new Connector { Operate = kind, OperateType = (byte)OperateType.Close }, null);
+                Assert.Equal((int)Return_ErrCode.SUCCESS, Send(FuncModel.CamTrack, lockIt).Item3);
+                foreach (string password in new[] { "999", "42" + kind })
+                {
+                    unlocked = null;
+                    if (kind == 1)
+                        rel.DevMess.SendLock(new ProEQLock { Password = password });
+                    else
+                        rel.DevMess.SendLock(new ChannelPreset { Password = password });
+                    WaitFor(() => unlocked != null);
+                    Assert.Equal((byte)(password == "999" ? Return_ErrCode.CMD_ERR : Return_ErrCode.SUCCESS), unlocked);
+                }
+            }
+        }
+
+        [Fact]
         public void WaitOnASilentDeviceEndsWithCmdErrAtTheTimeOut()
         {
             stub.Silent = true;

@@ -24,7 +24,6 @@ namespace WpfApp.Tests
 
         public void Dispose()
         {
-            UdpSend.SetWait(false);
             UdpSend.CloseUDP(key);
             UdpSend.SendThreadClose();
             device.Dispose();
@@ -80,40 +79,6 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void DeviceThatStopsAnsweringRaisesOffLineThenReconnect()
-        {
-            string offline = null, back = null;
-            // other tests' devices may come and go on the same links: only this device counts
-            OffLine onOff = k => offline = k == key ? k : offline;
-            Reconnect onBack = k => back = k == key ? k : back;
-            UdpSend.DevOffLine += onOff;
-            UdpSend.DevReconnect += onBack;
-            try
-            {
-                Assert.True(UdpSend.ConnectUDP(key));
-                UdpSend.SetWait(true);
-                device.Silent = true;
-                lock (UdpSend.DevFrameList)
-                    UdpSend.DevFrameList[key].Enqueue(new DataFrame(key, DataFrame.CmdOnlineTest));
-                for (int i = 0; i < 300 && offline == null; i++)
-                    Thread.Sleep(10);
-                Assert.Equal(key, offline);
-                Assert.False(UdpSend.OnlineTestList[key]);
-
-                device.Silent = false;
-                lock (UdpSend.DevFrameList)
-                    UdpSend.DevFrameList[key].Enqueue(new DataFrame(key, DataFrame.CmdOnlineTest));
-                Assert.NotNull(WaitForReply(key));
-                Assert.Equal(key, back);
-            }
-            finally
-            {
-                UdpSend.DevOffLine -= onOff;
-                UdpSend.DevReconnect -= onBack;
-            }
-        }
-
-        [Fact]
         public void ConnectTestAnswersWhetherTheDeviceIsThere()
         {
             Assert.True(UdpSend.ConnectUDP("127.0.0.1", device.UdpPort));
@@ -146,6 +111,62 @@ namespace WpfApp.Tests
         public void FindSpecifiedDeviceWithNoSuchDeviceReturnsNull()
         {
             Assert.Null(SpecifiedDevice.FindSpecifiedDevice(0x1234, 0x5678, -1));
+        }
+    }
+
+    /// <summary>A device's online state and its TCP frames, through DevRelatedInfo.Connect as MainWindow connects.</summary>
+    public class DeviceLinkTests : StandInTest
+    {
+        [Fact]
+        public void DeviceIsOnlineFromItsFirstAnswerGoesOfflineWhenSilentAndComesBack()
+        {
+            WaitFor(() => rel.MyDevice.OnLine);
+
+            stub.Silent = true;
+            rel.Send(DataFrame.CmdLevels, new byte[0]);
+            WaitFor(() => !rel.MyDevice.OnLine);
+
+            stub.Silent = false;
+            rel.Send(DataFrame.CmdLevels, new byte[0]);
+            WaitFor(() => rel.MyDevice.OnLine);
+        }
+
+        [Fact]
+        public void TcpFramesTogetherInOneReadOrSplitOverTwoAreAllParsedAndAClosedLinkGoesOffline()
+        {
+            TcpListener device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            DevRelatedInfo tcp = WpfApp.Operation.DevDataOpr.Instance.AddDevice("127.0.0.1:" + ((IPEndPoint)device.LocalEndpoint).Port, CommandType.TCP);
+            List<string> keys = new List<string>();
+            tcp.Answered += (cmd, data) => { lock (keys) keys.Add(DevMess.ParseParamData(data).Key); };
+            try
+            {
+                Assert.True(tcp.Connect());
+                using (TcpClient client = device.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    byte[] a = new DataFrame(tcp.Equipment, DataFrame.CmdReadParam, DevMess.ParamData("a", 1)).ToBytes();
+                    byte[] b = new DataFrame(tcp.Equipment, DataFrame.CmdReadParam, DevMess.ParamData("b", 2)).ToBytes();
+                    byte[] c = new DataFrame(tcp.Equipment, DataFrame.CmdReadParam, DevMess.ParamData("c", 3)).ToBytes();
+                    byte[] ab = new byte[a.Length + b.Length];
+                    a.CopyTo(ab, 0);
+                    b.CopyTo(ab, a.Length);
+                    stream.Write(ab, 0, ab.Length);
+                    stream.Write(c, 0, 4);
+                    stream.Flush();
+                    Thread.Sleep(100);
+                    stream.Write(c, 4, c.Length - 4);
+                    WaitFor(() => { lock (keys) return keys.Count == 3; });
+                    Assert.Equal(new[] { "a", "b", "c" }, keys);
+                    Assert.True(tcp.MyDevice.OnLine);
+                }
+                WaitFor(() => !tcp.MyDevice.OnLine);
+            }
+            finally
+            {
+                tcp.Close();
+                device.Stop();
+            }
         }
     }
 }
