@@ -385,6 +385,23 @@ namespace DevOperate
         public string[] Output = new string[0];
         public string[] ChannelSum = new string[0];
 
+        /// <summary>Takes the names of the device's channels of kind ("Input" or "Output") from its report, "name:value,...".</summary>
+        public void SetChannels(string kind, string names)
+        {
+            string[] chans = Array.ConvertAll(names.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), n => n.Split(':')[0]);
+            if (kind == "Input")
+                Input = chans;
+            else if (kind == "Output")
+                Output = chans;
+        }
+
+        /// <summary>Reads the names of the device's input and output channels (Input, Output).</summary>
+        public async Task ReadChannels()
+        {
+            await Request(DataFrame.CmdReadChannelNames, System.Text.Encoding.ASCII.GetBytes("Input"));
+            await Request(DataFrame.CmdReadChannelNames, System.Text.Encoding.ASCII.GetBytes("Output"));
+        }
+
         /// <summary>The device's key on the links (its Equipment).</summary>
         public string Key
         {

@@ -130,6 +130,7 @@ namespace WpfApp
                     string kind = DevIDInfo.ReadText(f.Data, ref pos);
                     lock (rel.DevMess.ChannelNames)
                         rel.DevMess.ChannelNames[kind] = System.Text.Encoding.UTF8.GetString(f.Data, pos, f.Data.Length - pos);
+                    rel.SetChannels(kind, System.Text.Encoding.UTF8.GetString(f.Data, pos, f.Data.Length - pos));
                     break;
                 }
                 // output pages: the levels go to the meters' table, a slot a channel

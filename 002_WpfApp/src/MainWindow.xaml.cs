@@ -130,6 +130,7 @@ namespace WpfApp
             rel.Connect();
             ShowDevice();
             await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
+            await rel.ReadChannels();
             ShowDevice();
         }
 

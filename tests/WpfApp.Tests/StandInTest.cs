@@ -8,7 +8,7 @@ namespace WpfApp.Tests
 {
     /// <summary>
     /// A test against the device stand-in: the stand-in runs in process on free loopback ports, it is
-    /// the current device, connected, and the parser runs.
+    /// the current device, connected, its channels read, and the parser runs.
     /// </summary>
     public abstract class StandInTest : IDisposable
     {
@@ -23,6 +23,8 @@ namespace WpfApp.Tests
             DevDataOpr.Instance.SetCurrent(rel);
             rel.Answered += (cmd, data) => Interlocked.Increment(ref answers);
             Assert.True(rel.Connect());
+            // as MainWindow: the device's channels are read once it is connected
+            rel.ReadChannels().Wait();
         }
 
         /// <summary>Waits until every frame the stand-in took is answered and parsed.</summary>
