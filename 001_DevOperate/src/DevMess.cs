@@ -609,10 +609,10 @@ namespace DevOperate
             return (int)GetUInt(chan, name);
         }
 
-        /// <summary>The value of parameter name of channel chan as text.</summary>
+        /// <summary>The value of parameter name of channel chan as text: its name in the language table (group name, e.g. SampleRate 192000 is "192K"), else the number.</summary>
         public string GetStr(string chan, string name)
         {
-            return GetUInt(chan, name).ToString();
+            return new WpfApp.Operation.MultiLang().getByKeyV2(name, GetUInt(chan, name).ToString());
         }
 
         /// <summary>Writes value to parameter name of each of the channels chans.</summary>

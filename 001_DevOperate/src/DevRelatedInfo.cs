@@ -393,6 +393,10 @@ namespace DevOperate
                 Input = chans;
             else if (kind == "Output")
                 Output = chans;
+            // input page (FrmALInput): source 0x80 + i is the device's input i
+            if (kind == "Input")
+                for (int i = 0; i < chans.Length; i++)
+                    _DevChanMap[0x80 + (uint)i] = chans[i];
         }
 
         /// <summary>Reads the names of the device's input and output channels (Input, Output).</summary>

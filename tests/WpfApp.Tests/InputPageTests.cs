@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using DevOperate;
 using WpfApp.Operation;
@@ -6,21 +7,32 @@ using Xunit;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The input pages' commands (ALInputControl, FrmInput_DIF440) through DevMess / DevDataOpr, answers through DataReceive.</summary>
+    /// <summary>
+    /// The input pages' commands (FrmALInput with its ALInputControls, FrmInput_DIF440) through the
+    /// non-UI methods their handlers call (DevMess, DevDataOpr; the pages cannot load here), answers
+    /// through DataReceive.
+    /// </summary>
     public class InputPageTests : StandInTest
     {
 
         [Fact]
-        public void SourceButtonWritesTheChannelModeAfterItsDelay()
+        public void ModeClicksOfTwoChannelsReachTheDeviceAfterTheirDelayAndComeBack()
         {
-            // the control finds "{Channel}Mode" among what the device reported
-            rel.DevMess.ReadParam("AMode");
-            WaitFor(() => rel.DevMess.Find("AMode") != null);
-            rel.DevMess.Find("AMode").SetAction((uint)ProInputMode.Mic, 1000);
-            Assert.False(stub.Params.ContainsKey("amode"));
-            WaitFor(() => stub.Params.ContainsKey("amode"));
-            Assert.Equal((uint)ProInputMode.Mic, stub.Params["amode"]);
-            Assert.False(stub.Params.ContainsKey("bmode"));
+            // FrmALInput reads its input controls' "{Channel}Mode" when it opens; a Mic click finds it and sets it after a delay
+            foreach (string chan in new[] { "IN1_In", "IN3_In" })
+                rel.DevMess.ReadParam(chan + "Mode");
+            WaitFor(() => rel.DevMess.Find("IN1_InMode") != null && rel.DevMess.Find("IN3_InMode") != null);
+            rel.DevMess.Find("IN1_InMode").SetAction((uint)ProInputMode.Mic, 500);
+            rel.DevMess.Find("IN3_InMode").SetAction((uint)ProInputMode.Mic, 500);
+            Assert.False(stub.Params.ContainsKey("in1_inmode"));
+            WaitFor(() => stub.Params.ContainsKey("in1_inmode") && stub.Params.ContainsKey("in3_inmode"));
+            Assert.Equal((uint)ProInputMode.Mic, stub.Params["in1_inmode"]);
+            Assert.Equal((uint)ProInputMode.Mic, stub.Params["in3_inmode"]);
+            Assert.False(stub.Params.ContainsKey("in2_inmode"));
+            // back as the page's change: the report of one of the two channels
+            Settle();
+            Assert.Equal((ushort)ProInputMode.Mic, rel.DevMess.device_data);
+            Assert.Equal("_InMode", (string)rel.changed[0].t, ignoreCase: true);
         }
 
         [Fact]
@@ -61,17 +73,22 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void SignalPresenceReportArrivesForTheRightInput()
+        public async Task SignalPresenceIsAskedWithTheDevicesAddressAndAnsweredForTheRightInput()
         {
+            // FrmInput_DIF440.Reset (page opened, device changed) addresses the device by its MAC as a number, read at connect
+            await rel.DevReadIDInfo(DevType.ANC);
             stub.SignalPresence[2] = 1;
-            string reported = null;
-            Action<string> onReport = key => reported = key;
+            string guid = rel.guid.ToString();
+            int reports = 0;
+            Action<string> onReport = key => reports += key == guid ? 1 : 0;
             DataReceive.dataReceive.ReadSignalPresenceEvent += onReport;
             try
             {
-                string guid = rel.guid.ToString();
-                DevDataOpr.Instance.Send($"12>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
-                WaitFor(() => reported == guid);
+                DevDataOpr.Instance.Send($"{int.Parse(rel.MachineMac) + 1}>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
+                DevDataOpr.Instance.Send($"{int.Parse(rel.MachineMac)}>INPUT:!{guid},AUDIO.INPUTSENS,3", guid);
+                WaitFor(() => reports > 0);
+                Settle();
+                Assert.Equal(1, reports);
                 Assert.Equal(new byte[] { 0, 0, 1, 0 }, rel.DevMess.SignalPresence);
             }
             finally
@@ -81,15 +98,33 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void ChannelSettingReachesTheDeviceAndComesBackAsThatChannelsChange()
+        public void SourceOfTwoChannelsReachesTheDeviceWithItsEchoInputAndComesBackAsThePagesChange()
         {
-            // FrmALInput: MainWindow.SettingDialog writes for each selected channel, OnDeviceChanged reads the report
-            rel.DevMess.SetChanParam(new[] { "1", "3" }, "DECHO_INSEL.SRC", 2);
-            WaitFor(() => rel.DevMess.device_chan == "3" && rel.changed.Count > 0);
-            Assert.Equal(2u, stub.Params["1_decho_insel.src"]);
-            Assert.Equal(2u, stub.Params["3_decho_insel.src"]);
-            Assert.Equal("_DECHO_INSEL.SRC", (string)rel.changed[0].t);
-            Assert.Equal(2, rel.DevMess.device_data);
+            // FrmALInput.InputSourceChange: MainWindow.SettingDialog (DevMess.SetChanParam) writes the source to the
+            // selected channels; OnDeviceChanged (through OnDMChanged) takes the report of "_In.InSource"
+            string[] chans = { "IN1", "IN3" };
+            rel.DevMess.SetChanParam(chans, "In.InSource", 0x82);
+            WaitFor(() => rel.DevMess.device_chan == "IN3" && rel.changed.Count > 0 && (string)rel.changed[0].t == "_In.InSource");
+            Assert.Equal(0x82, rel.DevMess.device_data);
+            Assert.Equal(0x82u, stub.Params["in1_in.insource"]);
+            // then the echo canceller's input: the device's input of that source (_DevChanMap), by its last digit from 1
+            string input;
+            Assert.True(new Config()._DevCallVC[rel.guid.ToString()]._DevChanMap.TryGetValue(0x82, out input));
+            rel.DevMess.SetChanParam(chans, "DECHO_INSEL.SRC", (uint)input.Last() - 0x31);
+            WaitFor(() => rel.DevMess.device_chan == "IN3" && (string)rel.changed[0].t == "_DECHO_INSEL.SRC");
+            Assert.Equal(2u, stub.Params["in1_decho_insel.src"]);
+            Assert.Equal(2u, stub.Params["in3_decho_insel.src"]);
+        }
+
+        [Fact]
+        public void SampleRateReadWhenThePageOpensReadsAsThePageComparesIt()
+        {
+            // FrmALInput reads its channels' sample rate when it opens; InputSourceChange refuses source 0x86 at "192K"
+            stub.Params["in1_samplerate"] = 192000;
+            rel.DevMess.ReadParam(DevMess.ChanKey("IN1", "SampleRate"));
+            WaitFor(() => rel.DevMess.Find("IN1_SampleRate") != null);
+            Assert.Equal("192K", rel.DevMess.GetStr("IN1", "SampleRate"));
+            Assert.Equal("0", rel.DevMess.GetStr("IN2", "SampleRate"));
         }
     }
 }

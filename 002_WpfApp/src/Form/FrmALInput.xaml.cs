@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using WpfApp.Control;
 using System.Windows.Media.Media3D;
 using System.Linq.Expressions;
+using WpfApp.Operation;
 
 namespace WpfApp.Form
 {
@@ -21,7 +22,6 @@ namespace WpfApp.Form
 	/// </summary>
 	public partial class FrmALInput : FrmBase
 	{
-		ALInputControl _alIn0, _alIn1, _alIn2, _alIn3, _alIn4, _alIn5, _alIn6, _alIn7;
 		public ALInputControl alIn0 { get { return _alIn0; } }
 		public ALInputControl alIn1 { get { return _alIn1; } }
 		public ALInputControl alIn2 { get { return _alIn2; } }
@@ -42,9 +42,49 @@ namespace WpfApp.Form
 		static public int danteNum = -1;
 		static public int dsNum = -1;
 		static public int aesNum = -1;
+		/// <summary>
+		/// The input modes and the sources, from the language table (group FrmALInput): the name of
+		/// each EIN_MODE, and each source as "code=name,mode"; a source of no mode is in _48VMap.
+		/// </summary>
+		static FrmALInput()
+		{
+			MultiLang lang = new MultiLang();
+			foreach (EIN_MODE mode in Enum.GetValues(typeof(EIN_MODE)))
+				InModeMap[(int)mode] = lang.getByKeyV2("FrmALInput", mode.ToString());
+			foreach (KeyValuePair<string, string> text in MultiLang.Texts)
+			{
+				if (!text.Key.StartsWith("FrmALInput/0x"))
+					continue;
+				uint code = Convert.ToUInt32(text.Key.Substring("FrmALInput/".Length), 16);
+				string[] source = (text.Value + ",").Split(',');
+				InputSourceNames[code] = source[0];
+				if (!ChanInputSourceNames.ContainsKey(source[1]))
+					ChanInputSourceNames[source[1]] = new Dictionary<uint, string>();
+				ChanInputSourceNames[source[1]][code] = source[0];
+				if (source[1] == "")
+					_48VMap.Add(code);
+			}
+		}
 		public FrmALInput()
 		{
 			this.InitializeComponent();
+			// each channel's input control, by its channel ("{strip}_In")
+			GainControlMap = new[] { alIn0, alIn1, alIn2, alIn3, alIn4, alIn5, alIn6, alIn7 }.ToDictionary(a => a.Channel);
+			foreach (KeyValuePair<uint, string> source in InputSourceNames)
+				comInIndex.Items.Add(new ComboBoxItem { Content = source.Value, Tag = source.Key });
+		}
+		/// <summary>
+		/// The page opens: it reads from the device its channels' parameters that its input controls
+		/// find (mode, source) and that it reads itself (input mode, sample rate).
+		/// </summary>
+		void FrmALInput_Loaded(object sender, RoutedEventArgs e)
+		{
+			foreach (KeyValuePair<string, ALInputControl> item in GainControlMap)
+			{
+				string chan = item.Key.Substring(0, item.Key.IndexOf('_'));
+				foreach (string key in new[] { $"{item.Key}Mode", $"{item.Key}Src", DevMess.ChanKey(chan, "In.Mode"), DevMess.ChanKey(chan, "SampleRate") })
+					CurMess.ReadParam(key);
+			}
 		}
 		/// <summary>
 		/// Each control is rebound to its channel's gain control before buttons and sliders are
@@ -73,7 +113,7 @@ namespace WpfApp.Form
 			{ //更改数字增益
 				SetDigital(mess.device_chan, mess.device_data);
 			}
-			if (rel.changed.Find(d => d.t == "_IntSource.InSource") != null)
+			if (rel.changed.Find(d => d.t == "_In.InSource") != null)
 			{ //更改输入源
 				SetSource(mess.device_chan, mess.device_data);
 			} 
@@ -96,6 +136,8 @@ namespace WpfApp.Form
 		}
 		protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
 		{
+			// the parser reports the device's parameters as a data change: OnDeviceChanged handles them
+			OnDeviceChanged(guid, rel, mess);
 			if (rel.changed.Find(d => d.t == "INDIV.ABEIN" || d.t == "UTR.ABEIN" || d.t == "SYS.ABEIN" || d.t == "INDIV.AINMOD" || d.t == "UTR.AINMOD" || d.t == "SYS.AINMOD") != null)
 			{ //更改输入模式、输入组
 				ResetButton();
@@ -416,7 +458,7 @@ namespace WpfApp.Form
 					continue;
 
 				GainControl gc = FindGainControl(item);
-				UInt32 src = MainWindow._mw.DevInfo.GetUInt(item, "_IntSource.InSource", false);
+				UInt32 src = MainWindow._mw.DevInfo.GetUInt(item, "_In.InSource", false);
 				uint vBypass = MainWindow._mw.DevInfo.GetUInt(item, "_InDsp.BYPASS");
 				if (_48VMap.Contains(src) != true)
 					FindComboItem(item, gc.comSource);

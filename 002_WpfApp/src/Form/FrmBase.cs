@@ -170,6 +170,8 @@ namespace WpfApp.Form
             // The keeper's two events drive every page, on the page's own thread.
             DevDataOpr.Instance.CurDeviceChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDeviceChanged(guid, rel, mess)));
             DevDataOpr.Instance.CurDMChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDMChanged(guid, rel, mess)));
+            // and the input strip selected (GainControl's) drives OnInChannelChanged
+            Control.GainControl.InChannelChanged += () => Dispatcher.BeginInvoke(new System.Action(OnInChannelChanged));
         }
 
         /// <summary>The window that shows this page and hands it the current device.</summary>

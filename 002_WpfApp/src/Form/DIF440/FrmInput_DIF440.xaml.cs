@@ -106,13 +106,16 @@ namespace WpfApp.Form.DIF440
             {
                 return;
             }
-            // Only the offline state is acted on here; nothing in this handler enables the
-            // channels again.
+            // Offline the channels are disabled; online they are enabled again and their signal
+            // presence is asked (Reset).
             if (!mess.device.OnLine)
             {
                 this.SetOffLine();
                 return;
             }
+            foreach (DIF440_Input chan in this.chanelMap.Values)
+                chan.IsEnabled = true;
+            this.Reset(guid, related, mess);
         }
         /// <summary>
         /// 设备修改刷新

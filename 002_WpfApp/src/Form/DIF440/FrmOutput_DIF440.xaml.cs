@@ -112,12 +112,16 @@ namespace WpfApp.Form.DIF440
             {
                 return;
             }
-            // Only the offline state is handled; the other states leave the channels as they are.
+            // Offline the channels are disabled; online they are enabled again and their signal
+            // presence is asked (Reset).
             if (!mess.device.OnLine)
             {
                 this.SetOffLine();
                 return;
             }
+            foreach (DIF440_Channel chan in this.chanelMap.Values)
+                chan.IsEnabled = true;
+            this.Reset(guid, related, mess);
         }
         #endregion
         #region 刷新状态
