@@ -48,6 +48,8 @@ namespace DevOperate
         public const byte CmdPushDevice = 0x85;
         /// <summary>Read the admin change code the device keeps: no data; answered with the code (uint).</summary>
         public const byte CmdReadChangeCode = 0x86;
+        /// <summary>Read whether the device is locked: no data; answered with the DevState now.</summary>
+        public const byte CmdReadLockState = 0x87;
 
         // delay page
         /// <summary>Write a channel's alignment entry: block (TX.AL, RX.AL), channel, delay (ms, float), level (float), on (1/0).</summary>

@@ -253,6 +253,12 @@ namespace DevOperate
             return answer != null && answer[1] != 0 ? message(unit.ToString()) : null;
         }
 
+        /// <summary>Reads whether the device is locked; DataReceive keeps it in DevMess.LockState (as it was when the device does not answer).</summary>
+        public void DevReadLockState()
+        {
+            Task.Run(() => Request(DataFrame.CmdReadLockState, new byte[0])).Wait();
+        }
+
         /// <summary>Sets the baud rate of the device's communication port; DataReceive keeps what it applied in DevMess.backNetBaudrate.</summary>
         public void ComWayConfig(uint baudrate)
         {

@@ -11,11 +11,11 @@ namespace DevOperate
     /// </summary>
     public class Param
     {
-        public string Key;
+        public string Key { get; set; }
         public string Name;
         /// <summary>The control that writes this parameter, for those a page finds by control name.</summary>
         public string CtrlName;
-        public uint Value;
+        public uint Value { get; set; }
         /// <summary>The value the device starts with, byte by byte from the lowest (for the definitions in DevMess.Pdlst).</summary>
         public byte[] DefaVal = new byte[4];
         public List<Param> Vals = new List<Param>();
@@ -125,5 +125,9 @@ namespace DevOperate
         // camera dialog (issue 13)
         /// <summary>The camera function the parameter holds (DataSpecialFunctionCamera).</summary>
         public uint Index;
+
+        // virtual devices (DevMess.DeviceParams)
+        /// <summary>The control-mode channel of a virtual device pushed to the device.</summary>
+        public byte CtrlModeChannel;
     }
 }

@@ -101,6 +101,7 @@ namespace WpfApp
                 case DataFrame.CmdTestSignalIptSet:
                 case DataFrame.CmdPushDevice:
                 case DataFrame.CmdReadChangeCode:
+                case DataFrame.CmdReadLockState:
                     ParseDeviceDialogs(key, rel, f);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
@@ -247,10 +248,19 @@ namespace WpfApp
                         dm.StationMicChannel = d[1];
                     break;
                 case DataFrame.CmdPushDevice:
-                    dm.DeviceParams.GetDeviceList((DevType)d[0]).Add(new Param((DevType)d[0] + "." + d[3], ((uint)d[0] << 24) + d[1]));
+                {
+                    // a device pushed again replaces the one it was
+                    List<Param> devices = dm.DeviceParams.GetDeviceList((DevType)d[0]);
+                    string name = (DevType)d[0] + "." + d[3];
+                    devices.RemoveAll(p => p.Key == name);
+                    devices.Add(new Param(name, ((uint)d[0] << 24) + d[1]) { CtrlModeChannel = d[2] });
                     break;
+                }
                 case DataFrame.CmdReadChangeCode:
                     dm.ChangeCode = BitConverter.ToUInt32(d, 0).ToString();
+                    break;
+                case DataFrame.CmdReadLockState:
+                    dm.LockState = (DevState)d[0];
                     break;
             }
         }

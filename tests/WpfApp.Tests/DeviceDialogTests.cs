@@ -70,12 +70,30 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void BaudRateChosenFromTheOptionListReachesTheDevice()
+        public async Task LockDialogReadsTheLockStateFromTheDeviceBeforeAndAfterALock()
         {
-            Param option = Operations.GetParamByKey("通讯波特率").Single(p => p.Key == "9600");
-            rel.ComWayConfig(option.Value);
-            WaitFor(() => rel.DevMess.backNetBaudrate == 9600);
-            Assert.Equal(9600u, stub.Baudrate);
+            // what this run has seen is not what the device keeps
+            rel.DevMess.LockState = DevState.DeviceLock;
+            rel.DevReadLockState();
+            Assert.Equal(DevState.DeviceUnLock, rel.DevMess.LockState);
+
+            Assert.NotNull(await rel.DevLockUnlock(1, 1234, DevState.DeviceLock, DevLockSwitch.LockButton, x => x));
+            rel.DevMess.LockState = DevState.DeviceUnLock;
+            rel.DevReadLockState();
+            Assert.Equal(DevState.DeviceLock, rel.DevMess.LockState);
+        }
+
+        [Theory]
+        [InlineData("9600")]
+        [InlineData("115200")]
+        public void BaudRateChosenFromTheOptionListReachesTheDevice(string shown)
+        {
+            // FrmComSetting's box: DisplayMemberPath "Key", SelectedValuePath "Value"; OK sends SelectedValue
+            Param option = Operations.GetParamByKey("通讯波特率").Single(p => typeof(Param).GetProperty("Key")?.GetValue(p) as string == shown);
+            object selected = typeof(Param).GetProperty("Value")?.GetValue(option);
+            rel.ComWayConfig(selected.Cast<uint>());
+            WaitFor(() => rel.DevMess.backNetBaudrate == uint.Parse(shown));
+            Assert.Equal(uint.Parse(shown), stub.Baudrate);
         }
 
         [Fact]
@@ -125,10 +143,13 @@ namespace WpfApp.Tests
                 state = DeviceState.Virtual,
                 HelpId = 0
             };
+            // pushed twice (the dialog's OK run again): kept once, with its channel
             Assert.True(await Task.Run(() => Operations.PushDevice(dev)));
-            Assert.Single(stub.VirtualDevices);
-            WaitFor(() => rel.DevMess.DeviceParams.GetDeviceList(key).Count == 1);
-            Assert.Equal(((uint)key << 24) + btCTRLKEY001WHT.you4645, rel.DevMess.DeviceParams.GetDeviceList(key)[0].Value);
+            Assert.True(await Task.Run(() => Operations.PushDevice(dev)));
+            Assert.Equal(2, stub.VirtualDevices.Count);
+            Param kept = Assert.Single(rel.DevMess.DeviceParams.GetDeviceList(key));
+            Assert.Equal(((uint)key << 24) + btCTRLKEY001WHT.you4645, kept.Value);
+            Assert.Equal(1, kept.CtrlModeChannel);
 
             stub.Silent = true;
             rel.Timeout = 200;

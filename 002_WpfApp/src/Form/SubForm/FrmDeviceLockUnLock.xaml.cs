@@ -51,8 +51,8 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // The message is made transparent at the start of each attempt.
-            txtMsg.Foreground = System.Windows.Media.Brushes.Transparent;
+            // The message is cleared at the start of each attempt.
+            txtMsg.Text = "";
             string text = this.tbxPwd.Password;
             // When btAdm is null, OK only checks the input: an empty password and one that does
             // not parse as uint each get a message, and nothing is sent.
@@ -168,7 +168,7 @@ namespace WpfApp.Form.SubForm
                 btnOK.IsEnabled = !btnOK.IsEnabled;
                 btnAdminPwd.IsSelected = false;
                 btnPwd.IsSelected = !btnPwd.IsSelected;
-                txtMsg.Foreground = System.Windows.Media.Brushes.Transparent;
+                txtMsg.Text = "";
                 tbxPwd.Password = "";
                 if (btnPwd.IsSelected == true)
                 {
@@ -189,7 +189,7 @@ namespace WpfApp.Form.SubForm
         {
             Action act = () =>
             {
-                txtMsg.Foreground = System.Windows.Media.Brushes.Transparent;
+                txtMsg.Text = "";
                 tbxPwd.Password = "";
                 btnAdminPwd.IsSelected = !btnAdminPwd.IsSelected;
                 btnPwd.IsSelected = false;
@@ -214,16 +214,19 @@ namespace WpfApp.Form.SubForm
         private string[] MsgList = { "密码锁定：", "管理员锁定：", "密码解锁：", "管理员解锁：" };
 
         /// <summary>
-        /// With a device, OK unlocks it and its slave when dm says it is locked and locks them
-        /// otherwise; their acknowledgements reach DataReceive_UnLockAckEvents.
+        /// With a device, OK unlocks it and its slave when the device, read as the dialog opens,
+        /// says it is locked and locks them otherwise; their acknowledgements reach
+        /// DataReceive_UnLockAckEvents until the dialog closes.
         /// </summary>
         private void DevCeate(DevRelatedInfo related, DevMess dm)
         {
             if (related == null)
                 return;
             btAdm = new byte[] { 1, 2 };
+            related.DevReadLockState();
             LockOrUnLock = dm.LockState == DevState.DeviceLock ? DevState.DeviceUnLock : DevState.DeviceLock;
             related.Plugin.ReceiveNotifyClass.DataReceive_UnLockAckEvents += DataReceive_UnLockAckEvents;
+            Closed += (s, e) => related.Plugin.ReceiveNotifyClass.DataReceive_UnLockAckEvents -= DataReceive_UnLockAckEvents;
         }
     }
 }

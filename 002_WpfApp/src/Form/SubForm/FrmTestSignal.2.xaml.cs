@@ -93,9 +93,9 @@ namespace WpfApp.Form.SubForm
         {
             this.updateTimer.Stop();
             string str = "";
-            // Read before ResetButton, which clears all three buttons; afterwards this would
-            // always be false.
-            bool isSelected = btnSine.IsSelected;
+            // The click leaves the button as it was: the state it switches to is read before
+            // ResetButton, which clears all three buttons.
+            bool isSelected = !btnSine.IsSelected;
             ResetButton();
             // Creates the stack on first use for this device, so the TryGetValue below always
             // finds one.
@@ -142,7 +142,7 @@ namespace WpfApp.Form.SubForm
         {
             this.updateTimer.Stop();
             string str = "";
-            bool isSelected = btnPink.IsSelected;
+            bool isSelected = !btnPink.IsSelected;
             ResetButton();
             if (!dicStack.ContainsKey(Mess.device.guid))
                 dicStack[Mess.device.guid] = new Stack();
@@ -180,7 +180,7 @@ namespace WpfApp.Form.SubForm
         {
             this.updateTimer.Stop();
             string str = "";
-            bool isSelected = btnWhite.IsSelected;
+            bool isSelected = !btnWhite.IsSelected;
             ResetButton();
             if (!dicStack.ContainsKey(Mess.device.guid))
                 dicStack[Mess.device.guid] = new Stack();

@@ -123,12 +123,12 @@ namespace WpfApp.Form.SubForm
             {
                 comSrcIn.Add(d);
             }
-            // All four boxes share the one list as DataContext, which the XAML
-            // ItemsSource="{Binding}" turns into their items; row i binds SelectedValue two-way to
-            // the path SelectedSource(i+1), with values taken from each Param's Value.
+            // All four boxes share the one list as their items; row i binds SelectedValue two-way
+            // to the dialog's SelectedSource(i+1) (ResetBinding makes the dialog their data
+            // context), with values taken from each Param's Value.
             for (int i = 0; i < 4; ++i)
             {
-                comlst[i].DataContext = comSrcIn;
+                comlst[i].ItemsSource = comSrcIn;
                 comlst[i].DisplayMemberPath = "Key";
                 comlst[i].SelectedValuePath = "Value";
                 comlst[i].SetBinding(MyComboBox.SelectedValueProperty, new Binding("SelectedSource" + (i+1).ToString()) { Mode = BindingMode.TwoWay, });
@@ -212,12 +212,13 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// A nullable IsSelected counts as on only when true; false or null sends 0 through
-        /// SetTestSignal. The pink and white handlers below follow the same pattern.
+        /// The click switches IsSelected (and with it the device data's flag it is bound to); on
+        /// sends the signal, off sends 0 through SetTestSignal. The pink and white handlers below
+        /// follow the same pattern.
         /// </summary>
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnSine.IsSelected;
+            bool? b = btnSine.IsSelected = !btnSine.IsSelected;
             ushort param = b == true ? (ushort)SignalType.Sine : (ushort)0;
             try
             {
@@ -231,7 +232,7 @@ namespace WpfApp.Form.SubForm
 
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnPink.IsSelected;
+            bool? b = btnPink.IsSelected = !btnPink.IsSelected;
             ushort param = b == true ? (ushort)SignalType.Pink : (ushort)0;
             try
             {
@@ -245,7 +246,7 @@ namespace WpfApp.Form.SubForm
 
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnWhite.IsSelected;
+            bool? b = btnWhite.IsSelected = !btnWhite.IsSelected;
             ushort param = b == true ? (ushort)SignalType.White : (ushort)0;
             try
             {
