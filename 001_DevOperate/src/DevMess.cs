@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace DevOperate
 {
@@ -84,14 +85,14 @@ namespace DevOperate
                 RelatedInfo.Send(DataFrame.CmdSetParam, ParamData(p.Key, p.Value));
         }
 
-        /// <summary>Asks the device for the value at key; the answer lands here through DataReceive.</summary>
-        public void ReadParam(string key)
+        /// <summary>Asks the device for the value at key; the answer lands here through DataReceive (the task ends with it; null when none came).</summary>
+        public Task<byte[]> ReadParam(string key)
         {
             byte[] k = Encoding.ASCII.GetBytes(key.ToLowerInvariant());
             byte[] data = new byte[k.Length + 1];
             data[0] = (byte)k.Length;
             k.CopyTo(data, 1);
-            RelatedInfo.Send(DataFrame.CmdReadParam, data);
+            return RelatedInfo.Request(DataFrame.CmdReadParam, data);
         }
 
         /// <summary>A parameter's frame data: key length, key (ASCII, lower case), value (little-endian).</summary>

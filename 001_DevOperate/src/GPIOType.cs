@@ -30,6 +30,12 @@ namespace DevOperate
             }
         }
 
+        /// <summary>The directions: the types the GPIO parameters belong to (their PARENT_NO).</summary>
+        public static List<GPIOType> Directions(string dbPath)
+        {
+            return DB.Select<GPIOType>(dbPath, "SELECT * FROM GPIOTYPE WHERE TYPENO IN (SELECT PARENT_NO FROM GPIOPARAM)");
+        }
+
         /// <summary>
         /// Every GPIO parameter (table GPIOPARAM) with its type: the type's columns named in columns,
         /// then the parameter's own.

@@ -167,6 +167,10 @@ namespace WpfApp
                     rel.DevMess.AmpLineThresholdSwitch.LineThresholdSwitch = f.Data[5] == 1;
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
+                // channel preset dialog: whether the preset the device now outputs is mixed in
+                case DataFrame.CmdOutputPreset:
+                    AppControl.Master.Of(rel).OutputSystem.PresetsStatus.Keep(f.Data);
+                    break;
                 // auto-mix page
                 case DataFrame.CmdSetMixer:
                     ProMixer pm = ProMixer.Parse(f.Data);

@@ -23,6 +23,9 @@ namespace WpfApp.Tests
             Assert.Equal("Delayed switch", delay.COMNAME);
             Assert.Equal("Delay", new GPIOType(" TYPENO = '" + delay.TYPENO + "' AND TYPEDESC LIKE '%fixed%'").TYPENAME);
             Assert.Null(new GPIOType(" TYPENO = '6' AND TYPEDESC LIKE '%fixed%'").TYPENAME);
+            // the directions FrmGPIO lists
+            Assert.Equal(new[] { "Input", "Output" }, GPIOType.Directions(DB.GPIOType_DbPath).Select(t => t.TYPENAME));
+            Assert.Equal(new[] { (uint)GPIODir.Input, (uint)GPIODir.Output }, GPIOType.Directions(DB.GPIOType_DbPath).Select(t => t.TYPENO));
 
             // the rows FrmCenterControl picks for type 1: its one control, then that control's parameter
             List<ControlTypeAndParam> controls = new ControlTypeAndParam().Select(DB.ControlTypeAndParam_DbPath, ControlColumns);
@@ -30,7 +33,8 @@ namespace WpfApp.Tests
             ControlTypeAndParam param = controls.Single(c => c.CONTROLNO == control.COMNO && c.COMNO == 1 && c.PARENT_NO == control.COMNO);
             Assert.Equal("0x7B01", param.REGISTER);
             Assert.Equal(10u, PublicMethod.StringConvertUInt32(param.VARARGE));
-            Assert.Contains(controls, c => c.TYPENO == 1 && c.PARENT_NO == 0);
+            // the control types FrmCenterControl lists: the rows under none
+            Assert.Equal(new[] { "Volume", "Preset" }, controls.Where(c => c.PARENT_NO == 0).Select(c => c.CONTROLNAME));
         }
 
         [Fact]
@@ -70,7 +74,11 @@ namespace WpfApp.Tests
         {
             Dictionary<string, string> paraMap = new Dictionary<string, string> { { TableCName.GPIOGeneral, "(3,100,0),(6,0,0);" } };
             Assert.Empty(new FunHelper().GetControlParam(4));
-            Assert.True(new FunHelper(new GPIOTypeAndParam { COMNO = 2 }).SetParamSQLInfo((uint)GPIODir.Input, paraMap, 4));
+            // the row FrmGPIO's Submit sends: the one of the action type chosen (COMNO 2) in the direction chosen
+            GPIOTypeAndParam chosen = new GPIOType().Select(DB.GPIOType_DbPath, "TYPENO,TYPENAME,TYPEVARARGE,TYPERANGE")
+                .First(g => g.PARENT_NO == (uint)GPIODir.Output && g.COMNO == 2);
+            Assert.True(new FunHelper(chosen).SetParamSQLInfo((uint)GPIODir.Output, paraMap, 4));
+            Assert.Equal(new byte[] { 4, (byte)GPIODir.Output, 2 }, stub.GPIOSettings["4/" + TableCName.GPIOGeneral].Take(3));
             Assert.Equal(paraMap, new FunHelper().GetControlParam(4));
             Assert.Empty(new FunHelper().GetControlParam(5));
         }

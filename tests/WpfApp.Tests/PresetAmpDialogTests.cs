@@ -37,12 +37,23 @@ namespace WpfApp.Tests
         {
             MasterDevice dev = Master.Device;
             Assert.Same(rel, dev.Rel);
-            dev.OutputPreset(true, "Talk");
-            WaitFor(() => stub.PresetName == "Talk");
+            // the mix state the dialog sends for a preset is the one the device last answered for it
+            PresetsStatus presets = dev.OutputSystem.PresetsStatus;
+            dev.OutputPreset(true, presets.PresetNames[2]);
+            WaitFor(() => presets.PresetMixState[2]);
             Assert.True(stub.PresetMix);
+            Assert.False(presets.PresetMixState[1]);
+            dev.OutputPreset(false, presets.PresetNames[2]);
+            WaitFor(() => !presets.PresetMixState[2]);
 
+            // OK keeps the locks set in the dialog: closing goes back to them
             dev.Channels[0].Lock.Lock();
             dev.PresetLock.Lock();
+            dev.releaseAll();
+            dev.Channels[0].Lock.SetDefault();
+            dev.PresetLock.SetDefault();
+            Assert.True(dev.Channels[0].Lock.Status);
+            Assert.True(dev.PresetLock.Status);
             Dictionary<string, Dictionary<string, string>> saved = ControlTools.DataContractSerializerWriteConfigINI(path);
             Assert.Equal("True", saved[dev.Name]["CH1"]);
             Assert.Equal("False", saved[dev.Name]["CH2"]);
@@ -62,30 +73,35 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void NoiseGateThresholdAndAttackAreSentAndReadBack()
+        public void NoiseGatesSetAsOkSetsThemReachTheDeviceAndAreReadBack()
         {
             int answered = 0;
             rel.Answered += (cmd, data) => answered += cmd == DataFrame.CmdSetParam ? 1 : 0;
-            MicNoiseGate line = new MicNoiseGate { NGEnabled = true };
-            line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateThreshold).Value = -42;
-            line.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).Value = 250;
-            IXTEDORSoundEngine.Instance.devicesSetMicNoiseGates(new List<MicNoiseGate> { line, line, line, line, new MicNoiseGate(), new MicNoiseGate() });
-
-            string threshold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateThreshold);
-            string hold = IXTEDORSoundEngine.Key(1, (uint)PRO_PARA_INDEX.MicNoiseGateHold);
+            MasterDevice dev = Master.Device;
+            uint threshold = (uint)PRO_PARA_INDEX.MicNoiseGateThreshold, hold = (uint)PRO_PARA_INDEX.MicNoiseGateHold;
+            // as FrmNGSetting's OK: the line values into the first two lines, then the six gates to the device
+            foreach (DevChannel chan in dev.Lines.Take(2))
+            {
+                chan.NoiseGate.Param.First(p => p.Index == threshold).Value = -42;
+                chan.NoiseGate.Param.First(p => p.Index == hold).Value = 250;
+            }
+            MicNoiseGate line = dev.Lines[0].NoiseGate, mic = new MicNoiseGate { NGEnabled = true };
+            mic.Param.First(p => p.Index == threshold).Value = -30;
+            IXTEDORSoundEngine.Instance.devicesSetMicNoiseGates(new List<MicNoiseGate> { line, line, line, line, mic, new MicNoiseGate() });
             // every write is answered: wait for all answers before the data is replaced
             int written = rel.DevMess.Params.Count;
             WaitFor(() => answered == written);
-            Assert.Equal(BitConverter.SingleToUInt32Bits(-42), Kept(threshold));
+            Assert.Equal(BitConverter.SingleToUInt32Bits(-42), Kept(IXTEDORSoundEngine.Key(1, threshold)));
 
+            // the dialog opened again shows what the device has
             rel.DevMess = new DevMess(rel);
-            Assert.Equal(-60, Master.Device.Lines[1].NoiseGate.Param[0].Value);
-            rel.DevMess.ReadParam(threshold);
-            rel.DevMess.ReadParam(hold);
-            WaitFor(() => rel.DevMess.GetParamWithoutDefault(hold).IsValid());
-            MicNoiseGate read = Master.Device.Lines[1].NoiseGate;
-            Assert.Equal(-42, read.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateThreshold).Value);
-            Assert.Equal(250, read.Param.First(p => p.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).Value);
+            dev.Lines[1].NoiseGate.Param.First(p => p.Index == threshold).Value = 0;
+            dev.Lines[1].ReadNoiseGate();
+            dev.Mics[0].ReadNoiseGate();
+            Assert.Equal(-42, dev.Lines[1].NoiseGate.Param.First(p => p.Index == threshold).Value);
+            Assert.Equal(250, dev.Lines[1].NoiseGate.Param.First(p => p.Index == hold).Value);
+            Assert.True(dev.Mics[0].NoiseGate.NGEnabled);
+            Assert.Equal(-30, dev.Mics[0].NoiseGate.Param.First(p => p.Index == threshold).Value);
         }
 
         [Fact]

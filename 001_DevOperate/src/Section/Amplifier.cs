@@ -6,7 +6,7 @@ namespace DevOperate.Section
     /// </summary>
     public class Amplifier
     {
-        public double Threshold;
+        public double Threshold { get; set; }
         public double V;
         public double I;
         public double ChannelLimit;

@@ -33,10 +33,9 @@ namespace AppControl
                 {
                     locks["CH" + chan.ChannelID] = chan.Lock.Status.ToString();
                     locks["CH" + chan.ChannelID + "Name"] = chan.Lock.ParamChannelName.ToString();
-                    chan.Lock.Keep(chan.Lock.Status, chan.Lock.ParamChannelName);
                 }
                 locks["Preset"] = dev.PresetLock.Status.ToString();
-                dev.PresetLock.Keep(dev.PresetLock.Status, false);
+                dev.releaseAll();
                 protection[dev.Name] = locks;
             }
             using (FileStream file = File.Create(path))

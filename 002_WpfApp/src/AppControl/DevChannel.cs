@@ -12,6 +12,7 @@ namespace AppControl
 
         private readonly DevRelatedInfo rel;
         private readonly string defaultName;
+        private MicNoiseGate noiseGate = new MicNoiseGate();
 
         public DevChannel(DevRelatedInfo rel, int channelID, string name)
         {
@@ -20,17 +21,23 @@ namespace AppControl
             Name = defaultName = name;
         }
 
-        /// <summary>The noise gate as the device's data holds it (defaults where it holds nothing).</summary>
+        /// <summary>The noise gate: one object, which keeps what is set in it; ReadNoiseGate fills it from the device.</summary>
         public MicNoiseGate NoiseGate
         {
-            get { return IXTEDORSoundEngine.ReadMicNoiseGate(rel.DevMess, ChannelID - 1); }
+            get { return noiseGate; }
+        }
+
+        /// <summary>Takes the noise gate the device has into NoiseGate.</summary>
+        public void ReadNoiseGate()
+        {
+            IXTEDORSoundEngine.ReadMicNoiseGate(rel.DevMess, ChannelID - 1, noiseGate);
         }
 
         /// <summary>Gives the channel its first name back and sets its noise gate to the defaults on the device.</summary>
         public void Reset()
         {
             Name = defaultName;
-            IXTEDORSoundEngine.WriteMicNoiseGate(rel.DevMess, ChannelID - 1, new MicNoiseGate());
+            IXTEDORSoundEngine.WriteMicNoiseGate(rel.DevMess, ChannelID - 1, noiseGate = new MicNoiseGate());
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using DevOperate;
 using WpfApp.Operation;
 
@@ -34,10 +36,16 @@ namespace AppControl
                 mess.SetParam(new Param(Key(gate, p.Index), BitConverter.SingleToUInt32Bits(p.Value)), true);
         }
 
-        /// <summary>Gate gate as mess holds it; the defaults where it holds nothing.</summary>
-        public static MicNoiseGate ReadMicNoiseGate(DevMess mess, int gate)
+        /// <summary>
+        /// Asks the device for gate gate, one value after the other (a wait for an answer knows it only
+        /// by its command), and puts the values it holds into ng; a device that does not answer is
+        /// asked once.
+        /// </summary>
+        public static void ReadMicNoiseGate(DevMess mess, int gate, MicNoiseGate ng)
         {
-            MicNoiseGate ng = new MicNoiseGate();
+            foreach (uint index in ng.Param.Select(p => p.Index).Prepend((uint)PRO_PARA_INDEX.MicNoiseGateEnable))
+                if (Task.Run(() => mess.ReadParam(Key(gate, index))).Result == null)
+                    break;
             Param enabled = mess.GetParamWithoutDefault(Key(gate, (uint)PRO_PARA_INDEX.MicNoiseGateEnable));
             if (enabled.IsValid())
                 ng.NGEnabled = enabled.Value != 0;
@@ -47,7 +55,6 @@ namespace AppControl
                 if (kept.IsValid())
                     p.Value = BitConverter.UInt32BitsToSingle(kept.Value);
             }
-            return ng;
         }
     }
 }

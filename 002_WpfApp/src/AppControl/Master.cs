@@ -15,8 +15,14 @@ namespace AppControl
             get
             {
                 DevRelatedInfo rel = DevDataOpr.Instance.CurRelatedInfo;
-                return rel == null ? null : devices.GetValue(rel, r => new MasterDevice(r));
+                return rel == null ? null : Of(rel);
             }
+        }
+
+        /// <summary>The device rel as this module sees it.</summary>
+        public static MasterDevice Of(DevRelatedInfo rel)
+        {
+            return devices.GetValue(rel, r => new MasterDevice(r));
         }
 
         public static AppInfo AppInfo = new AppInfo();

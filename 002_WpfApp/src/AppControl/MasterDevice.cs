@@ -65,9 +65,12 @@ namespace AppControl
             Rel.Send(DataFrame.CmdOutputPreset, data);
         }
 
-        /// <summary>Lets go of the channels this client controls; none are held by anything here, so there is none to let go.</summary>
+        /// <summary>Lets go of the channels and presets a dialog changed: their locks stay as they are now, the state SetDefault goes back to.</summary>
         public void releaseAll()
         {
+            foreach (DevChannel chan in Channels)
+                chan.Lock.Keep(chan.Lock.Status, chan.Lock.ParamChannelName);
+            PresetLock.Keep(PresetLock.Status, false);
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using DevOperate;
+
 namespace AppControl
 {
     /// <summary>A device's output presets, by ID from 1 (index 0 is not used): whether each is mixed in, and its name.</summary>
@@ -21,6 +24,15 @@ namespace AppControl
                 PresetMixState[id] = false;
                 PresetNames[id] = "Preset " + id;
             }
+        }
+
+        /// <summary>The device's answer to an output preset (DataFrame.CmdOutputPreset): whether the preset of that name is mixed in.</summary>
+        public void Keep(byte[] data)
+        {
+            int pos = 1;
+            int id = Array.IndexOf(PresetNames, DevIDInfo.ReadText(data, ref pos));
+            if (id > 0)
+                PresetMixState[id] = data[0] == 1;
         }
     }
 }

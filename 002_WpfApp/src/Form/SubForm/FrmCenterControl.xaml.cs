@@ -32,6 +32,11 @@ namespace WpfApp.Form.SubForm
             // Every selection handler below reads these rows, so they must be loaded before a
             // selection changes.
             dtControlTypeAndParam = new ControlTypeAndParam().Select(DB.ControlTypeAndParam_DbPath, "TYPE,CONTROLNO,CONTROLNAME,CONTROLVARARGE,CONTROLRANGE,COMNO,COMNAME,TYPEDESC,TYPERANGE,TYPEVARARGE,VARFUNCTION,REGISTER");
+            // the control types: the rows under none
+            foreach (ControlTypeAndParam c in dtControlTypeAndParam.Where(c => c.PARENT_NO == 0))
+            {
+                ComboBoxHelper.AddItem(comControlType, c.CONTROLNAME, c.TYPENO);
+            }
 
             LanguageHelper.WriteLangInfo(this, languageMap);
         }
@@ -80,6 +85,7 @@ namespace WpfApp.Form.SubForm
                 {
                     txtCodeStr.Text = dt[0].VARFUNCTION;
                     MainCfg.FrmControl_register = dt[0].REGISTER;
+                    buildFrame();
                 }
                 else
                 {
@@ -168,7 +174,7 @@ namespace WpfApp.Form.SubForm
 
             }
 
-            string comName = "com" + ((ControlTypeAndParam)comControl.SelectedItem).CONTROLNO;
+            string comName = "com" + comControl.SelectedValue;
 
             var val = dtControlTypeAndParam.Where(c => c.PARENT_NO == (uint)comControlType.SelectedValue && c.COMNO == rowControlType.PARENT_NO).ToList();
 

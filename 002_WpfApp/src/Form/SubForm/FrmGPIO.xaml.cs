@@ -49,6 +49,7 @@ namespace WpfApp.Form.SubForm
             // Cached type and parameter rows; the handlers below return early while this is null
             // or empty.
             dtGPIOTypeAndParam = new GPIOType().Select(DB.GPIOType_DbPath, "TYPENO,TYPENAME,TYPEVARARGE,TYPERANGE");
+            comGpioDir.ItemsSource = GPIOType.Directions(DB.GPIOType_DbPath);
 
             languageMap = MainCfg.ShowLang.Where(l => l.TYPE.Equals("FrmGPIO")).ToDictionary(l => l.ID, l => l.COTENT);
 
@@ -107,9 +108,9 @@ namespace WpfApp.Form.SubForm
             // Keeps the first row of each COMNO/COMNAME pair, so each action type is listed once.
             dtFilter = dtFilter.GroupBy(g => new { COMNO = g.COMNO, COMNAME = g.COMNAME }).Select(g => g.First()).ToList();
 
-            // Each added item is tagged with this running counter, not with the row's COMNO, and a
-            // row is skipped when its COMNO equals the current counter. The rebuild in
-            // comActType_SelectionChanged compares row COMNO against this tag.
+            // Each added item is tagged with its row's COMNO, which the rebuild in
+            // comActType_SelectionChanged compares the rows against; a row is skipped when its
+            // COMNO equals the running counter.
             uint comNo = 0;
 
             foreach (GPIOTypeAndParam d in dtFilter)
@@ -120,7 +121,7 @@ namespace WpfApp.Form.SubForm
                 }
 
                 string comName = d.COMNAME;
-                ComboBoxHelper.AddItem(comActType, comName, comNo);
+                ComboBoxHelper.AddItem(comActType, comName, d.COMNO);
 
                 comNo++;
             }
@@ -160,6 +161,8 @@ namespace WpfApp.Form.SubForm
                 return;
             }
 
+            // the row of the action type chosen, in the direction chosen
+            comActType.BindSource = dtGPIOTypeAndParam.FirstOrDefault(g => g.PARENT_NO == (uint)comGpioDir.SelectedValue && g.COMNO == (uint)((ComboBoxItem)comActType.SelectedItem).Tag);
             GPIOTypeAndParam rowGPIOType = (GPIOTypeAndParam)comActType.BindSource;
 
             if (rowGPIOType == null)

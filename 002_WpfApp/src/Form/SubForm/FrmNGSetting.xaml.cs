@@ -36,6 +36,10 @@ namespace WpfApp.Form.SubForm
 			// The line shown is picked by GlobalPara.EQMode, yet OK writes the same values to both
 			// Lines[0] and Lines[1].
 			int index = GlobalPara.EQMode;
+			// the gates shown, as the device has them now
+			Master.Device.Lines[index].ReadNoiseGate();
+			Master.Device.Mics[0].ReadNoiseGate();
+			Master.Device.Mics[1].ReadNoiseGate();
 			MicNoiseGate line = Master.Device.Lines[index].NoiseGate;
 			MicNoiseGate mic0 = Master.Device.Mics[0].NoiseGate;
 			MicNoiseGate mic1 = Master.Device.Mics[1].NoiseGate;

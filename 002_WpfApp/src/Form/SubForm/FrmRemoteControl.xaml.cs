@@ -14,6 +14,7 @@ namespace WpfApp.Form.SubForm
 		public FrmRemoteControl()
 		{
 			InitializeComponent();
+			ResetButton();
 		}
 
 		/// <summary>
