@@ -392,7 +392,7 @@ namespace DevOperate
             if (kind == "Input")
                 Input = chans;
             else if (kind == "Output")
-                Output = chans;
+                Output = ChannelSum = chans;
         }
 
         /// <summary>Reads the names of the device's input and output channels (Input, Output).</summary>

@@ -109,6 +109,19 @@ namespace DevOperate
 
         public string Cmd;
         public string Mess;
+
+        /// <summary>The output page's channels' step codes, by channel name: the up code (down is the next one).</summary>
+        public static readonly Dictionary<string, int> StepCodes = new Dictionary<string, int>
+        {
+            { "CH0", 0x04 }, { "CH1", 0x0c }, { "CH2", 0x10 }, { "CH3", 0x20 }, { "CH4", 0x24 },
+            { "CH5", 0x28 }, { "CH6", 0x2c }, { "CH7", 0x30 }, { "XLR", 0x34 },
+        };
+
+        /// <summary>The step mess (up or down, a code in hex text) as channel chan's own code.</summary>
+        public static string StepCode(string chan, string mess)
+        {
+            return (StepCodes[chan] | Convert.ToInt32(mess, 16) & 1).ToString("x3");
+        }
         /// <summary>A definition's place among the device's parameters, its navigation path ("IV/..." for inputs, "OV/..." for outputs), its help text.</summary>
         public int Addr;
         public string Navigate = "";

@@ -266,6 +266,9 @@ namespace WpfApp
                     ReadVUChanged?.Invoke();
                 }
                 rel.Send(DataFrame.CmdLevels, new byte[0]);
+                // the strips' meters show the levels the device last reported
+                foreach (Control.GainControl strip in Control.GlobalVar.GainControlMap.Values)
+                    strip.RefreshVU(rel.Key);
             };
             timer.Start();
             return timer;

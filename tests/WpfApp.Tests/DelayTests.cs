@@ -25,6 +25,27 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void StoredDelayShowsInFeetAndMetresAndIsWrittenBackUnchanged()
+        {
+            // 20 ms stored: the delay page shows it as FrmDelay.MsToOther gives it, 22.5 ft and 6.9 m
+            DevFactory fac = DevFactory.GetInstance();
+            fac.SetDelayPreset("In 1", rel, rel.Mess, 0, (int)DelayUnit.MS, false, 1, 20);
+            WaitFor(() => rel.Mess.Val(DA.DAT).items[0].val.al[0].dl == 20);
+            double ft = FrmDelay.MsToOther(rel.Mess.Val(DA.DAT).items[0].val.al[0].dl, DelayUnit.FT);
+            double m = FrmDelay.MsToOther(rel.Mess.Val(DA.DAT).items[0].val.al[0].dl, DelayUnit.CM);
+            Assert.Equal(22.5, ft, 1);
+            Assert.Equal(6.9, m, 1);
+
+            // what it shows, written in its unit, is 20 ms again: in ft on input 1, in m on output 1
+            fac.SetDelayPreset("In 1", rel, rel.Mess, 0, (int)DelayUnit.FT, false, 1, ft);
+            fac.SetDelayPreset("Out 1", rel, rel.Mess, 0, (int)DelayUnit.CM, true, 1, m);
+            WaitFor(() => stub.Delays.ContainsKey("1/0"));
+            Settle();
+            Assert.Equal(20f, stub.Delays["0/0"][0]);
+            Assert.Equal(20f, stub.Delays["1/0"][0]);
+        }
+
+        [Fact]
         public void MainGainAndMuteReachTheDevice()
         {
             ASIO.ALDataCommand(rel.Guid, 0, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN, ASIO.ALAddress, 0.5f);

@@ -64,29 +64,37 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void MutePhaseAndStepGoOutUnderTheirChannelCodes()
+        public void MutePhaseAndStepsGoOutUnderTheirChannelCodes()
         {
-            // what FrmOutput does for CH0's mute, CH3's phase and a step down of CH5
+            // what FrmOutput does for CH0's mute, CH3's phase, a step up of CH0, a step down of CH5
+            // (drained as 0x04 -> 0x0a, 0x28 -> 0x29) and the global gain, kept for every channel
             DevMess mess = rel.DevMess;
             mess.SetCode("0x07", (byte)1);
             mess.SetSoftMute("CH0", 1);
             mess.SetCode("0x22", (byte)1);
             mess.SetPhase("CH3", 1);
+            Param up = new Param("CH0", "004");
             Param step = new Param("CH5", "029");
             Assert.Equal("0x28", step.Cmd);
+            mess.SetCode("0x0a", up.Mess);
             mess.SetCode("0x29", step.Mess);
+            mess.SetGain("ALL", 250, -1);
             WaitFor(() => stub.Params.ContainsKey("0x29"));
             Assert.Equal(1u, stub.Params["0x07"]);
             Assert.Equal(1u, stub.Params["0x22"]);
+            Assert.Equal(0x04u, stub.Params["0x0a"]);
             Assert.Equal(0x29u, stub.Params["0x29"]);
             Assert.Equal(1, mess.SoftMute["CH0"]);
             Assert.Equal(1, mess.Phase["CH3"]);
+            Assert.Equal(250, mess.Gain["CH7"]);
         }
 
         [Fact]
-        public void LinkedChannelsComeBackInTheirGroups()
+        public void LinkedChannelsComeBackInTheirGroupsAndFollowAStepUnderTheirOwnCode()
         {
-            string[] chans = { "CH0", "CH4", "CH5", "CH6", "CH7" };
+            // the output page's channels are the device's outputs
+            string[] chans = rel.ChannelSum;
+            Assert.Equal(8, chans.Length);
             stub.Params["ch4_link"] = 1;
             stub.Params["ch5_link"] = 1;
             stub.Params["ch6_link"] = 2;
@@ -94,6 +102,14 @@ namespace WpfApp.Tests
             rel.DevMess.ReadLinkInfo(chans);
             WaitFor(() => Array.TrueForAll(chans, c => rel.DevMess.Find(DevMess.LinkKey(c)) != null));
             Assert.Equal(new[] { "CH4,CH5", "CH6,CH7" }, rel.DevMess.GetLinkInfo(chans));
+
+            // a step up of CH4 is copied to CH5 under CH5's code and drained as 0x28 -> 0x29
+            Param copy = new Param("CH5", Param.StepCode("CH5", "024"));
+            Assert.Equal("0x28", copy.Cmd);
+            rel.DevMess.SetCode("0x29", copy.Mess);
+            WaitFor(() => stub.Params.ContainsKey("0x29"));
+            Assert.Equal(0x28u, stub.Params["0x29"]);
+            Assert.Equal("031", Param.StepCode("CH7", "02d"));
         }
 
         [Fact]

@@ -55,6 +55,8 @@ namespace WpfApp.Control
                 var c = EffPublicOperate.CheckNumRange(EffPublicOperate.NumFormat(b, GetFormatString()), MinValue, MaxValue);
                 return c.ToDouble();
             };
+            // a delay typed in the box is written as the slider's is
+            DelayChanged += v => WriteDelay(v.ToDouble());
         }
         /// <summary>
         /// Defaults are range 0 to 100, step 0.1 and unit "Sample". The unit also decides the
@@ -385,6 +387,11 @@ namespace WpfApp.Control
             return FrmDelay.OtherToMs(value, unit);
         }
 
+        public double MsToOther(double value, DelayUnit unit)
+        {
+            return FrmDelay.MsToOther(value, unit);
+        }
+
         public double FtToMs(double value)
         {
             return FrmDelay.FtToMs(value);
@@ -419,11 +426,20 @@ namespace WpfApp.Control
             maser = new List<short>();
         }
 
-        /// <summary>A delay the user sets with the slider (in ms) is written in CurrentUnit; the page's own loads are not.</summary>
+        /// <summary>The box shows the slider's delay (in CurrentUnit); one the user sets with the slider is written, the page's own loads are not.</summary>
         private void sl_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (funcDelayPreset != null && (sl.IsMouseCaptureWithin || sl.IsKeyboardFocusWithin))
-                funcDelayPreset(name, _rel, _mess, (byte)btnMute.IsSelected.ToInt(), FrmDelay.MsToOther(e.NewValue, CurrentUnit));
+            Value = e.NewValue;
+            UpdateText();
+            if (sl.IsMouseCaptureWithin || sl.IsKeyboardFocusWithin)
+                WriteDelay(e.NewValue);
+        }
+
+        /// <summary>Writes the strip's delay (in CurrentUnit) through the page's write, funcDelayPreset.</summary>
+        private void WriteDelay(double value)
+        {
+            if (funcDelayPreset != null)
+                funcDelayPreset(name, _rel, _mess, (byte)btnMute.IsSelected.ToInt(), value);
         }
 
         private double GetDelayValue()

@@ -133,7 +133,8 @@ namespace WpfApp.Control
 
         #region 音频输入设备
         /// <summary>
-        /// Assigned from outside this class; RefreshVU returns early while it is null, and
+        /// The source of the strip's meter, given when it loads: its channel's slot in
+        /// OnlyShowVU.UsbVU (AutoPri). RefreshVU returns early while it is null, and
         /// UpdateTimer_Elapsed goes through it to reach the GainControl it reports.
         /// </summary>
         public WpfApp.Operation.NAudioDevice usbDevice;
@@ -591,7 +592,7 @@ namespace WpfApp.Control
         }
         #endregion
         #region 刷新VU
-        private void RefreshVU(string key)
+        internal void RefreshVU(string key)
         {
             float[] usbVU;
             // The shared UsbVU table stays locked while the slot is chosen and also while dsc.Send
@@ -697,6 +698,8 @@ namespace WpfApp.Control
             // The style map is filled here, once template resources can be found through
             // FindResource.
             LoadInputStyle();
+            // Its meter reads the level of its channel.
+            usbDevice = new WpfApp.Operation.NAudioDevice(null, (int)AutoPri) { GainControl = this };
 
             // A virtual strip makes itself the selected control for both Input and Output, which
             // raises both change events and calls ResetCtr twice.

@@ -20,8 +20,8 @@ namespace WpfApp.Control
     /// </summary>
     public partial class MainGainControl : UserControl
     {
-        double min;
-        double max;
+        internal double min;
+        internal double max;
         double oldMainval;
         /// <summary>
         /// Pending (key, value) updates. The timer pops one per tick, newest first, and stops once

@@ -213,6 +213,17 @@ namespace WpfApp.Control
             }
         }
 
+        /// <summary>The gain (dB) the slider shows.</summary>
+        public double Gain
+        {
+            get { return _slider == null ? 0 : _slider.Value; }
+            set
+            {
+                if (_slider != null)
+                    _slider.Value = value;
+            }
+        }
+
         public Visibility MuteVisibility
         {
             get { return _btnMute == null ? Visibility.Visible : _btnMute.Visibility; }
@@ -242,7 +253,7 @@ namespace WpfApp.Control
                 else if (p.Name == Consts.MessMax)
                     _slider.slMainGain.Maximum = (int)p.Value;
                 else if (p.Name == Consts.MessStep)
-                    _slider.slMainGain.Step = (int)p.Value;
+                    _slider.slMainGain.Step = p.tempValue;
                 else if (p.Name == Consts.MessChan)
                     Channel = p.Value.ToString();
             }

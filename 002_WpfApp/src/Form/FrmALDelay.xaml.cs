@@ -311,14 +311,14 @@ namespace WpfApp.Form
                             foreach (var item in txMess.items)
                             {
                                 // A fixed delay (non-empty al) takes precedence. The slider gets
-                                // al[0].dl converted from CurUnit to milliseconds and the first
+                                // al[0].dl (ms) shown in CurUnit and the first
                                 // radio button is checked. Only when al is null or empty does a
                                 // non-empty al_wear switch the control to its second mode, with
                                 // the al_wear keys as maser. An entry with neither leaves its
                                 // control unchanged.
                                 if (item.Value.val!=null && item.Value.val.al != null && item.Value.val.al.Count > 0)
                                 {
-                                    inMap[item.Key.ToString()].sl.Value = inMap[item.Key.ToString()].OtherToMs(Convert.ToDouble(item.Value.val.al[0].dl), CurUnit);
+                                    inMap[item.Key.ToString()].sl.Value = inMap[item.Key.ToString()].MsToOther(Convert.ToDouble(item.Value.val.al[0].dl), CurUnit);
                                     inMap[item.Key.ToString()].rbtn1.IsChecked = true;
                                     // grd is re-enabled whenever an entry carries data. Both
                                     // device event handlers call ResetButton after DelayChanged,
@@ -345,7 +345,7 @@ namespace WpfApp.Form
                                 // zero delay without wear leaves the control unchanged.
                                 if (item.Value.dl != 0)
                                 {
-                                    outMap[item.Key.ToString()].sl.Value = outMap[item.Key.ToString()].OtherToMs(Convert.ToDouble(item.Value.dl), CurUnit);
+                                    outMap[item.Key.ToString()].sl.Value = outMap[item.Key.ToString()].MsToOther(Convert.ToDouble(item.Value.dl), CurUnit);
                                     outMap[item.Key.ToString()].rbtn1.IsChecked = true;
                                     this.grd.IsEnabled = true;
                                 }
@@ -444,10 +444,9 @@ namespace WpfApp.Form
                 }
                 else
                 {
-                    // The stored delay is read through _dataOutGU.CmpNone with 0 passed beside the
-                    // lookup, then converted from CurUnit to milliseconds by the control's
-                    // OtherToMs.
-                    inMap[item.Key.ToString()].sl.Value = inMap[item.Key.ToString()].OtherToMs(_dataOutGU.CmpNone(() => txMess.val[Convert.ToInt16(item.Key)].al[0].dl, 0), CurUnit);
+                    // The stored delay (ms) is read through _dataOutGU.CmpNone with 0 passed beside
+                    // the lookup, then shown in CurUnit by the control's MsToOther.
+                    inMap[item.Key.ToString()].sl.Value = inMap[item.Key.ToString()].MsToOther(_dataOutGU.CmpNone(() => txMess.val[Convert.ToInt16(item.Key)].al[0].dl, 0), CurUnit);
                 }
             }
 
@@ -463,7 +462,7 @@ namespace WpfApp.Form
                 }
                 else
                 {
-                    outMap[item.Key.ToString()].sl.Value = outMap[item.Key.ToString()].OtherToMs(_dataOutGU.CmpNone(() => wdMess.RxAL.val[Convert.ToInt16(item.Key)].dl, 0), CurUnit);
+                    outMap[item.Key.ToString()].sl.Value = outMap[item.Key.ToString()].MsToOther(_dataOutGU.CmpNone(() => wdMess.RxAL.val[Convert.ToInt16(item.Key)].dl, 0), CurUnit);
                 }
             }
             

@@ -139,8 +139,9 @@ namespace WpfApp.Form
         private double GainMinvalue;
         private double GainStep;
         /// <summary>
-        /// Link groups read from the device on connect. GetLinkInfo matches each entry by substring
-        /// against a channel name. The array stays null until OnDeviceChanged has run.
+        /// Link groups as the device last reported them, one entry per group (its channels joined
+        /// with ','), read again as each answer is parsed. GetLinkInfo finds the group that names a
+        /// channel. The array stays null until OnDeviceChanged has run.
         /// </summary>
         private string[] linkChans;
         /// <summary>
@@ -294,10 +295,24 @@ namespace WpfApp.Form
                     #region 通道增益相关设置
 
                     GainMaxvalue = Consts.MaxGainValue;
+                    // the main level works in the page's gain range, on this device
+                    mainGain.min = GainMinvalue;
+                    mainGain.max = GainMaxvalue;
+                    mainGain.CurDevRel = rel;
 
                     // ResetGain() first names the controls CH0..CH7. The stacks are then cleared
                     // so steps queued for a previous device are never sent after this connect.
                     ResetGain();
+                    // The strips show the mute, phase and gain the page last gave their channels;
+                    // shown before the stacks are cleared, so the gain shown queues no step.
+                    foreach (MyChannelControl cgc in chanMap.Values)
+                    {
+                        byte v;
+                        cgc.MuteSelect = mess.SoftMute.TryGetValue(cgc.ChannelName, out v) && v == 1;
+                        cgc.PhaseSelect = mess.Phase.TryGetValue(cgc.ChannelName, out v) && v == 1;
+                        if (mess.Gain.TryGetValue(cgc.ChannelName, out v))
+                            cgc.Gain = (sbyte)v;
+                    }
                     dicStack.Clear();
                     dicRelStack.Clear();
                     // The link groups come from CurDevRel (ParentForm.CurRelation) and its
@@ -339,6 +354,11 @@ namespace WpfApp.Form
             // relation returns early, and no branch changes page state.
             if (ParentForm != null && guid == ParentForm.Guid)
             {
+                // A page opened before the device answered sets itself up once the device is there.
+                if (updateTimer == null)
+                    OnDeviceChanged(guid, rel, mess);
+                // The link groups are read as their answers are parsed.
+                linkChans = mess.GetLinkInfo(rel.ChannelSum);
                 switch (mess.FlashState)
                 {
                     case FlashOperation.Unknown:
@@ -506,14 +526,14 @@ namespace WpfApp.Form
 
         private void GetLinkInfo(string curchan, string para)
         {
-            // Copies a step onto the other channels in curchan's link group. An entry counts when
-            // its trimmed text contains curchan, and copying happens only when two or more entries
-            // match. Each match other than curchan gets the step on its own dicRelStack stack,
+            // Copies a step onto the other channels in curchan's link group: the channels of the
+            // group that names curchan, copied only when there are two or more. Each of them other
+            // than curchan gets the step, under its own code, on its own dicRelStack stack,
             // which is created on first use. Any exception, such as linkChans still being null
             // before a connect, is swallowed and nothing is copied.
             try
             {
-                var link = linkChans.Where(d => d.Trim().Contains(curchan));
+                var link = linkChans.Where(d => d.Split(',').Contains(curchan)).SelectMany(d => d.Split(','));
                 if (link.Count() >= 2)
                 {
                     foreach (var item in link)
@@ -524,12 +544,12 @@ namespace WpfApp.Form
                         }
                         else if (dicRelStack.ContainsKey(item))
                         {
-                            var param = new Param(curchan, para);
+                            var param = new Param(item, Param.StepCode(item, para));
                             dicRelStack[item].Push(param);
                         }
                         else
                         {
-                            var param = new Param(curchan, para);
+                            var param = new Param(item, Param.StepCode(item, para));
                             Stack s = new Stack();
                             s.Push(param);
                             dicRelStack.Add(item, s);
@@ -1017,14 +1037,12 @@ namespace WpfApp.Form
                 if (isMul)
                 {
 
-                    // The int casts truncate: GainStep 0.5 becomes 0, so MessStep is passed as 0,
-                    // and the level constants lose any fractional part.
                     List<Param> list = new List<Param>()
                     {
                         new Param() {Name = Consts.MessLow,Value = (uint)(int) Consts.SliderMininumLevel },
                         new Param() {Name = Consts.MessMax,Value = (uint)(int) Consts.SliderMaximumLevel },
                         new Param() {Name = Consts.MessChan,Value = (uint)index },
-                        new Param() {Name = Consts.MessStep,Value = (uint)(int) GainStep },
+                        new Param() {Name = Consts.MessStep,tempValue = GainStep },
                     };
 
                     item.Value.SetSlider(list);
@@ -1039,7 +1057,7 @@ namespace WpfApp.Form
                         new Param() {Name = Consts.MessLow,Value = (uint)(int) Consts.SliderMininumLevel },
                         new Param() {Name = Consts.MessMax,Value = (uint)(int) Consts.SliderMaximumLevel },
                         new Param() {Name = Consts.MessChan,Value = (uint)index },
-                        new Param() {Name = Consts.MessStep,Value = (uint)(int) GainStep },
+                        new Param() {Name = Consts.MessStep,tempValue = GainStep },
                     };
 
                     item.Value.SetSlider(list);
