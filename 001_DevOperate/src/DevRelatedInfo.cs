@@ -396,13 +396,14 @@ namespace DevOperate
         {
             string[] chans = Array.ConvertAll(names.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), n => n.Split(':')[0]);
             if (kind == "Input")
+            {
                 Input = chans;
-            else if (kind == "Output")
-                Output = chans;
-            // input page (FrmALInput): source 0x80 + i is the device's input i
-            if (kind == "Input")
+                // input page (FrmALInput): source 0x80 + i is the device's input i
                 for (int i = 0; i < chans.Length; i++)
                     _DevChanMap[0x80 + (uint)i] = chans[i];
+            }
+            else if (kind == "Output")
+                Output = ChannelSum = chans;
         }
 
         /// <summary>Reads the names of the device's input and output channels (Input, Output).</summary>
