@@ -144,10 +144,11 @@ namespace WpfApp.Control
         private WriteableBitmap wBitmap;
         /// <summary>
         /// Bounds for the level: DrawVU raises a VU below min to min and cuts one above max to max,
-        /// and OnRenderSizeChanged picks its mask formula by the same comparisons.
+        /// and OnRenderSizeChanged picks its mask formula by the same comparisons (whose 7.5 is
+        /// max - min). Below 0.5 DrawVU would write past its bitmap.
         /// </summary>
-        private float max;
-        private float min;
+        private float max = 8;
+        private float min = 0.5f;
         #endregion
 
         private LinearGradientBrush bruVU;
