@@ -26,7 +26,7 @@ namespace DevOperate
         public const byte CmdSetParam = 0x10;
         /// <summary>Read one parameter: key length, key; answered with DevMess.ParamData.</summary>
         public const byte CmdReadParam = 0x11;
-        /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC (each DevIDInfo.Text).</summary>
+        /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC, type (DevRelatedInfo.Type, as a number) (each DevIDInfo.Text).</summary>
         public const byte CmdReadIDInfo = 0x20;
         /// <summary>Write the ID information: MAC (empty: whichever device gets it), name, factory, group.</summary>
         public const byte CmdWriteIDInfo = 0x21;
@@ -140,11 +140,11 @@ namespace DevOperate
         public const byte CmdGetHundredOtherSet = 0x9D;
         /// <summary>Panel lock: who = password (4 bytes), connector operate (ProLock); in EDID, out EDID, route (1/0 each), text (DevIDInfo.Text).</summary>
         public const byte CmdSendPressLock = 0x9E;
-        /// <summary>Lock or unlock: who = password (4 bytes), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset), operate type (OperateType) Open unlocks, Close locks kind 1 or 2 with the password; an unlock is refused (CMD_ERR) when it is not the lock's.</summary>
+        /// <summary>Lock or unlock: who = password (4 bytes; of kinds 1 and 2 the first of its Word.Encryptor hash), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset), operate type (OperateType) Open unlocks, Close locks kind 1 or 2 with the password; an unlock is refused (CMD_ERR) when it is not the lock's.</summary>
         public const byte CmdSendLock = 0x9F;
 
         // connection, camera, channel copy and PC preset dialogs (issue 13)
-        /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode; answered with an error code (0: copied).</summary>
+        /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode, the number of channels ticked and each (kind, channel, 0, 0), the source device's key (DevIDInfo.Text); answered with an error code (0: copied).</summary>
         public const byte CmdChannelCopy = 0xA0;
         /// <summary>Set a camera function: function (DataSpecialFunctionCamera), value (uint32 LE); answered with what was applied.</summary>
         public const byte CmdCameraFunction = 0xA1;

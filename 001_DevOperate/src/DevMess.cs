@@ -382,26 +382,47 @@ namespace DevOperate
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, RelatedInfo.Equipment.Replace(':', '_') + ".json"), text);
         }
 
+        /// <summary>The device's channel lock and channel preset lock, as FrmChannelLock set them (their ProtectPwd).</summary>
+        public readonly ProEQLock ChannelLock = new ProEQLock();
+        public readonly ChannelPreset ChannelPresetLock = new ChannelPreset();
+
         /// <summary>Asks the device to unlock with the lock's Password (CmdSendLock); its answer comes as DspEventInterface.DataReceive_LockEvent.</summary>
         public void SendLock(ProPresetLockParam lockParam)
         {
-            SendLock(0, lockParam.Password);
+            SendLock(0, ProTools.FourCharTransByte(lockParam.Password), OperateType.Open);
         }
 
         public void SendLock(ProEQLock lockParam)
         {
-            SendLock(1, lockParam.Password);
+            SendLock(1, LockKey(Word.Encryptor.Encrypt(lockParam.Password)), OperateType.Open);
         }
 
         public void SendLock(ChannelPreset preset)
         {
-            SendLock(2, preset.Password);
+            SendLock(2, LockKey(Word.Encryptor.Encrypt(preset.Password)), OperateType.Open);
         }
 
-        private void SendLock(byte kind, string password)
+        /// <summary>Locks the device's channel lock (channel preset lock) with the lock's ProtectPwd; the answer comes as SendLock's.</summary>
+        public void Lock(ProEQLock lockParam)
         {
-            Who who = new Who().SetByteArray(ProTools.FourCharTransByte(password));
-            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind, OperateType = (byte)OperateType.Open }, null));
+            SendLock(1, LockKey(lockParam.ProtectPwd), OperateType.Close);
+        }
+
+        public void Lock(ChannelPreset preset)
+        {
+            SendLock(2, LockKey(preset.ProtectPwd), OperateType.Close);
+        }
+
+        /// <summary>The 4 bytes the device keeps for a channel lock: the first of its protection password (Word.Encryptor's hex), so the password itself is kept nowhere.</summary>
+        private static byte[] LockKey(string protectPwd)
+        {
+            return Convert.FromHexString(protectPwd.Substring(0, 8));
+        }
+
+        private void SendLock(byte kind, byte[] password, OperateType type)
+        {
+            Who who = new Who().SetByteArray(password);
+            RelatedInfo.SendData(DevOperate.Params.DevSet.DevCmdMng[(int)CmdType.AppCmd].AppCmdSet[(int)Cmd_Type.SendLock].CmdSetBy(null, who, new Connector { Operate = kind, OperateType = (byte)type }, null));
         }
 
         /// <summary>The source routed to each of the device's 16 input source channels (from 1, 0: none), as it last answered (CmdSourceIn_Out).</summary>

@@ -182,7 +182,7 @@ namespace DevOperate
             }
         }
 
-        /// <summary>Reads the device's ID information; null when the device does not answer.</summary>
+        /// <summary>Reads the device's ID information, and its Type; null when the device does not answer.</summary>
         public async Task<DevIDInfo?> DevReadIDInfo(DevType factoryType)
         {
             byte[] data = await Request(DataFrame.CmdReadIDInfo, new byte[] { (byte)factoryType });
@@ -197,6 +197,7 @@ namespace DevOperate
                 Mac = DevIDInfo.ReadText(data, ref pos)
             };
             MachineMac = info.Mac;
+            Type = int.Parse(DevIDInfo.ReadText(data, ref pos));
             DevMess.DeviceName = info.DeviceName;
             return info;
         }

@@ -64,7 +64,10 @@ namespace WpfApp
             { "FrmCameraSetting", () => new Form.SubForm.FrmCameraSetting() },
             { "FrmSaveLock", () => new Form.SubForm.FrmSaveLock(DataBase.MainDev, 0) },
             { "FrmSaveUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ProPresetLock[0], 4) },
-            { "FrmChannelLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, new ProEQLock()) },
+            { "FrmChannelLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, DataBase.MainDev.ChannelLock) },
+            { "FrmChannelUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ChannelLock, int.MaxValue) },
+            { "FrmChannelPresetLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, DataBase.MainDev.ChannelPresetLock) },
+            { "FrmChannelPresetUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ChannelPresetLock, int.MaxValue) },
             { "FrmTestSignal_16", () => new Form.SubForm.FrmTestSignal_16() },
             // connection, camera, channel copy and PC preset dialogs (issue 13)
             { "FrmConnection", () => new Form.SubForm.FrmConnection() },

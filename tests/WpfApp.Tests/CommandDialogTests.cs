@@ -138,23 +138,28 @@ namespace WpfApp.Tests
         [Fact]
         public void ChannelLockAndChannelPresetLockRefuseAWrongPasswordAndOpenWithTheRightOne()
         {
-            byte? unlocked = null;
-            rel.DevMess.DspEventInterface.DataReceive_LockEvent += (key, result) => unlocked = result;
-            foreach (byte kind in new byte[] { 1, 2 })
+            ProEQLock channel = rel.DevMess.ChannelLock;
+            ChannelPreset preset = rel.DevMess.ChannelPresetLock;
+            byte? answer = null;
+            rel.DevMess.DspEventInterface.DataReceive_LockEvent += (key, result) => answer = result;
+            Func<Action, byte?> send = command =>
             {
-                DataFrame lockIt = Command(CmdType.AppCmd, Cmd_Type.SendLock).CmdSetBy(null, new Who().SetByteArray(ProTools.FourCharTransByte("42" + kind)), new Connector { Operate = kind, OperateType = (byte)OperateType.Close }, null);
-                Assert.Equal((int)Return_ErrCode.SUCCESS, Send(FuncModel.CamTrack, lockIt).Item3);
-                foreach (string password in new[] { "999", "42" + kind })
-                {
-                    unlocked = null;
-                    if (kind == 1)
-                        rel.DevMess.SendLock(new ProEQLock { Password = password });
-                    else
-                        rel.DevMess.SendLock(new ChannelPreset { Password = password });
-                    WaitFor(() => unlocked != null);
-                    Assert.Equal((byte)(password == "999" ? Return_ErrCode.CMD_ERR : Return_ErrCode.SUCCESS), unlocked);
-                }
-            }
+                answer = null;
+                command();
+                WaitFor(() => answer != null);
+                return answer;
+            };
+            // as FrmChannelLock's OK: the device's own lock keeps the password's hash, the device is locked with it
+            channel.ProtectPwd = Word.Encryptor.Encrypt("channel");
+            Assert.Equal((byte)Return_ErrCode.SUCCESS, send(() => rel.DevMess.Lock(channel)));
+            preset.ProtectPwd = Word.Encryptor.Encrypt("preset");
+            Assert.Equal((byte)Return_ErrCode.SUCCESS, send(() => rel.DevMess.Lock(preset)));
+
+            // as FrmSaveUnLock's OK: the password typed goes to the device, which checks it against the lock's
+            Assert.Equal((byte)Return_ErrCode.CMD_ERR, send(() => { channel.Password = "preset"; rel.DevMess.SendLock(channel); }));
+            Assert.Equal((byte)Return_ErrCode.SUCCESS, send(() => { channel.Password = "channel"; rel.DevMess.SendLock(channel); }));
+            Assert.Equal((byte)Return_ErrCode.CMD_ERR, send(() => { preset.Password = "channel"; rel.DevMess.SendLock(preset); }));
+            Assert.Equal((byte)Return_ErrCode.SUCCESS, send(() => { preset.Password = "preset"; rel.DevMess.SendLock(preset); }));
         }
 
         [Fact]

@@ -61,18 +61,20 @@ namespace WpfApp.Tests
         public void ChannelCopyIsSentAndAcknowledgedOrRefused()
         {
             List<ArrayList> record = new List<ArrayList>();
-            byte[] send;
-            Assert.True(LinkCopyPack.FOut_RecordChannelCopySetting("2", "", 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, out send));
+            // channel 2 of this device to the channels ticked, 3 and 5, as FrmChannelCopy's OK gathers them
+            byte[] send = DevChannelCopy.Channels[2].Value.Concat(DevChannelCopy.Channels[4].Value).ToArray();
+            Assert.True(LinkCopyPack.FOut_RecordChannelCopySetting("2", rel.Equipment, 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, ref send));
             CTcpPacket.NormalSend(rel.Equipment, send);
             WaitFor(() => Acked(0));
             lock (stub)
-                Assert.Equal(new byte[] { 2, 1, 1, 0, 5, 0, 0, 0, 2 }, stub.ChannelCopies.Single());
+                Assert.Equal(new byte[] { 2, 1, 1, 0, 5, 0, 0, 0, 2, 2, 1, 3, 0, 0, 1, 5, 0, 0 }.Concat(DevIDInfo.Text(rel.Equipment)), stub.ChannelCopies.Single());
 
-            Assert.True(LinkCopyPack.FOut_RecordChannelCopySetting("3", "", 1, rel.DevGuid, new byte[] { 0, 0 }, 0x5, 0x02, record, null, out send));
+            send = new byte[0];
+            Assert.True(LinkCopyPack.FOut_RecordChannelCopySetting("3", rel.Equipment, 1, rel.DevGuid, new byte[] { 0, 0 }, 0x5, 0x02, record, null, ref send));
             CTcpPacket.NormalSend(rel.Equipment, send);
             WaitFor(() => Acked(1));
             Assert.Equal(2, record.Count);
-            Assert.False(LinkCopyPack.FOut_RecordChannelCopySetting("IN1", "", 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, out send));
+            Assert.False(LinkCopyPack.FOut_RecordChannelCopySetting("IN1", rel.Equipment, 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, ref send));
         }
 
         [Fact]
@@ -81,8 +83,8 @@ namespace WpfApp.Tests
             rel.Timeout = 200;
             stub.Silent = true;
             List<ArrayList> record = new List<ArrayList>();
-            byte[] send;
-            LinkCopyPack.FOut_RecordChannelCopySetting("2", "", 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, out send);
+            byte[] send = new byte[0];
+            LinkCopyPack.FOut_RecordChannelCopySetting("2", "", 1, rel.DevGuid, new byte[] { 1, 0 }, 0x5, 0x02, record, null, ref send);
             CTcpPacket.NormalSend(rel.Equipment, send);
             WaitFor(() => Acked(DataTimeOut.ErrTimeOut));
             Assert.Empty(stub.ChannelCopies);
@@ -145,6 +147,23 @@ namespace WpfApp.Tests
 
             File.WriteAllText(file, "not a preset file");
             Assert.Equal(1, FileWork.InToJsFile(out back, file));
+        }
+
+        [Fact]
+        public async Task PresetUsedAndSavedOnTheDeviceOfTheTypeItReportsReachesIt()
+        {
+            // as MainWindow at connect: the device reports what it is, a kind FrmPCPresent's Save serves
+            await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
+            Assert.InRange(rel.Type, 2000, 2999);
+
+            // preset 2 used, the device changed and saved into it, as its Use and Save do; then used again
+            CTcpPacket.SendPGBySingle(2, rel, (uint)rel.Channel);
+            rel.DevMess.SetParam(new Param("a10095", 9), true);
+            rel.DevMess.SaveMess();
+            rel.DevMess.SetParam(new Param("a10095", 0), true);
+            WaitFor(() => { lock (stub) return stub.Params.TryGetValue("a10095", out uint value) && value == 0; });
+            CTcpPacket.SendPGBySingle(2, rel, (uint)rel.Channel);
+            WaitFor(() => { lock (stub) return stub.Params["a10095"] == 9; });
         }
 
         [Fact]

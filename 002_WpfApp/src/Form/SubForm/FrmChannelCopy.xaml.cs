@@ -217,10 +217,10 @@ namespace WpfApp.Form.SubForm
 
                 if (LinkCopyPack.FOut_RecordChannelCopySetting(
                     (comSrcChannel.SelectedItem as Grid).Tag.ToString(),
-                    (comSrcDevice.SelectedItem as Grid).Tag.ToString(),
+                    ((comSrcDevice.SelectedItem as Grid).Tag as object[])[0].ToString(),
                     (uint)(SystemData.Instance.CurrentDev.Channel + 1),
                     SystemData.Instance.CurrentDev.DevGuid,
-                    SEND_IN, index, 0x02, list, null, out send))
+                    SEND_IN, index, 0x02, list, null, ref send))
                 {
                         LockScreenShow(DataTimeOut.CommandTimeOut, "加载动画_长", true);
 
@@ -252,10 +252,10 @@ namespace WpfApp.Form.SubForm
                 List<ArrayList> list = new List<ArrayList>();
                 if (LinkCopyPack.FOut_RecordChannelCopySetting(
                     (comSrcChannel.SelectedItem as Grid).Tag.ToString(),
-                    (comSrcDevice.SelectedItem as Grid).Tag.ToString(),
+                    ((comSrcDevice.SelectedItem as Grid).Tag as object[])[0].ToString(),
                     (uint)(SystemData.Instance.CurrentDev.Channel + 1),
                     rei.DevGuid, new byte[] { 0x01, 0xFF }, index, 0x02,
-                    list, null, out send))
+                    list, null, ref send))
                 {
                     LockScreenShow(DataTimeOut.CommandTimeOut, "加载动画_长", true);
                     lastTime = DateTime.Now;

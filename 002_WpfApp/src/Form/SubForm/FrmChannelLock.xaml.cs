@@ -1,8 +1,8 @@
 /*
  * Sets a protection password on either a ProEQLock or a ChannelPreset. OK requires a non-blank
  * password typed the same way twice, stores Word.Encryptor.Encrypt of it in ProtectPwd of
- * whichever target was given, and closes with DialogResult true. Each constructor sets the
- * password box width to 96 for the CN and TW languages.
+ * whichever target was given, locks the current device with it, and closes with DialogResult
+ * true. Each constructor sets the password box width to 96 for the CN and TW languages.
  */
 using DevOperate;
 using DevOperate.Section;
@@ -87,9 +87,15 @@ namespace WpfApp.Form.SubForm
             else
             {
                 if (PresetLock is not null)
+                {
                     PresetLock.ProtectPwd = Word.Encryptor.Encrypt(tbxPwd.Password);
+                    DataBase.MainDev.Lock(PresetLock);
+                }
                 if (ChannelPreset is not null)
+                {
                     ChannelPreset.ProtectPwd = Word.Encryptor.Encrypt(tbxPwd.Password);
+                    DataBase.MainDev.Lock(ChannelPreset);
+                }
 
                 // Set after the password is stored, so a caller that sees true can read ProtectPwd
                 // from the object it passed in.

@@ -561,7 +561,7 @@ namespace WpfApp.Form.SubForm
                 }));
                 if (DataAccess.Instance.CSysMess.CurrentDM == null) return;
             }
-            else if (related.Type == 3000)
+            if (related.Type == 3000)
             {
                 Dispatcher.BeginInvoke(new Action(() =>
                 {

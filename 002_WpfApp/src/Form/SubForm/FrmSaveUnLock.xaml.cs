@@ -93,8 +93,8 @@ namespace WpfApp.Form.SubForm
                 DataBase.MainDev.DspEventInterface.DataReceive_LockEvent += DataReceive_LockEvents;
                 if (PresetLock is not null)
                 {
-                    // The password is copied as typed, without the encryption FrmChannelLock
-                    // applies.
+                    // The password is copied as typed; SendLock turns a channel lock's into the
+                    // bytes of FrmChannelLock's encryption that the device checks.
                     PresetLock.Password = tbxPwd.Password;
                     DataBase.MainDev.SendLock(PresetLock);
                 }
