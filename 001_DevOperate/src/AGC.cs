@@ -26,13 +26,14 @@ namespace DevOperate
 
         /// <summary>
         /// Keeps value as name of the channel of type of the current device, and writes it to the
-        /// device when send; result is "True", or "False" while there is no device.
+        /// device when send; result is "True", or "False" while there is no device or no channel
+        /// (none chosen yet).
         /// </summary>
         public void SetValue(uint value, string name, string type, string channel, bool send, out string result)
         {
             DevMess mess = DevDataOpr.Instance.CurDevMess;
-            result = (mess != null).ToString();
-            if (mess != null)
+            result = (mess != null && channel != "").ToString();
+            if (result == "True")
                 mess.SetParam(new Param((type + "." + channel + "." + name).ToLowerInvariant(), value), send);
         }
 

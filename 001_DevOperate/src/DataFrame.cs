@@ -26,6 +26,8 @@ namespace DevOperate
         public const byte CmdSetParam = 0x10;
         /// <summary>Read one parameter: key length, key; answered with DevMess.ParamData.</summary>
         public const byte CmdReadParam = 0x11;
+        /// <summary>Read the parameters under a key (its first characters): key length, key; answered with the DevMess.ParamData of each the device keeps, one after another.</summary>
+        public const byte CmdReadParams = 0x12;
         /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC (each DevIDInfo.Text).</summary>
         public const byte CmdReadIDInfo = 0x20;
         /// <summary>Write the ID information: MAC (empty: whichever device gets it), name, factory, group.</summary>

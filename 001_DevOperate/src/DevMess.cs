@@ -39,8 +39,8 @@ namespace DevOperate
 
         /// <summary>
         /// The parameter at key, falling back to its definition's default and then to 0; its Vals
-        /// hold the sub-values that are known. Where key itself was never set, its value is that of
-        /// its first sub-value.
+        /// hold the sub-values that are known (a kept key without any: itself). Where key itself was
+        /// never set, its value is that of its first sub-value.
         /// </summary>
         public Param GetParam(string key)
         {
@@ -66,6 +66,8 @@ namespace DevOperate
             }
             if (known == null && p.Vals.Count > 0)
                 p = new Param(key, p.Vals[0].Value) { Vals = p.Vals };
+            if (known != null && p.Vals.Count == 0)
+                p.Vals.Add(new Param(known.Key, known.Value));
             return p;
         }
 
@@ -84,14 +86,17 @@ namespace DevOperate
                 RelatedInfo.Send(DataFrame.CmdSetParam, ParamData(p.Key, p.Value));
         }
 
-        /// <summary>Asks the device for the value at key; the answer lands here through DataReceive.</summary>
-        public void ReadParam(string key)
+        /// <summary>
+        /// Asks the device for the value at key (with cmd CmdReadParams, for the values of every
+        /// key it keeps under key); the answer lands here through DataReceive.
+        /// </summary>
+        public void ReadParam(string key, byte cmd = DataFrame.CmdReadParam)
         {
             byte[] k = Encoding.ASCII.GetBytes(key.ToLowerInvariant());
             byte[] data = new byte[k.Length + 1];
             data[0] = (byte)k.Length;
             k.CopyTo(data, 1);
-            RelatedInfo.Send(DataFrame.CmdReadParam, data);
+            RelatedInfo.Send(cmd, data);
         }
 
         /// <summary>A parameter's frame data: key length, key (ASCII, lower case), value (little-endian).</summary>
@@ -318,6 +323,21 @@ namespace DevOperate
             SetParam(new Param(path + "2", (uint)Math.Round(peq.Q * 100)), true);
         }
 
+        /// <summary>Band (from 0) of channel chan's dynamic EQ as this data holds it (see SetDEQBand); a value it does not hold is a new Peq's.</summary>
+        public Peq GetDEQBand(string chan, int band)
+        {
+            string path = chan + "d" + band.ToString("x");
+            Peq peq = new Peq();
+            Param p = Find(path + "0");
+            if (p != null)
+                peq.Freq = p.Value;
+            if ((p = Find(path + "1")) != null)
+                peq.Gain = ((int)p.Value - 32768) / 10.0;
+            if ((p = Find(path + "2")) != null)
+                peq.Q = p.Value / 100.0;
+            return peq;
+        }
+
         // matrix mix page
         /// <summary>
         /// The parameter of a matrix mix cell: "a4", the matrix, then the input and the output (two
@@ -336,6 +356,12 @@ namespace DevOperate
         public bool GetMatrixCell(int matrix, int input, int output)
         {
             return GetParam(MatrixCellKey(matrix, input, output)).Level == 1;
+        }
+
+        /// <summary>Asks the device for the cells of matrix it keeps.</summary>
+        public void ReadMatrix(int matrix)
+        {
+            ReadParam("a4" + matrix.ToString("x"), DataFrame.CmdReadParams);
         }
 
         // camera, test-signal and lock dialogs (issue 12)

@@ -36,6 +36,12 @@ namespace DevOperate
         }
 
         public DevPara AGC { get { return Down("agc"); } }
+        /// <summary>The inputs' AGC values, each channel's under its name (as AGC.SetValue keeps them: "input.input_channel0.thrd").</summary>
+        public DevPara Input { get { return Down("input"); } }
+        public AGCChannel Input_Channel0 { get { return new AGCChannel(mess, path + "input_channel0."); } }
+        public AGCChannel Input_Channel1 { get { return new AGCChannel(mess, path + "input_channel1."); } }
+        public AGCChannel Input_Channel2 { get { return new AGCChannel(mess, path + "input_channel2."); } }
+        public AGCChannel Input_Channel3 { get { return new AGCChannel(mess, path + "input_channel3."); } }
         public DevPara Mixer { get { return Down("mixer"); } }
         public DevPara Packet { get { return Down("packet"); } }
         public DevPara MugeChannel { get { return Down("mugechannel"); } }
@@ -63,6 +69,44 @@ namespace DevOperate
         private Param Value(string name)
         {
             return mess.GetParam(path + name);
+        }
+
+        /// <summary>
+        /// A channel's AGC values as the AGC page reads them, by their names (AGC.CurvePacket,
+        /// AGC.HighPacket, AGCBypass): a threshold's Value is its level, the others' Value.value what
+        /// the device keeps.
+        /// </summary>
+        public class AGCChannel
+        {
+            public Level Thrd, VolHighThrd_Value;
+            public Word AGC_Attack, AGC_Release, AGC_Ratio, AGCBypass;
+
+            public AGCChannel(DevMess mess, string path)
+            {
+                Thrd = new Level((int)mess.GetParam(path + "thrd").Value);
+                VolHighThrd_Value = new Level((int)mess.GetParam(path + "volhighthrd_value").Value);
+                AGC_Attack = new Word(mess.GetParam(path + "agc_attack").Value);
+                AGC_Release = new Word(mess.GetParam(path + "agc_release").Value);
+                AGC_Ratio = new Word(mess.GetParam(path + "agc_ratio").Value);
+                AGCBypass = new Word(mess.GetParam(path + "agcbypass").Value);
+            }
+        }
+
+        public class Level
+        {
+            public Level(double value) { Value = value; }
+            public double Value { get; private set; }
+        }
+
+        public class Word
+        {
+            public Word(uint value) { Value = new Raw { value = value }; }
+            public Raw Value;
+        }
+
+        public class Raw
+        {
+            public uint value;
         }
     }
 }

@@ -13,13 +13,15 @@ namespace DevOperate
         public const int GainChannels = 26;
         /// <summary>The senior mix switch: the maximum of the inputs and outputs changes the volume.</summary>
         public const string SeniorMixKey = "a3003";
+        /// <summary>The mixer's entry that holds its level, ratio and hold time, where its page reads them.</summary>
+        public const string LevelEntry = "0001";
 
         public MixerDevice mMixerDevice;
         public List<Param> mParamList = new List<Param>
         {
-            new Param("a3000", 0) { CtrlName = "P_GAIN" },
-            new Param("a3001", 0) { CtrlName = "P_RATIO" },
-            new Param("a3002", 0) { CtrlName = "P_TIME" },
+            new Param(LevelEntry, 0) { CtrlName = "P_GAIN" },
+            new Param(LevelEntry, 0) { CtrlName = "P_RATIO" },
+            new Param(LevelEntry, 0) { CtrlName = "P_TIME" },
             new Param(SeniorMixKey, 0) { CtrlName = "P_SENIOR_MIX" }
         };
         public string[] mGainNames = new string[GainChannels];
@@ -40,12 +42,26 @@ namespace DevOperate
         /// <summary>
         /// Writes value to the device parameter of the control ctrlName: the index-th parameter
         /// with that name, its key followed by subKey; offset is added first, so that a signed
-        /// value goes as an unsigned one.
+        /// value goes as an unsigned one. Where that key is a mixer entry's, value is its level,
+        /// ratio or hold time as the entry keeps it (as btnExcu writes its inputs' entries), and
+        /// the entry goes to the device whole.
         /// </summary>
         public void SetPropertyByCtrolName(string ctrlName, int index, double value, string subKey = "", int offset = 0)
         {
             Param p = mParamList.FindAll(d => d.CtrlName == ctrlName)[index];
-            mess.SetParam(new Param(p.Key + subKey, (uint)(value + offset)), true);
+            ProMixer pm;
+            if (!mMixerDevice.ProMixerList.TryGetValue(p.Key, out pm))
+            {
+                mess.SetParam(new Param(p.Key + subKey, (uint)(value + offset)), true);
+                return;
+            }
+            if (ctrlName == "P_GAIN")
+                pm.AutoLevel = (ushort)value;
+            else if (ctrlName == "P_RATIO")
+                pm.LevelRatio = (ushort)value;
+            else
+                pm.HoldTime = (ushort)value;
+            pm.Send(mess.RelatedInfo, mMixerDevice.RunTeleSetList[0]);
         }
     }
 }

@@ -119,8 +119,18 @@ namespace DevOperate
         public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
 
         // reverb panel (issue 9)
-        /// <summary>The value a control gives it before it is written.</summary>
-        public double tempValue;
+        /// <summary>The value a control gives it; it is written to the device at once.</summary>
+        public double tempValue
+        {
+            get { return temp; }
+            set
+            {
+                temp = value;
+                SetAction((uint)value);
+            }
+        }
+
+        private double temp;
 
         // camera dialog (issue 13)
         /// <summary>The camera function the parameter holds (DataSpecialFunctionCamera).</summary>

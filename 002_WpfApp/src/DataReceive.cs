@@ -170,12 +170,22 @@ namespace WpfApp
                 // auto-mix page
                 case DataFrame.CmdSetMixer:
                     ProMixer pm = ProMixer.Parse(f.Data);
+                    ProMixer kept;
+                    int index;
+                    // an entry of the device's own numbering ("0019") whose priority changed: the
+                    // notice (NTProMixer) the auto-mix page shows
+                    bool notice = int.TryParse(pm.Key, System.Globalization.NumberStyles.HexNumber, null, out index)
+                        && rel.DevMess.mixInfo.mMixerDevice.ProMixerList.TryGetValue(pm.Key, out kept) && kept.Priority != pm.Priority;
                     rel.DevMess.mixInfo.mMixerDevice.ProMixerList[pm.Key] = pm;
                     DevDataOpr.Instance.OnDMChanged(rel);
+                    if (notice)
+                        DevDataOpr.Instance.OnDMChanged(rel, new NTProMixer(rel) { Index = index, Priority = pm.Priority });
                     break;
                 // AGC page (issue 9): the values of the AGC packets the device applied
                 case DataFrame.CmdAgc25:
                 case DataFrame.CmdAgc30:
+                // AGC and matrix mix pages: the values a group read found
+                case DataFrame.CmdReadParams:
                     foreach (Param p in AGC.ParsePacket(f.Data))
                         rel.DevMess.SetParam(p, false);
                     DevDataOpr.Instance.OnDMChanged(rel);

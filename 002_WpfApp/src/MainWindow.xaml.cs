@@ -34,7 +34,7 @@ namespace WpfApp
             { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
             // AGC page with the AGC, AEC, AFC and reverb panels (issue 9)
-            { "FrmAGC", () => new FrmAGC() },
+            { "FrmAGC", () => FrmAGC.OnPanel() },
             // input page (FrmALInput)
             { "FrmALInput", () => new FrmALInput() },
         };
@@ -114,7 +114,8 @@ namespace WpfApp
         private void ShowPage(FrmBase page)
         {
             page.ParentForm = this;
-            pageHost.Content = page;
+            // a page on a panel of its own (FrmAGC.OnPanel) shows with it
+            pageHost.Content = (object)page.Parent ?? page;
         }
 
         private async void Window_Loaded(object sender, RoutedEventArgs e)

@@ -12,22 +12,40 @@ namespace WpfApp.Tests
     {
 
         [Fact]
-        public void AgcCurveChangeReachesTheDeviceAsTheCurvePacket()
+        public void AgcValuesReachTheDeviceAndAreReadBackIntoWhatThePageShows()
         {
-            // as the target threshold slider and the attack slider of input 1 set them
+            // as the target threshold, attack and attack threshold sliders of input 1 set and send them
             string result;
             AGC.Instance().SetThrd(-20, "Input", "Input_Channel0", out result);
             Assert.Equal("True", result);
             AGC.Instance().SetValue(300, "AGC_Attack", "Input", "Input_Channel0", false, out result);
             AGC.Instance().SetVolHighThrd(-40, "Input", "Input_Channel0", out result);
-            bool answered = false;
-            rel.Answered += (cmd, data) => answered |= cmd == DataFrame.CmdAgc25;
             UdpSend.GetInstance().SendCommandSetDataAgc25();
-            WaitFor(() => answered);
-            Assert.Equal(unchecked((uint)-20), stub.Params["input.input_channel0.thrd"]);
-            Assert.Equal(300u, stub.Params["input.input_channel0.agc_attack"]);
+            WaitFor(() => stub.Params.ContainsKey("input.input_channel0.thrd"));
             // the attack threshold goes in the other packet
             Assert.False(stub.Params.ContainsKey("input.input_channel0.volhighthrd_value"));
+            UdpSend.GetInstance().SendCommandSetDataAgc30();
+            WaitFor(() => stub.Params.ContainsKey("input.input_channel0.volhighthrd_value"));
+            Settle();
+
+            // a fresh start: the page, shown, reads the device's values and shows them (UpdateTimer_Elapsed)
+            rel.DevMess = new DevMess(rel);
+            rel.DevMess.ReadParam("input.", DataFrame.CmdReadParams);
+            WaitFor(() => rel.DevMess.Find("input.input_channel0.thrd") != null);
+            Settle();
+            DevPara.AGCChannel shown = DevPara.GetInstance().setpt[0].Input.Input_Channel0;
+            Assert.Equal(-20, shown.Thrd.Value);
+            Assert.Equal(-40, shown.VolHighThrd_Value.Value);
+            Assert.Equal(300u, shown.AGC_Attack.Value.value);
+        }
+
+        [Fact]
+        public void AgcSliderMovedBeforeAChannelIsChosenWritesNothing()
+        {
+            string result;
+            AGC.Instance().SetThrd(-20, "Input", "", out result);
+            Assert.Equal("False", result);
+            Assert.Null(rel.DevMess.Find("input..thrd"));
         }
 
         [Fact]
@@ -52,6 +70,10 @@ namespace WpfApp.Tests
             Param p = rel.DevMess.GetParam("e11a1a");
             Assert.True(p.IsValid() && p.Level == 0);
             Assert.False(rel.DevMess.GetParam("e10a1a").IsValid());
+            // OutputBtn_Click on output 7, unchecked; ResetButton reads its first value
+            SysControl.SetParam(rel.DevMess, "b21b1" + "7", 0);
+            Assert.Equal(0, rel.DevMess.GetParam("b21b17").Vals[0].A0);
+            Settle();
         }
 
         [Fact]
@@ -67,6 +89,19 @@ namespace WpfApp.Tests
             WaitFor(() => rel.DevMess.GetParamWithoutDefault("a1011950").IsValid());
             // ResetButton reads the on/off at InChannel + "95"
             Assert.Equal(1, rel.DevMess.GetParam("a1011" + "95").Level);
+        }
+
+        [Fact]
+        public void ReverbSliderValueReachesTheDevice()
+        {
+            // slider_SliderValueChanged: the Param of the slider's Tag (ResetButton's) takes the value
+            Param p = null;
+            ControlExtend.GetValue(new Param("reverb.dry", 0) { Owner = rel.DevMess }, ref p);
+            p.tempValue = 40;
+            WaitFor(() => stub.Params.ContainsKey("reverb.dry"));
+            Assert.Equal(40u, stub.Params["reverb.dry"]);
+            Assert.Equal(40, rel.DevMess.GetParam("reverb.dry").Level);
+            Settle();
         }
 
         [Fact]

@@ -36,6 +36,10 @@ namespace WpfApp.Control
 
             SetLanguage();
             ResetButton();
+
+            // Both events lead to ResetButton.
+            CGlobalVar.m_gSysControl.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            CGlobalVar.m_gSysControl.CurDMChanged += CSysMess_CurDMChanged;
         }
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
@@ -153,6 +157,7 @@ namespace WpfApp.Control
         private void LocalBtn_Click(object sender, RoutedEventArgs e)
         {
             SelectableButton thisBtn = (SelectableButton)sender;
+            thisBtn.IsSelected = !thisBtn.IsSelected;
             try
             {
                 if (thisBtn.IsSelected == true)
@@ -167,6 +172,7 @@ namespace WpfApp.Control
         private void RemoteBtn_Click(object sender, RoutedEventArgs e)
         {
             SelectableButton thisBtn = (SelectableButton)sender;
+            thisBtn.IsSelected = !thisBtn.IsSelected;
             try
             {
                 if (thisBtn.IsSelected == true)
@@ -183,6 +189,7 @@ namespace WpfApp.Control
         private void OutputBtn_Click(object sender, RoutedEventArgs e)
         {
             SelectableButton thisBtn = (SelectableButton)sender;
+            thisBtn.IsSelected = !thisBtn.IsSelected;
             try
             {
                 if (thisBtn.IsSelected == true)

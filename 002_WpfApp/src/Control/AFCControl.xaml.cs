@@ -23,6 +23,8 @@ namespace WpfApp.Control
             InitializeComponent();
 
             SetLanguage();
+            // once its channel (InChannel) is set: the states shown and the Click handlers attached
+            Loaded += (s, e) => ResetButton();
         }
         public virtual void SetLanguage()
         {

@@ -149,24 +149,30 @@ namespace WpfApp.Control
             ResetLine();
         }
 
+        // Each slider writes its value at once, to the parameter its chart point writes (chart_PointMoved).
         private void SliderTargetThrd_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            CGlobalVar.m_gSysControl.SetParam(CurDevRel.Local.DevMess, OutChannel + "c426", (uint)e.NewValue);
         }
 
         private void SliderAttack_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            CGlobalVar.m_gSysControl.SetParam(CurDevRel.Local.DevMess, OutChannel + "c428", (uint)e.NewValue);
         }
 
         private void SliderRelease_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            CGlobalVar.m_gSysControl.SetParam(CurDevRel.Local.DevMess, OutChannel + "c427", (uint)e.NewValue);
         }
 
         private void SliderRatio_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            CGlobalVar.m_gSysControl.SetParam(CurDevRel.Local.DevMess, OutChannel + "c429", (uint)e.NewValue * 65536);
         }
 
         private void SliderAttackThrd_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            CGlobalVar.m_gSysControl.SetParam(CurDevRel.Local.DevMess, OutChannel + "c425", (uint)e.NewValue);
         }
         #region public method
         public void InChannelChanged()

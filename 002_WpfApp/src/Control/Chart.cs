@@ -11,15 +11,17 @@ namespace WpfApp.Control
 {
     /// <summary>
     /// The curve chart of the AGC page: lines over levels 0 to Maximum (left to right, bottom to top).
-    /// Points 0 and 1 are the ends of a curve the page draws; points 2 to 4 the attack, target and
-    /// release lines, set from their parameters (value / 256) and dragged across: PointMoved gives the
-    /// point and where it is (in levels), update false while it moves and true where it is let go.
+    /// Points 0 and 1 are the ends of a curve the page draws, each dragged anywhere; points 2 to 4 the
+    /// attack, target and release lines, set from their parameters (value / 256) and dragged across:
+    /// PointMoved gives the point and where it is (in levels), update false while it moves and true
+    /// where it is let go.
     /// </summary>
     public class Chart : UserControl
     {
         private static readonly string[] points = { "", "", "Attack", "Target", "Release" };
         private readonly Canvas canvas = new Canvas { Width = 100, Height = 100, Background = Brushes.Transparent };
         private int moving = -1;
+        private Line curve;
 
         /// <summary>The chart's lines by name: its attack, target and release lines and the curves the page draws.</summary>
         public readonly Dictionary<string, Line> linesDic = new Dictionary<string, Line>();
@@ -54,8 +56,14 @@ namespace WpfApp.Control
                 linesDic[name] = line = new Line { Stroke = Brushes.Orange, StrokeThickness = 1 };
                 canvas.Children.Add(line);
                 int idx = Array.IndexOf(points, name);
-                if (idx >= 2)
-                    line.MouseLeftButtonDown += (s, e) => { moving = idx; canvas.CaptureMouse(); };
+                // a curve (no point of its own) is taken by its nearer end
+                line.MouseLeftButtonDown += (s, e) =>
+                {
+                    Point at = e.GetPosition(canvas);
+                    moving = idx >= 2 ? idx : (at - new Point(line.X1, line.Y1)).Length <= (at - new Point(line.X2, line.Y2)).Length ? 0 : 1;
+                    curve = line;
+                    canvas.CaptureMouse();
+                };
             }
             return line;
         }
@@ -101,8 +109,14 @@ namespace WpfApp.Control
             if (moving < 0)
                 return;
             int idx = moving;
-            Point pos = new Point(Math.Max(0, Math.Min(Maximum, e.GetPosition(canvas).X)), 0);
-            SetLine(linesDic[points[idx]], pos, new Point(pos.X, Maximum));
+            Point at = e.GetPosition(canvas);
+            Point pos = new Point(Math.Max(0, Math.Min(Maximum, at.X)), idx >= 2 ? 0 : Math.Max(0, Math.Min(Maximum, Maximum - at.Y)));
+            if (idx >= 2)
+                SetLine(linesDic[points[idx]], pos, new Point(pos.X, Maximum));
+            else if (idx == 0)
+                SetLine(curve, pos, new Point(curve.X2, Maximum - curve.Y2));
+            else
+                SetLine(curve, new Point(curve.X1, Maximum - curve.Y1), pos);
             if (update)
             {
                 moving = -1;

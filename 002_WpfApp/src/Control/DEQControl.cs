@@ -13,7 +13,7 @@ namespace WpfApp.Control
     public class DEQControl : UserControl
     {
         private readonly MyEqualizer eq = new MyEqualizer { MinHeight = 120 };
-        private readonly Peq peq = new Peq();
+        private Peq peq = new Peq();
         private string inputChan;
         private string outputChan;
         private SelectableButton onlySelected;
@@ -60,8 +60,12 @@ namespace WpfApp.Control
             get { return onlySelected != null && onlySelected.Name.Split('_')[0] == "Output" ? outputChan : inputChan; }
         }
 
+        /// <summary>Shows the band as the device's data holds it for the channel shown.</summary>
         private void ShowChannel()
         {
+            DevMess mess = DevDataOpr.Instance.CurDevMess;
+            if (Channel != null && mess != null)
+                peq = mess.GetDEQBand(Channel, Band);
             eq.SetEQ(Channel, 0, peq);
         }
     }

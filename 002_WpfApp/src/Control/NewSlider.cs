@@ -331,7 +331,8 @@ namespace WpfApp.Control
             if (!this.IsKeyboardFocusWithin)
                 UpdateText();
 
-            SliderValueChanged?.Invoke(sender, e);
+            // raised from the control itself, whose Name and Tag its handlers read
+            SliderValueChanged?.Invoke(this, e);
         }
 
         public void UpdateValue()

@@ -27,6 +27,7 @@ namespace WpfApp.Control
 			InitializeComponent();
 			CSysMess.CurDMChanged += CSysMess_CurDMChanged;
 			SetLanguage();
+			ResetButton();
 		}
 
 		public virtual void SetLanguage()
@@ -42,6 +43,8 @@ namespace WpfApp.Control
 			{
 				return;
 			}
+			// raised by the parser: the controls are set on their own thread
+			Dispatcher.BeginInvoke(new Action(ResetButton));
 		}
 
 		private void slider_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -69,6 +72,9 @@ namespace WpfApp.Control
 			SliderLow.IsEnabled = !flag;
 			SliderSDelay.IsEnabled = !flag;
 			SliderTime.IsEnabled = !flag;
+			// each slider's Param (its Tag): the reverb module's of the slider's name (SliderDry: reverb.dry)
+			foreach (NewSlider slider in new[] { SliderVolume, SliderDry, SliderHigh, SliderLow, SliderSDelay, SliderTime })
+				slider.Tag = new Param((ModName.Reverb + "." + slider.Name.Substring("Slider".Length)).ToLowerInvariant(), 0) { Owner = CurMess };
 		}
 
 		public void ReverbUpdateText()

@@ -62,11 +62,37 @@ namespace WpfApp.Form
             }
             grdFrmContent.Children.Add(myGrid);
             this.IsVisibleChanged += FrmAGC_IsVisibleChanged;
+            // the refresh reads the page's controls, so it runs on the page's thread
+            this.updateTimer.Elapsed += (s, e) => this.Dispatcher.BeginInvoke(new Action(() => this.UpdateTimer_Elapsed(s, e)));
+        }
+
+        /// <summary>
+        /// The page on the panel it is shown on: a StackPanel with the page and each channel's small
+        /// AGC panel (gridChannel0, ...), where the page looks them up (this.Parent).
+        /// </summary>
+        public static FrmAGC OnPanel()
+        {
+            FrmAGC page = new FrmAGC();
+            StackPanel panel = new StackPanel();
+            panel.Children.Add(page);
+            for (int i = 0; i < page.btnChanList.Count; i++)
+                panel.Children.Add(new SmallAGCControl { Name = "gridChannel" + i });
+            return page;
         }
 
         private void FrmAGC_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!this.IsVisible)
+                return;
+            // shown: the device's AGC values are read, and shown once they are in (OnDMChanged)
+            foreach (string part in new[] { this.ChannelType, "AGC", "Mixer" })
+                this.CurMess.ReadParam(part.ToLowerInvariant() + ".", DataFrame.CmdReadParams);
+            this.updateTimer.Start();
+        }
 
+        protected override void OnDMChanged(string guid, DevRelatedInfo devRel, DevMess mess)
+        {
+            this.updateTimer.Start();
         }
 
         #region public property
@@ -580,6 +606,9 @@ namespace WpfApp.Form
             if (!this.btnChanList.Keys.Contains(channelName)) return;
             this.btnChanList.Values.ToList().ForEach(p => p.IsSelected = false);
             this.btnChanList[channelName].IsSelected = true;
+            // the channels linked with it, and its values shown
+            this.GetLinkInfo("SendPara");
+            this.updateTimer.Start();
             if (channelName.Trim().Split('_')[0] == "MOutput")
             {
                 if (this.IsMuteSetChecked == false && AppConfig.GetInstance().IsUnSync == false)
@@ -647,6 +676,9 @@ namespace WpfApp.Form
                     break;
                 case 9:
                     this._chart = ((WpfApp.Control.Chart)(target));
+                    this._chart.PointMoved += this.chart_PointMoved;
+                    // the value changes of the sliders in the chart, with the chart as sender
+                    this._chart.AddHandler(System.Windows.Controls.Primitives.RangeBase.ValueChangedEvent, new RoutedPropertyChangedEventHandler<double>(this.SliderResetLine));
                     return;
                 case 10:
                     this._gridAGC = ((System.Windows.Controls.Grid)(target));

@@ -372,6 +372,12 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>A click turns the senior mix on or off.</summary>
+        private void btnSenior_Click(object sender, RoutedEventArgs e)
+        {
+            btnSenior.IsSelected = !btnSenior.IsSelected;
+        }
+
         /// <summary>
         /// Writes the senior-mix toggle to the model as soon as its selection changes.
         /// </summary>

@@ -132,25 +132,38 @@ namespace WpfApp.Form
 
 
         /// <summary>
-        /// Read from Consts on each access, so a later change to Consts.InChannel shows on the next
+        /// The page's own input channel once it selects one (OnInChannelChanged follows); till then
+        /// read from Consts on each access, so a later change to Consts.InChannel shows on the next
         /// read.
         /// </summary>
-        public static string InChannel
+        public string InChannel
         {
             get
             {
-                return WpfApp.Operation.Consts.InChannel;
+                return inChannel ?? WpfApp.Operation.Consts.InChannel;
+            }
+            set
+            {
+                inChannel = value;
+                OnInChannelChanged();
             }
         }
 
 
-        public static string OutChannel
+        public string OutChannel
         {
             get
             {
-                return WpfApp.Operation.Consts.OutChannel;
+                return outChannel ?? WpfApp.Operation.Consts.OutChannel;
+            }
+            set
+            {
+                outChannel = value;
+                OnOutChannelChanged();
             }
         }
+
+        private string inChannel, outChannel;
 
         /// <summary>
         /// Same forwarding as CurMess, to ParentForm.CurRelation. Derived pages null-check it

@@ -123,12 +123,12 @@ namespace WpfApp.Form
         }
         public void ChannelChange()
         {
-            this.deq1.InputChan = InChannel;
-            this.deq2.InputChan = InChannel;
-            this.deq3.InputChan = InChannel;
-            this.deq1.OutputChan = OutChannel;
-            this.deq2.OutputChan = OutChannel;
-            this.deq3.OutputChan = OutChannel;
+            this.deq1.InputChan = this.InChannel;
+            this.deq2.InputChan = this.InChannel;
+            this.deq3.InputChan = this.InChannel;
+            this.deq1.OutputChan = this.OutChannel;
+            this.deq2.OutputChan = this.OutChannel;
+            this.deq3.OutputChan = this.OutChannel;
         }
         #endregion
 
@@ -145,6 +145,11 @@ namespace WpfApp.Form
             this.btnChanList.Values.ToList().ForEach(p => p.IsSelected = false);
             this.btnChanList[channelName].IsSelected = true;
             this.ChannelType = channelName.Split('_')[0];
+            // the clicked channel's parameter path (its Tag) is the page's input or output channel
+            if (this.ChannelType == "Output")
+                this.OutChannel = (string)btnChannel.Tag;
+            else
+                this.InChannel = (string)btnChannel.Tag;
             this.ChannelChange();
         }
 

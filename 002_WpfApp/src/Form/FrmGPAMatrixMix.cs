@@ -47,6 +47,10 @@ namespace WpfApp.Form
         private void FrmGPAMatrixMix_Loaded(object sender, RoutedEventArgs e)
         {
             ResetButton();
+            // the cells as the device keeps them; its answers reset the matrices (OnDMChanged)
+            CurMess.ReadMatrix(ctrlMatrix1.Index);
+            CurMess.ReadMatrix(ctrlMatrix2.Index);
+            CurMess.ReadMatrix(ctrlMatrix3.Index);
         }
 
         public override void SetLanguage()

@@ -81,11 +81,11 @@ namespace WpfApp.Operation
             return getDevRelatedInfo(guid)?.DevMess;
         }
 
-        /// <summary>Called by the parser when a device's data changed; raises CurDMChanged for the current one.</summary>
-        public void OnDMChanged(DevRelatedInfo rel)
+        /// <summary>Called by the parser when a device's data changed; raises CurDMChanged for the current one, with mess (a notice of one change) or its data.</summary>
+        public void OnDMChanged(DevRelatedInfo rel, DevMess mess = null)
         {
             if (rel.guid == CurGuid)
-                CurDMChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
+                CurDMChanged?.Invoke(CurGuid.ToString(), rel, mess ?? rel.DevMess);
         }
 
         private void SetOnLine(string key, bool online)
