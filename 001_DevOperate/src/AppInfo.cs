@@ -8,7 +8,7 @@ namespace DevOperate
         /// <summary>The user the program runs for (there is no sign-in: the system's user).</summary>
         public string Username = Environment.UserName;
 
-        // channel copy and PC preset dialogs (issue 13)
+        // channel copy and PC preset dialogs
         /// <summary>How long a done message stays, in ms.</summary>
         public const int DELTIMEOUT = 1500;
         /// <summary>The password that opens every locked preset whatever its own; none unless one is set.</summary>

@@ -35,7 +35,7 @@ namespace DevOperate
         /// <summary>Read the device's groups: answered with the current group id, a count, then id and name of each.</summary>
         public const byte CmdReadGroup = 0x22;
 
-        // device dialogs (issue 11): lock, baud rate, test signal, virtual devices; numbers little-endian
+        // device dialogs: lock, baud rate, test signal, virtual devices; numbers little-endian
         /// <summary>Lock or unlock: unit (1 the device, 2 its slave), DevState, DevLockSwitch, password (uint); answered with lock type, result (the unit, 0: refused), DevState now.</summary>
         public const byte CmdLockUnlock = 0x80;
         /// <summary>Communication baud rate: baud (uint); answered with the baud applied.</summary>
@@ -84,7 +84,7 @@ namespace DevOperate
         public const byte CmdText = 0x30;
         /// <summary>The inputs' signal presence, sent by the device: one byte per input from input 0, 1 for a signal.</summary>
         public const byte CmdSignalPresence = 0x31;
-        // channel preset, remote control and amplifier dialogs (issue 14)
+        // channel preset, remote control and amplifier dialogs
         /// <summary>Remote control key: 1 start, 0 stop; answered with what the device applied.</summary>
         public const byte CmdRemoteKey = 0xB0;
         /// <summary>Output preset: mix enabled (1/0), name (DevIDInfo.Text); answered with what the device applied.</summary>
@@ -104,13 +104,13 @@ namespace DevOperate
         // auto-mix page
         /// <summary>Write one mixer entry (ProMixer): running set, key length, key (ASCII), auto level, level ratio, hold time, priority, max open (u16 each, little-endian), mix flag (1 byte); answered with what was applied.</summary>
         public const byte CmdSetMixer = 0x70;
-        // AGC page (issue 9)
+        // AGC page
         /// <summary>AGC curve packet: the current device's AGC curve values (AGC.CurvePacket of each channel), each as DevMess.ParamData (key length, key, value); answered with what the device applied.</summary>
         public const byte CmdAgc25 = 0x60;
         /// <summary>AGC attack-threshold packet: each channel's AGC.HighPacket values, laid out as CmdAgc25; answered with what the device applied.</summary>
         public const byte CmdAgc30 = 0x61;
 
-        // camera, test-signal and lock dialogs (issue 12). Their data is built by DevCommand.CmdSetBy:
+        // camera, test-signal and lock dialogs. Their data is built by DevCommand.CmdSetBy:
         // dev part (length, bytes), who (4 bytes), connector (6 bytes: type, source, operate, channel,
         // operate type, by source), then the command's own data below. Answered with the result
         // (Return_ErrCode) first, then the data given below.
@@ -147,7 +147,7 @@ namespace DevOperate
         /// <summary>Lock or unlock: who = password (4 bytes; of kinds 1 and 2 the first of its Word.Encryptor hash), connector operate = lock kind (0 panel, 1 EQ, 2 channel preset), operate type (OperateType) Open unlocks, Close locks kind 1 or 2 with the password; an unlock is refused (CMD_ERR) when it is not the lock's.</summary>
         public const byte CmdSendLock = 0x9F;
 
-        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        // connection, camera, channel copy and PC preset dialogs
         /// <summary>Copy a channel's settings: source channel, channel, target first and last channel (0: the first only, 0xFF: all), functions (uint32 LE, a bit each), mode, the number of channels ticked and each (kind, channel, 0, 0), the source device's key (DevIDInfo.Text); answered with an error code (0: copied).</summary>
         public const byte CmdChannelCopy = 0xA0;
         /// <summary>Set a camera function: function (DataSpecialFunctionCamera), value (uint32 LE); answered with what was applied.</summary>

@@ -119,7 +119,7 @@ namespace DevOperate
             return new Param(Encoding.ASCII.GetString(data, 1, len), BitConverter.ToUInt32(data, len + 1));
         }
 
-        // device dialogs (issue 11)
+        // device dialogs
         /// <summary>The data of a device without a link of its own (a virtual device).</summary>
         public DevMess()
         {
@@ -366,7 +366,7 @@ namespace DevOperate
             ReadParam("a4" + matrix.ToString("x"), DataFrame.CmdReadParams);
         }
 
-        // camera, test-signal and lock dialogs (issue 12)
+        // camera, test-signal and lock dialogs
         /// <summary>The camera settings the device last reported (CmdGetCamPrefix).</summary>
         public CamSet CamSet = new CamSet();
         public DeviceLock DeviceLock = new DeviceLock();
@@ -616,7 +616,7 @@ namespace DevOperate
             SetParam(new Param(HLKey(type, addr), value), true);
         }
 
-        // AEC and AFC panels (issue 9)
+        // AEC and AFC panels
         /// <summary>The matrix section: a part of this same DevMess, as Val's sections.</summary>
         public DevMess MATRIX
         {
@@ -671,7 +671,7 @@ namespace DevOperate
                 SetParam(new Param(ChanKey(chan, name), value), true);
         }
 
-        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        // connection, camera, channel copy and PC preset dialogs
         /// <summary>The device's presets as this PC keeps them (DevMessData.Load), and the one in use (from 0).</summary>
         public DevPresentParam PresentMess = new DevPresentParam();
         public int CurrentChannel;

@@ -233,7 +233,7 @@ namespace DevOperate
             return new KeyValuePair<int, List<DeviceGroup>>(data[0], groups);
         }
 
-        // device dialogs (issue 11)
+        // device dialogs
         /// <summary>Where the dialogs wait for this device's acknowledgements.</summary>
         public DevPlugin Plugin = new DevPlugin();
 
@@ -353,7 +353,7 @@ namespace DevOperate
             }
         }
 
-        // camera, test-signal and lock dialogs (issue 12)
+        // camera, test-signal and lock dialogs
         /// <summary>Sends frames built by DevCommand.CmdSetBy to this device, one after the other; false when its link is not open.</summary>
         public bool SendData(params DataFrame[] frames)
         {
@@ -442,7 +442,7 @@ namespace DevOperate
             get { return DevMess.DeviceName; }
         }
 
-        // AGC, AEC and reverb panels (issue 9): two linked units, each a device kept by DevDataOpr
+        // AGC, AEC and reverb panels: two linked units, each a device kept by DevDataOpr
         private DevRelatedInfo remote;
         private DevRelatedInfo primary;
 
@@ -525,7 +525,7 @@ namespace DevOperate
             changed = new List<dynamic> { change };
         }
 
-        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        // connection, camera, channel copy and PC preset dialogs
         /// <summary>The address the device is reached by when its own does not answer, and the baud rate of its serial link.</summary>
         public string BackupEquipment = "";
         public int BackUpType = 115200;

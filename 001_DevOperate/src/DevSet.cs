@@ -28,7 +28,7 @@ namespace DevOperate
             get { return Params.DevCurInfo.ModeBase.Mode; }
         }
 
-        // camera and PC preset dialogs (issue 13)
+        // camera and PC preset dialogs
         /// <summary>The current device.</summary>
         public static DevRelatedInfo GetRelated()
         {

@@ -9,7 +9,7 @@ namespace DevOperate
         public bool OnLine;
         public DevType FactoryType;
 
-        // device dialogs (issue 11): a virtual device, kept behind the device it was pushed to
+        // device dialogs: a virtual device, kept behind the device it was pushed to
         public uint DevType;
         public DevMess DeviceMess;
         public DevOther DeviceOther;
@@ -18,14 +18,14 @@ namespace DevOperate
         public DeviceState state;
         public byte HelpId;
 
-        // 4-source test signal (issue 11)
+        // 4-source test signal
         /// <summary>Sends a text command (CmdText) to this device.</summary>
         public void Send(string text)
         {
             WpfApp.Operation.DevDataOpr.Instance.Send(text, guid);
         }
 
-        // PC preset dialog (issue 13)
+        // PC preset dialog
         /// <summary>The current device.</summary>
         public static Device Instance
         {

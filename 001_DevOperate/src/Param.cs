@@ -131,7 +131,7 @@ namespace DevOperate
         /// <summary>The fields of a bit-coded parameter.</summary>
         public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
 
-        // reverb panel (issue 9)
+        // reverb panel
         /// <summary>The value a control gives it; it is written to the device at once.</summary>
         public double tempValue
         {
@@ -145,7 +145,7 @@ namespace DevOperate
 
         private double temp;
 
-        // camera dialog (issue 13)
+        // camera dialog
         /// <summary>The camera function the parameter holds (DataSpecialFunctionCamera).</summary>
         public uint Index;
 

@@ -443,7 +443,7 @@ namespace DevOperate
             }
         }
       
-        // AGC page (issue 9)
+        // AGC page
         private static readonly UdpSend instance = new UdpSend();
 
         public static UdpSend GetInstance()

@@ -28,7 +28,7 @@ namespace WpfApp
             get { return DevDataOpr.Instance.CurRelatedInfo; }
         }
 
-        // reverb panel (issue 9)
+        // reverb panel
         /// <summary>The current device's connection: its link (Rel) and data (Mess); null while there is none.</summary>
         public static DevRelatedInfo CurDevConn
         {
@@ -97,7 +97,7 @@ namespace WpfApp
             }
         }
 
-        // PC preset dialog (issue 13)
+        // PC preset dialog
         /// <summary>The current device's data as the preset dialog reads it; null when there is no device.</summary>
         public DevPresentMess CurrentDM
         {

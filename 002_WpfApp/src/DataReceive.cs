@@ -93,7 +93,7 @@ namespace WpfApp
                 case DataFrame.CmdOnlineTest:
                     rel.MyDevice.OnLine = true;
                     break;
-                // device dialogs (issue 11)
+                // device dialogs
                 case DataFrame.CmdLockUnlock:
                 case DataFrame.CmdComWayConfig:
                 case DataFrame.CmdTestSignalOn:
@@ -145,7 +145,7 @@ namespace WpfApp
                     rel.DevMess.SignalPresence = f.Data;
                     ReadSignalPresenceEvent?.Invoke(rel.guid.ToString());
                     break;
-                // amplifier dialog (issue 14): what the device applied becomes its data
+                // amplifier dialog: what the device applied becomes its data
                 case DataFrame.CmdAmpConfig:
                     rel.DevMess.AmpUpper.VIP_Upper = DevMess.ParseAmpConfigData(f.Data);
                     DevDataOpr.Instance.OnDMChanged(rel);
@@ -186,7 +186,7 @@ namespace WpfApp
                     if (notice)
                         DevDataOpr.Instance.OnDMChanged(rel, new NTProMixer(rel) { Index = index, Priority = pm.Priority });
                     break;
-                // AGC page (issue 9): the values of the AGC packets the device applied
+                // AGC page: the values of the AGC packets the device applied
                 case DataFrame.CmdAgc25:
                 case DataFrame.CmdAgc30:
                 // AGC and matrix mix pages: the values a group read found
@@ -195,7 +195,7 @@ namespace WpfApp
                         rel.DevMess.SetParam(p, false);
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
-                // camera, test-signal and lock dialogs (issue 12): the result comes first
+                // camera, test-signal and lock dialogs: the result comes first
                 case DataFrame.CmdGetCamPrefix:
                     if (f.Data[0] == (byte)Return_ErrCode.SUCCESS)
                         rel.DevMess.CamSet = new CamSet().Trans<CamSet>(frame);
@@ -213,7 +213,7 @@ namespace WpfApp
                 case DataFrame.CmdSendLock:
                     rel.DevMess.DspEventInterface.OnLockAnswer(((Cmd_Type)f.Cmd).ToString(), f.Data[0]);
                     break;
-                // channel copy and camera dialogs (issue 13)
+                // channel copy and camera dialogs
                 case DataFrame.CmdChannelCopy:
                     OnRecAck(rel.DevGuid, f.Data[0]);
                     break;
@@ -226,7 +226,7 @@ namespace WpfApp
             rel.OnAnswer(f.Cmd, f.Data);
         }
 
-        // device dialogs (issue 11)
+        // device dialogs
         /// <summary>A device (its key) answered a lock command.</summary>
         public event Action<string, DeviceLock_UnlockAck> DataReceive_UnLockAckEvents;
 
@@ -296,7 +296,7 @@ namespace WpfApp
                 ReadGGainEvents?.Invoke(parts[0], uint.Parse(parts[1]));
         }
 
-        // connection, camera, channel copy and PC preset dialogs (issue 13)
+        // connection, camera, channel copy and PC preset dialogs
         /// <summary>A device (its guid) acknowledged a channel copy: 0 done, else its error code (DataTimeOut.ErrTimeOut: no answer in time).</summary>
         public event Action<string, uint> RecAckEvents;
         /// <summary>A device (its guid) reported its camera functions (now in DevParam.CurrentParam).</summary>

@@ -104,7 +104,7 @@ namespace WpfApp
             a.on = data[10];
         }
 
-        // PC preset dialog (issue 13): a preset file (FileWork) is a DevFactory
+        // PC preset dialog: a preset file (FileWork) is a DevFactory
         /// <summary>The type of the devices it is for (-1: any), and whether it holds one device's presets or a package.</summary>
         public int Type;
         public FactoryType eFType;

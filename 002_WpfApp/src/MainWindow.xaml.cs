@@ -30,10 +30,10 @@ namespace WpfApp
             { "AutoMix", () => new FrmAutoMix() },
             { "DEQ", () => new FrmDEQ() },
             { "MatrixMix", () => new FrmGPAMatrixMix() },
-            // output pages (issue 7)
+            // output pages
             { "FrmOutput", () => new Form.FrmOutput() },
             { "OutputDIF440", () => new Form.DIF440.FrmOutput_DIF440() },
-            // AGC page with the AGC, AEC, AFC and reverb panels (issue 9)
+            // AGC page with the AGC, AEC, AFC and reverb panels
             { "FrmAGC", () => FrmAGC.OnPanel() },
             // input page (FrmALInput)
             { "FrmALInput", () => new FrmALInput() },
@@ -42,7 +42,7 @@ namespace WpfApp
         /// <summary>The dialogs it opens, by their name in the language table.</summary>
         private readonly Dictionary<string, Func<Window>> dialogs = new Dictionary<string, Func<Window>>
         {
-            // device dialogs (issue 11)
+            // device dialogs
             { "DeviceName", () => new Form.SubForm.FrmDeviceName(DevDataOpr.Instance.CurRelatedInfo) },
             { "ComSetting", () => new Form.SubForm.FrmComSetting() },
             { "TestSignalDAP", () => new Form.SubForm.FrmTestSignal_DAP() },
@@ -52,7 +52,7 @@ namespace WpfApp
             { "FrmGPIO", () => new Form.SubForm.FrmGPIO() },
             { "FrmGPIO_STBY", () => new Form.SubForm.FrmGPIO_STBY() },
             { "FrmCenterControl", () => new Form.SubForm.FrmCenterControl() },
-            // channel preset, noise gate, remote control, password, EQ window, column picker and amplifier dialogs (issue 14)
+            // channel preset, noise gate, remote control, password, EQ window, column picker and amplifier dialogs
             { "FrmChannelPreset", () => new Form.SubForm.FrmChannelPreset() },
             { "FrmNGSetting", () => new Form.SubForm.FrmNGSetting() },
             { "FrmRemoteControl", () => new Form.SubForm.FrmRemoteControl() },
@@ -60,7 +60,7 @@ namespace WpfApp
             { "FrmEQWindow", () => new Form.SubForm.FrmEQWindow() },
             { "FrmColumns", () => new Form.SubForm.FrmColumns(new Dictionary<int, string>(), new Dictionary<int, bool>()) },
             { "FrmAMPParaSettings", () => new Form.SubForm.FrmAMPParaSettings() },
-            // camera tracking, panel lock and unlock, channel lock and 16-channel test-signal dialogs (issue 12)
+            // camera tracking, panel lock and unlock, channel lock and 16-channel test-signal dialogs
             { "FrmCameraSetting", () => new Form.SubForm.FrmCameraSetting() },
             { "FrmSaveLock", () => new Form.SubForm.FrmSaveLock(DataBase.MainDev, 0) },
             { "FrmSaveUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ProPresetLock[0], 4) },
@@ -69,7 +69,7 @@ namespace WpfApp
             { "FrmChannelPresetLock", () => new Form.SubForm.FrmChannelLock(DataBase.MainDev, DataBase.MainDev.ChannelPresetLock) },
             { "FrmChannelPresetUnLock", () => new Form.SubForm.FrmSaveUnLock(DataBase.MainDev.ChannelPresetLock, int.MaxValue) },
             { "FrmTestSignal_16", () => new Form.SubForm.FrmTestSignal_16() },
-            // connection, camera, channel copy and PC preset dialogs (issue 13)
+            // connection, camera, channel copy and PC preset dialogs
             { "FrmConnection", () => new Form.SubForm.FrmConnection() },
             { "FrmChannelCopy", () => new Form.SubForm.FrmChannelCopy() },
             { "FrmCamera", () => new Form.SubForm.FrmCamera() },

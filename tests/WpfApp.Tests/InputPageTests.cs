@@ -9,16 +9,16 @@ namespace WpfApp.Tests
 {
     /// <summary>
     /// The input pages' commands (FrmALInput with its ALInputControls, FrmInput_DIF440) through the
-    /// non-UI methods their handlers call (DevMess, DevDataOpr; the pages cannot load here), answers
-    /// through DataReceive.
+    /// non-UI methods their handlers call (DevMess, DevDataOpr), answers through DataReceive into what
+    /// the pages read. The pages themselves cannot load here: none of their own code runs.
     /// </summary>
     public class InputPageTests : StandInTest
     {
 
         [Fact]
-        public void ModeClicksOfTwoChannelsReachTheDeviceAfterTheirDelayAndComeBack()
+        public void ModesSetAsTwoChannelsClicksSetThemReachTheDeviceAfterTheirDelayAndComeBackInTheChangeRecord()
         {
-            // FrmALInput reads its input controls' "{Channel}Mode" when it opens; a Mic click finds it and sets it after a delay
+            // as FrmALInput reads its input controls' "{Channel}Mode" when it opens, and a Mic click finds it and sets it after a delay
             foreach (string chan in new[] { "IN1_In", "IN3_In" })
                 rel.DevMess.ReadParam(chan + "Mode");
             WaitFor(() => rel.DevMess.Find("IN1_InMode") != null && rel.DevMess.Find("IN3_InMode") != null);
@@ -29,7 +29,7 @@ namespace WpfApp.Tests
             Assert.Equal((uint)ProInputMode.Mic, stub.Params["in1_inmode"]);
             Assert.Equal((uint)ProInputMode.Mic, stub.Params["in3_inmode"]);
             Assert.False(stub.Params.ContainsKey("in2_inmode"));
-            // back as the page's change: the report of one of the two channels
+            // back in the change record the page reads (rel.changed): the report of one of the two channels
             Settle();
             Assert.Equal((ushort)ProInputMode.Mic, rel.DevMess.device_data);
             Assert.Equal("_InMode", (string)rel.changed[0].t, ignoreCase: true);
@@ -75,7 +75,7 @@ namespace WpfApp.Tests
         [Fact]
         public async Task SignalPresenceIsAskedWithTheDevicesAddressAndAnsweredForTheRightInput()
         {
-            // FrmInput_DIF440.Reset (page opened, device changed) addresses the device by its MAC as a number, read at connect
+            // the text FrmInput_DIF440.Reset sends (page opened, device changed), addressed by the device's MAC as a number, read at connect
             await rel.DevReadIDInfo(DevType.ANC);
             stub.SignalPresence[2] = 1;
             string guid = rel.guid.ToString();
@@ -98,10 +98,10 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void SourceOfTwoChannelsReachesTheDeviceWithItsEchoInputAndComesBackAsThePagesChange()
+        public void SourceOfTwoChannelsReachesTheDeviceWithItsEchoInputAndComesBackInTheChangeRecord()
         {
-            // FrmALInput.InputSourceChange: MainWindow.SettingDialog (DevMess.SetChanParam) writes the source to the
-            // selected channels; OnDeviceChanged (through OnDMChanged) takes the report of "_In.InSource"
+            // DevMess.SetChanParam, which FrmALInput's source change reaches through MainWindow.SettingDialog, writes the
+            // source to the selected channels; the report comes back as "_In.InSource" in what OnDeviceChanged reads
             string[] chans = { "IN1", "IN3" };
             rel.DevMess.SetChanParam(chans, "In.InSource", 0x82);
             WaitFor(() => rel.DevMess.device_chan == "IN3" && rel.changed.Count > 0 && (string)rel.changed[0].t == "_In.InSource");
@@ -117,9 +117,9 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void SampleRateReadWhenThePageOpensReadsAsThePageComparesIt()
+        public void SampleRateReadFromTheDeviceReadsAsThePageComparesIt()
         {
-            // FrmALInput reads its channels' sample rate when it opens; InputSourceChange refuses source 0x86 at "192K"
+            // the sample rate as FrmALInput reads it when it opens; its source change refuses source 0x86 at "192K"
             stub.Params["in1_samplerate"] = 192000;
             rel.DevMess.ReadParam(DevMess.ChanKey("IN1", "SampleRate"));
             WaitFor(() => rel.DevMess.Find("IN1_SampleRate") != null);

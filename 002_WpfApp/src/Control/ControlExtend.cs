@@ -45,7 +45,7 @@ namespace WpfApp.Control
             return byte.Parse(text);
         }
 
-        // reverb panel (issue 9)
+        // reverb panel
         /// <summary>p becomes tag where tag is a T (a control's Tag holding its parameter); otherwise p stays.</summary>
         public static void GetValue<T>(object tag, ref T p)
         {

@@ -25,7 +25,7 @@ namespace WpfApp.Control
         /// <summary>The strip each channel has, by channel (filled as the strips load).</summary>
         public static readonly Dictionary<string, GainControl> GainControlMap = new Dictionary<string, GainControl>();
 
-        // AGC panel (issue 9)
+        // AGC panel
         /// <summary>Whether the devices are powered on: the AGC panel's switches go out only then.</summary>
         public static bool m_isPowerOn = true;
 

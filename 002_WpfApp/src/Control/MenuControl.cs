@@ -499,7 +499,7 @@ namespace WpfApp.Control
 			ItemClick?.Invoke(this);
 		}
 
-		// PC preset dialog (issue 13)
+		// PC preset dialog
 		/// <summary>The preset the item stands for (its number, from 1; 0: none).</summary>
 		public int PresentChannel;
 

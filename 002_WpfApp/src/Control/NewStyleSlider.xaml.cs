@@ -381,7 +381,7 @@ namespace WpfApp.Control
 			set { slMainGain.Value = value; }
 		}
 
-		// camera dialog (issue 13): the value as NewSlider names it
+		// camera dialog: the value as NewSlider names it
 		public double SliderValue
 		{
 			get { return Value; }

@@ -242,7 +242,7 @@ namespace WpfApp.Control
             }
         }
 
-        // AEC and AGC panels (issue 9)
+        // AEC and AGC panels
         /// <summary>What the button stands for among its panel's buttons (the AEC panel's: a channel's hex digit).</summary>
         public string Title { get; set; }
 

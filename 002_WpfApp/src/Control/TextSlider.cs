@@ -18,7 +18,7 @@ namespace WpfApp.Control
             }
         }
 
-        // AGC page (issue 9)
+        // AGC page
         /// <summary>Its slider (the control itself) and the text box of its value.</summary>
         public System.Windows.Controls.Slider valueSlider
         {

@@ -288,7 +288,7 @@ namespace WpfApp.Form
             get { return FindName("grdFrmContent") as Grid; }
         }
 
-        // AGC page (issue 9)
+        // AGC page
         /// <summary>
         /// Draws line (one of helper.linesDic: helper is the chart that keeps it) from the first to the
         /// second point of param, a curve in chart's levels; the line shows while enable.

@@ -417,7 +417,7 @@ namespace WpfApp.Form
                 btn.Visibility = VisibleList.Contains(btn) ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        // test-signal dialog (issue 12)
+        // test-signal dialog
         /// <summary>The summary line in the panel's title (the template's part of that name).</summary>
         public Label summaryLabel
         {

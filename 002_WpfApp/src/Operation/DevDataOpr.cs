@@ -115,7 +115,7 @@ namespace WpfApp.Operation
             }
         }
 
-        // 4-source test signal (issue 11)
+        // 4-source test signal
         /// <summary>The data of each device kept, by its device's guid.</summary>
         public Dictionary<string, DevMess> DevMessMap
         {
@@ -138,7 +138,7 @@ namespace WpfApp.Operation
             return $"D2>{plugInfo[0]}:!{guid},AUDIO.{plugInfo[0]},{plugInfo[1]}";
         }
 
-        // PC preset dialog (issue 13)
+        // PC preset dialog
         /// <summary>DataReceive's ReadDevFinished.</summary>
         public event Action<DevRelatedInfo> ReadDevFinished
         {

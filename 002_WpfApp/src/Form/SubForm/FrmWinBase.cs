@@ -267,7 +267,7 @@ namespace WpfApp.Form.SubForm
             }
         }
 
-        // lock and waiting members of the command dialogs (issue 12)
+        // lock and waiting members of the command dialogs
         /// <summary>The panel lock the dialog works with; a dialog that saves a lock points it at that one.</summary>
         protected DevOperate.ProPresetLockParam LockParam = new DevOperate.ProPresetLockParam();
 

@@ -1,3 +1,4 @@
+// Stand-in for the sign-in module's user service (not part of this program), compiled into the app.
 using System.Collections.Generic;
 
 namespace AppControl
