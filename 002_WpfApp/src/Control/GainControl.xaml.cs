@@ -45,7 +45,7 @@ namespace WpfApp.Control
         /// to have been assigned.
         /// </summary>
         public static readonly DependencyProperty InputTypeProperty = ControlExtend.RegisterProperty("InputType", typeof(string), typeof(GainControl), "单声道/立体声/YC_5P_1/YC_5P_2/YC_5P_3/优先音效");
-        public static readonly DependencyProperty VUProperty = ControlExtend.RegisterProperty("VU", typeof(double), typeof(GainControl), 0.0);
+        public static readonly DependencyProperty VUProperty = ControlExtend.RegisterProperty("VU", typeof(double), typeof(GainControl), 0.0, (d, e) => ((GainControl)d).OnVUChanged());
         public static readonly DependencyProperty MainColorProperty = ControlExtend.RegisterProperty("MainColor", typeof(object), typeof(GainControl), Brushes.Transparent);
         public static readonly DependencyProperty SelectedMainColorProperty = ControlExtend.RegisterProperty("SelectedMainColor", typeof(object), typeof(GainControl), Brushes.Transparent);
         public static readonly DependencyProperty ShadowColorProperty = ControlExtend.RegisterProperty("ShadowColor", typeof(Color), typeof(GainControl), new Color());
@@ -593,6 +593,13 @@ namespace WpfApp.Control
         }
         #endregion
         #region 刷新VU
+        /// <summary>A new level is drawn on the meter, which VUChanged shows.</summary>
+        private void OnVUChanged()
+        {
+            DrawVU();
+            RaiseEvent(new RoutedEventArgs(VUChangedRoutedEvent));
+        }
+
         internal void RefreshVU(string key)
         {
             float[] usbVU;
@@ -699,8 +706,9 @@ namespace WpfApp.Control
             // The style map is filled here, once template resources can be found through
             // FindResource.
             LoadInputStyle();
-            // Its meter reads the level of its channel.
+            // Its meter reads the level of its channel, and is there when the meters are already being read.
             usbDevice = new WpfApp.Operation.NAudioDevice(null, (int)AutoPri) { GainControl = this };
+            MainWindow_ReadVUChanged();
 
             // A virtual strip makes itself the selected control for both Input and Output, which
             // raises both change events and calls ResetCtr twice.
