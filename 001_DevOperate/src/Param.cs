@@ -132,14 +132,15 @@ namespace DevOperate
         public List<BitcRodeRules> Rules = new List<BitcRodeRules>();
 
         // reverb panel
-        /// <summary>The value a control gives it; it is written to the device at once.</summary>
+        /// <summary>The value a control gives it; a device's parameter (one with an Owner) is written to the device at once, a page's own setting (the output page's step) only kept.</summary>
         public double tempValue
         {
             get { return temp; }
             set
             {
                 temp = value;
-                SetAction((uint)value);
+                if (Owner != null)
+                    SetAction((uint)value);
             }
         }
 

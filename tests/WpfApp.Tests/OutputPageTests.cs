@@ -87,6 +87,8 @@ namespace WpfApp.Tests
             Assert.Equal(1, mess.SoftMute["CH0"]);
             Assert.Equal(1, mess.Phase["CH3"]);
             Assert.Equal(250, mess.Gain["CH7"]);
+            // the strips' 0.5 step, as FrmOutput hands it to them: a setting of the page, kept, not written
+            Assert.Equal(0.5, new Param { Name = Consts.MessStep, tempValue = 0.5 }.tempValue);
         }
 
         [Fact]
