@@ -28,7 +28,7 @@ namespace DevOperate
         public const byte CmdReadParam = 0x11;
         /// <summary>Read the parameters under a key (its first characters): key length, key; answered with the DevMess.ParamData of each the device keeps, one after another.</summary>
         public const byte CmdReadParams = 0x12;
-        /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC, type (DevRelatedInfo.Type, as a number) (each DevIDInfo.Text).</summary>
+        /// <summary>Read the ID information: factory type; answered with name, factory, group, MAC, type (DevRelatedInfo.Type, as a number), factory type (Device.FactoryType, as a number) (each DevIDInfo.Text).</summary>
         public const byte CmdReadIDInfo = 0x20;
         /// <summary>Write the ID information: MAC (empty: whichever device gets it), name, factory, group.</summary>
         public const byte CmdWriteIDInfo = 0x21;
@@ -66,7 +66,7 @@ namespace DevOperate
         public const byte CmdGPIOOperate = 0xC0;
         /// <summary>Write a GPIO port's setting: port, direction, action type (COMNO), table name (DevIDInfo.Text), setting text (UTF-8, the rest); answered with the same.</summary>
         public const byte CmdGPIOSetting = 0xC1;
-        /// <summary>Read a GPIO port's setting: port, table name (DevIDInfo.Text); answered as CmdGPIOSetting (direction and action 0, empty text: none kept).</summary>
+        /// <summary>Read a GPIO port's setting: port, table name (DevIDInfo.Text); answered as CmdGPIOSetting (direction and action 0 and the default setting while none was written).</summary>
         public const byte CmdGPIOReadSetting = 0xC2;
         /// <summary>Read the names of a kind of channel: kind (ASCII, the whole data); answered with kind (DevIDInfo.Text), then "name:value,..." (UTF-8, the rest).</summary>
         public const byte CmdReadChannelNames = 0xC3;

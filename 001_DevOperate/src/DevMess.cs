@@ -13,7 +13,7 @@ namespace DevOperate
     /// Writes go to the device through its DevRelatedInfo; answers come back through
     /// WpfApp.DataReceive, which stores them here with SetParam(p, false).
     /// </summary>
-    public partial class DevMess
+    public partial class DevMess : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>The parameter definitions (with their defaults) that every device shares.</summary>
         public static List<Param> Pdlst = new List<Param>();
@@ -141,7 +141,19 @@ namespace DevOperate
         /// sine's frequency, and the type of the device it comes from (None while off); the test
         /// input channel of each microphone kind.
         /// </summary>
-        public SignalType TestSignal;
+        public SignalType TestSignal
+        {
+            get { return testSignal; }
+            set
+            {
+                testSignal = value;
+                // the test-signal buttons show the three flags below
+                foreach (string flag in new[] { nameof(WhiteNoiseTest), nameof(PinkNoiseTest), nameof(SineWaveTest) })
+                    PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(flag));
+            }
+        }
+        private SignalType testSignal;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         public byte TestLevel;
         public short SineFreq = 1000;
         public DevType MicTest = DevType.None;

@@ -182,7 +182,7 @@ namespace DevOperate
             }
         }
 
-        /// <summary>Reads the device's ID information, and its Type; null when the device does not answer.</summary>
+        /// <summary>Reads the device's ID information, and its Type and factory type; null when the device does not answer.</summary>
         public async Task<DevIDInfo?> DevReadIDInfo(DevType factoryType)
         {
             byte[] data = await Request(DataFrame.CmdReadIDInfo, new byte[] { (byte)factoryType });
@@ -198,6 +198,7 @@ namespace DevOperate
             };
             MachineMac = info.Mac;
             Type = int.Parse(DevIDInfo.ReadText(data, ref pos));
+            MyDevice.FactoryType = (DevType)int.Parse(DevIDInfo.ReadText(data, ref pos));
             DevMess.DeviceName = info.DeviceName;
             return info;
         }

@@ -13,9 +13,13 @@ namespace WpfApp.Tests
     {
 
         [Fact]
-        public async Task NameAndFactoryNameAreWrittenAndReadBackAsFrmDeviceNameDoes()
+        public async Task NameFactoryNameAndTheGroupOfAnAncDeviceAreWrittenAndReadBackAsFrmDeviceNameDoes()
         {
-            int type = (int)DevType.ANC;
+            // the dialog reads the ID information first: the device reports its factory type with it, and an ANC device shows its group
+            stub.FactoryType = (int)DevType.ANC;
+            Assert.NotNull(await rel.DevReadIDInfo(rel.MyDevice.FactoryType));
+            Assert.Equal(DevType.ANC, rel.MyDevice.FactoryType);
+            int type = (int)rel.MyDevice.FactoryType;
             rel.DevWriteIDInfo(Tuple.Create("Hall".TransType(), "Maker".TransFacName("en"), "Floor 1".GetSpecifiedGroupNameByAppName(type)));
             WaitFor(() => stub.DeviceName == "Hall");
             DevIDInfo? info = await rel.DevReadIDInfo(DevType.ANC);
@@ -83,17 +87,22 @@ namespace WpfApp.Tests
             Assert.Equal(DevState.DeviceLock, rel.DevMess.LockState);
         }
 
-        [Theory]
-        [InlineData("9600")]
-        [InlineData("115200")]
-        public void BaudRateChosenFromTheOptionListReachesTheDevice(string shown)
+        [Fact]
+        public void BaudRateChosenInTheBoxShownReachesTheDevice()
         {
-            // FrmComSetting's box: DisplayMemberPath "Key", SelectedValuePath "Value"; OK sends SelectedValue
-            Param option = Operations.GetParamByKey("通讯波特率").Single(p => typeof(Param).GetProperty("Key")?.GetValue(p) as string == shown);
-            object selected = typeof(Param).GetProperty("Value")?.GetValue(option);
-            rel.ComWayConfig(selected.Cast<uint>());
-            WaitFor(() => rel.DevMess.backNetBaudrate == uint.Parse(shown));
-            Assert.Equal(uint.Parse(shown), stub.Baudrate);
+            // FrmComSetting's boxes: DisplayMemberPath "Key", SelectedValuePath "Value"
+            Func<string, uint> chosen = shown => typeof(Param).GetProperty("Value").GetValue(Operations.GetParamByKey("通讯波特率")
+                .Single(p => typeof(Param).GetProperty("Key")?.GetValue(p) as string == shown)).Cast<uint>();
+            // a device with no back-net rate shows the 485 box alone (bound to LocalBaudrate); OK sends it
+            Assert.Equal(0u, rel.DevMess.backNetBaudrate);
+            rel.DevMess.LocalBaudrate = chosen("9600");
+            rel.ComWayConfig(rel.DevMess.LocalBaudrate);
+            WaitFor(() => rel.DevMess.backNetBaudrate == 9600);
+            Assert.Equal(9600u, stub.Baudrate);
+            // now it has one: the first box (bound to backNetBaudrate) is shown and sent
+            rel.DevMess.backNetBaudrate = chosen("115200");
+            rel.ComWayConfig(rel.DevMess.backNetBaudrate);
+            WaitFor(() => stub.Baudrate == 115200);
         }
 
         [Fact]
@@ -115,6 +124,23 @@ namespace WpfApp.Tests
             WaitFor(() => rel.DevMess.MicTest == DevType.None);
             Assert.Equal(0, stub.TestSignal);
             Assert.False(rel.DevMess.SineWaveTest);
+        }
+
+        [Fact]
+        public void SignalButtonsFlagsRaiseTheirChangeWhenTheDevicePlaysAnotherSignal()
+        {
+            // FrmTestSignal_DAP's signal buttons bind two-way to these flags of the device's data
+            List<string> changed = new List<string>();
+            rel.DevMess.PropertyChanged += (s, e) => { lock (changed) changed.Add(e.PropertyName); };
+            int source = ((int)DevType.ANC << 24) + 1;
+            rel.DevTestSignalOn(source, SignalType.White, 20);
+            WaitFor(() => rel.DevMess.WhiteNoiseTest);
+            lock (changed) changed.Clear();
+
+            rel.DevTestSignalOn(source, SignalType.Sine, 20, 440);
+            WaitFor(() => rel.DevMess.SineWaveTest);
+            lock (changed)
+                Assert.Subset(new HashSet<string>(changed), new HashSet<string> { nameof(DevMess.WhiteNoiseTest), nameof(DevMess.SineWaveTest) });
         }
 
         [Fact]

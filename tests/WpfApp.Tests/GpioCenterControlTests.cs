@@ -21,8 +21,8 @@ namespace WpfApp.Tests
             GPIOTypeAndParam delay = rows.First(g => g.PARENT_NO == (uint)GPIODir.Output && g.TYPENAME == "Delay");
             Assert.Equal("Input", delay.CONTROL_TYPE);
             Assert.Equal("Delayed switch", delay.COMNAME);
-            Assert.Equal("Delay", new GPIOType(" TYPENO = '" + delay.TYPENO + "' AND TYPEDESC LIKE '%fixed%'").TYPENAME);
-            Assert.Null(new GPIOType(" TYPENO = '6' AND TYPEDESC LIKE '%fixed%'").TYPENAME);
+            // FrmGPIO's editors list the parameters' types found as 'fixed': every one is (none would be a blank entry)
+            Assert.All(rows, g => Assert.NotNull(new GPIOType(" TYPENO = '" + g.TYPENO + "' AND TYPEDESC LIKE '%fixed%'").TYPENAME));
             // the directions FrmGPIO lists
             Assert.Equal(new[] { "Input", "Output" }, GPIOType.Directions(DB.GPIOType_DbPath).Select(t => t.TYPENAME));
             Assert.Equal(new[] { (uint)GPIODir.Input, (uint)GPIODir.Output }, GPIOType.Directions(DB.GPIOType_DbPath).Select(t => t.TYPENO));
@@ -35,6 +35,24 @@ namespace WpfApp.Tests
             Assert.Equal(10u, PublicMethod.StringConvertUInt32(param.VARARGE));
             // the control types FrmCenterControl lists: the rows under none
             Assert.Equal(new[] { "Volume", "Preset" }, controls.Where(c => c.PARENT_NO == 0).Select(c => c.CONTROLNAME));
+        }
+
+        [Fact]
+        public void GpioTypeRowsAreFoundForBothDirectionsAndEachActionTypeStartsWithARowItEdits()
+        {
+            List<GPIOTypeAndParam> rows = new GPIOType().Select(DB.GPIOType_DbPath, "TYPENO,TYPENAME,TYPEVARARGE,TYPERANGE");
+            foreach (GPIODir dir in new[] { GPIODir.Input, GPIODir.Output })
+            {
+                // FrmGPIO's action-type rows: a parameter of the other side lists that side's types, found by number and name
+                string other = dir == GPIODir.Input ? "Output" : "Input";
+                List<GPIOTypeAndParam> types = rows.Where(l => l.CONTROL_TYPE.Equals(other)).ToList();
+                Assert.NotEmpty(types);
+                foreach (GPIOTypeAndParam a in types)
+                    Assert.Equal(a.TYPENAME, new GPIOType(" TYPENO = " + a.TYPENO + " AND TYPENAME = '" + a.TYPENAME + "'").TYPENAME);
+                // Submit takes the second element of the rows as the first editor: the row an action type starts with is one the direction edits
+                foreach (IGrouping<uint, GPIOTypeAndParam> action in rows.Where(g => g.PARENT_NO == (uint)dir).GroupBy(g => g.COMNO))
+                    Assert.Equal(other, action.First().CONTROL_TYPE);
+            }
         }
 
         [Fact]
@@ -72,28 +90,40 @@ namespace WpfApp.Tests
         [Fact]
         public void GpioSettingIsWrittenAndReadBackPerPort()
         {
-            Dictionary<string, string> paraMap = new Dictionary<string, string> { { TableCName.GPIOGeneral, "(3,100,0),(6,0,0);" } };
-            Assert.Empty(new FunHelper().GetControlParam(4));
+            // a fresh device holds a setting for every port, so FrmGPIO's loadParam shows the editors
+            Assert.NotEmpty(new FunHelper().GetControlParam(4));
+            Dictionary<string, string> port4 = new Dictionary<string, string> { { TableCName.GPIOGeneral, "(3,100,0),(6,0,0);" } };
+            Dictionary<string, string> port5 = new Dictionary<string, string> { { TableCName.GPIOGeneral, "(5,250,0);" } };
             // the row FrmGPIO's Submit sends: the one of the action type chosen (COMNO 2) in the direction chosen
             GPIOTypeAndParam chosen = new GPIOType().Select(DB.GPIOType_DbPath, "TYPENO,TYPENAME,TYPEVARARGE,TYPERANGE")
                 .First(g => g.PARENT_NO == (uint)GPIODir.Output && g.COMNO == 2);
-            Assert.True(new FunHelper(chosen).SetParamSQLInfo((uint)GPIODir.Output, paraMap, 4));
+            Assert.True(new FunHelper(chosen).SetParamSQLInfo((uint)GPIODir.Output, port4, 4));
+            Assert.True(new FunHelper(chosen).SetParamSQLInfo((uint)GPIODir.Output, port5, 5));
             Assert.Equal(new byte[] { 4, (byte)GPIODir.Output, 2 }, stub.GPIOSettings["4/" + TableCName.GPIOGeneral].Take(3));
-            Assert.Equal(paraMap, new FunHelper().GetControlParam(4));
-            Assert.Empty(new FunHelper().GetControlParam(5));
+            Assert.Equal(port4, new FunHelper().GetControlParam(4));
+            Assert.Equal(port5, new FunHelper().GetControlParam(5));
         }
 
         [Fact]
-        public void CentreControlFrameIsBuiltFromTheControlRowAndSent()
+        public void TypedVolumeAndPresetAreInTheCentreControlFramesSent()
         {
-            ControlTypeAndParam param = new ControlTypeAndParam().Select(DB.ControlTypeAndParam_DbPath, ControlColumns)
-                .First(c => c.REGISTER == "0x7B02");
-            byte[] head = BitConverter.GetBytes((ushort)PublicMethod.StringConvertUInt32(param.REGISTER));
-            byte[] frame = rel.DevCenterControl(head, (ushort)param.COMNO, (ushort)param.CONTROLNO, new uint[] { 12 });
+            List<ControlTypeAndParam> rows = new ControlTypeAndParam().Select(DB.ControlTypeAndParam_DbPath, ControlColumns);
+            foreach (uint[] typed in new[] { new uint[] { 1, 55 }, new uint[] { 2, 12 } })
+            {
+                // FrmCenterControl: the type's control, the control's first row, a value box for each of the control's
+                // parameters whose COMNO is that row's PARENT_NO, and the register of the control's parameter of the type
+                ControlTypeAndParam control = rows.Single(c => c.PARENT_NO == typed[0]);
+                ControlTypeAndParam first = rows.First(c => c.CONTROLNO == control.COMNO);
+                Assert.Single(rows, c => c.PARENT_NO == control.COMNO && c.COMNO == first.PARENT_NO);
+                ControlTypeAndParam param = rows.Single(c => c.CONTROLNO == control.COMNO && c.COMNO == typed[0] && c.PARENT_NO == control.COMNO);
+                byte[] head = BitConverter.GetBytes((ushort)PublicMethod.StringConvertUInt32(param.REGISTER));
+                byte[] frame = rel.DevCenterControl(head, (ushort)typed[0], (ushort)control.COMNO, new List<uint> { typed[1] });
 
-            Assert.Equal(new byte[] { 0x02, 0x7B, 2, 0, 21, 0, 12, 0, (byte)(0x02 + 0x7B + 2 + 21 + 12) }, frame);
-            WaitFor(() => stub.CenterControlFrames.Count == 1);
-            Assert.Equal(frame, stub.CenterControlFrames[0]);
+                WaitFor(() => stub.CenterControlFrames.Count == typed[0]);
+                Assert.Equal(frame, stub.CenterControlFrames.Last());
+            }
+            Assert.Equal(new byte[] { 0x01, 0x7B, 1, 0, 11, 0, 55, 0, (byte)(0x01 + 0x7B + 1 + 11 + 55) }, stub.CenterControlFrames[0]);
+            Assert.Equal(new byte[] { 0x02, 0x7B, 2, 0, 21, 0, 12, 0, (byte)(0x02 + 0x7B + 2 + 21 + 12) }, stub.CenterControlFrames[1]);
         }
     }
 }

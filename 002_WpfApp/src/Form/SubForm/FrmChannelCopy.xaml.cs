@@ -236,6 +236,7 @@ namespace WpfApp.Form.SubForm
                                       where (comDstDevice.SelectedItem as Grid).Tag.Equals(p.Type)
                                       select p).First();
 
+                zeroCount = 0;
                 foreach (var item in gridParams.Children)
                 {
                     if (!(bool)(item as CheckBox).IsChecked) zeroCount++;

@@ -1,8 +1,8 @@
 /*
  * Baud-rate dialog. On Loaded it fills both combo boxes from one Operations parameter list and
  * binds them to DevMess.backNetBaudrate and LocalBaudrate; when backNetBaudrate is zero it hides
- * the first row and moves the second into row 0. OK sends only the first box's value through
- * DevRelated.ComWayConfig, sets ISSave and closes.
+ * the first row and moves the second into row 0. OK sends the value of the box shown (the first, or
+ * the 485 box in its place) through DevRelated.ComWayConfig, sets ISSave and closes.
  */
 using System.Linq;
 using System.Windows;
@@ -35,9 +35,8 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // Sent even when the first row is hidden; the second box reaches DevMess only through
-            // its LocalBaudrate binding.
-            uint value = comBaute.SelectedValue.Cast<uint>();
+            // the box shown: the 485 box takes the first row's place when the device has no back-net rate
+            uint value = (comBaute.Visibility == Visibility.Visible ? comBaute : comBaute485).SelectedValue.Cast<uint>();
 
             DevRelated.ComWayConfig(value);
             // ISSave is set before Close so that code inspecting the form after it closes sees the

@@ -266,7 +266,7 @@ namespace WpfApp.Form.SubForm
                     // that row's TYPENO and TYPENAME. The GroupBy then keeps one per name and
                     // number pair.
                     List<GPIOType> gt = dtGPIOTypeAndParam.Where(l => l.CONTROL_TYPE.Equals(controlVal))
-                        .Select(a => new GPIOType(" TYPENO = " + a.TYPENO + " AND TYPENAME = " + a.TYPENAME + "")).ToList();
+                        .Select(a => new GPIOType(" TYPENO = " + a.TYPENO + " AND TYPENAME = '" + a.TYPENAME + "'")).ToList();
                     gt = gt.GroupBy(t => new { TYPENAME = t.TYPENAME, TYPENO = t.TYPENO }).Select(t => t.First()).ToList();
 
                     if (gt != null && gt.Count > 0)
