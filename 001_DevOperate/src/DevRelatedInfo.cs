@@ -129,7 +129,10 @@ namespace DevOperate
             switch (CommandMethod)
             {
                 case CommandType.TCP:
-                    if (tcp != null)
+                    // the online test goes through the session's keep-alive, which reconnects a broken link
+                    if (tcp != null && frame.Cmd == DataFrame.CmdOnlineTest)
+                        tcp.Send();
+                    else if (tcp != null)
                         tcp.Send(frame.ToBytes());
                     break;
                 case CommandType.Usb:

@@ -90,9 +90,6 @@ namespace WpfApp
                     DevDataOpr.Instance.OnDMChanged(rel);
                     break;
                 }
-                case DataFrame.CmdOnlineTest:
-                    rel.MyDevice.OnLine = true;
-                    break;
                 // device dialogs
                 case DataFrame.CmdLockUnlock:
                 case DataFrame.CmdComWayConfig:

@@ -134,7 +134,6 @@ namespace WpfApp
             rel.Connect();
             ShowDevice();
             await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
-            await rel.ReadChannels();
             ShowDevice();
         }
 

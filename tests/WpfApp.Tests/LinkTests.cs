@@ -118,17 +118,49 @@ namespace WpfApp.Tests
     public class DeviceLinkTests : StandInTest
     {
         [Fact]
-        public void DeviceIsOnlineFromItsFirstAnswerGoesOfflineWhenSilentAndComesBack()
+        public void DeviceIsOnlineFromItsFirstAnswerGoesOfflineWhenSilentAndComesBackAndThePagesHearOfBoth()
         {
             WaitFor(() => rel.MyDevice.OnLine);
+            List<bool> seen = new List<bool>();
+            Action<string, DevRelatedInfo, DevMess> onChange = (guid, r, m) => { lock (seen) seen.Add(r.MyDevice.OnLine); };
+            WpfApp.Operation.DevDataOpr.Instance.CurDeviceChanged += onChange;
+            try
+            {
+                stub.Silent = true;
+                rel.Send(DataFrame.CmdLevels, new byte[0]);
+                WaitFor(() => { lock (seen) return !rel.MyDevice.OnLine && seen.Contains(false); });
 
-            stub.Silent = true;
-            rel.Send(DataFrame.CmdLevels, new byte[0]);
-            WaitFor(() => !rel.MyDevice.OnLine);
+                stub.Silent = false;
+                rel.Send(DataFrame.CmdLevels, new byte[0]);
+                WaitFor(() => { lock (seen) return rel.MyDevice.OnLine && seen[seen.Count - 1]; });
+            }
+            finally
+            {
+                WpfApp.Operation.DevDataOpr.Instance.CurDeviceChanged -= onChange;
+            }
+        }
 
-            stub.Silent = false;
-            rel.Send(DataFrame.CmdLevels, new byte[0]);
-            WaitFor(() => rel.MyDevice.OnLine);
+        [Fact]
+        public void DeviceThatAnswersOnlyAfterConnectingGetsItsChannelList()
+        {
+            using (DeviceStub.DeviceStub late = new DeviceStub.DeviceStub { Silent = true })
+            {
+                string key = "127.0.0.1:" + late.UdpPort;
+                DevRelatedInfo dev = WpfApp.Operation.DevDataOpr.Instance.AddDevice(key);
+                try
+                {
+                    Assert.True(dev.Connect());
+                    WaitFor(() => { lock (UdpSend.OnlineTestList) return UdpSend.OnlineTestList.TryGetValue(key, out bool on) && !on; });
+                    late.Silent = false;
+                    // as MainWindow's level tick while the device is offline
+                    dev.Send(DataFrame.CmdOnlineTest, new byte[0]);
+                    WaitFor(() => dev.ChannelSum.Length == 8 && dev.Input.Length == 8);
+                }
+                finally
+                {
+                    dev.Close();
+                }
+            }
         }
 
         [Fact]
@@ -166,6 +198,31 @@ namespace WpfApp.Tests
             {
                 tcp.Close();
                 device.Stop();
+            }
+        }
+
+        [Fact]
+        public void TcpDeviceThatClosedIsBackOnlineThroughTheOnlineTestOnceItListensAgain()
+        {
+            DeviceStub.DeviceStub first = new DeviceStub.DeviceStub();
+            int port = first.TcpPort;
+            DevRelatedInfo tcp = WpfApp.Operation.DevDataOpr.Instance.AddDevice("127.0.0.1:" + port, CommandType.TCP);
+            try
+            {
+                Assert.True(tcp.Connect());
+                WaitFor(() => tcp.MyDevice.OnLine);
+                // it stops listening, and closes the link once it has answered the next frame
+                first.Dispose();
+                tcp.Send(DataFrame.CmdOnlineTest, new byte[0]);
+                WaitFor(() => !tcp.MyDevice.OnLine);
+
+                using (new DeviceStub.DeviceStub(0, port))
+                    // as MainWindow's level tick while the device is offline, every 200 ms
+                    WaitFor(() => { tcp.Send(DataFrame.CmdOnlineTest, new byte[0]); Thread.Sleep(200); return tcp.MyDevice.OnLine; });
+            }
+            finally
+            {
+                tcp.Close();
             }
         }
     }

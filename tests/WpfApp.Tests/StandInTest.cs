@@ -23,8 +23,8 @@ namespace WpfApp.Tests
             DevDataOpr.Instance.SetCurrent(rel);
             rel.Answered += (cmd, data) => Interlocked.Increment(ref answers);
             Assert.True(rel.Connect());
-            // as MainWindow: the device's channels are read once it is connected
-            rel.ReadChannels().Wait();
+            // the device's channels are read when it comes online
+            WaitFor(() => rel.ChannelSum.Length > 0);
         }
 
         /// <summary>Waits until every frame the stand-in took is answered and parsed.</summary>

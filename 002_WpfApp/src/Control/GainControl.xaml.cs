@@ -134,7 +134,7 @@ namespace WpfApp.Control
         #region 音频输入设备
         /// <summary>
         /// The source of the strip's meter, given when it loads: its channel's slot in
-        /// OnlyShowVU.UsbVU (AutoPri). RefreshVU returns early while it is null, and
+        /// OnlyShowVU.UsbVU (Index). RefreshVU returns early while it is null, and
         /// UpdateTimer_Elapsed goes through it to reach the GainControl it reports.
         /// </summary>
         public WpfApp.Operation.NAudioDevice usbDevice;
@@ -706,8 +706,9 @@ namespace WpfApp.Control
             // The style map is filled here, once template resources can be found through
             // FindResource.
             LoadInputStyle();
-            // Its meter reads the level of its channel, and is there when the meters are already being read.
-            usbDevice = new WpfApp.Operation.NAudioDevice(null, (int)AutoPri) { GainControl = this };
+            // Its meter reads the level of its channel, and is there when the meters are already being read:
+            // the strips load in their channels' order, and the device reports channel i in slot i.
+            usbDevice = new WpfApp.Operation.NAudioDevice(null, _gainControlMap.Keys.ToList().IndexOf(this.Channel)) { GainControl = this };
             MainWindow_ReadVUChanged();
 
             // A virtual strip makes itself the selected control for both Input and Output, which

@@ -45,7 +45,11 @@ namespace WpfApp.Control
             _btnPhase = GetTemplateChild("btnPhase") as SelectableButton;
             _btnMute = GetTemplateChild("btnMute") as SelectableButton;
             if (_slider != null)
+            {
                 _slider.SliderValueChanged += slMainGain_SliderValueChanged;
+                // a move made with the mouse (a drag, a +/- press) comes only as ThumbPositionChanged
+                _slider.ThumbPositionChanged += slMainGain_SliderValueChanged;
+            }
             if (_btnPhase != null)
                 _btnPhase.Click += btnPhase_Click;
             if (_btnMute != null)

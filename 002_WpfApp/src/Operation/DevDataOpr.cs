@@ -95,7 +95,20 @@ namespace WpfApp.Operation
             {
                 rel.MyDevice.OnLine = online;
                 OnDMChanged(rel);
+                // the pages act on the online state in OnDeviceChanged; a device that comes online
+                // without its channel list has it read first
+                if (online && rel.ChannelSum.Length == 0)
+                    rel.ReadChannels().ContinueWith(t => OnDeviceChanged(rel));
+                else
+                    OnDeviceChanged(rel);
             }
+        }
+
+        /// <summary>Raises CurDeviceChanged when rel is the current device.</summary>
+        private void OnDeviceChanged(DevRelatedInfo rel)
+        {
+            if (rel.guid == CurGuid)
+                CurDeviceChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
         }
 
         // input pages
