@@ -19,6 +19,16 @@ namespace DevOperate
         public static readonly string[] CurvePacket = { "Thrd", "AGC_Attack", "AGC_Release", "AGC_Ratio" };
         public static readonly string[] HighPacket = { "VolHighThrd_Value" };
 
+        /// <summary>
+        /// What the page shows besides its channels' values (type + "."): the AGC and mixer values and
+        /// its panels': the AGC panel's channel and switches (a10c, a20c), the AEC routing (e10a1,
+        /// e11a1, b21b1), the AFC of its channel a1011 (95 to 97) and the reverb.
+        /// </summary>
+        public static readonly string[] Shown = { "agc.", "mixer.", "a10c", "a20c", "e10a1", "e11a1", "b21b1", "a10119", "reverb." };
+
+        /// <summary>Whether the page is showing the device's values (Show), which writes nothing.</summary>
+        private bool showing;
+
         public static AGC Instance()
         {
             return instance;
@@ -27,14 +37,36 @@ namespace DevOperate
         /// <summary>
         /// Keeps value as name of the channel of type of the current device, and writes it to the
         /// device when send; result is "True", or "False" while there is no device or no channel
-        /// (none chosen yet).
+        /// (none chosen yet) or the page is showing the device's values (Show).
         /// </summary>
         public void SetValue(uint value, string name, string type, string channel, bool send, out string result)
         {
             DevMess mess = DevDataOpr.Instance.CurDevMess;
-            result = (mess != null && channel != "").ToString();
+            result = (mess != null && channel != "" && !showing).ToString();
             if (result == "True")
                 mess.SetParam(new Param((type + "." + channel + "." + name).ToLowerInvariant(), value), send);
+        }
+
+        /// <summary>Runs show, which shows the device's values on the page: the values its controls set meanwhile are neither kept nor written.</summary>
+        public void Show(Action show)
+        {
+            showing = true;
+            try
+            {
+                show();
+            }
+            finally
+            {
+                showing = false;
+            }
+        }
+
+        /// <summary>Asks mess's device for what the page of channels (of type type) shows (Shown), and for the channels' links.</summary>
+        public void ReadShown(DevMess mess, string type, string[] channels)
+        {
+            foreach (string part in new[] { type.ToLowerInvariant() + "." }.Concat(Shown))
+                mess.ReadParam(part, DataFrame.CmdReadParams);
+            mess.ReadLinkInfo(channels);
         }
 
         /// <summary>The target threshold.</summary>

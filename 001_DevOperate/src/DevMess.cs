@@ -340,6 +340,12 @@ namespace DevOperate
             return peq;
         }
 
+        /// <summary>Asks the device for the bands of channel chan's dynamic EQ it keeps (see SetDEQBand).</summary>
+        public Task<byte[]> ReadDEQBands(string chan)
+        {
+            return ReadParam(chan + "d", DataFrame.CmdReadParams);
+        }
+
         // matrix mix page
         /// <summary>
         /// The parameter of a matrix mix cell: "a4", the matrix, then the input and the output (two

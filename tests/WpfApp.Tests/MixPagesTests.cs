@@ -93,6 +93,18 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void DEQBandSetOnTheDeviceIsInThePagesDataOnceShown()
+        {
+            stub.Params["a101d00"] = 3639;
+            stub.Params["a101d01"] = 32768 + 35;
+            // as the page, shown, reads input 2's bands (its button's Tag)
+            rel.DevMess.ReadDEQBands("a101").Wait();
+            Peq shown = rel.DevMess.GetDEQBand("a101", 0);
+            Assert.Equal(3639, shown.Freq);
+            Assert.Equal(3.5, shown.Gain);
+        }
+
+        [Fact]
         public void MatrixCellsAreReadBackAfterAFreshStart()
         {
             rel.DevMess.SetMatrixCell(1, 2, 15, true);

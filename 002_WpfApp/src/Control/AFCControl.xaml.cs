@@ -23,8 +23,10 @@ namespace WpfApp.Control
             InitializeComponent();
 
             SetLanguage();
-            // once its channel (InChannel) is set: the states shown and the Click handlers attached
+            // once its channel (InChannel) is set: the states shown and the Click handlers attached,
+            // and again as the device's data comes in
             Loaded += (s, e) => ResetButton();
+            CGlobalVar.m_gSysControl.CurDMChanged += (guid, rel, dm) => { if (dm == CurMess) ResetButton(); };
         }
         public virtual void SetLanguage()
         {
@@ -120,8 +122,8 @@ namespace WpfApp.Control
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
         {
             // The channel is "2" for a remote unit, else "1", followed by InChannel's second
-            // character. Because 0 is passed, every click leaves the button checked and writes 1.
-            SetAFCBypass((CurMess.ID == DevUnitType.Remote ? "2" : "1") + InChannel.Substring(1, 1), 0);
+            // character; the button's new state is passed (0: checked).
+            SetAFCBypass((CurMess.ID == DevUnitType.Remote ? "2" : "1") + InChannel.Substring(1, 1), btnOnOff.IsChecked == true ? 0u : 1u);
         }
 
         /// <summary>

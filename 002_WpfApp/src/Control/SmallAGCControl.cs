@@ -12,7 +12,7 @@ namespace WpfApp.Control
     {
         public SelectableButton btnEnable = new SelectableButton { Text = "AGC", ClickToSelect = false };
 
-        /// <summary>Its channel ("0" to "3") and that channel's name among the set points ("Channel0").</summary>
+        /// <summary>Its channel ("Input_0" to "Input_3", as its name ends) and the name the page's ResetButton gives it.</summary>
         public string Channel { get; set; }
         public string Setpt { get; set; }
 
@@ -32,7 +32,7 @@ namespace WpfApp.Control
         {
             DevPara setpt = DevPara.GetInstance().setpt[0];
             if (setpt != null)
-                btnEnable.IsSelected = setpt.AGC.Packet.Ch(int.Parse(Channel) + 1).AGCGainMax.Value != 0;
+                btnEnable.IsSelected = setpt.AGC.Packet.Ch(int.Parse(Channel.Substring(Channel.LastIndexOf('_') + 1)) + 1).AGCGainMax.Value != 0;
         }
 
         /// <summary>Flips the enable button.</summary>

@@ -52,13 +52,15 @@ namespace WpfApp.Form
         public FrmAGC()
         {
             this.InitializeComponent();
-            // the channel buttons, each named as its Tag, with their undo stacks and their curves on the chart
+            // the channel buttons, each named as its Tag, with their undo stacks and their curves on the
+            // chart, which is each channel's chart ("chart" and the channel without "Channel")
             foreach (SelectableButton btn in ((Panel)myGrid.Content).Children)
             {
                 this.btnChanList[btn.Name = (string)btn.Tag] = btn;
                 this.dicStack[this.ChannelType + btn.Name.Replace("Channel", "")] = new Stack();
                 this.dicRelStack[this.ChannelType + btn.Name.Replace("Channel", "")] = new Stack();
                 this.chart.GetLine(btn.Name.Replace("Channel", "") + "_AGCEnable");
+                this.RegisterName("chart" + btn.Name.Replace("Channel", ""), this.chart);
             }
             grdFrmContent.Children.Add(myGrid);
             this.IsVisibleChanged += FrmAGC_IsVisibleChanged;
@@ -68,15 +70,16 @@ namespace WpfApp.Form
 
         /// <summary>
         /// The page on the panel it is shown on: a StackPanel with the page and each channel's small
-        /// AGC panel (gridChannel0, ...), where the page looks them up (this.Parent).
+        /// AGC panel, named "gridChannel" and the channel without "Channel" (gridChannelInput_0, ...),
+        /// where the page looks them up (this.Parent).
         /// </summary>
         public static FrmAGC OnPanel()
         {
             FrmAGC page = new FrmAGC();
             StackPanel panel = new StackPanel();
             panel.Children.Add(page);
-            for (int i = 0; i < page.btnChanList.Count; i++)
-                panel.Children.Add(new SmallAGCControl { Name = "gridChannel" + i });
+            foreach (string chan in page.btnChanList.Keys)
+                panel.Children.Add(new SmallAGCControl { Name = "gridChannel" + chan.Replace("Channel", "") });
             return page;
         }
 
@@ -84,9 +87,8 @@ namespace WpfApp.Form
         {
             if (!this.IsVisible)
                 return;
-            // shown: the device's AGC values are read, and shown once they are in (OnDMChanged)
-            foreach (string part in new[] { this.ChannelType, "AGC", "Mixer" })
-                this.CurMess.ReadParam(part.ToLowerInvariant() + ".", DataFrame.CmdReadParams);
+            // shown: the device's AGC values, its panels' and its channels' links are read, and shown once they are in (OnDMChanged)
+            AGC.Instance().ReadShown(this.CurMess, this.ChannelType, this.btnChanList.Keys.ToArray());
             this.updateTimer.Start();
         }
 
@@ -184,7 +186,8 @@ namespace WpfApp.Form
                 var infor = devPara.setpt[0].GetType().GetProperty(this.ChannelType)
                   .GetValue(devPara.setpt[0]).GetType().GetProperty(setpt).GetValue(devPara.setpt[0].GetType().GetProperty(this.ChannelType).GetValue(devPara.setpt[0]));
 
-                this.Dispatcher.Invoke(new Action(() =>
+                // shown, not written: the sliders' handlers write only the user's moves
+                AGC.Instance().Show(() => this.Dispatcher.Invoke(new Action(() =>
                 {
                     this.sliderTargetThrd.valueSlider.Value = (double)(infor.GetType().
                         GetField("Thrd").GetValue(infor).GetType().
@@ -265,7 +268,7 @@ namespace WpfApp.Form
                         GetField("Value").GetValue(infor.GetType().
                         GetField("AGCBypass").GetValue(infor))));
                     }
-                }));
+                })));
                 if (this.IsMuteSetChecked)
                 {
                     (this.Parent as StackPanel).Children.OfType<SmallAGCControl>().Where(p => p.Name != ("gridChannel" + this.Channel.Replace("Channel", "")) && p.isEnable == true).ToList().ForEach(p => p.ResetButton());
@@ -298,6 +301,8 @@ namespace WpfApp.Form
         {
             var resCode = "";
             this.linkChans = AGC.Instance().GetLinkChannel(this.Channel, ref resCode);
+            // under the page's names: the device's answers name them in lower case
+            this.linkChans = this.btnChanList.Keys.Where(k => this.linkChans.Contains(k, StringComparer.OrdinalIgnoreCase)).ToArray();
             if (resCode == "103" && para == "SendPara") this.GetLinkInfo(para);
         }
         #endregion

@@ -44,9 +44,14 @@ namespace WpfApp.Form
             this.IsVisibleChanged += FrmDEQ_IsVisibleChanged;
         }
 
-        private void FrmDEQ_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private async void FrmDEQ_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-
+            if (!this.IsVisible)
+                return;
+            // shown: the bands of its channels (each button's Tag) are read one after the other, and the channel's shown once they are in
+            foreach (SelectableButton btn in this.btnChanList.Values)
+                await this.CurMess.ReadDEQBands((string)btn.Tag);
+            this.ChannelChange();
         }
         #endregion
 
