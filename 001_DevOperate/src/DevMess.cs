@@ -81,11 +81,14 @@ namespace DevOperate
                 if (known != null)
                     known.Value = p.Value;
                 else
-                    Params.Add(new Param(p.Key, p.Value) { Owner = this });
+                    Params.Add(new Param(readKeys.TryGetValue(p.Key, out string name) ? name : p.Key, p.Value) { Owner = this });
             }
             if (send)
                 RelatedInfo.Send(DataFrame.CmdSetParam, ParamData(p.Key, p.Value));
         }
+
+        /// <summary>The keys read (ReadParam) as the client spelled them: the device answers in lower case, its answer is kept under the client's name.</summary>
+        private readonly Dictionary<string, string> readKeys = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// Asks the device for the value at key (with cmd CmdReadParams, for the values of every
@@ -94,6 +97,8 @@ namespace DevOperate
         /// </summary>
         public Task<byte[]> ReadParam(string key, byte cmd = DataFrame.CmdReadParam)
         {
+            lock (Params)
+                readKeys[key] = key;
             byte[] k = Encoding.ASCII.GetBytes(key.ToLowerInvariant());
             byte[] data = new byte[k.Length + 1];
             data[0] = (byte)k.Length;

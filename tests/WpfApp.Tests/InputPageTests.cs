@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DevOperate;
@@ -32,44 +33,99 @@ namespace WpfApp.Tests
             // back in the change record the page reads (rel.changed): the report of one of the two channels
             Settle();
             Assert.Equal((ushort)ProInputMode.Mic, rel.DevMess.device_data);
-            Assert.Equal("_InMode", (string)rel.changed[0].t, ignoreCase: true);
+            Assert.Equal("_InMode", (string)rel.changed[0].t);
         }
 
         [Fact]
-        public async Task MuteAndSensitivityReachTheDeviceUnderItsNameAndChannel()
+        public void ValuesTheDeviceHoldsComeBackWhenThePageOpensUnderTheNamesItChecks()
+        {
+            foreach (string chan in new[] { "in1", "in2" })
+            {
+                stub.Params[chan + "_in.insource"] = 0x83;
+                stub.Params[chan + "_inmode"] = (uint)ProInputMode.Line;
+                stub.Params[chan + "_indsp.digital"] = 300;
+                stub.Params[chan + "_inana.dgexp_threold"] = 900;
+            }
+            // each report as OnDeviceChanged reads it: channel, changed name, value
+            List<string> seen = new List<string>();
+            Action<string, DevRelatedInfo, DevMess> onChange = (guid, r, mess) => { lock (seen) seen.Add($"{mess.device_chan}{r.changed[0].t}={mess.device_data}"); };
+            DevDataOpr.Instance.CurDMChanged += onChange;
+            try
+            {
+                // the keys FrmALInput_Loaded reads for its input controls ("{strip}_In")
+                foreach (string chan in new[] { "IN1", "IN2" })
+                    foreach (string key in new[] { $"{chan}_InMode", DevMess.ChanKey(chan, "In.InSource"), DevMess.ChanKey(chan, "_InDsp.Digital"), DevMess.ChanKey(chan, "_InAna.DGExp_Threold") })
+                        rel.DevMess.ReadParam(key);
+                WaitFor(() => seen.Count == 8);
+            }
+            finally
+            {
+                DevDataOpr.Instance.CurDMChanged -= onChange;
+            }
+            foreach (string chan in new[] { "IN1", "IN2" })
+            {
+                Assert.Contains($"{chan}_In.InSource={0x83}", seen);
+                Assert.Contains($"{chan}_InMode={(int)ProInputMode.Line}", seen);
+                Assert.Contains($"{chan}_InDsp.Digital=300", seen);
+                Assert.Contains($"{chan}_InAna.DGExp_Threold=900", seen);
+            }
+            // a strip's slider set to 0 (GainControl.InputParam_ValueChanged) differs from the read value: it is sent
+            rel[DevMess.ChanKey("IN1", "_InDsp.Digital")] = 0;
+            WaitFor(() => stub.Params["in1_indsp.digital"] == 0);
+        }
+
+        [Fact]
+        public async Task SensitivityAnd48VOfTwoChannelsReachTheDeviceAndAMutePressWritesAValidMode()
         {
             stub.DeviceName = "Hall";
             await rel.DevReadIDInfo(DevType.ANC);
             DevMess mess = rel.DevMess;
+            // the places chosen in the controls' lists, as their workers send them: sensitivity on, 48 V on
+            foreach (string chan in new[] { "IN1_In", "IN2_In" })
+                foreach (string item in rel.NameInIQAudio)
+                {
+                    mess.SetFeature($"{item}_{chan}_SmallShock", ((int)ActiveSoundLevel.Enable).ToString());
+                    mess.SetFeature($"{item}_{chan}_48V_Phantom", ((int)True_False.True).ToString());
+                }
+            // a Mute press on IN1 (its mode and source read as the page opened): its mutes, then its mode set to the sensitivity's place
+            mess.ReadParam("IN1_InMode");
+            mess.ReadParam("IN1_InSrc");
+            WaitFor(() => mess.Find("IN1_InMode") != null && mess.Find("IN1_InSrc") != null);
             Param.ExecAction(delegate
             {
                 foreach (string item in rel.NameInIQAudio)
                 {
-                    mess.SetFeature($"{item}_B_Src_Gain_Mute", "1");
-                    mess.SetFeature($"{item}_B_SmartSignal_Mute", "0", true);
+                    mess.SetFeature($"{item}_IN1_In_Src_Gain_Mute", "1");
+                    mess.SetFeature($"{item}_IN1_In_SmartSignal_Mute", "0", true);
                 }
             });
-            foreach (string item in rel.NameInIQAudio)
-                mess.SetFeature($"{item}_A_SmallShock", "2");
-            WaitFor(() => stub.Params.ContainsKey("hall_a_smallshock"));
-            Assert.Equal(1u, stub.Params["hall_b_src_gain_mute"]);
-            Assert.Equal(0u, stub.Params["hall_b_smartsignal_mute"]);
-            Assert.Equal(2u, stub.Params["hall_a_smallshock"]);
-            Assert.False(stub.Params.ContainsKey("hall_b_smallshock"));
+            mess.Find("IN1_InMode").SetAction((uint)ActiveSoundLevel.Enable, 500);
+            WaitFor(() => stub.Params.ContainsKey("in1_inmode"));
+            Assert.True(Enum.IsDefined(typeof(ProInputMode), (int)stub.Params["in1_inmode"]));
+            Assert.Equal(1u, stub.Params["hall_in1_in_src_gain_mute"]);
+            Assert.Equal(0u, stub.Params["hall_in1_in_smartsignal_mute"]);
+            foreach (string chan in new[] { "in1", "in2" })
+            {
+                Assert.Equal((uint)ActiveSoundLevel.Enable, stub.Params[$"hall_{chan}_in_smallshock"]);
+                Assert.Equal((uint)True_False.True, stub.Params[$"hall_{chan}_in_48v_phantom"]);
+            }
         }
 
         [Fact]
-        public void FeatureTheDeviceAlreadyHasIsSentAgainOnlyWhenForced()
+        public void PhaseOnThenOffWritesOneThenZeroAndAValueTheDeviceHasIsSentAgainOnlyWhenForced()
         {
-            rel.DevMess.SetFeature("Hall_A_Phase", "1");
-            WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
-            stub.Params.Remove("hall_a_phase");
-            rel.DevMess.SetFeature("Hall_A_Phase", "1");
-            rel.DevMess.SetFeature("Hall_A_48V_Phantom", "1");
-            WaitFor(() => stub.Params.ContainsKey("hall_a_48v_phantom"));
-            Assert.False(stub.Params.ContainsKey("hall_a_phase"));
-            rel.DevMess.SetFeature("Hall_A_Phase", "1", true);
-            WaitFor(() => stub.Params.ContainsKey("hall_a_phase"));
+            rel.DevMess.SetFeature("Hall_IN1_In_Phase", "1");
+            WaitFor(() => stub.Params.ContainsKey("hall_in1_in_phase"));
+            Assert.Equal(1u, stub.Params["hall_in1_in_phase"]);
+            stub.Params.Remove("hall_in1_in_phase");
+            rel.DevMess.SetFeature("Hall_IN1_In_Phase", "1");
+            rel.DevMess.SetFeature("Hall_IN1_In_48V_Phantom", "1");
+            WaitFor(() => stub.Params.ContainsKey("hall_in1_in_48v_phantom"));
+            Assert.False(stub.Params.ContainsKey("hall_in1_in_phase"));
+            rel.DevMess.SetFeature("Hall_IN1_In_Phase", "1", true);
+            WaitFor(() => stub.Params.ContainsKey("hall_in1_in_phase"));
+            rel.DevMess.SetFeature("Hall_IN1_In_Phase", "0");
+            WaitFor(() => stub.Params["hall_in1_in_phase"] == 0);
         }
 
         [Fact]

@@ -21,6 +21,7 @@ using System.Threading;
 using System.ComponentModel;
 using System.Reflection;
 using WpfApp.Utils;
+using WpfApp.Operation;
 
 namespace WpfApp.Control
 {
@@ -63,6 +64,8 @@ namespace WpfApp.Control
             // Overriding DefaultStyleKey makes WPF look up a theme style keyed by ALInputControl
             // rather than the base UserControl style.
             DefaultStyleKeyProperty.OverrideMetadata(typeof(ALInputControl), new FrameworkPropertyMetadata(typeof(ALInputControl)));
+            // the sensitivity levels it sends (their places), named in the language table
+            SensitivityLevelList = Enum.GetNames(typeof(ActiveSoundLevel)).Select(l => new MultiLang().GetClassText(typeof(ALInputControl), l)).ToArray();
         }
 
         #endregion
@@ -442,6 +445,12 @@ namespace WpfApp.Control
             bw48V = new BackgroundWorker();
             bw48V.DoWork += Bw48V_DoWork;
             bw48V.RunWorkerCompleted += Bw48V_RunWorkerCompleted;
+
+            // the sensitivity levels and the 48 V states (True_False, from the language table) it
+            // sends by their places, the first chosen
+            comSensitivityLevel.ItemsSource = SensitivityLevelList;
+            com48V.ItemsSource = Enum.GetNames(typeof(True_False)).Select(v => new MultiLang().GetClassText(typeof(ALInputControl), "48V" + v)).ToArray();
+            comSensitivityLevel.SelectedIndex = com48V.SelectedIndex = 0;
         }
         #endregion
 
@@ -931,6 +940,7 @@ namespace WpfApp.Control
         /// </summary>
         private void btnPhase_Click(object sender, RoutedEventArgs e)
         {
+            btnPhase.IsSelected = !btnPhase.IsSelected;
             InputSourceChanged?.Invoke(Channel, e);
 
             if (btnPhase.IsSelected)
@@ -1359,11 +1369,15 @@ namespace WpfApp.Control
             GainControl = gainControl;
         }
 
-        /// <summary>Resets the buttons (ResetButton()) when channel is this control's.</summary>
+        /// <summary>Resets the buttons (ResetButton()) to the mode the device reports when channel is this control's.</summary>
         internal void ResetButton(string channel)
         {
-            if (channel == Channel)
-                ResetButton();
+            if (channel != Channel)
+                return;
+            uint mode = CurMess.GetParam($"{Channel}Mode").Value;
+            foreach (ProInputMode item in Enum.GetValues(typeof(ProInputMode)))
+                InModeMap[(int)item] = ((uint)item == mode ? Visibility.Visible : Visibility.Hidden).ToString();
+            ResetButton();
         }
         #endregion
     }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Data;
+using WpfApp.Operation;
 
 namespace WpfApp.Control
 {
@@ -53,6 +54,9 @@ namespace WpfApp.Control
         public InputSourceChannel()
         {
             InitializeComponent();
+            // the items' names, from the language table
+            Channel1Name = new MultiLang().GetClassText(typeof(InputSourceChannel), "Channel1");
+            Channel2Name = new MultiLang().GetClassText(typeof(InputSourceChannel), "Channel2");
 
             this.Loaded += new RoutedEventHandler(InputSourceChannel_Loaded);
         }

@@ -75,14 +75,16 @@ namespace WpfApp.Form
 		}
 		/// <summary>
 		/// The page opens: it reads from the device its channels' parameters that its input controls
-		/// find (mode, source) and that it reads itself (input mode, sample rate).
+		/// find (mode, source) and that it reads itself (input mode, sample rate, input source,
+		/// digital gain, detection threshold).
 		/// </summary>
 		void FrmALInput_Loaded(object sender, RoutedEventArgs e)
 		{
 			foreach (KeyValuePair<string, ALInputControl> item in GainControlMap)
 			{
 				string chan = item.Key.Substring(0, item.Key.IndexOf('_'));
-				foreach (string key in new[] { $"{item.Key}Mode", $"{item.Key}Src", DevMess.ChanKey(chan, "In.Mode"), DevMess.ChanKey(chan, "SampleRate") })
+				foreach (string key in new[] { $"{item.Key}Mode", $"{item.Key}Src", DevMess.ChanKey(chan, "In.Mode"), DevMess.ChanKey(chan, "SampleRate"),
+					DevMess.ChanKey(chan, "In.InSource"), DevMess.ChanKey(chan, "_InDsp.Digital"), DevMess.ChanKey(chan, "_InAna.DGExp_Threold") })
 					CurMess.ReadParam(key);
 			}
 		}
@@ -192,7 +194,7 @@ namespace WpfApp.Form
 			string start = ip._StartChan;
 			string basePath = "InDsp.";
 			uint mode = GetInMode(ip._StartChan);
-			uint src = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}.Source");
+			uint src = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, "In.InSource");
 			uint vBypass = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}.BYPASS");
 			// Only the low two bits of Ver are tested here. Ver 6 gives 6 & 3 = 2 and passes,
 			// while Ver 3 gives 3 and fails.
@@ -312,7 +314,7 @@ namespace WpfApp.Form
 					// Sources listed in _48VMap come from the entry keyed "". Other nonzero
 					// sources must have a matching value under "ANALOG-A", or First() throws.
 					if (_48VMap.Contains(src))
-						gc.comSource.Items.Add(FrmALInput.ChanInputSourceNames[""][src]);
+						gc.comSource.Items.Add(new KeyValuePair<uint, string>(src, FrmALInput.ChanInputSourceNames[""][src]));
 					if (_48VMap.Contains(src) != true && 0 != src)
 						gc.comSource.Text = FrmALInput.ChanInputSourceNames["ANALOG-A"].Where(p => p.Value == InputSourceNames[(uint)src]).First().Value;
 					else
@@ -410,22 +412,13 @@ namespace WpfApp.Form
 		//获取设备通道对应的ChanInputSourceNames
 		internal void FindComboItem(string chan, MyComboBox comSource)
 		{
-			// Only DataTable sources are matched. Column 0 holds the text and column 1 the uint
-			// value.
-			var itemSource = comSource.ItemsSource as DataTable;
-			if (itemSource != null)
+			// The list ResetSlider fills (each source's code and name): the channel's source is
+			// selected.
+			UInt32 src = MainWindow._mw.DevInfo.GetUInt(chan, "_In.InSource", false);
+			foreach (object d in comSource.Items)
 			{
-				foreach (DataRow d in itemSource.Rows)
-				{
-					string st1 = DevOpMessage.ParamValueToText(chan[0] + "In.Source", (UInt32)d.ItemArray[1],"");
-					// Channels starting with '2' or '3' compare against the device's stored source
-					// text instead of the converted value.
-					if (chan[0] == '2' || chan[0] == '3')
-						st1 = MainWindow._mw.DevInfo.GetStr(chan, "In.InSource");
-					if (st1 == d.ItemArray[0].ToString())
-						comSource.SelectedItem = d.ItemArray[1];
-
-				}
+				if (d is KeyValuePair<uint, string> source && source.Key == src)
+					comSource.SelectedItem = d;
 			}
 		}
 		internal void SetDigital(string chan, int dgt)
