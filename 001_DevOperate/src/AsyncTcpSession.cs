@@ -197,17 +197,8 @@ namespace DevOperate
 
 		private static bool CheckConnectionState(Socket socket)
 		{
-			if (socket == null || !socket.Connected)
-				return false;
-			try
-			{
-				// readable with nothing to read: the peer has closed
-				return !(socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0);
-			}
-			catch (SocketException)
-			{
-				return false;
-			}
+			// a close by the peer ends the session's receive, which closes the socket
+			return socket != null && socket.Connected;
 		}
 
 		/// <summary>
