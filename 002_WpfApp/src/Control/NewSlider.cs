@@ -257,6 +257,9 @@ namespace WpfApp.Control
         private void Thumb_DragCompleted(object sender, DragCompletedEventArgs e)
         {
             IsDraging = false;
+            // DragDelta reports each move before the slider takes it: the drag's last move is reported here
+            if (this.Value != oldval)
+                ThumbPositionChanged?.Invoke(sender, new RoutedPropertyChangedEventArgs<double>(oldval, this.Value));
         }
 
         /// <summary>
