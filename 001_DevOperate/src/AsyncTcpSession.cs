@@ -12,6 +12,8 @@ namespace DevOperate
 
 		private bool _passReceive;
 
+		private int reconnecting;
+
 		private string _guid;
 
 		private int timeout;
@@ -120,7 +122,7 @@ namespace DevOperate
 		private void ConnectCompleted(object sender, SocketAsyncEventArgs e)
 		{
 			e.Completed -= ConnectCompleted;
-			ProcessConnect(connectingSocket, null, e, null);
+			ProcessConnect((Socket)sender, null, e, null);
 		}
 
 		/// <summary>
@@ -209,8 +211,9 @@ namespace DevOperate
 		{
 			if (!CheckConnectionState(Client))
 			{
-				if (!_isStop)
-					Connect();
+				// beside the caller (the level timer, on the window's thread), one at a time
+				if (!_isStop && System.Threading.Interlocked.Exchange(ref reconnecting, 1) == 0)
+					System.Threading.Tasks.Task.Run(() => { Connect(); reconnecting = 0; });
 				return;
 			}
 			Send(new DataFrame(_guid, DataFrame.CmdOnlineTest).ToBytes());
