@@ -522,11 +522,15 @@ namespace DevOperate
         {
             Param p = mess.Find(key);
             int i = p.Key.IndexOf('_');
-            mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
-            mess.device_data = (ushort)p.Value;
             dynamic change = new System.Dynamic.ExpandoObject();
             change.t = i < 0 ? p.Key : p.Key.Substring(i);
-            changed = new List<dynamic> { change };
+            // not while a page handles the change before (WpfApp.Form.FrmBase)
+            lock (this)
+            {
+                mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
+                mess.device_data = (ushort)p.Value;
+                changed = new List<dynamic> { change };
+            }
         }
 
         // connection, camera, channel copy and PC preset dialogs

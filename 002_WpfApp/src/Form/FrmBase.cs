@@ -182,7 +182,19 @@ namespace WpfApp.Form
             this.Loaded += FrmBase_Loaded;
             // The keeper's two events drive every page, on the page's own thread.
             DevDataOpr.Instance.CurDeviceChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDeviceChanged(guid, rel, mess)));
-            DevDataOpr.Instance.CurDMChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDMChanged(guid, rel, mess)));
+            // What a report changed is taken as it is raised: the parser is at the next report by the time the page runs.
+            DevDataOpr.Instance.CurDMChanged += (guid, rel, mess) =>
+            {
+                var changed = rel.changed; string chan = mess.device_chan; ushort data = mess.device_data;
+                Dispatcher.BeginInvoke(new System.Action(() =>
+                {
+                    lock (rel)
+                    {
+                        rel.changed = changed; mess.device_chan = chan; mess.device_data = data;
+                        OnDMChanged(guid, rel, mess);
+                    }
+                }));
+            };
             // and the input strip selected (GainControl's) drives OnInChannelChanged
             Control.GainControl.InChannelChanged += () => Dispatcher.BeginInvoke(new System.Action(OnInChannelChanged));
         }
