@@ -353,6 +353,9 @@ namespace WpfApp.Control
             if (this.txtValue.Text == "-" && RealMin == 0)
                 value = 0;
 
+            // a typed value snaps as a move does
+            if (IsSnapToTickEnabled)
+                value = System.Math.Round(value / TickFrequency) * TickFrequency;
             // Sets this control's own Value, not the template slider's.
             this.Value = value;
         }

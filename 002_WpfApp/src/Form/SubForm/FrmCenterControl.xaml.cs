@@ -279,15 +279,16 @@ namespace WpfApp.Form.SubForm
 
         /// <summary>
         /// Builds the centre-control frame of the chosen type and control from its parameter boxes
-        /// (named "box" + the type; those of a type chosen before stay behind), headed by the chosen
-        /// row's register, sends it to the device and shows it as the code.
+        /// (named "box" + the type; those of a type chosen before stay behind; an empty box, not yet
+        /// typed in, gives no value), headed by the chosen row's register, sends it to the device and
+        /// shows it as the code.
         /// </summary>
         private void buildFrame()
         {
             frameHead = BitConverter.GetBytes((ushort)PublicMethod.StringConvertUInt32(MainCfg.FrmControl_register));
             valType = Convert.ToUInt16(comControlType.SelectedValue);
             valControl = Convert.ToUInt16(comControl.SelectedValue);
-            List<uint> vals = gridControl.Children.OfType<TextBox>().Where(b => b.Name == "box" + valType).Select(b => PublicMethod.StringConvertUInt32(b.Text)).ToList();
+            List<uint> vals = gridControl.Children.OfType<TextBox>().Where(b => b.Name == "box" + valType && b.Text != "").Select(b => PublicMethod.StringConvertUInt32(b.Text)).ToList();
 
             byte[] frame = DevRelated.DevCenterControl(frameHead, valType, valControl, vals);
             frameEnd = frame[frame.Length - 1];
