@@ -60,7 +60,7 @@ namespace WpfApp.Operation
         public void SetCurrent(DevRelatedInfo rel)
         {
             CurGuid = rel.guid.Value;
-            CurDeviceChanged?.Invoke(CurGuid.ToString(), rel, rel.DevMess);
+            OnDeviceChanged(rel);
         }
 
         /// <summary>The device whose link key is key (the one added last, where a later one took its address), or null.</summary>
