@@ -524,13 +524,9 @@ namespace DevOperate
             int i = p.Key.IndexOf('_');
             dynamic change = new System.Dynamic.ExpandoObject();
             change.t = i < 0 ? p.Key : p.Key.Substring(i);
-            // not while a page is handling the one before (WpfApp.Form.FrmBase takes the same lock)
-            lock (this)
-            {
-                mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
-                mess.device_data = (ushort)p.Value;
-                changed = new List<dynamic> { change };
-            }
+            mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
+            mess.device_data = (ushort)p.Value;
+            changed = new List<dynamic> { change };
         }
 
         // connection, camera, channel copy and PC preset dialogs

@@ -85,9 +85,13 @@ namespace WpfApp
                 {
                     DevMess mess = rel.DevMess;
                     mess.SetParam(DevMess.ParseParamData(f.Data), false);
-                    // input page (FrmALInput): what changed, for its channel
-                    rel.KeepChanged(mess, DevMess.ParseParamData(f.Data).Key);
-                    DevDataOpr.Instance.OnDMChanged(rel);
+                    // input page (FrmALInput): what changed, for its channel, handed on before a page
+                    // can put back the one before (WpfApp.Form.FrmBase takes the same lock)
+                    lock (rel)
+                    {
+                        rel.KeepChanged(mess, DevMess.ParseParamData(f.Data).Key);
+                        DevDataOpr.Instance.OnDMChanged(rel);
+                    }
                     break;
                 }
                 // device dialogs

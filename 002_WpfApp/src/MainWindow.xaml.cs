@@ -121,7 +121,7 @@ namespace WpfApp
             pageHost.Content = (object)page.Parent ?? page;
         }
 
-        private async void Window_Loaded(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             CommandType link;
             if (!Enum.TryParse(ConfigurationManager.AppSettings["DeviceLink"], true, out link))
@@ -130,10 +130,10 @@ namespace WpfApp
             rel.UsbVendorId = int.Parse(ConfigurationManager.AppSettings["UsbVendorId"] ?? "0", System.Globalization.NumberStyles.HexNumber);
             rel.UsbProductId = int.Parse(ConfigurationManager.AppSettings["UsbProductId"] ?? "0", System.Globalization.NumberStyles.HexNumber);
             DevDataOpr.Instance.CurDMChanged += (guid, r, m) => Dispatcher.BeginInvoke(new Action(ShowDevice));
+            // its name, read once it answers
+            DevDataOpr.Instance.CurDeviceChanged += (guid, r, m) => Dispatcher.BeginInvoke(new Action(ShowDevice));
             DataReceive.Instance.Start();
             rel.Connect();
-            ShowDevice();
-            await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
             ShowDevice();
         }
 

@@ -46,9 +46,10 @@ namespace WpfApp.Tests
                 stub.Params[chan + "_indsp.digital"] = 300;
                 stub.Params[chan + "_inana.dgexp_threold"] = 900;
             }
-            // each report as OnDeviceChanged reads it: channel, changed name, value
+            // each report as OnDeviceChanged reads it: channel, changed name, value; raised under the
+            // device's lock, so a page putting back the report before cannot take its place (FrmBase)
             List<string> seen = new List<string>();
-            Action<string, DevRelatedInfo, DevMess> onChange = (guid, r, mess) => { lock (seen) seen.Add($"{mess.device_chan}{r.changed[0].t}={mess.device_data}"); };
+            Action<string, DevRelatedInfo, DevMess> onChange = (guid, r, mess) => { lock (seen) seen.Add($"{mess.device_chan}{r.changed[0].t}={mess.device_data}{(System.Threading.Monitor.IsEntered(r) ? "" : " unlocked")}"); };
             DevDataOpr.Instance.CurDMChanged += onChange;
             try
             {

@@ -141,9 +141,9 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void DeviceThatAnswersOnlyAfterConnectingGetsItsChannelList()
+        public void DeviceThatAnswersOnlyAfterConnectingGetsItsNameAndChannelList()
         {
-            using (DeviceStub.DeviceStub late = new DeviceStub.DeviceStub { Silent = true })
+            using (DeviceStub.DeviceStub late = new DeviceStub.DeviceStub { Silent = true, DeviceName = "Hall B" })
             {
                 string key = "127.0.0.1:" + late.UdpPort;
                 DevRelatedInfo dev = WpfApp.Operation.DevDataOpr.Instance.AddDevice(key);
@@ -155,6 +155,7 @@ namespace WpfApp.Tests
                     // as MainWindow's level tick while the device is offline
                     dev.Send(DataFrame.CmdOnlineTest, new byte[0]);
                     WaitFor(() => dev.ChannelSum.Length == 8 && dev.Input.Length == 8);
+                    Assert.Equal("Hall B", dev.DevMess.DeviceName);
                 }
                 finally
                 {

@@ -167,12 +167,12 @@ namespace WpfApp.Control
             if (this._increaseRepeatButton != null)
             {
                 this._increaseRepeatButton.Click += RepeatButton_Click;
-                this._increaseRepeatButton.PreviewMouseDown += RepeatButton_MouseDown;
+                this._increaseRepeatButton.MouseDown += RepeatButton_MouseDown;
             }
             if (_decreaseRepeatButton != null)
             {
                 this._decreaseRepeatButton.Click += RepeatButton_Click;
-                this._decreaseRepeatButton.PreviewMouseDown += RepeatButton_MouseDown;
+                this._decreaseRepeatButton.MouseDown += RepeatButton_MouseDown;
             }
 
             if (this._txtValue != null)
@@ -233,8 +233,9 @@ namespace WpfApp.Control
 
         #region Setting page changed sliders
         /// <summary>
-        /// Marks the press handled during tunnelling, so later elements on the route get it only if
-        /// they listen for handled events.
+        /// Marks the press handled as it bubbles from the button, after the button took it (its class
+        /// handling runs first), so later elements on the route get it only if they listen for handled
+        /// events.
         /// </summary>
         private void RepeatButton_MouseDown(object sender, MouseButtonEventArgs e)
         {

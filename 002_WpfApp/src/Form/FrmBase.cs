@@ -183,9 +183,11 @@ namespace WpfApp.Form
             // The keeper's two events drive every page, on the page's own thread.
             DevDataOpr.Instance.CurDeviceChanged += (guid, rel, mess) => Dispatcher.BeginInvoke(new System.Action(() => OnDeviceChanged(guid, rel, mess)));
             // What a report changed is taken as it is raised: the parser is at the next report by the time the page runs.
+            // The parser keeps it and raises it under the device's lock, the one the page puts it back under.
             DevDataOpr.Instance.CurDMChanged += (guid, rel, mess) =>
             {
-                var changed = rel.changed; string chan = mess.device_chan; ushort data = mess.device_data;
+                System.Collections.Generic.List<dynamic> changed; string chan; ushort data;
+                lock (rel) { changed = rel.changed; chan = mess.device_chan; data = mess.device_data; }
                 Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     lock (rel)

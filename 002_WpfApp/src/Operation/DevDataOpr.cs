@@ -96,12 +96,22 @@ namespace WpfApp.Operation
                 rel.MyDevice.OnLine = online;
                 OnDMChanged(rel);
                 // the pages act on the online state in OnDeviceChanged; a device that comes online
-                // without its channel list has it read first
-                if (online && rel.ChannelSum.Length == 0)
-                    rel.ReadChannels().ContinueWith(t => OnDeviceChanged(rel));
+                // without its ID information or channel list has them read first
+                if (online)
+                    ReadMissing(rel);
                 else
                     OnDeviceChanged(rel);
             }
+        }
+
+        /// <summary>Reads what rel's device has not told yet (its ID information, its channel list), then raises CurDeviceChanged.</summary>
+        private async System.Threading.Tasks.Task ReadMissing(DevRelatedInfo rel)
+        {
+            if (rel.DevMess.DeviceName == null)
+                await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
+            if (rel.ChannelSum.Length == 0)
+                await rel.ReadChannels();
+            OnDeviceChanged(rel);
         }
 
         /// <summary>Raises CurDeviceChanged when rel is the current device.</summary>
