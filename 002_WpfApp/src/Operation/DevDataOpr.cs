@@ -107,11 +107,17 @@ namespace WpfApp.Operation
         /// <summary>Reads what rel's device has not told yet (its ID information, its channel list), then raises CurDeviceChanged.</summary>
         private async System.Threading.Tasks.Task ReadMissing(DevRelatedInfo rel)
         {
-            if (rel.DevMess.DeviceName == null)
-                await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
-            if (rel.ChannelSum.Length == 0)
-                await rel.ReadChannels();
-            OnDeviceChanged(rel);
+            try
+            {
+                if (rel.DevMess.DeviceName == null)
+                    await rel.DevReadIDInfo(rel.MyDevice.FactoryType);
+                if (rel.ChannelSum.Length == 0)
+                    await rel.ReadChannels();
+            }
+            finally
+            {
+                OnDeviceChanged(rel);
+            }
         }
 
         /// <summary>Raises CurDeviceChanged when rel is the current device.</summary>
