@@ -522,10 +522,10 @@ namespace DevOperate
         {
             Param p = mess.Find(key);
             int i = p.Key.IndexOf('_');
-            dynamic change = new System.Dynamic.ExpandoObject();
-            change.t = i < 0 ? p.Key : p.Key.Substring(i);
             mess.device_chan = i < 0 ? "" : p.Key.Substring(0, i);
             mess.device_data = (ushort)p.Value;
+            dynamic change = new System.Dynamic.ExpandoObject();
+            change.t = i < 0 ? p.Key : p.Key.Substring(i);
             changed = new List<dynamic> { change };
         }
 
