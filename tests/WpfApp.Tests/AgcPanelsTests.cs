@@ -137,7 +137,7 @@ namespace WpfApp.Tests
             Param p = rel.DevMess.GetParam("e11a1a");
             Assert.True(p.IsValid() && p.Level == 0);
             Assert.False(rel.DevMess.GetParam("e10a1a").IsValid());
-            // OutputBtn_Click on output 7, unchecked; ResetButton reads its first value
+            // OutputBtn_Click on output 7, checked; ResetButton reads its first value
             SysControl.SetParam(rel.DevMess, "b21b1" + "7", 0);
             Assert.Equal(0, rel.DevMess.GetParam("b21b17").Vals[0].A0);
             Settle();

@@ -184,7 +184,8 @@ namespace WpfApp.Control
         }
 
         /// <summary>
-        /// Checked writes 0 to b43b1 plus the title, unchecked writes 0 to b21b1.
+        /// Checked writes 0 to b21b1 plus the title, the path ResetButton reads; unchecked writes 0
+        /// to b43b1.
         /// </summary>
         private void OutputBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -193,9 +194,9 @@ namespace WpfApp.Control
             try
             {
                 if (thisBtn.IsSelected == true)
-                    SysControl.SetParam(CurMess, "b43b1" + thisBtn.Title.ToLower(), 0);
-                else
                     SysControl.SetParam(CurMess, "b21b1" + thisBtn.Title.ToLower(), 0);
+                else
+                    SysControl.SetParam(CurMess, "b43b1" + thisBtn.Title.ToLower(), 0);
             }
             catch { }
         }

@@ -207,10 +207,10 @@ namespace WpfApp.Control
         public void ResetButton()
         {
             {
-                // In console mode the link-0 main-gain message first takes the rule group's flag,
-                // so the MainGain branch below reads the rule value.
+                // In console mode with main rules on, the link-0 main-gain message first takes the
+                // rule group's flag, so the MainGain branch below reads the rule value.
                 var groupIndex = CSystemInfo.DevRules.GetRulesGroup(CSystemInfo.CurDevMess);
-                if (CSystemInfo.CurDevMess.WorkBaseInfo.workModel == WorkModel.ELECCONSOLE)
+                if (CSystemInfo.CurDevMess.WorkBaseInfo.workModel == WorkModel.ELECCONSOLE && CSystemInfo.UseMainRules)
                 {
                     var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, 0);
                     curMess.AL.MGain.vEnable = CSystemInfo.GetRuleMess(groupIndex, 0).AL.MGain.vEnable;
