@@ -128,6 +128,8 @@ namespace WpfApp.Control
         public bool multiSelect = false;
         //是否是虚拟声卡通道
         public bool isVirtualChannel = false;
+        // isVirtualChannel as it was when the gain box took focus
+        private bool wasVirtualChannel;
 
         #endregion 公共字段
 
@@ -515,7 +517,7 @@ namespace WpfApp.Control
                 return;
             // Define parameters used to create the BitmapSource.
             int width = (int)this.Width - 4;
-            int height = 154;
+            int height = wBitmap.PixelHeight;
             // Bgr32 has 32 bits per pixel, so the stride is width × 4 and skip is always 0; for
             // example a width of 40 gives a stride of 160.
             int rawStride = (width * PixelFormats.Bgr32.BitsPerPixel + 7) / 8;
@@ -1159,8 +1161,8 @@ namespace WpfApp.Control
         }
         #region 是否被锁定
         /// <summary>
-        /// Returns the IsEditing value of the first selected control that is virtual and is not
-        /// this one, or false when there is none.
+        /// Returns whether the slider of the first selected control that is virtual and is not this
+        /// one is being edited, or false when there is none.
         /// </summary>
         private bool GetIsLock()
         {
@@ -1170,7 +1172,7 @@ namespace WpfApp.Control
                 {
                     //对话框存在对象被锁定，返回锁定值
                     if (gc != this && gc.isVirtualChannel)
-                        return gc.IsEditing;
+                        return gc.sliderGain.IsEditing;
                 }
                 return false;
             }
@@ -1225,11 +1227,11 @@ namespace WpfApp.Control
                 double gain;
                 if (!double.TryParse(tbxGain.Text, out gain))
                     return;
+                bool wasVirtual = this.isVirtualChannel;
                 this.isVirtualChannel = false;//防止sliderVal再次改变_tbxGain.Text的值
                 sliderGain.Value = gain;
-                // Always ends with isVirtualChannel true, whatever it held before the key press,
-                // which also makes IsEditing consult GetIsLock again.
-                this.isVirtualChannel = true;
+                // Ends with isVirtualChannel as it was before the key press.
+                this.isVirtualChannel = wasVirtual;
 
             }
         }
@@ -1383,10 +1385,11 @@ namespace WpfApp.Control
                         if (p.Help == "衰减|音量" && p.Rules.Count == 2)
                         {
                             num = DevOperate.BitOperation.WriteBoolMess(p, null, ref num);
-                            // Reverses DefaVal in place on the Param object, so that array's order
-                            // flips on each successive call for the same parameter.
-                            Array.Reverse(p.DefaVal);
-                            string at = DevOperate.BitOperation.WriteBoolMess(p, p.DefaVal, ref num);
+                            // DefaVal is taken in reverse order, from a copy, so the shared Param's
+                            // own array stays as it is from call to call.
+                            byte[] defaVal = (byte[])p.DefaVal.Clone();
+                            Array.Reverse(defaVal);
+                            string at = DevOperate.BitOperation.WriteBoolMess(p, defaVal, ref num);
 
                             // For "传输Gain控制", the slider's parent is shown only when the encoded
                             // default equals that exact string, and it is collapsed otherwise.
@@ -1425,14 +1428,15 @@ namespace WpfApp.Control
         private void tbxGain_GotFocus(object sender, RoutedEventArgs e)
         {
             // Clearing the flag while the box has focus makes IsEditing return false during
-            // typing; LostFocus sets it back to true.
+            // typing; LostFocus gives back the value it held before.
+            wasVirtualChannel = this.isVirtualChannel;
             this.isVirtualChannel = false;
         }
         #endregion
         #region 当增益框失去焦点时
         private void tbxGain_LostFocus(object sender, RoutedEventArgs e)
         {
-            this.isVirtualChannel = true;
+            this.isVirtualChannel = wasVirtualChannel;
         }
         #endregion
 
@@ -1489,9 +1493,9 @@ namespace WpfApp.Control
             // Input and virtual channel types look up positions in related.Input; all others use
             // related.Output.
             string[] gs = (channelType == "Input" || channelType == "Virtual") ? related.Input : related.Output;
-            // A primed variant (param followed by an apostrophe) takes priority: outputs use it
-            // directly, and inputs other than the last pick between the plain and primed names by
-            // comparing the next list entry with the channel.
+            // A primed variant (param followed by an apostrophe) takes priority: outputs and the
+            // last input use it directly, and the other inputs pick between the plain and primed
+            // names by comparing the next list entry with the channel.
             if (dm.Params.Find((d) => d.Name == param + '\'') != null)
             {
                 string pr = param + "'";
@@ -1509,6 +1513,8 @@ namespace WpfApp.Control
                             p = dm.Params.Find((d) => d.Name == pr);
 
                     }
+                    else
+                        p = dm.Params.Find((d) => d.Name == pr);
                 }
             }
             else

@@ -72,9 +72,9 @@ namespace WpfApp.Control
             switch (phoneFormat)
             {
                 case TextBoxMask.Phone10Digit:
-                    return FormatFor10DigitPhone(MaskedNum).ToString();
+                    return FormatFor10DigitPhone(MaskedNum)?.ToString() ?? MaskedNum;
                 case TextBoxMask.IdCard:
-                    return FormatForSSN(MaskedNum).ToString();
+                    return FormatForSSN(MaskedNum)?.ToString() ?? MaskedNum;
             }
             return MaskedNum;
         }

@@ -59,10 +59,12 @@ namespace WpfApp.Control
         public event System.Action RenderSizeChanged;
         public MyBigEqualizer()
         {
-            Unloaded += (s, e) => { SysMessage.Instance.RemoveDelegate(RenderSizeChanged); };
+            // Unloaded takes back the handler given to SysMessage, not the one that replaces it.
+            System.Action registered = null;
+            Unloaded += (s, e) => { SysMessage.Instance.RemoveDelegate(registered); };
             // This first handler is the one given to SysMessage below. It repaints only once the
             // bitmaps exist and the control is more than 10 wide.
-            RenderSizeChanged = () => 
+            RenderSizeChanged = registered = () => 
             {
                 if (bmp != null && ActualWidth > 10)
                 {
