@@ -138,10 +138,13 @@ namespace WpfApp.Control
 
         /// <summary>
         /// Template parts are looked up on Loaded. A missing part leaves its field null, and its
-        /// handlers are never attached.
+        /// handlers are never attached. A later Loaded (the control shown again) that finds the
+        /// same parts leaves them as they are, so their handlers are attached once.
         /// </summary>
         private void NewSlider_Loaded(object sender, RoutedEventArgs e)
         {
+            if (this._slider != null && this._slider == GetTemplateChild("PART_Slider"))
+                return;
             this._txtValue = GetTemplateChild("PART_NumberTextBox") as NumberTextBox;
             this._slider = GetTemplateChild("PART_Slider") as Slider;
             this._increaseRepeatButton = GetTemplateChild("PART_IncreaseButton") as RepeatButton;

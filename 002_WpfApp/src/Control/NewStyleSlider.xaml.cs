@@ -261,8 +261,11 @@ namespace WpfApp.Control
 		{
 			// One column per big tick including both ends: Minimum -40, Maximum 20 and
 			// BigTickFrequency 10 give 60/10 + 1 = 7 columns; the cast truncates, so a range of 65
-			// still gives 7.
-			int num = (int)((slMainGain.Maximum - slMainGain.Minimum) / (double)BigTickFrequency) + 1;
+			// still gives 7. A BigTickFrequency of 0 gives one column and no ticks.
+			int num = BigTickFrequency > 0 ? (int)((slMainGain.Maximum - slMainGain.Minimum) / (double)BigTickFrequency) + 1 : 1;
+			// the ticks and labels of the last layout go before the new ones are added
+			grdTick.Children.Clear();
+			grdTickNum.Children.Clear();
 			while (grdTick.ColumnDefinitions.Count > num)
 			{
 				grdTick.ColumnDefinitions.RemoveAt(grdTick.ColumnDefinitions.Count - 1);
@@ -278,7 +281,9 @@ namespace WpfApp.Control
 				grdTick.ColumnDefinitions[i].Width = new GridLength(BigTickFrequency / (slMainGain.Maximum - slMainGain.Minimum), GridUnitType.Star);
 				if (i != 0)
 				{
-					grdTick.Children.Add(new Rectangle());
+					Rectangle tick = new Rectangle();
+					Grid.SetColumn(tick, i);
+					grdTick.Children.Add(tick);
 				}
 			}
 			while (grdTickNum.ColumnDefinitions.Count > num)
@@ -292,9 +297,12 @@ namespace WpfApp.Control
 			for (int i = 0; i < num; i++)
 			{
 				grdTickNum.ColumnDefinitions[i].Width = new GridLength(BigTickFrequency / (slMainGain.Maximum - slMainGain.Minimum), GridUnitType.Star);
-				if (i != 0)
+				// each label shows its big tick's value, in its column
+				if (i != 0 && ShowTickNum)
 				{
-					grdTickNum.Children.Add(new Label());
+					Label label = new Label { Content = (slMainGain.Minimum + i * BigTickFrequency).ToString(GetFormatString()) };
+					Grid.SetColumn(label, i);
+					grdTickNum.Children.Add(label);
 				}
 			}
 		}
