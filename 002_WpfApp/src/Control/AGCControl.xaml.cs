@@ -70,7 +70,9 @@ namespace WpfApp.Control
             get
             {
                 // Uses the local unit's message when the local guid equals the current unit guid,
-                // otherwise the remote one.
+                // otherwise the remote one; null while there is no current device.
+                if (CurDevRel == null)
+                    return null;
                 return CurDevRel.Local.Guid == CurUnitGuid ? CurDevRel.Local.DevMess : CurDevRel.Remote.DevMess;
             }
         }
@@ -99,6 +101,9 @@ namespace WpfApp.Control
             updateTimer = new Timer(50);
             updateTimer.Elapsed += UpdateTimer_Elapsed;
             updateTimer.Start();
+            // the timer rests while the panel is off the window, and runs again when it is back
+            Loaded += (s, e) => updateTimer.Start();
+            Unloaded += (s, e) => updateTimer.Stop();
 
             // Both global events lead to ResetButton.
             CGlobalVar.m_gSysControl.CurDeviceChanged += CSysMess_CurDeviceChanged;
@@ -280,26 +285,26 @@ namespace WpfApp.Control
             ResetSmallAGC();
             ResetLine();
 
-            // The chart and all sixteen channel buttons are enabled only while idx is 0. Once the
-            // device reports a channel, selection stays locked until the value returns to 0.
-            chart.Enabled(idx == 0);
+            // The chart and all sixteen channel buttons stay enabled whichever channel the device
+            // reports, so the choice can be changed again.
+            chart.Enabled(true);
 
-            btnChan0.IsEnabled = idx == 0;
-            btnChan1.IsEnabled = idx == 0;
-            btnChan2.IsEnabled = idx == 0;
-            btnChan3.IsEnabled = idx == 0;
-            btnChan4.IsEnabled = idx == 0;
-            btnChan5.IsEnabled = idx == 0;
-            btnChan6.IsEnabled = idx == 0;
-            btnChan7.IsEnabled = idx == 0;
-            btnChan8.IsEnabled = idx == 0;
-            btnChan9.IsEnabled = idx == 0;
-            btnChan10.IsEnabled = idx == 0;
-            btnChan11.IsEnabled = idx == 0;
-            btnChan12.IsEnabled = idx == 0;
-            btnChan13.IsEnabled = idx == 0;
-            btnChan14.IsEnabled = idx == 0;
-            btnChan15.IsEnabled = idx == 0;
+            btnChan0.IsEnabled = true;
+            btnChan1.IsEnabled = true;
+            btnChan2.IsEnabled = true;
+            btnChan3.IsEnabled = true;
+            btnChan4.IsEnabled = true;
+            btnChan5.IsEnabled = true;
+            btnChan6.IsEnabled = true;
+            btnChan7.IsEnabled = true;
+            btnChan8.IsEnabled = true;
+            btnChan9.IsEnabled = true;
+            btnChan10.IsEnabled = true;
+            btnChan11.IsEnabled = true;
+            btnChan12.IsEnabled = true;
+            btnChan13.IsEnabled = true;
+            btnChan14.IsEnabled = true;
+            btnChan15.IsEnabled = true;
         }
         public void ResetSmallAGC()
         {

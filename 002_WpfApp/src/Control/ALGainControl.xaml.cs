@@ -48,17 +48,22 @@ namespace WpfApp.Control
 
         /// <summary>
         /// The timer starts and the current gain is read when the control is loaded. Device-change
-        /// handlers are attached only if a device is selected at that moment.
+        /// handlers are attached only if a device is selected at that moment. Each handler is
+        /// taken off before it is attached, so a control loaded again has each one once.
         /// </summary>
         private void ALGainControl_Loaded(object sender, RoutedEventArgs e)
         {
+            updateTimer.Elapsed -= UpdateTimer_Elapsed;
             updateTimer.Elapsed += UpdateTimer_Elapsed;
             updateTimer.Start();
+            DataReceive.TheDataReceiveCenter.ReadGGainEvents -= DataReceive_ReadGGainEvents;
             DataReceive.TheDataReceiveCenter.ReadGGainEvents += DataReceive_ReadGGainEvents;
             GetGGain();
             if (DevRel != null)
             {
+                CSystemInfo.Instance.CurDeviceChanged -= CSysMess_CurDeviceChanged;
                 CSystemInfo.Instance.CurDeviceChanged += CSysMess_CurDeviceChanged;
+                CSystemInfo.Instance.CurDMChanged -= CSysMess_CurDMChanged;
                 CSystemInfo.Instance.CurDMChanged += CSysMess_CurDMChanged;
             }
         }

@@ -198,6 +198,9 @@ namespace WpfApp.Control
         /// </summary>
         private BackgroundWorker bw48V;
 
+        /// <summary>A combo changed while its worker ran; the worker runs again when it completes.</summary>
+        private bool sensitivityLevelPending, phantomPending;
+
         private bool reseting;
 
         #endregion
@@ -458,7 +461,11 @@ namespace WpfApp.Control
 
         private void BwSensitivityLevel_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            if (sensitivityLevelPending)
+            {
+                sensitivityLevelPending = false;
+                bwSensitivityLevel.RunWorkerAsync();
+            }
         }
 
         /// <summary>
@@ -509,7 +516,11 @@ namespace WpfApp.Control
 
         private void Bw48V_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            if (phantomPending)
+            {
+                phantomPending = false;
+                bw48V.RunWorkerAsync();
+            }
         }
 
         /// <summary>
@@ -1018,12 +1029,14 @@ namespace WpfApp.Control
             InputSourceChanged?.Invoke(Channel, e);
 
             // If a job is already running, this change starts no new job. The running job has
-            // already copied its index, so the newer selection is sent only on a later change.
+            // already copied its index, so the newer selection is sent when that job completes.
             if (bwSensitivityLevel.IsBusy != true)
             {
                 // 开始异步执行
                 bwSensitivityLevel.RunWorkerAsync();
             }
+            else
+                sensitivityLevelPending = true;
         }
 
         /// <summary>
@@ -1041,6 +1054,8 @@ namespace WpfApp.Control
                 // 开始异步执行
                 bw48V.RunWorkerAsync();
             }
+            else
+                phantomPending = true;
         }
         #endregion
 
