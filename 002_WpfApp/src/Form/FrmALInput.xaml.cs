@@ -195,7 +195,7 @@ namespace WpfApp.Form
 			string basePath = "InDsp.";
 			uint mode = GetInMode(ip._StartChan);
 			uint src = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, "In.InSource");
-			uint vBypass = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}.BYPASS");
+			uint vBypass = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}BYPASS");
 			// Only the low two bits of Ver are tested here. Ver 6 gives 6 & 3 = 2 and passes,
 			// while Ver 3 gives 3 and fails.
 			if (mode == (uint)EIN_MODE.AES3 && AbstractDevice.IsDanteChan(start) && (ip.Ver & 3) == 2)
@@ -226,7 +226,7 @@ namespace WpfApp.Form
 					}
 				}
 
-				UInt32 v2 = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}.DGTtrim");
+				UInt32 v2 = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}DGTtrim");
 				// The device sends this trim offset by 0x800000. A raw 0x800000 shows "0",
 				// 0x800005 shows "5" and 0x7FFFFB shows "-5". Other modes show a fixed "±0".
 				MainWindow._mw._Main._tabOut._txtDante.Text = ((Int32)v2 - 0x800000).ToString();
@@ -351,12 +351,12 @@ namespace WpfApp.Form
 			StringBuilder sbSoft = new StringBuilder();
 			foreach (char c in soft)
 			{
-				if (Char.IsDigit(c) || c == '-')
+				if (Char.IsDigit(c) || c == '-' || c == '.')
 					sbSoft.Append(c);
 			}
 
 			// float.Parse throws if Device_Soft holds no digit.
-			float fSoft = float.Parse(sbSoft.ToString());
+			float fSoft = float.Parse(sbSoft.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			// Firmware below 4.08 hides both Num and Eqin. Below 4.99 it shows Num only. Anything
 			// newer shows both.
 			if (fSoft < 4.08f)
