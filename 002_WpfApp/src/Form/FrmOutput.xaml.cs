@@ -313,8 +313,11 @@ namespace WpfApp.Form
                         if (mess.Gain.TryGetValue(cgc.ChannelName, out v))
                             cgc.Gain = (sbyte)v;
                     }
-                    dicStack.Clear();
-                    dicRelStack.Clear();
+                    lock (dicStack)
+                    {
+                        dicStack.Clear();
+                        dicRelStack.Clear();
+                    }
                     // The link groups come from CurDevRel (ParentForm.CurRelation) and its
                     // ChannelSum, not from the rel argument.
                     linkChans = mess.GetLinkInfo(CurDevRel.ChannelSum);
@@ -410,8 +413,10 @@ namespace WpfApp.Form
         /// <summary>
         /// Runs on a thread-pool thread because the timer has no synchronizing object, so the 50 ms
         /// sleeps do not block the UI. It fully drains dicStack, then dicRelStack, before it
-        /// returns.
+        /// returns; a later Elapsed waits for it (one drain at a time), and the stacks are taken
+        /// under their lock (dicStack's), as the UI thread takes them.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (dicStack == null)
@@ -422,7 +427,20 @@ namespace WpfApp.Form
             {
                 // Pop returns the newest step first. For example, Params built with "004", "004",
                 // "005" in that order come off as "005", "004", "004".
-                Param param = (Param)dicStack.First().Value.Pop();
+                Param param;
+                lock (dicStack)
+                {
+                    // a device change may have cleared the stacks since the loop's test
+                    if (dicStack.Count == 0)
+                        break;
+                    param = (Param)dicStack.First().Value.Pop();
+                    // A key is removed once its stack is empty, so First() keeps returning the
+                    // same stack until it is exhausted and then moves on to the next key.
+                    if (dicStack.First().Value.Count == 0)
+                    {
+                        dicStack.Remove(dicStack.Keys.First());
+                    }
+                }
                 // The checks below map each queued command code to the code passed to Set,
                 // together with the Param's Mess. A Param whose Cmd matches none of them is
                 // dropped after the 50 ms wait.
@@ -465,18 +483,22 @@ namespace WpfApp.Form
                 // Spaces successive Set calls 50 ms apart, so a batch of n steps takes roughly n ×
                 // 50 ms to send.
                 Thread.Sleep(50);
-                // A key is removed only once its stack is empty, so First() keeps returning the
-                // same stack until it is exhausted and then moves on to the next key.
-                if (dicStack.First().Value.Count == 0)
-                {
-                    dicStack.Remove(dicStack.Keys.First());
-                }
             }
             while (dicRelStack.Count > 0)
             {
                 // Mirrored steps go out only after every primary step, using the same code mapping
                 // and spacing.
-                Param param = (Param)dicRelStack.First().Value.Pop();
+                Param param;
+                lock (dicStack)
+                {
+                    if (dicRelStack.Count == 0)
+                        break;
+                    param = (Param)dicRelStack.First().Value.Pop();
+                    if (dicRelStack.First().Value.Count == 0)
+                    {
+                        dicRelStack.Remove(dicRelStack.Keys.First());
+                    }
+                }
                 if (param.Cmd == "0x0c")
                 {
                     Set("0x0f", param.Mess);
@@ -514,14 +536,12 @@ namespace WpfApp.Form
                     Set("0x35", param.Mess);
                 }
                 Thread.Sleep(50);
-                if (dicRelStack.First().Value.Count == 0)
-                {
-                    dicRelStack.Remove(dicRelStack.Keys.First());
-                }
             }
             // Clearing Enabled lets the !Enabled check in the next slider move start a new
-            // one-shot countdown for the next batch.
-            updateTimer.Enabled = false;
+            // one-shot countdown for the next batch; steps queued after their loop ended (a move
+            // restarts the timer once it has fired) start it again, and go out in the next batch.
+            lock (dicStack)
+                updateTimer.Enabled = dicStack.Count > 0 || dicRelStack.Count > 0;
         }
 
         private void GetLinkInfo(string curchan, string para)
@@ -581,6 +601,8 @@ namespace WpfApp.Form
             // starts the timer if it is idle. Only the direction matters, so a jump of 5 and a
             // move of 0.5 each queue one step. For example, dragging CH2 down twice within the
             // interval pushes two "011" Params under "0x10", and the next Elapsed drains both.
+            // The stacks and the timer's start are shared with the drain's thread: under its lock.
+            lock (dicStack)
             switch (curchan)
             {
                 case "CH0":
