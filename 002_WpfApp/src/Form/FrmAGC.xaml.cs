@@ -358,7 +358,7 @@ namespace WpfApp.Form
                 this.setRelease((uint)(release * 1.5 * 256));
             }
             else
-                this.setRelease((uint)this.sliderRelease.valueSlider.Value);
+                this.setRelease((uint)this.sliderRelease.valueSlider.Value * 256);
         }
         private void SliderRatio_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -485,13 +485,13 @@ namespace WpfApp.Form
                 var enable = (this.Parent as StackPanel).Children.OfType<SmallAGCControl>()
                                 .Single(p => p.Name.Replace("gridChannel", "") == this.Channel.Replace("Channel", "")).btnEnable.IsSelected;
                 FrmBase.ResetSliderInfo(this.BaseParam, this.gridChartHelper, this.chart,
-                                this.gridChartHelper.linesDic[$"{this.Channel.Replace("Channel", "")}_AGCEnable"] as Line);
+                                this.gridChartHelper.linesDic[$"{this.Channel.Replace("Channel", "")}_AGCEnable"] as Line, enable);
                 this.linkChans.ToList().ForEach(chan =>
                 {
                     enable = (this.Parent as StackPanel).Children.OfType<SmallAGCControl>()
                                 .Single(p => p.Name.Replace("gridChannel", "") == chan.Replace("Channel", "")).btnEnable.IsSelected;
                     FrmBase.ResetSliderInfo(this.BaseParam, this.gridChartHelper, this.FindName("chart" + chan.Replace("Channel", "")) as Chart,
-                        this.gridChartHelper.linesDic[$"{chan.Replace("Channel", "")}_AGCEnable"] as Line);
+                        this.gridChartHelper.linesDic[$"{chan.Replace("Channel", "")}_AGCEnable"] as Line, enable);
                 });
             }
         }
@@ -597,7 +597,7 @@ namespace WpfApp.Form
                     }
                     if (this.virtualMaxValue != pos.Y)
                     {
-                        this.setAttack((uint)pos.Y - (uint)double.Parse(this.sliderRelease.textSlider.Text));
+                        this.setAttack((uint)Math.Max(0, pos.Y - double.Parse(this.sliderRelease.textSlider.Text)));
                     }
                 }
             }
