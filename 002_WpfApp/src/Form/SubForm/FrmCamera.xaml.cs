@@ -144,17 +144,7 @@ namespace WpfApp.Form.SubForm
                 for (int i = 0; i < 8; i++)
                 {
 
-                    if ((p[0].Value >> i & 1) == 1)
-                    {
-                        btnIn0.IsSelected = false;
-                        btnIn1.IsSelected = false;
-                        btnIn2.IsSelected = false;
-                        btnIn3.IsSelected = false;
-                        btnIn4.IsSelected = false;
-                        btnIn5.IsSelected = false;
-                        btnIn6.IsSelected = false;
-                        btnIn7.IsSelected = false;
-                    }
+                    ButtonList[i].IsSelected = (p[0].Value >> i & 1) == 1;
                 }
             }
             p = DevParam.CurrentParam.Find(d => d.Index == (uint)DataSpecialFunctionCamera.AUTOVALVE);

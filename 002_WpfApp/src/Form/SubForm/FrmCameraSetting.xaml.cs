@@ -123,7 +123,7 @@ namespace WpfApp.Form.SubForm
                             // selects index 0, and serialPort 2 selects index 2.
                             this.comPort.SelectedIndex = (int)CamSet.serialPort != 255 ? (int)CamSet.serialPort : 0;
                             this.comAddress.ItemsSource = CamSet.ListCamAddress;
-                            this.comAddress.SelectedIndex = CamSet.CamAddress2;
+                            this.comAddress.SelectedIndex = CamSet.CamAddress;
                             this.comProtocol.ItemsSource = DevInfoService.CurrentList("Protocol");
                             this.comProtocol.SelectedIndex = (int)CamSet.Protocol;
                             this.comSpeed.ItemsSource = CamSet.ListSpeed;
@@ -133,7 +133,7 @@ namespace WpfApp.Form.SubForm
                             this.comPort2.ItemsSource = DevInfoService.CurrentList("Port");
                             this.comPort2.SelectedIndex = (int)CamSet.serialPort2 != 255 ? (int)CamSet.serialPort2 : 0;
                             this.comAddress2.ItemsSource = CamSet.ListCamAddress;
-                            this.comAddress2.SelectedIndex = CamSet.CamAddress;
+                            this.comAddress2.SelectedIndex = CamSet.CamAddress2;
                             this.comProtocol2.ItemsSource = DevInfoService.CurrentList("Protocol2");
                             this.comProtocol2.SelectedIndex = (int)CamSet.Protocol2;
                             // Registers the selections just made, so the cache matches what the
@@ -166,7 +166,7 @@ namespace WpfApp.Form.SubForm
             // combo are forced to index 0 instead of the stored values.
             this.comPort.SelectedIndex = Params.DevSet.ConferenceType == (byte)ConferenceType.DualScreenSpeaker? 0: (int)CamSet.serialPort != 255 ? (int)CamSet.serialPort : 0;
             this.comAddress.ItemsSource = CamSet.ListCamAddress;
-            this.comAddress.SelectedIndex = CamSet.CamAddress2;
+            this.comAddress.SelectedIndex = CamSet.CamAddress;
             this.comProtocol.ItemsSource = DevInfoService.CurrentList("Protocol");
             this.comProtocol.SelectedIndex = (int)CamSet.Protocol;
             this.comSpeed.ItemsSource = CamSet.ListSpeed;
@@ -174,7 +174,7 @@ namespace WpfApp.Form.SubForm
             this.comPort2.ItemsSource = DevInfoService.CurrentList("Port");
             this.comPort2.SelectedIndex = Params.DevSet.ConferenceType == (byte)ConferenceType.DualScreenSpeaker ? 0 : (int)CamSet.serialPort2 != 255 ? (int)CamSet.serialPort2 : 0;
             this.comAddress2.ItemsSource = CamSet.ListCamAddress;
-            this.comAddress2.SelectedIndex = CamSet.CamAddress;
+            this.comAddress2.SelectedIndex = CamSet.CamAddress2;
             this.comProtocol2.ItemsSource = DevInfoService.CurrentList("Protocol2");
             this.comProtocol2.SelectedIndex = Params.DevSet.ConferenceType == (byte)ConferenceType.DualScreenSpeaker ? 0 : (int)CamSet.Protocol2;
             SaveSelection();
@@ -266,22 +266,22 @@ namespace WpfApp.Form.SubForm
             if (Params.DevCurInfo.ModeBase.Mode != 1)
             { ShowMessage(2); return; }
             
-            // With no mic selected the full micArrayNum is sent; otherwise the count is the
-            // selected index plus one, so picking the third mic sends three entries.
-            var micNum = this.comMicNum.SelectedIndex == -1 ? CamSet.micArrayNum : this.comMicNum.SelectedIndex+1;
+            // Every mic of micArrayNum is sent (at least up to the selected one), so editing one mic
+            // keeps the others.
+            var micNum = Math.Max(CamSet.micArrayNum, this.comMicNum.SelectedIndex + 1);
             var tmpGainValue = new string[micNum];
             var tmpMicArraySpeed = new string[micNum];
             var curInfo = Params.DevCurInfo;
             var gainValue = curInfo.MicArrayGain.Split(',');
             var speed = curInfo.MicArraySpeed.Split(',');
-            // Entries other than the selected one are copied from DevCurInfo, so both cached
-            // strings must hold at least micNum entries. With index 2 selected, entries 0 and 1
-            // are copied and entry 2 is filled from the slider and speed combo below.
+            // Entries other than the selected one are copied from DevCurInfo, "0" where its strings
+            // hold fewer. With index 2 selected, the other entries are copied and entry 2 is filled
+            // from the slider and speed combo below.
             for (int i = 0; i < micNum; i++)
             {
                 if (this.comMicNum.SelectedIndex == i) continue;
-                tmpGainValue[i] = gainValue[i];
-                tmpMicArraySpeed[i] = speed[i];
+                tmpGainValue[i] = i < gainValue.Length ? gainValue[i] : "0";
+                tmpMicArraySpeed[i] = i < speed.Length ? speed[i] : "0";
             }
             if (this.comMicNum.SelectedIndex >= 0)
             {
