@@ -4,8 +4,7 @@
 -- list of values.
 -- GPIOPARAM: the parameters of each action type (COMNO, COMNAME) of a direction (PARENT_NO);
 -- CONTROL_TYPE tells on which side of the port the parameter acts, TYPENO its type. A direction edits
--- the parameters of the other side: they come first in an action type, as the dialog's Submit
--- reads its first editor from the second element of its rows.
+-- the parameters of the other side: they come first in an action type.
 CREATE TABLE GPIOTYPE (TYPENO INTEGER PRIMARY KEY, TYPENAME TEXT, TYPEVARARGE TEXT, TYPERANGE TEXT, TYPEDESC TEXT);
 CREATE TABLE GPIOPARAM (PARENT_NO INTEGER, COMNO INTEGER, COMNAME TEXT, PARAMNAME TEXT, CONTROL_TYPE TEXT, VARFUNCTION TEXT,
     TYPENO INTEGER REFERENCES GPIOTYPE (TYPENO));

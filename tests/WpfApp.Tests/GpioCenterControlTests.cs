@@ -49,7 +49,7 @@ namespace WpfApp.Tests
                 Assert.NotEmpty(types);
                 foreach (GPIOTypeAndParam a in types)
                     Assert.Equal(a.TYPENAME, new GPIOType(" TYPENO = " + a.TYPENO + " AND TYPENAME = '" + a.TYPENAME + "'").TYPENAME);
-                // Submit takes the second element of the rows as the first editor: the row an action type starts with is one the direction edits
+                // the row an action type starts with is one the direction edits, so its editor is the first
                 foreach (IGrouping<uint, GPIOTypeAndParam> action in rows.Where(g => g.PARENT_NO == (uint)dir).GroupBy(g => g.COMNO))
                     Assert.Equal(other, action.First().CONTROL_TYPE);
             }

@@ -67,7 +67,7 @@ namespace WpfApp.Form.SubForm
             dtFilter = dtFilter.GroupBy(c => new { CONTROLNO = c.CONTROLNO, CONTROLNAME = c.CONTROLNAME, COMNO=c.COMNO, COMNAME=c.COMNAME }).Select(c => c.First()).ToList();
 
             // A single child is tagged with its own COMNO, and its code text is shown directly.
-            // Several children go through the running counter below instead.
+            // Several children are listed below, each tagged with its COMNO too.
             if(dtFilter.Count == 1)
             {
                 ControlTypeAndParam c = (ControlTypeAndParam)dtFilter[0];
@@ -95,8 +95,8 @@ namespace WpfApp.Form.SubForm
                 return;
             }
 
-            // Tags are a running counter, not COMNO. A row whose COMNO equals the current counter
-            // is skipped.
+            // Each item is tagged with its row's COMNO, which comControl_SelectionChanged looks the
+            // rows up by. A row whose COMNO equals the running counter is skipped.
             uint comNo = 0;
             foreach (ControlTypeAndParam d in dtFilter)
             {
@@ -106,7 +106,7 @@ namespace WpfApp.Form.SubForm
                 }
 
                 string comName = d.COMNAME;
-                ComboBoxHelper.AddItem(comControl, comName, comNo);
+                ComboBoxHelper.AddItem(comControl, comName, d.COMNO);
 
                 comNo++;
             }

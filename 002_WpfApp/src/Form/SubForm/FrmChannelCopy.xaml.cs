@@ -51,6 +51,7 @@ namespace WpfApp.Form.SubForm
             if ((DateTime.Now - lastTime).TotalMilliseconds >= 10000)
             {
                 IsTimeOut = true;
+                tmTimeOut.Stop();
             }
         }
         private void DataReceive_RecAckEvents(string key, uint err)
@@ -167,6 +168,8 @@ namespace WpfApp.Form.SubForm
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             btnOK.IsHitTestVisible = false;
+            // back on once this click has been handled
+            Dispatcher.BeginInvoke(new Action(() => btnOK.IsHitTestVisible = true), DispatcherPriority.ApplicationIdle);
             if (tmTimeOut.Enabled)
             {
                 WarningBox.FormShow(Res.ConnectRes.Instance.CurrentRes.EditorFrequent);
@@ -225,6 +228,7 @@ namespace WpfApp.Form.SubForm
                         LockScreenShow(DataTimeOut.CommandTimeOut, "加载动画_长", true);
 
                         lastTime = DateTime.Now;
+                        IsTimeOut = false;
                         tmTimeOut.Start();
                         CTcpPacket.NormalSend(SystemData.Instance.CurrentDev.Equipment, send);
                     
@@ -260,6 +264,7 @@ namespace WpfApp.Form.SubForm
                 {
                     LockScreenShow(DataTimeOut.CommandTimeOut, "加载动画_长", true);
                     lastTime = DateTime.Now;
+                    IsTimeOut = false;
                     tmTimeOut.Start();
                     if (rei.DevGuid.Equals(SystemData.Instance.CurrentDev.DevGuid))
                     {

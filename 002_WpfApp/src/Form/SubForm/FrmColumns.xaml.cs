@@ -45,11 +45,12 @@ namespace WpfApp.Form.SubForm
         {
             Dictionary<int, CheckBox> dd = new Dictionary<int, CheckBox>();
 
-            // Only checkboxes whose Visibility is Visible are taken; collapsed or hidden ones are
-            // left out.
+            // Only checkboxes whose Visibility is Visible are taken, and their checked states written
+            // into ColumnsVisible; collapsed or hidden ones are left out.
             foreach (var cb in CheckBoxMap.Where(a => a.Value.Visibility == Visibility.Visible))
             {
                 dd.Add(cb.Key, cb.Value);
+                ColumnsVisible[cb.Key] = cb.Value.IsChecked == true;
             }
 
 

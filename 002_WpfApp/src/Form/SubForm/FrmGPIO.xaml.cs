@@ -633,9 +633,9 @@ namespace WpfApp.Form.SubForm
         private void btnSubmit_Click(object sender, RoutedEventArgs e)
         {
             string strSQL = string.Empty;
-            // Odd indexes are taken as the column-1 grids, because each editable row adds its
-            // label just before its grid.
-            for (int i = 1; i < gridControl.Children.Count; i += 2)
+            // Every child is looked at and only the column-1 grids are taken: a read-only row adds
+            // its label and no grid.
+            for (int i = 0; i < gridControl.Children.Count; i++)
             {
                 string strTemp = string.Empty;
                 UIElement uiElement = gridControl.Children[i];
@@ -802,10 +802,10 @@ namespace WpfApp.Form.SubForm
                 GPIOOperate comOpers = new GPIOOperate(g, comGPIONo, GPIOOperate.Operate.UpdateOperate);
                 bool res = DeviceCommon.ComDoOperate(comOpers);
 
-                // Only the result of this second operation decides whether the reset continues.
-                // Rows already sent stay changed when it stops.
+                // The reset stops when either operation fails. Rows already sent stay changed when
+                // it stops.
                 GPIOOperate argeOpers = new GPIOOperate(g, comGPIONo, GPIOOperate.Operate.UpdateArgeOperate);
-                res = DeviceCommon.ComDoOperate(argeOpers);
+                res &= DeviceCommon.ComDoOperate(argeOpers);
 
                 if (res == false)
                 {

@@ -98,6 +98,8 @@ namespace WpfApp.Form.SubForm
 			switch (e.Key)
 			{
 				case Key.Enter:
+					btnOK_Click(this, null);
+					break;
 				case Key.Escape:
 					btnCancel_Click(this, null);
 					break;
