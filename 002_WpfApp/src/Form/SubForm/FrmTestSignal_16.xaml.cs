@@ -42,6 +42,10 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private Dictionary<string, uint> arrMap;
         /// <summary>
+        /// The sixteen source combos, filled on load; combo i routes to channel i.
+        /// </summary>
+        private MyComboBox[] comSrcIns;
+        /// <summary>
         /// While true, comSrcIn_SelectionChanged returns at once, so selections made by code send
         /// nothing.
         /// </summary>
@@ -112,7 +116,7 @@ namespace WpfApp.Form.SubForm
             this.grdWhite.summaryLabel.Content = string.Format("{0} {1}", dantenum, "路").ToString();
             this.grdPink.summaryLabel.Content = string.Format("{0} {1}", dantenum, "路").ToString();
             this.grdSine.summaryLabel.Content = string.Format("{0} {1}", dantenum, "路").ToString();
-            var comSrcIns = new MyComboBox[]
+            comSrcIns = new MyComboBox[]
             {
                 this.comSrcIn0, this.comSrcIn1, this.comSrcIn2, this.comSrcIn3,
                 this.comSrcIn4, this.comSrcIn5, this.comSrcIn6, this.comSrcIn7,
@@ -133,13 +137,13 @@ namespace WpfApp.Form.SubForm
             {
                 comSrcIns[i].Items.Add(dantechan[i]);
             }
-            BindData();
-            // The timer is created with a 500 ms interval but not started; the first slider change
-            // starts it. ResetButton runs last so the buttons match the device's monitor type and
-            // the saved event state.
+            // The timer is created with a 500 ms interval but not started, before BindData, whose
+            // routing calls stop it; the first slider change starts it. ResetButton runs last so
+            // the buttons match the device's monitor type and the saved event state.
             updateTimer = new System.Timers.Timer();
             updateTimer.Interval = 500;
             updateTimer.Elapsed += UpdateTimer_Elapsed;
+            BindData();
             ResetButton();
         }
 
@@ -493,16 +497,11 @@ namespace WpfApp.Form.SubForm
             //处理等待框情况
             Connector con = new Connector((byte)ConType.LocalPort, (byte)(info.Value + 1))
             {
-                OperateCh = comSender.GetHashCode() == this.comSrcIn0.GetHashCode() ? (byte)0 :
-                             comSender.GetHashCode() == this.comSrcIn1.GetHashCode() ? (byte)1 :
-                             comSender.GetHashCode() == this.comSrcIn2.GetHashCode() ? (byte)2 :
-                             comSender.GetHashCode() == this.comSrcIn3.GetHashCode() ? (byte)3 :
-                                (byte)0
+                OperateCh = (byte)Array.IndexOf(comSrcIns, comSender)
             };
 
-            // Stops any pending level upload. The connector above sends the source value plus one,
-            // and only the first four combos get their own channel; every other combo uses channel
-            // 0.
+            // Stops any pending level upload. The connector above sends the source value plus one to
+            // the combo's own channel: comSrcIn5 routes channel 5.
             updateTimer.Stop();
 
             ProTools.WaitDeviceResponse(FuncModel.GlobalModel, true, () => Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.SourceIn_Out].CmdSetBy(con: con)),
@@ -569,7 +568,7 @@ namespace WpfApp.Form.SubForm
                                }
                            }
                            ProTools.ClearWaitingForm(key);
-                           return true;
+                           break;
                        }
                    case (int)Return_ErrCode.CMD_ERR:
                        // On failure the four partition inputs are reset to 0xFF and cached before
@@ -599,10 +598,10 @@ namespace WpfApp.Form.SubForm
                            {
                                //不和 Enumerable.Contains逻辑相同（索引机制）
                                var stk = explortMyStk.ToArray();
-                               // stk is a snapshot taken before popping, so the test does not
-                               // change inside the loop: it pops nothing when the oldest entry is
-                               // this control and otherwise pops count entries.
-                               while (!ReferenceEquals(stk[stk.Length - 1], d.Value) && count > 0)
+                               // stk is a snapshot taken before popping; stk[stk.Length - count]
+                               // is the entry now on top. Entries are popped until this control is
+                               // on top, and the oldest entry always stays.
+                               while (!ReferenceEquals(stk[stk.Length - count], d.Value) && count > 1)
                                {
                                    explortMyStk.Pop();
                                    --count;
@@ -627,13 +626,11 @@ namespace WpfApp.Form.SubForm
                                {
                                    foreach (var or in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                                    {
-                                       foreach (MyComboBox d1 in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")).Values)
-                                       {
-                                           d1.SelectionChanged -= InputSourceChannel_SelectedChanged;
-                                           d1.ItemsSource = Enumerable.Range(0, this.dicStack.Count).Select(ssd => this.dicStack.ElementAt(ssd).Key).ToArray();
-                                           d1.SelectedValue = or.Key;
-                                           d1.SelectionChanged += new SelectionChangedEventHandler(InputSourceChannel_SelectedChanged);
-                                       }
+                                       MyComboBox d1 = (MyComboBox)or.Value;
+                                       d1.SelectionChanged -= InputSourceChannel_SelectedChanged;
+                                       d1.ItemsSource = Enumerable.Range(0, this.dicStack.Count).Select(ssd => this.dicStack.ElementAt(ssd).Key).ToArray();
+                                       d1.SelectedValue = or.Key;
+                                       d1.SelectionChanged += new SelectionChangedEventHandler(InputSourceChannel_SelectedChanged);
                                    }
 
 
@@ -646,10 +643,10 @@ namespace WpfApp.Form.SubForm
                        break;
                }
                // The result message appears only for changes made in a focused combo, while
-               // SourceSelectedChanged fires for every reply.
+               // SourceSelectedChanged fires for every reply; only a SUCCESS reply ends the wait.
                if (comSender.IsFocused) ControlHelper.ShowMessage((Return_ErrCode)value, GetLangByKey("SourceChange").Replace("?", ""));
                SourceSelectedChanged?.Invoke(FuncModel.TestSignal);
-               return false;
+               return value == (int)Return_ErrCode.SUCCESS;
            },
        6000,
        true,
@@ -857,7 +854,7 @@ namespace WpfApp.Form.SubForm
 
             // The source number is SelectedIndex plus one, so index 0 sends 1; the channel mapping
             // matches InputSourceChannel_SelectedChanged.
-            ProTools.WaitDeviceResponse(FuncModel.TestSignal, true, () => Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.SourceIn_Out].CmdSetBy(con: new Connector((byte)ConType.LocalPort, Convert.ToByte(comSender.SelectedIndex + 1)) { OperateCh = comSender.GetHashCode() == this.comSrcIn0.GetHashCode() ? (byte)0 : comSender.GetHashCode() == this.comSrcIn1.GetHashCode() ? (byte)1 : comSender.GetHashCode() == this.comSrcIn2.GetHashCode() ? (byte)2 : comSender.GetHashCode() == this.comSrcIn3.GetHashCode() ? (byte)3 : (byte)0 }))
+            ProTools.WaitDeviceResponse(FuncModel.TestSignal, true, () => Params.Device.SendData(Params.DevSet.DevCmdMng[(int)CmdType.SetCmd].SetCmdSet[(int)Cmd_Type.SourceIn_Out].CmdSetBy(con: new Connector((byte)ConType.LocalPort, Convert.ToByte(comSender.SelectedIndex + 1)) { OperateCh = (byte)Array.IndexOf(comSrcIns, comSender) }))
                 , (key, da, value) =>
            {
                List<System.Windows.Controls.Control> allWinsControl = SerachWinsControls("grdMainChans").Values.ToList();
