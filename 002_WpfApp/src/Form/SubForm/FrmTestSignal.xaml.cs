@@ -380,9 +380,9 @@ namespace WpfApp.Form.SubForm
             }
             comSrcIn0.ItemsSource.ResetComBox(comSrcIn0, comSrcIn0.SelectedValue.Cast<int>(), source, sourcelaunch);
             comSrcIn1.ItemsSource.ResetComBox(comSrcIn1, comSrcIn1.SelectedValue.Cast<int>(), source, sourcelaunch);
-            // Row 2 gets a two-element array {factory type, channel}, and the same pair is stored
-            // through SetDeviceSource under the factory type.
-            comSrcIn2.SelectedValue = new int[] { (int)DevRelated.MyDevice.FactoryType, iptSrcChan };
+            // Row 2 gets the packed source (factory type in the top byte, channel below), and the
+            // pair {factory type, channel} is stored through SetDeviceSource under the factory type.
+            comSrcIn2.SelectedValue = ((int)DevRelated.MyDevice.FactoryType << 24) + iptSrcChan;
 
             SetSettingsFile.SetDeviceSource(
                 DevRelated.MyDevice.FactoryType,
