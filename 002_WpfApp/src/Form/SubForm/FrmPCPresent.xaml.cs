@@ -168,10 +168,10 @@ namespace WpfApp.Form.SubForm
             {
                 mask = new SubForm.FrmMask(null, false, _fac.Details);
             }
+            mask.IsCover = false;
             mask.Owner = VideoMenu.Instance;
             mask.ShowDialog();
             if (mask.DialogResult == false) return;
-            mask.IsCover = false;
             _fac.Details = (List<PresentImportDev>)mask.Result;
             MultiCip.CheackAuthenType(ref _fac.Details);
             foreach (var imp in _fac.Details.ToList())
@@ -290,12 +290,12 @@ namespace WpfApp.Form.SubForm
             {
                 if (ConnectHelper.IsSerialPort(SystemData.Instance.CurrentDev.Equipment))
                 {
-                    CTcpPacket.SendFIRFirst(_fac.Details[0].DefineGuids[0], DataAccess.Instance.GetCurrentDevMess(SystemData.Instance.CurrentDev.DevGuid), this);
+                    CTcpPacket.SendFIRFirst(_fac.Details[0].DefineGuids.First(p => p.IsChecked), DataAccess.Instance.GetCurrentDevMess(SystemData.Instance.CurrentDev.DevGuid), this);
                 }
                 else
                 {
                     ArrayList arr = new ArrayList();
-                    arr.Add(_fac.Details[0].DefineGuids[0]);
+                    arr.Add(_fac.Details[0].DefineGuids.First(p => p.IsChecked));
                     arr.Add(DataAccess.Instance.GetCurrentDevMess());
                     CTcpPacket.NormalSend(SystemData.Instance.CurrentDev.Equipment, arr);
                 }

@@ -20,10 +20,11 @@ namespace WpfApp.Form.SubForm
     {
         #region 字段属性
         /// <summary>
-        /// Entry of dm.ProPresetLock chosen by the constructor; ResetUI reads it, and only a zero
-        /// result in DataReceive_LockEvents overwrites it.
+        /// Entry of dm.ProPresetLock chosen by the constructor (a new one when the three-argument
+        /// constructor finds no app lock); ResetUI reads it, and only a zero result in
+        /// DataReceive_LockEvents overwrites it.
         /// </summary>
-        private ProPresetLockParam PresetLock;
+        private ProPresetLockParam PresetLock = new ProPresetLockParam();
         /// <summary>
         /// Receives the byte that DataReceive_LockEvents derives from the saved RouteLock flag.
         /// </summary>
@@ -50,10 +51,11 @@ namespace WpfApp.Form.SubForm
 
         /// <summary>
         /// Takes PresetLock only when info.hasAppLock is true and does not fill the controls from
-        /// it.
+        /// it; the confirmed lock is persisted under index either way.
         /// </summary>
         public FrmSaveLock(DevMess dm, int index, DevRelatedInfo info)
         {
+            this.Index = index;
             InitializeComponent();
             if (info.hasAppLock)
             {
