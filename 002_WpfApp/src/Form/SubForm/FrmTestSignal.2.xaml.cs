@@ -14,14 +14,13 @@ namespace WpfApp.Form.SubForm
     {
         /// <summary>
         /// Raised after every generator button toggle with this device's guid and a routing string;
-        /// the string stays empty when the stack is empty on release.
+        /// the string stays empty when nothing was popped on release.
         /// </summary>
         public event SourceChangeEvents SourceSelectedChanged;
 
         /// <summary>
         /// One stack per device guid. Switching a generator on pushes routing entries, and
-        /// switching it off pops down to the bottom entry (the saved input) and replaces the stack
-        /// with an empty one.
+        /// switching it off pops the top entry and replaces the stack with an empty one.
         /// </summary>
         private Dictionary<string, Stack> dicStack = new Dictionary<string, Stack>();
         private System.Timers.Timer updateTimer = null;
@@ -106,14 +105,13 @@ namespace WpfApp.Form.SubForm
             {
                 if (!isSelected)
                 {
-                    // Only the bottom entry, the input saved when the first generator went on, is
-                    // used. An empty stack leaves str empty, and subscribers still get the event.
-                    while (ls.Count > 1) ls.Pop();
+                    // Only the top entry is used. An empty stack leaves str empty, and subscribers
+                    // still get the event.
                     if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
                     {
                         str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
                     }
-                    // The emptied stack is replaced with a new one.
+                    // Any deeper entries are discarded along with the popped one.
                     dicStack[Mess.device.guid] = new Stack();
                 }
                 else
@@ -152,7 +150,6 @@ namespace WpfApp.Form.SubForm
             {
                 if (!isSelected)
                 {
-                    while (ls.Count > 1) ls.Pop();
                     if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
                     {
                         str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
@@ -191,7 +188,6 @@ namespace WpfApp.Form.SubForm
             {
                 if (!isSelected)
                 {
-                    while (ls.Count > 1) ls.Pop();
                     if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
                     {
                         str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
@@ -268,9 +264,8 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// A generator switched off gives the input saved at the bottom of its stack
-        /// ("!guid,AUDIO.INPUT2,1"), which is sent to the device to restore it; switching on has sent
-        /// its own routing already.
+        /// A generator switched off gives the entry on top of its stack ("!OUTPUT,AUDIO.INPUTguid,1"),
+        /// which is sent to the device; switching on has sent its own routing already.
         /// </summary>
         private void FrmTestSignal_SourceSelectedChanged(object source, SourceChangeEventArgs e)
         {
