@@ -166,7 +166,8 @@ namespace WpfApp.Form.SubForm
         //输入完成
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            // Fallback values for the limit boxes are read from the grid's current row.
+            // Fallback values for the limit boxes are read from the grid's current row; with no
+            // current row there is none, and the box is cleared.
             var aMP_V_I_P_Upper = AMPDataGrid.CurrentItem as AMP_V_I_P_Upper;
             switch ((sender as TextBox).Name)
             {
@@ -192,7 +193,7 @@ namespace WpfApp.Form.SubForm
                     // stays as typed.
                     if (!DataBase.MainDev.ValidInput((sender as TextBox).Tag.ToString(), (sender as TextBox).Text, out _) || num_pst.Length == 0)
                     {
-                        num_pst = aMP_V_I_P_Upper.Threshold.ToString();
+                        num_pst = aMP_V_I_P_Upper?.Threshold.ToString() ?? "";
                         (sender as TextBox).Text = num_pst;
                     }
                     break;
@@ -201,7 +202,7 @@ namespace WpfApp.Form.SubForm
                     // Same repair as above, restoring the current row's ChannelLimit.
                     if (!DataBase.MainDev.ValidInput((sender as TextBox).Tag.ToString(), (sender as TextBox).Text, out _) || num_Power_Lmt.Length == 0)
                     {
-                        num_Power_Lmt = aMP_V_I_P_Upper.ChannelLimit.ToString();
+                        num_Power_Lmt = aMP_V_I_P_Upper?.ChannelLimit.ToString() ?? "";
                         (sender as TextBox).Text = num_Power_Lmt;
                     }
                     break;
@@ -210,7 +211,7 @@ namespace WpfApp.Form.SubForm
                     // Same repair as above, restoring the current row's PathLimit.
                     if (!DataBase.MainDev.ValidInput((sender as TextBox).Tag.ToString(), (sender as TextBox).Text, out _) || num_PowerLimit.Length == 0)
                     {
-                        num_PowerLimit = aMP_V_I_P_Upper.PathLimit.ToString();
+                        num_PowerLimit = aMP_V_I_P_Upper?.PathLimit.ToString() ?? "";
                         (sender as TextBox).Text = num_PowerLimit;
                     }
                     break;

@@ -116,6 +116,7 @@ namespace WpfApp.Form.SubForm
                 chan.Lock.SetDefault();
             //Preset
             Master.Device.PresetLock.SetDefault();
+            base.OnClosed(e);
         }
 
 

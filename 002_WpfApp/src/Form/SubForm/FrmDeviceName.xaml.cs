@@ -34,7 +34,7 @@ namespace WpfApp.Form.SubForm
         private async void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
         {
             // Every field stays hidden until the device read below completes, so no half-filled
-            // form is shown.
+            // form is shown; a device that does not answer leaves them hidden.
             lblDeviceName.Visibility = Visibility.Collapsed;
             lblDeviceGroup.Visibility = Visibility.Collapsed;
             lblFactoryName.Visibility = Visibility.Collapsed;
@@ -42,12 +42,14 @@ namespace WpfApp.Form.SubForm
             txtDeviceGroup.Visibility = Visibility.Collapsed;
             txtFactoryName.Visibility = Visibility.Collapsed;
             var info = await DevRelated.DevReadIDInfo(DevRelated.MyDevice.FactoryType);
+            if (info == null)
+                return;
             txtDeviceName.Text = StringData.TransName(info.Value.DeviceName);
             txtFactoryName.Text = info.Value.FactoryName.TransFacName("zh");
             // Tag keeps the factory name exactly as read, so the update writes that value back
             // instead of converting the displayed text.
             txtFactoryName.Tag = info.Value.FactoryName;
-            lblDeviceName.Visibility = Visibility.Collapsed;
+            lblDeviceName.Visibility = Visibility.Visible;
             txtDeviceName.Visibility = Visibility.Visible;
             // The group row appears only for ANC devices; the label follows the text box's
             // visibility.
@@ -70,9 +72,12 @@ namespace WpfApp.Form.SubForm
 
         private void btnUpdateName_Click(object sender, RoutedEventArgs e)
         {
-            // The factory name written is Tag when it is not empty, otherwise the displayed text
-            // converted with TransFacName("en"); the group text is mapped back with
+            // Nothing is written before the device's ID information was read (Tag is null until
+            // then). The factory name written is Tag when it is not empty, otherwise the displayed
+            // text converted with TransFacName("en"); the group text is mapped back with
             // GetSpecifiedGroupNameByAppName.
+            if (txtFactoryName.Tag == null)
+                return;
             DevRelated.DevWriteIDInfo(Tuple.Create(txtDeviceName.Text.TransType(), txtFactoryName.Tag.ToString().IsNullOrEmpty() ?
                 txtFactoryName.Text.TransFacName("en") : txtFactoryName.Tag.ToString(), txtDeviceGroup.Text.GetSpecifiedGroupNameByAppName((int)DevRelated.MyDevice.FactoryType)));
             DevRelated.DevWriteIDInfo(DevRelated.MachineMac, txtDeviceName.Text.TransType(), txtFactoryName.Tag.ToString().IsNullOrEmpty() ?

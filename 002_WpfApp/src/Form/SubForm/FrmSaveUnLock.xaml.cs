@@ -3,7 +3,7 @@
  * before closing. OK checks that the password is non-blank and no longer than maxLen, subscribes
  * to DataReceive_LockEvent, copies the password into the target and calls SendLock. The reply
  * handler unsubscribes, reports a failure on a nonzero result, and otherwise sets DialogResult
- * true on the window's thread.
+ * true on the window's thread; closing the window unsubscribes it too.
  */
 using DevOperate;
 using System;
@@ -78,6 +78,13 @@ namespace WpfApp.Form.SubForm
             this.Close();
         }
 
+        /// <summary>A closed window no longer waits for the reply, however it was closed.</summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            DataBase.MainDev.DspEventInterface.DataReceive_LockEvent -= DataReceive_LockEvents;
+            base.OnClosed(e);
+        }
+
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             // E.g. with maxLen 8, "12345678" passes and "123456789" returns with the window open;
@@ -89,7 +96,8 @@ namespace WpfApp.Form.SubForm
             else
             {
                 // Subscribing before SendLock means a reply that arrives straight after the send
-                // still reaches the handler.
+                // still reaches the handler; a repeated OK subscribes it no second time.
+                DataBase.MainDev.DspEventInterface.DataReceive_LockEvent -= DataReceive_LockEvents;
                 DataBase.MainDev.DspEventInterface.DataReceive_LockEvent += DataReceive_LockEvents;
                 if (PresetLock is not null)
                 {

@@ -1,8 +1,8 @@
 /*
  * Adds virtual key devices. On Loaded it makes names registered on gridDeviceList resolvable from
- * scrollViewer1, puts comSelect's SelectedIndex under AutoSave, and fills comSelect with three
- * layouts. OK then creates SelectedIndex virtual devices, pushing each one on a background task in
- * turn, and closes with DialogResult true.
+ * scrollViewer1, fills comSelect with three layouts and puts its SelectedIndex under AutoSave,
+ * which selects the layout kept from an earlier session. OK then creates SelectedIndex virtual
+ * devices, pushing each one on a background task in turn, and closes with DialogResult true.
  */
 using System;
 using System.Linq;
@@ -32,9 +32,6 @@ namespace WpfApp.Form.SubForm
             this.gridDeviceList.RegisterName("comSelect", comSelect);
             this.gridDeviceList.RegisterName("comKey", comKey);
 
-            Control1.RememberState.Default1().LoadConfig();
-            Control1.AutoSave.GetInstance().RegisterForSave(this.comSelect, ComboBox.SelectedIndexProperty, "VirtualDeviceManageSaveKey");
-            Control1.AutoSave.GetInstance().Start();
             // The handler is attached before the items and SelectedIndex = 0 are set, so it also
             // runs for this initial selection.
             comSelect.SelectionChanged += ComSelect_SelectionChanged;
@@ -42,6 +39,10 @@ namespace WpfApp.Form.SubForm
             comSelect.Items.Add("4-Key");
             comSelect.Items.Add("4-Key2");
             comSelect.SelectedIndex = 0;
+            // Once the layouts are listed, AutoSave can select the one kept from an earlier session.
+            Control1.RememberState.Default1().LoadConfig();
+            Control1.AutoSave.GetInstance().RegisterForSave(this.comSelect, ComboBox.SelectedIndexProperty, "VirtualDeviceManageSaveKey");
+            Control1.AutoSave.GetInstance().Start();
         }
 
         private async void btnOK_ClickAsync(object sender, RoutedEventArgs e)
