@@ -206,14 +206,14 @@ namespace WpfApp.Control
         }
 
         /// <summary>
-        /// In console mode the link-0 main-gain message first takes the rule group's flag; the
-        /// button then shows this control's message flag.
+        /// In console mode with main rules on, the link-0 main-gain message first takes the rule
+        /// group's flag; the button then shows this control's message flag.
         /// </summary>
         public void ResetButton()
         {
             {
                 var groupIndex = CSystemInfo.DevRules.GetRulesGroup(CSystemInfo.CurDevMess);
-                if (CSystemInfo.CurDevMess.WorkBaseInfo.workModel == WorkModel.ELECCONSOLE)
+                if (CSystemInfo.CurDevMess.WorkBaseInfo.workModel == WorkModel.ELECCONSOLE && CSystemInfo.UseMainRules)
                 {
                     var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, 0);
                     curMess.AL.MGain.vEnable = CSystemInfo.GetRuleMess(groupIndex, 0).AL.MGain.vEnable;
