@@ -20,7 +20,7 @@ using WpfApp.Control;
 namespace WpfApp.Form.SubForm
 {
     /// <summary>
-    /// FrmTestSignal.xaml 的交互逻辑
+    /// FrmTestSignal_16.xaml 的交互逻辑
     /// </summary>
     /// 
     public partial class FrmTestSignal_16 : FrmWinBase

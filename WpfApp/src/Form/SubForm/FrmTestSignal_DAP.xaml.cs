@@ -28,7 +28,7 @@ using AppControl;
 namespace WpfApp.Form.SubForm
 {
     /// <summary>
-    /// Interaction logic for FrmTestSignal.xaml
+    /// Interaction logic for FrmTestSignal_DAP.xaml
     /// </summary>
     public partial class FrmTestSignal_DAP : FrmWinBase
     {
