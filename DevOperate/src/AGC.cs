@@ -129,10 +129,10 @@ namespace DevOperate
         /// <summary>The parameters of a packet.</summary>
         public static List<Param> ParsePacket(byte[] data)
         {
-            List<Param> ps = new List<Param>();
+            List<Param> parameters = new List<Param>();
             for (int pos = 0; pos < data.Length; pos += data[pos] + 5)
-                ps.Add(DevMess.ParseParamData(UdpSend.GetByteData(data, pos, data[pos] + 5)));
-            return ps;
+                parameters.Add(DevMess.ParseParamData(UdpSend.GetByteData(data, pos, data[pos] + 5)));
+            return parameters;
         }
     }
 }
