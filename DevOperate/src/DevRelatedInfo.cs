@@ -499,10 +499,10 @@ namespace DevOperate
         {
             get
             {
-                Dictionary<ParamName, Parameter<bool>> ps = new Dictionary<ParamName, Parameter<bool>>();
+                Dictionary<ParamName, Parameter<bool>> switches = new Dictionary<ParamName, Parameter<bool>>();
                 foreach (ParamName name in Enum.GetValues(typeof(ParamName)))
-                    ps[name] = new Parameter<bool>(DevMess, (mod + "." + name).ToLowerInvariant());
-                return ps;
+                    switches[name] = new Parameter<bool>(DevMess, (mod + "." + name).ToLowerInvariant());
+                return switches;
             }
         }
 
