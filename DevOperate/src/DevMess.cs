@@ -510,8 +510,7 @@ namespace DevOperate
         {
             if (!analog)
                 return new string[0];
-            string[] names = GetSingleInputNames();
-            return names.Skip(from - 1).ToArray();
+            return GetSingleInputNames().Skip(from - 1).ToArray();
         }
 
         // output pages
