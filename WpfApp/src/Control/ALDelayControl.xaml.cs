@@ -41,19 +41,17 @@ namespace WpfApp.Control
             // Text to slider position: clamp to [MinValue, MaxValue], then count steps from
             // MinValue. With Min 0, Max 100, Step 0.1, an input of 150 clamps to 100 and gives
             // position 1000.
-            TextToSlider = (a) =>
+            TextToSlider = (value) =>
             {
-                a = EffPublicOperate.CheckNumRange((string)a.ToString(), MinValue, MaxValue).ToDouble();
-                var b = (a - MinValue) / Step;
-                return b;
+                value = EffPublicOperate.CheckNumRange((string)value.ToString(), MinValue, MaxValue).ToDouble();
+                return (value - MinValue) / Step;
             };
             // Slider position to value: scale by Step and offset by MinValue, then format and
             // clamp. With Step 0.1 and Min 0, position 25 gives 2.5 in "0.0" format.
-            SliderToText = (a) =>
+            SliderToText = (position) =>
             {
-                double b = a * Step + MinValue;
-                var c = EffPublicOperate.CheckNumRange(EffPublicOperate.NumFormat(b, GetFormatString()), MinValue, MaxValue);
-                return c.ToDouble();
+                double value = position * Step + MinValue;
+                return EffPublicOperate.CheckNumRange(EffPublicOperate.NumFormat(value, GetFormatString()), MinValue, MaxValue).ToDouble();
             };
             // a delay typed in the box is written as the slider's is
             DelayChanged += v => WriteDelay(v.ToDouble());
@@ -98,28 +96,28 @@ namespace WpfApp.Control
         {
             // The button's checked state is taken as the new enable flag, encoded as 1 or 0 for
             // the device command.
-            var b = btnMute.IsSelected.ToInt();
-            var d = CSystemInfo.CurDevMess.WorkBaseInfo.workModel;
+            var mute = btnMute.IsSelected.ToInt();
+            var workModel = CSystemInfo.CurDevMess.WorkBaseInfo.workModel;
             if (ChannelType == "InGain")
             {
                 var mess = CSystemInfo.GetMess(Channel);
                 var channel = Channel.ToInt();
-                if (d == WorkModel.ELECCONSOLE && CSystemInfo.UseMainRules)
+                if (workModel == WorkModel.ELECCONSOLE && CSystemInfo.UseMainRules)
                 {
                     // Console mode groups input channels in blocks of 64 and addresses a block by
                     // rounding up: channel 64 gives 1, channel 65 gives 2, channel 0 gives 0.
                     var index = channel % 64 == 0 ? (channel / 64) : (channel / 64 + 1);
                     var curMess = CSystemInfo.GetCurMess(DevType.CalInGain, 0, 0);
-                    curMess.AL.InGain[index].vEnable = b == 1;
+                    curMess.AL.InGain[index].vEnable = mute == 1;
                     // Route info is rebuilt from the updated gain entry, so the routing view
                     // matches the new enable flag.
                     curMess.RouteIGMess[index] = curMess.AL.InGain[index].GetRouteInfo();
-                    ASIO.ALDataCommand(DevRel.Guid, curMess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_IN_GAIN_MUTE, index, "AL_IN_GAIN_MUTE", b);
+                    ASIO.ALDataCommand(DevRel.Guid, curMess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_IN_GAIN_MUTE, index, "AL_IN_GAIN_MUTE", mute);
                 }else
                 {
-                    mess.AL.InGain[channel].vEnable = b == 1;
+                    mess.AL.InGain[channel].vEnable = mute == 1;
                     mess.RouteIGMess[channel] = mess.AL.InGain[channel].GetRouteInfo();
-                    ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_IN_GAIN_MUTE, channel, "AL_IN_GAIN_MUTE", b);
+                    ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_IN_GAIN_MUTE, channel, "AL_IN_GAIN_MUTE", mute);
                 }
               
             }
@@ -127,14 +125,14 @@ namespace WpfApp.Control
             {
                 // In console mode the mute is stored on the main-gain message for link 0 and sent
                 // to its MainDSP, rather than using this control's Channel.
-                if (d == WorkModel.ELECCONSOLE)
+                if (workModel == WorkModel.ELECCONSOLE)
                 {
                     {
                         var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, 0);
                         {
-                            curMess.AL.MGain.vEnable = b == 1;
+                            curMess.AL.MGain.vEnable = mute == 1;
                             curMess.RouteMMess = new Route.RouteInfo(curMess.AL.MGain.AudioIndex, curMess.AL.MGain.vEnable);
-                            ASIO.ALDataCommand(DevRel.Guid, curMess.MainDSP, 0, true, ASIO.ALGetControl(ChannelType), ChannelType, b);
+                            ASIO.ALDataCommand(DevRel.Guid, curMess.MainDSP, 0, true, ASIO.ALGetControl(ChannelType), ChannelType, mute);
                         }
                     }
                     if (CSystemInfo.UseMainRules)
@@ -151,7 +149,7 @@ namespace WpfApp.Control
                                 {
                                     var ruleMess = CSystemInfo.GetRuleMess(groupIndex, linkIndex);
                                     var curMess = CSystemInfo.GetCurMess(DevType.CalMainGain, 0, linkIndex);
-                                    ruleMess.AL.MGain.vEnable = curMess.AL.MGain.vEnable = b == 1;
+                                    ruleMess.AL.MGain.vEnable = curMess.AL.MGain.vEnable = mute == 1;
                                     CSystemInfo.CurDevMess.RouteMMess = new Route.RouteInfo(ruleMess.AL.MGain.AudioIndex, ruleMess.AL.MGain.vEnable);
                                 }
                             }
@@ -165,9 +163,9 @@ namespace WpfApp.Control
                     // The main channel itself maps to index 0; any other name takes its index from
                     // the character at position 3.
                     int channel = Channel == "MainGain" ? 0 : Channel[3].ToInt16();
-                    mess.AL.MGain.vEnable = b == 1;
+                    mess.AL.MGain.vEnable = mute == 1;
                     mess.RouteMMess = new Route.RouteInfo(mess.AL.MGain.AudioIndex, mess.AL.MGain.vEnable);
-                    ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, b);
+                    ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, mute);
                 }
             }
             else if (ChannelType == "Delay")
@@ -176,17 +174,17 @@ namespace WpfApp.Control
                 // Channel.
                 var mess = DevMessStore.GetByGuid(DevRel.Guid);
                 var channel = Channel.ToInt();
-                mess.AL.DGain[channel].vEnable = b == 1;
+                mess.AL.DGain[channel].vEnable = mute == 1;
                 mess.RouteDMess[channel] = mess.AL.DGain[channel].GetRouteInfo();
-                ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, "", b);
+                ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, "", mute);
             }
             else if (ChannelType == "OutGain")
             {
                 var mess = CSystemInfo.GetMess(Channel);
                 var channel = Channel.ToInt();
-                mess.AL.OutGain[channel].vEnable = b == 1;
+                mess.AL.OutGain[channel].vEnable = mute == 1;
                 mess.RouteOGMess[channel] = mess.AL.OutGain[channel].GetRouteInfo();
-                ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, "", b);
+                ASIO.ALDataCommand(DevRel.Guid, mess.apeDspIndex, 0, true, ASIO.ALGetControl(ChannelType), channel, "", mute);
             }
             // Re-reading shows the stored state after the write; in grouped console mode this is
             // the block's flag, not the raw click.
@@ -344,8 +342,7 @@ namespace WpfApp.Control
         /// </summary>
         private string GetFormatString()
         {
-            var format = (DevRel != null && DevRel.TabletFamily == 0 && Unit == "Sample") ? "0" : "0.0";
-            return format;
+            return (DevRel != null && DevRel.TabletFamily == 0 && Unit == "Sample") ? "0" : "0.0";
         }
 
         // delay page: what FrmALDelay gives each strip and reads from it.
