@@ -82,10 +82,10 @@ namespace WpfApp.Control
                 {
                     if (dicStack.Count > 0)
                     {
-                        ushort itemValue = (ushort)dicStack.Pop();
+                        ushort address = (ushort)dicStack.Pop();
                         float value = (float)dicStack.Pop();
                         dicStack.Clear();
-                        ASIO.ALDataCommand(DevRel.Guid, Mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN, itemValue, value);
+                        ASIO.ALDataCommand(DevRel.Guid, Mess.apeDspIndex, 0, true, ASIO.eALDeviceValues.AL_MAIN_GAIN, address, value);
                     }
                 }
             }
@@ -244,9 +244,9 @@ namespace WpfApp.Control
 
                 if (err == ASIO.ALDSPLOADFAIL)
                 {
-                    List<string> lt = new List<string>();
-                    lt.Add(Bootstrap.GetString(515));
-                    ShowTips(this.GetHashCode(), lt, () =>
+                    List<string> tips = new List<string>();
+                    tips.Add(Bootstrap.GetString(515));
+                    ShowTips(this.GetHashCode(), tips, () =>
                     {
                         base.Dispatcher.Invoke(new Action(() =>
                         {
@@ -283,9 +283,8 @@ namespace WpfApp.Control
                     ASIO.sendcommand(DevRel.Guid, Mess.apeDspIndex);
                     uint result = ASIO.SBBgetconcommandresult(DevRel.Guid, Mess.apeDspIndex);
 
-                    var command = String.Format("GGain {0}", result);
                     if (result != ASIO.ALDSPLOADFAIL)
-                        DataReceive.TheDataReceiveCenter.SetCommand(command);
+                        DataReceive.TheDataReceiveCenter.SetCommand(String.Format("GGain {0}", result));
 
                     if (result == ASIO.ALDSPLOADFAIL)
                         return;
