@@ -222,16 +222,16 @@ namespace WpfApp.Control
         /// </summary>
         private void comANELevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((int)comANELevel.SelectedIndex != -1)
+            if (comANELevel.SelectedIndex != -1)
                 SysControl.SetParam(CurMess, "e10a80"
-    , (int)comANELevel.SelectedIndex * 256);
+    , comANELevel.SelectedIndex * 256);
         }
 
         private void comNoiseLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((int)comNoiseLevel.SelectedIndex != -1)
+            if (comNoiseLevel.SelectedIndex != -1)
             SysControl.SetParam(CurMess, "e11a80"
-                , (int)comNoiseLevel.SelectedIndex * 256);
+                , comNoiseLevel.SelectedIndex * 256);
         }
     }
 }
