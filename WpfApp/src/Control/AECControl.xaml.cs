@@ -119,7 +119,7 @@ namespace WpfApp.Control
                 for (int i = 0; i < CGlobalVar.m_gUnitInfo.LocalInCount; i++)
                 {
                     localBtnList[string.Format("e10a1{0:x}", i)].Text = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalIn[i]);
-                    localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = false; ;
+                    localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = false;
                     // A local button reflects the e11a1 parameter of the same index, with Level 0
                     // meaning checked; LocalBtn_Click writes that same path when the button is
                     // checked.

@@ -183,7 +183,7 @@ namespace WpfApp.Control
         public void InChannelChanged()
         {
             if (SysControl.CurrentDeviceInfo == null)
-                return;;
+                return;
 
             // idx 1 to 16 checks btnChan0 to btnChan15, so idx 5 checks btnChan4; 0 or any other
             // value leaves every channel button unchecked.
