@@ -86,14 +86,14 @@ namespace WpfApp
         public static void SetGroupButtonStatus(string def, string value, Dictionary<string, SelectableButton> buttons)
         {
             string key;
-            uint d, v;
-            if (!BitOperation.ParseMess(def, out key, out d) || !BitOperation.ParseMess(value, out key, out v))
+            uint defBits, valueBits;
+            if (!BitOperation.ParseMess(def, out key, out defBits) || !BitOperation.ParseMess(value, out key, out valueBits))
                 return;
             foreach (KeyValuePair<string, SelectableButton> button in buttons)
             {
                 int bit;
                 if (int.TryParse(button.Key, out bit))
-                    button.Value.IsSelected = ((d ^ v) >> bit & 1) == 1;
+                    button.Value.IsSelected = ((defBits ^ valueBits) >> bit & 1) == 1;
             }
         }
 
