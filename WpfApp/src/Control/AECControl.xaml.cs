@@ -119,7 +119,7 @@ namespace WpfApp.Control
                 for (int i = 0; i < CGlobalVar.m_gUnitInfo.LocalInCount; i++)
                 {
                     localBtnList[string.Format("e10a1{0:x}", i)].Text = SysControl.GetChannelName(CGlobalVar.m_gUnitInfo.LocalIn[i]);
-                    localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = false; ;
+                    localBtnList[string.Format("e10a1{0:x}", i)].IsSelected = false;
                     // A local button reflects the e11a1 parameter of the same index, with Level 0
                     // meaning checked; LocalBtn_Click writes that same path when the button is
                     // checked.
@@ -222,16 +222,16 @@ namespace WpfApp.Control
         /// </summary>
         private void comANELevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((int)comANELevel.SelectedIndex != -1)
+            if (comANELevel.SelectedIndex != -1)
                 SysControl.SetParam(CurMess, "e10a80"
-    , (int)comANELevel.SelectedIndex * 256);
+    , comANELevel.SelectedIndex * 256);
         }
 
         private void comNoiseLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((int)comNoiseLevel.SelectedIndex != -1)
+            if (comNoiseLevel.SelectedIndex != -1)
             SysControl.SetParam(CurMess, "e11a80"
-                , (int)comNoiseLevel.SelectedIndex * 256);
+                , comNoiseLevel.SelectedIndex * 256);
         }
     }
 }
