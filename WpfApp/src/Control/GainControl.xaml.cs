@@ -1197,7 +1197,7 @@ namespace WpfApp.Control
         private void tbxGain_TextInput(object sender, TextCompositionEventArgs e)
         {
             //判断文本框文本是否为数字
-            bool isNum = true;
+            bool notDigit = true;
             int digit;
             // Input is let through only when the typed text parses to a whole number from 0 to 9:
             // "5" passes, while "12", "-3", "." and letters are marked handled and dropped.
@@ -1207,13 +1207,13 @@ namespace WpfApp.Control
                 {
                     if (i == digit)
                     {
-                        isNum = false;
+                        notDigit = false;
                         break;
                     }
                 }
             }
             //如果文本不是数字，则取消输入（不允许非数字输入）
-            if (isNum)
+            if (notDigit)
             {
                 e.Handled = true;
             }
