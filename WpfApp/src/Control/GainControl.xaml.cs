@@ -941,25 +941,25 @@ namespace WpfApp.Control
                 userFolder = "OV";
             else
                 userFolder = "IV";
-            var lt = dm.Params.FindAll((d) => { return d.IsUser && d.Navigate.Contains(userFolder); });
-            Dictionary<string, int> da = new Dictionary<string, int>();
+            var userParams = dm.Params.FindAll((d) => { return d.IsUser && d.Navigate.Contains(userFolder); });
+            Dictionary<string, int> firstIndex = new Dictionary<string, int>();
             List<int> duplicates = new List<int>();
             // The first occurrence of each name is kept and the indices of later ones are
             // collected; for example names A, B, A, C, B give duplicates [2, 4].
-            for (int i = 0; i < lt.Count; i++)
+            for (int i = 0; i < userParams.Count; i++)
             {
-                if (da.ContainsKey(lt[i].Name))
+                if (firstIndex.ContainsKey(userParams[i].Name))
                     duplicates.Add(i);
                 else
-                    da.Add(lt[i].Name, i);
+                    firstIndex.Add(userParams[i].Name, i);
             }
             // Removing from the highest index down keeps the lower indices valid; in the example
             // index 4 and then index 2 go, leaving A, B, C.
             for (int i = duplicates.Count - 1; i >= 0; i--)
             {
-                lt.RemoveAt(duplicates[i]);
+                userParams.RemoveAt(duplicates[i]);
             }
-            this.pdlst = lt;
+            this.pdlst = userParams;
 
             // Only these parameter names map to controls, so any other user parameter leaves the
             // UI unchanged, and nothing in this method hides a control that was shown earlier.
@@ -967,7 +967,7 @@ namespace WpfApp.Control
 
             foreach (string name in names)
             {
-                DevOperate.Param p = lt.Find((d) => { return d.Name == name; });
+                DevOperate.Param p = userParams.Find((d) => { return d.Name == name; });
                 if (p != null)
                 {
                     switch (name)
@@ -993,19 +993,19 @@ namespace WpfApp.Control
                             // current group map, which after RefreshGroup is GroupTask's map
                             // rather than the template buttons.
                             string inOrOut=this.ChannelType == "Input" ? "输入反相" : "输出反相";
-                            SelectableButton sp = null;
+                            SelectableButton phaseButton = null;
                             foreach(SelectableButton sb in _groupButtonMap.Values)
                             {
                                 if (sb.Name == inOrOut)
                                 {
-                                    sp = sb;
+                                    phaseButton = sb;
                                     break;
                                 }
                             }
-                            if (sp != null)
+                            if (phaseButton != null)
                             {
-                                sp.Visibility = Visibility.Visible;
-                                sp.SetValue(GroupTask.GetGroupProperty(sp.Model), null);
+                                phaseButton.Visibility = Visibility.Visible;
+                                phaseButton.SetValue(GroupTask.GetGroupProperty(phaseButton.Model), null);
                             }
                             break;
                         // Both noise-gate parameter names reveal the same btnNG button.
@@ -1307,15 +1307,15 @@ namespace WpfApp.Control
                             di = DevOperate.BitOperation.ReadBoolMess(r, ref byt);
                         }
                         {
-                            string num = DevOperate.BitOperation.ReadMess(p, ref byt);
+                            string mess = DevOperate.BitOperation.ReadMess(p, ref byt);
                             StackItem si = new StackItem();
-                            si.Send = num;
-                            StackItem seto = si.ShallowCopy() as StackItem;
+                            si.Send = mess;
+                            StackItem copy = si.ShallowCopy() as StackItem;
 
                             // Any "LR" in the encoded string becomes "0" before it is handed to
                             // GroupTask.SetGainCommond.
-                            seto.Send = seto.Send.Replace("LR", "0");
-                            GroupTask.SetGainCommond(this, seto, sliderGain.Value);
+                            copy.Send = copy.Send.Replace("LR", "0");
+                            GroupTask.SetGainCommond(this, copy, sliderGain.Value);
                         }
                     };
                 }
@@ -1337,22 +1337,22 @@ namespace WpfApp.Control
                     List<byte> byt = new List<byte>();
                     foreach (DevOperate.Param d in dpb)
                     {
-                        string num = DevOperate.BitOperation.ReadMess(d, ref byt);
+                        string mess = DevOperate.BitOperation.ReadMess(d, ref byt);
                         // Parameters with more than one rule are re-encoded through WriteBoolMess
                         // with null; an empty result means there is nothing to apply, and that
                         // parameter is skipped.
                         if (d.Rules.Count > 1)
                         {
-                            num = DevOperate.BitOperation.WriteBoolMess(d, null, ref num);
-                            if (num == "")
+                            mess = DevOperate.BitOperation.WriteBoolMess(d, null, ref mess);
+                            if (mess == "")
                                 continue;
                         }
 
                         StackItem si = new StackItem();
-                        si.Send = num;
-                        StackItem seto = si.ShallowCopy() as StackItem;
+                        si.Send = mess;
+                        StackItem copy = si.ShallowCopy() as StackItem;
 
-                        SelectableButton.OpenOrSelect(seto.Send, _groupButtonMap);
+                        SelectableButton.OpenOrSelect(copy.Send, _groupButtonMap);
                     };
                 }
             }
@@ -1371,50 +1371,50 @@ namespace WpfApp.Control
                     DevOperate.Param[] dpb = DevOperate.DevMess.Pdlst.FindAll((d) => d.Name.EndsWith(this.InputType) && d.IsUser).OrderBy((d) => d.Addr).ToArray();
 
                     DevOperate.Param[] dpbs = dpb.Where((p => { return p.Name != "电平2"; })).ToArray();
-                    List<byte> byte1 = new List<byte>();
+                    List<byte> byt = new List<byte>();
                     int di = 0;
                     foreach (DevOperate.Param p in dpbs)
                     {
                         if (p.Name == "电平1")
                         {
                             DevOperate.BitcRodeRules r = p.Rules.Find((k) => k.RuleName == "01" || k.RuleName == "10");
-                            di = DevOperate.BitOperation.ReadBoolMess(r, ref byte1);
+                            di = DevOperate.BitOperation.ReadBoolMess(r, ref byt);
                         }
-                        string num = DevOperate.BitOperation.ReadMess(p, ref byte1);
+                        string mess = DevOperate.BitOperation.ReadMess(p, ref byt);
 
                         if (p.Help == "衰减|音量" && p.Rules.Count == 2)
                         {
-                            num = DevOperate.BitOperation.WriteBoolMess(p, null, ref num);
+                            mess = DevOperate.BitOperation.WriteBoolMess(p, null, ref mess);
                             // DefaVal is taken in reverse order, from a copy, so the shared Param's
                             // own array stays as it is from call to call.
                             byte[] defaVal = (byte[])p.DefaVal.Clone();
                             Array.Reverse(defaVal);
-                            string at = DevOperate.BitOperation.WriteBoolMess(p, defaVal, ref num);
+                            string defaultMess = DevOperate.BitOperation.WriteBoolMess(p, defaVal, ref mess);
 
                             // For "传输Gain控制", the slider's parent is shown only when the encoded
                             // default equals that exact string, and it is collapsed otherwise.
                             if(p.Name== "传输Gain控制")
                             {
-                                if (at != "0x100000001")
+                                if (defaultMess != "0x100000001")
                                     (this.sliderGain.Parent as FrameworkElement).Visibility = Visibility.Collapsed;
                                 else
                                     (this.sliderGain.Parent as FrameworkElement).Visibility = Visibility.Visible;
                             }
                             // CSysMess.SetGroupButtonStatus receives the encoded default and the
                             // current value together with this strip's group map.
-                            CSysMess.SetGroupButtonStatus(at, num, this._groupButtonMap);
+                            CSysMess.SetGroupButtonStatus(defaultMess, mess, this._groupButtonMap);
                         }
 
                         StackItem si = new StackItem();
-                        si.Send = num;
-                        StackItem seto = si.ShallowCopy() as StackItem;
+                        si.Send = mess;
+                        StackItem copy = si.ShallowCopy() as StackItem;
 
-                        seto.Send = seto.Send.Replace("LR", "0");
+                        copy.Send = copy.Send.Replace("LR", "0");
 
                         // The gain is parsed from the string after "LR" is replaced;
                         // UpdateGainValue runs only when it differs from the slider, so an equal
                         // value causes no call.
-                        double vol = GroupTask.GetGain(seto);
+                        double vol = GroupTask.GetGain(copy);
                         if (this.sliderGain.Value != vol)
                         {
                             this.UpdateGainValue(vol);
@@ -1492,29 +1492,29 @@ namespace WpfApp.Control
             DevOperate.Param p = null;
             // Input and virtual channel types look up positions in related.Input; all others use
             // related.Output.
-            string[] gs = (channelType == "Input" || channelType == "Virtual") ? related.Input : related.Output;
+            string[] channels = (channelType == "Input" || channelType == "Virtual") ? related.Input : related.Output;
             // A primed variant (param followed by an apostrophe) takes priority: outputs and the
             // last input use it directly, and the other inputs pick between the plain and primed
             // names by comparing the next list entry with the channel.
             if (dm.Params.Find((d) => d.Name == param + '\'') != null)
             {
-                string pr = param + "'";
+                string primedName = param + "'";
                 if (channelType == "Output")
-                    p = dm.Params.Find((d) => d.Name == pr);
+                    p = dm.Params.Find((d) => d.Name == primedName);
                 else
                 {
-                    if (channel != gs[gs.Length - 1])
+                    if (channel != channels[channels.Length - 1])
                     {
-                        int ix = Array.IndexOf(gs, channel);
+                        int index = Array.IndexOf(channels, channel);
 
-                        if (gs[ix + 1] == channel)
+                        if (channels[index + 1] == channel)
                             p = dm.Params.Find((d) => d.Name == param);
                         else
-                            p = dm.Params.Find((d) => d.Name == pr);
+                            p = dm.Params.Find((d) => d.Name == primedName);
 
                     }
                     else
-                        p = dm.Params.Find((d) => d.Name == pr);
+                        p = dm.Params.Find((d) => d.Name == primedName);
                 }
             }
             else
@@ -1535,12 +1535,12 @@ namespace WpfApp.Control
             // give 0x0300 ^ 0x0050 = 0x0350, while any gain bits at bit 8 or above combine with
             // val.
             int val16 = (int)val << 8;
-            int v = gainP ^ val16;
-            string n = DevOperate.BitOperation.WriteMess(p, v);
+            int value = gainP ^ val16;
+            string mess = DevOperate.BitOperation.WriteMess(p, value);
 
             // Every call queues the encoded string on GainNowQueue, including the call that only
             // creates the per-channel collection below.
-            GroupTask.GainNowQueue.Enqueue(n);
+            GroupTask.GainNowQueue.Enqueue(mess);
 
             // The per-channel key comes from InputChanMap for the current language; the first call
             // for a channel only creates its empty Stack and queues no task.
@@ -1559,7 +1559,7 @@ namespace WpfApp.Control
                             DevOperate.DevTaskMess dtm = new DevOperate.DevTaskMess();
                             lock (dtm)
                             {
-                                dtm.Par.Add(n);
+                                dtm.Par.Add(mess);
                                 dtm.Task = DevOperate.TaskType.NN;
                                 dtm.NeedCheck = false;
                                 dtm.NeedReCount = 0;
@@ -1567,8 +1567,8 @@ namespace WpfApp.Control
                                 {
                                     // The encoded string is added to CSysMess.HaveGain with the
                                     // value 0 before the task collection is rebuilt.
-                                    CSysMess.HaveGain.Add(n, 0);
-                                    Queue<DevOperate.DevTaskMess> aq = new Queue<DevOperate.DevTaskMess>();
+                                    CSysMess.HaveGain.Add(mess, 0);
+                                    Queue<DevOperate.DevTaskMess> kept = new Queue<DevOperate.DevTaskMess>();
                                     lock (DevOperate.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]])
                                     {
                                         foreach (var d in DevOperate.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]])
@@ -1579,13 +1579,13 @@ namespace WpfApp.Control
                                             // a, X b, II c, Y d becomes the new task plus b and d,
                                             // so older NN and II tasks are dropped.
                                             if (d.Task != DevOperate.TaskType.NN && d.Task != DevOperate.TaskType.II)
-                                                aq.Enqueue(d);
+                                                kept.Enqueue(d);
                                         }
                                         DevOperate.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]].Clear();
                                         GlobalVar.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]].Enqueue(dtm);
-                                        while (aq.Count != 0)
+                                        while (kept.Count != 0)
                                         {
-                                            GlobalVar.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]].Enqueue(aq.Dequeue());
+                                            GlobalVar.DevTaskInfoQueue.FloVcaMap[GlobalVar.InputChanMap[GlobalVar.CSysMess.CSW.Language][channel]].Enqueue(kept.Dequeue());
                                         }
                                     };
                                 };
