@@ -1261,14 +1261,12 @@ namespace WpfApp.Control
             {
                 // Over the per-group limit, the click is undone by deselecting the button; an
                 // invalid combination below is undone the same way.
-                SelectableButton sb = (sender as SelectableButton);
-                sb.IsSelected = false;
+                (sender as SelectableButton).IsSelected = false;
                 return;
             }
             if (SelectableButton.IsInvalidComb(rule))
             {
-                SelectableButton sb = (sender as SelectableButton);
-                sb.IsSelected = false;
+                (sender as SelectableButton).IsSelected = false;
                 return;
             }
 
