@@ -723,15 +723,15 @@ namespace WpfApp.Control
                     // SetDefaultNG runs only when QuerySetting(true) is false, an "NDNEnable"
                     // param exists, and its value parses as a uint other than True; a missing
                     // param or a non-numeric value skips it.
-                    Param dev = CurMess.Find($"NDNEnable");
+                    Param ndnEnable = CurMess.Find($"NDNEnable");
 
-                    if (null != dev)
+                    if (null != ndnEnable)
                     {
-                        uint t = 0;
+                        uint value = 0;
 
-                        if (uint.TryParse(dev.Value.ToString(), out t))
+                        if (uint.TryParse(ndnEnable.Value.ToString(), out value))
                         {
-                            if (t != (uint)True_False.True)
+                            if (value != (uint)True_False.True)
                             {
                                 SetDefaultNG(Channel);
                             }
@@ -1080,9 +1080,9 @@ namespace WpfApp.Control
             }
             // The pattern matches names from "AFC1_" to "AFC6_" followed by the channel, e.g.
             // "AFC3_A_AFC_Bypass" for channel "A", and each match gets the same value.
-            foreach (Param dev in CurMess.FindAsList($@"^AFC[1-6]_{channel}_AFC_Bypass"))
+            foreach (Param bypass in CurMess.FindAsList($@"^AFC[1-6]_{channel}_AFC_Bypass"))
             {
-                dev.SetAction(val);
+                bypass.SetAction(val);
             }
         }
         #endregion
@@ -1172,8 +1172,8 @@ namespace WpfApp.Control
             // Reads this channel's values from the main tool's Setting for the
             // ProxyConfig.CategroyOfList category; the key "DAP_PROC" must be present in the
             // result.
-            IEntity objInput = Tool.GetMainTool().GetIEntity($"{Channel}");
-            IDictionary<string, string> eves = objInput.GetValues(Tool.GetMainTool().Setting,
+            IEntity inputEntity = Tool.GetMainTool().GetIEntity($"{Channel}");
+            IDictionary<string, string> channelValues = inputEntity.GetValues(Tool.GetMainTool().Setting,
                ProxyConfig.CategroyOfList, Channel);
 
             // Reflection searches DevRelatedInfoEx for the property named DAPPROMap, then reads it
@@ -1183,17 +1183,17 @@ namespace WpfApp.Control
             {
                 if (prop.Name == "DAPPROMap")
                 {
-                    object obj = prop.GetValue(Tool.GetMainTool().CurrentDevice.RelatedInfo, null);
-                    if (obj != null)
+                    object mapValue = prop.GetValue(Tool.GetMainTool().CurrentDevice.RelatedInfo, null);
+                    if (mapValue != null)
                     {
                         // Each value in the map is treated as a List<Param>.
-                        var dict = obj as Dictionary<string, object>;
+                        var dict = mapValue as Dictionary<string, object>;
                         foreach (var pair in dict)
                         {
                             // Within each list, the last match wins, and a later map entry with a
                             // match overwrites the label set by an earlier one; if nothing
                             // matches, the label keeps its text.
-                            if ((pair.Value as List<Param>).LastOrDefault(p => (p.FeatureVal == eves["DAP_PROC"])) is Param item)
+                            if ((pair.Value as List<Param>).LastOrDefault(p => (p.FeatureVal == channelValues["DAP_PROC"])) is Param item)
                             {
                                 lblDigital.Text = item.ValueName;
                             }
