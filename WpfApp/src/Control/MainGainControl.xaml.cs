@@ -59,7 +59,7 @@ namespace WpfApp.Control
         public void ResetSlider()
         {
             this.slider.Reset();
-            this.txtMainOut.Text = string.Format("{0}dB", (int)0);
+            this.txtMainOut.Text = string.Format("{0}dB", 0);
         }
 
         private void UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -114,7 +114,7 @@ namespace WpfApp.Control
             if (this.CurDevRel != null
                 && this._curDevRel.Dev != null
                 && this._curDevRel.Dev.Mess != null)
-                dm = _curDevRel.Dev.Mess as DevMess;
+                dm = _curDevRel.Dev.Mess;
 
             this.txtMainOut.Text = string.Format("{0}dB", (int)((Slider)sender).Value);
 
@@ -216,7 +216,7 @@ namespace WpfApp.Control
             {
                 if (this._curDevRel == null || this._curDevRel.Dev == null)
                     return null;
-                return this._curDevRel.Dev.Mess as DevMess;
+                return this._curDevRel.Dev.Mess;
             }
         }
     }
