@@ -68,12 +68,12 @@ namespace WpfApp.Control
             // lock serializes the pop and the stop check.
             lock (this)
             {
-                string pr = "";
+                string key = "";
                 string value = "";
                 if (dicStack.Count > 0)
                 {
                     DictionaryEntry de = (DictionaryEntry)dicStack.Pop();
-                    pr = de.Key.ToString();
+                    key = de.Key.ToString();
                     value = de.Value.ToString();
                 }
 
@@ -139,13 +139,13 @@ namespace WpfApp.Control
                 // under usertype 2003, other odd channels under 2004.
                 for (int i = 1; i <= iChMax; i++)
                 {
-                    int iVar = 0;
+                    int userType = 0;
                     if ((i == 1) || (i % 2) == 0)
-                        iVar = 2003;
+                        userType = 2003;
                     else
-                        iVar = 2004;
+                        userType = 2004;
                     var items = DevCmd.DevDataRowManageDt.Select(
-                                    string.Format("comboxText='{0}' and comboxIndex={1} and Device='{2}' and usertype='{3}'", "chMute", i, (this._curDevRel.DevName ?? "").Replace("'", "''"), iVar));
+                                    string.Format("comboxText='{0}' and comboxIndex={1} and Device='{2}' and usertype='{3}'", "chMute", i, (this._curDevRel.DevName ?? "").Replace("'", "''"), userType));
                     if (items.Length > 0)
                     {
                         string s = items[0]["value"].ToString();
