@@ -33,7 +33,7 @@ namespace WpfApp.Control
             {
                 // Empty text always passes. A match anywhere counts, so an unanchored pattern such
                 // as \d{3} accepts "a123b".
-                bool isValid = txtBox.Text.Length == 0 || (System.Text.RegularExpressions.Regex.Matches((string)txtBox.Text, this.strRegex).Count > 0);
+                bool isValid = txtBox.Text.Length == 0 || (System.Text.RegularExpressions.Regex.Matches(txtBox.Text, this.strRegex).Count > 0);
                 if (!isValid)
                 {
                     MessageBox.Show("请输入正确的数据", "错误");
