@@ -67,9 +67,9 @@ namespace WpfApp.Control
         }
 
         //格式化显示内容
-        public static string formatText(string MaskedNum, TextBoxMask phoneFormat)
+        public static string formatText(string MaskedNum, TextBoxMask mask)
         {
-            switch (phoneFormat)
+            switch (mask)
             {
                 case TextBoxMask.Phone10Digit:
                     return FormatFor10DigitPhone(MaskedNum)?.ToString() ?? MaskedNum;
@@ -80,27 +80,27 @@ namespace WpfApp.Control
         }
 
         //电话号码格式：(区号)号码
-        public static StringBuilder FormatFor10DigitPhone(string sb)
+        public static StringBuilder FormatFor10DigitPhone(string number)
         {
 
             // "0123456789" becomes "(012)3456789", because index 4 counts the "(" already
             // inserted. Shorter input returns null.
-            if (sb.Trim().Length < 10) return null;
-            StringBuilder strtemp = new StringBuilder(sb);
-            strtemp.Insert(0, "(");
-            strtemp.Insert(4, ")");
-            return strtemp;
+            if (number.Trim().Length < 10) return null;
+            StringBuilder formatted = new StringBuilder(number);
+            formatted.Insert(0, "(");
+            formatted.Insert(4, ")");
+            return formatted;
         }
 
-        public static StringBuilder FormatForSSN(string sb)
+        public static StringBuilder FormatForSSN(string number)
         {
-            if (sb.Trim().Length < 9) return null;
-            StringBuilder strtemp = new StringBuilder(sb);
+            if (number.Trim().Length < 9) return null;
+            StringBuilder formatted = new StringBuilder(number);
             // The later index is inserted first so it is not shifted. "123456789" becomes
             // "123-456-789", and shorter input returns null.
-            strtemp.Insert(6, "-");
-            strtemp.Insert(3, "-");
-            return strtemp;
+            formatted.Insert(6, "-");
+            formatted.Insert(3, "-");
+            return formatted;
         }
 
     }
