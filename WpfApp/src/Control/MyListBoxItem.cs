@@ -17,10 +17,10 @@ namespace WpfApp.Control
     {
         public MyListBoxItem()
         {
-            this.Loaded += this.MyTreeViewItem_Loaded;
+            this.Loaded += this.MyListBoxItem_Loaded;
         }
 
-        private void MyTreeViewItem_Loaded(object sender, RoutedEventArgs e)
+        private void MyListBoxItem_Loaded(object sender, RoutedEventArgs e)
         {
         }
         public static readonly DependencyProperty SelectedBackgroundProperty;

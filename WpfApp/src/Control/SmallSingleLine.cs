@@ -130,7 +130,7 @@ namespace WpfApp.Control
         {
             get { return WpfApp.Operation.DevDataOpr.Instance.CurRelatedInfo; }
         }
-        private void SmallWorkMode_Loaded(object sender, RoutedEventArgs e)
+        private void SmallSingleLine_Loaded(object sender, RoutedEventArgs e)
         {
         }
         public void ResetButton()
