@@ -64,14 +64,14 @@ namespace WpfApp.Control
 
 		internal void ResetButton()
 		{
-			bool flag = ((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true;
-			btnreverb_bypass.IsSelected = flag;
-			SliderVolume.IsEnabled = !flag;
-			SliderDry.IsEnabled = !flag;
-			SliderHigh.IsEnabled = !flag;
-			SliderLow.IsEnabled = !flag;
-			SliderSDelay.IsEnabled = !flag;
-			SliderTime.IsEnabled = !flag;
+			bool bypassed = ((Parameter<bool>)DevRel[ModName.Reverb][ParamName.EqBypass]).Value == true;
+			btnreverb_bypass.IsSelected = bypassed;
+			SliderVolume.IsEnabled = !bypassed;
+			SliderDry.IsEnabled = !bypassed;
+			SliderHigh.IsEnabled = !bypassed;
+			SliderLow.IsEnabled = !bypassed;
+			SliderSDelay.IsEnabled = !bypassed;
+			SliderTime.IsEnabled = !bypassed;
 			// each slider's Param (its Tag): the reverb module's of the slider's name (SliderDry: reverb.dry)
 			foreach (NewSlider slider in new[] { SliderVolume, SliderDry, SliderHigh, SliderLow, SliderSDelay, SliderTime })
 				slider.Tag = new Param((ModName.Reverb + "." + slider.Name.Substring("Slider".Length)).ToLowerInvariant(), 0) { Owner = CurMess };
