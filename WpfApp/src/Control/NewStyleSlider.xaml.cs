@@ -262,19 +262,19 @@ namespace WpfApp.Control
 			// One column per big tick including both ends: Minimum -40, Maximum 20 and
 			// BigTickFrequency 10 give 60/10 + 1 = 7 columns; the cast truncates, so a range of 65
 			// still gives 7. A BigTickFrequency of 0 gives one column and no ticks.
-			int num = BigTickFrequency > 0 ? (int)((slMainGain.Maximum - slMainGain.Minimum) / (double)BigTickFrequency) + 1 : 1;
+			int columnCount = BigTickFrequency > 0 ? (int)((slMainGain.Maximum - slMainGain.Minimum) / (double)BigTickFrequency) + 1 : 1;
 			// the ticks and labels of the last layout go before the new ones are added
 			grdTick.Children.Clear();
 			grdTickNum.Children.Clear();
-			while (grdTick.ColumnDefinitions.Count > num)
+			while (grdTick.ColumnDefinitions.Count > columnCount)
 			{
 				grdTick.ColumnDefinitions.RemoveAt(grdTick.ColumnDefinitions.Count - 1);
 			}
-			while (grdTick.ColumnDefinitions.Count < num)
+			while (grdTick.ColumnDefinitions.Count < columnCount)
 			{
 				grdTick.ColumnDefinitions.Add(new ColumnDefinition());
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < columnCount; i++)
 			{
 				// Each column gets a star weight of BigTickFrequency over the range (10/60 in the
 				// example), so all columns share the width equally.
@@ -286,15 +286,15 @@ namespace WpfApp.Control
 					grdTick.Children.Add(tick);
 				}
 			}
-			while (grdTickNum.ColumnDefinitions.Count > num)
+			while (grdTickNum.ColumnDefinitions.Count > columnCount)
 			{
 				grdTickNum.ColumnDefinitions.RemoveAt(grdTickNum.ColumnDefinitions.Count - 1);
 			}
-			while (grdTickNum.ColumnDefinitions.Count < num)
+			while (grdTickNum.ColumnDefinitions.Count < columnCount)
 			{
 				grdTickNum.ColumnDefinitions.Add(new ColumnDefinition());
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < columnCount; i++)
 			{
 				grdTickNum.ColumnDefinitions[i].Width = new GridLength(BigTickFrequency / (slMainGain.Maximum - slMainGain.Minimum), GridUnitType.Star);
 				// each label shows its big tick's value, in its column
