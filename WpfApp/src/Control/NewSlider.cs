@@ -314,7 +314,7 @@ namespace WpfApp.Control
 
             // Tag is saved before the update and written back after it, so its value after this
             // call equals its value before.
-            string p = (string)this.txtValue.Tag;
+            string savedTag = (string)this.txtValue.Tag;
 
             this.txtValue.Value = (double)SliderToText(this.Value);
             
@@ -325,7 +325,7 @@ namespace WpfApp.Control
             else
                 this.txtValue.Text = this.txtValue.Value.ToString();
 
-            this.txtValue.Tag = p;
+            this.txtValue.Tag = savedTag;
         }
 
         /// <summary>
