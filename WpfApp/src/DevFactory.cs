@@ -51,12 +51,12 @@ namespace WpfApp
         /// <summary>Writes d's alignment entry to the channel at address (AlgniData.CopyNotVal) of the device rel, for handler.</summary>
         public void SetAudioPara(object handler, DevRelatedInfo rel, byte[] address, Param d)
         {
-            AlgniItemData a = d.val.al[0];
+            AlgniItemData entry = d.val.al[0];
             byte[] data = new byte[address.Length + 9];
             address.CopyTo(data, 0);
-            BitConverter.GetBytes(a.dl).CopyTo(data, address.Length);
-            BitConverter.GetBytes(a.level).CopyTo(data, address.Length + 4);
-            data[address.Length + 8] = a.on;
+            BitConverter.GetBytes(entry.dl).CopyTo(data, address.Length);
+            BitConverter.GetBytes(entry.level).CopyTo(data, address.Length + 4);
+            data[address.Length + 8] = entry.on;
             rel.Send(DataFrame.CmdSetAudioPara, data);
         }
 
@@ -98,10 +98,10 @@ namespace WpfApp
         /// <summary>Keeps a CmdSetAudioPara answer in m's delay block.</summary>
         public static void KeepAudioPara(DevMess m, byte[] data)
         {
-            AlgniItemData a = (data[0] == RX.AL ? m.RxAL : m.TxAL).Val(data[1]).al;
-            a.dl = BitConverter.ToSingle(data, 2);
-            a.level = BitConverter.ToSingle(data, 6);
-            a.on = data[10];
+            AlgniItemData entry = (data[0] == RX.AL ? m.RxAL : m.TxAL).Val(data[1]).al;
+            entry.dl = BitConverter.ToSingle(data, 2);
+            entry.level = BitConverter.ToSingle(data, 6);
+            entry.on = data[10];
         }
 
         // PC preset dialog: a preset file (FileWork) is a DevFactory
