@@ -315,13 +315,13 @@ namespace WpfApp.Form
             if (this.sliderTargetThrd.textSlider.Text == "") { this.sliderTargetThrd.textSlider.Text = ((int)this.sliderTargetThrd.valueSlider.Minimum).ToString(); return; }
             var channelchoose = this.ChannelType + this.Channel.Replace("Channel", "").Trim();
             var channel = this.Channel;
-            var x = int.Parse(this.sliderTargetThrd.textSlider.Text);
-            this.sliderTargetThrd.textSlider.Text = x.ToString();
+            var thrd = int.Parse(this.sliderTargetThrd.textSlider.Text);
+            this.sliderTargetThrd.textSlider.Text = thrd.ToString();
             AGC.Instance().SetThrd((int)v, this.ChannelType, this.Channel, out result);
             if (!bool.Parse(result)) return;
             if (this.IsLinked) AGC.Instance().SetThrd((int)v, ChannelType, linkChans[0], out result);
             UdpSend.GetInstance().SendCommandSetDataAgc25();
-            this.dicStack[channelchoose].Push(new Group<string, int, string>(ChannelType, x, channel));
+            this.dicStack[channelchoose].Push(new Group<string, int, string>(ChannelType, thrd, channel));
             this.dicRelStack.Values.ToList().ForEach(p => p.Clear());
         }
 
@@ -385,13 +385,13 @@ namespace WpfApp.Form
             if (this.sliderAttackThrd.textSlider.Text == "") { this.sliderAttackThrd.textSlider.Text = ((int)this.sliderAttackThrd.valueSlider.Minimum).ToString(); return; }
             var channelchoose = this.ChannelType + this.Channel.Replace("Channel", "").Trim();
             var channel = this.Channel;
-            var x = int.Parse(this.sliderAttackThrd.textSlider.Text);
-            this.sliderAttackThrd.textSlider.Text = x.ToString();
+            var thrd = int.Parse(this.sliderAttackThrd.textSlider.Text);
+            this.sliderAttackThrd.textSlider.Text = thrd.ToString();
             AGC.Instance().SetVolHighThrd((int)v, this.ChannelType, this.Channel, out result);
             if (!bool.Parse(result)) return;
             if (this.IsLinked) AGC.Instance().SetVolHighThrd((int)v, ChannelType, linkChans[0], out result);
             UdpSend.GetInstance().SendCommandSetDataAgc30();
-            this.dicRelStack[channelchoose].Push(new Group<string, int, string>(ChannelType, x, channel));
+            this.dicRelStack[channelchoose].Push(new Group<string, int, string>(ChannelType, thrd, channel));
             this.dicStack.Values.ToList().ForEach(p => p.Clear());
         }
         #endregion
@@ -501,14 +501,14 @@ namespace WpfApp.Form
             try
             {
                 var result = string.Empty;
-                var v = !this.btnAGCEnable.IsSelected;
+                var enable = !this.btnAGCEnable.IsSelected;
 
-                AGC.Instance().SetInHPFEnable(v, this.ChannelType, this.Channel, out result);
+                AGC.Instance().SetInHPFEnable(enable, this.ChannelType, this.Channel, out result);
                 if (result.Cast<bool>() == true)
                 {
                     if (this.IsLinked)
-                        AGC.Instance().SetInHPFEnable(v, ChannelType, linkChans[0], out result);
-                    this.btnAGCEnable.IsSelected = v;
+                        AGC.Instance().SetInHPFEnable(enable, ChannelType, linkChans[0], out result);
+                    this.btnAGCEnable.IsSelected = enable;
                     this.ResetSmallAGC();
                 }
             }
