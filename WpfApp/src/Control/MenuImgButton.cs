@@ -89,7 +89,7 @@ namespace WpfApp.Control
         {
             get
             {
-                return (object)this.GetValue(PathProperty);
+                return this.GetValue(PathProperty);
             }
             set
             {

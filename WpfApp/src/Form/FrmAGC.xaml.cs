@@ -625,7 +625,7 @@ namespace WpfApp.Form
             {
                 if (AppConfig.GetInstance().IsUnSync)
                 {
-                    ((this.Parent as StackPanel).Children.OfType<SmallAGCControl>().FirstOrDefault(p => p.Name == "gridChannel" + this.Channel.Replace("Channel", "")) as SmallAGCControl)?.SelectableButton_Click(null, null);
+                    (this.Parent as StackPanel).Children.OfType<SmallAGCControl>().FirstOrDefault(p => p.Name == "gridChannel" + this.Channel.Replace("Channel", ""))?.SelectableButton_Click(null, null);
                 }
                 this.ResetLine();
             }
