@@ -228,8 +228,7 @@ namespace WpfApp.Control
             // ThumbPositionChanged.
             if (_slider.Value != oldValue)
             {
-                RoutedPropertyChangedEventArgs<double> arg = new RoutedPropertyChangedEventArgs<double>(oldValue, _slider.Value);
-                ThumbPositionChanged?.Invoke(this, arg);
+                ThumbPositionChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(oldValue, _slider.Value));
             }
 
         }
