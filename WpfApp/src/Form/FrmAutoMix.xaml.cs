@@ -105,9 +105,9 @@ namespace WpfApp.Form
 
             // First throws InvalidOperationException if no entry has the key "0001". All three
             // slider values come from that same entry.
-            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.AutoLevel;
-            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.LevelRatio;
-            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.HoldTime;
+            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.AutoLevel;
+            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.LevelRatio;
+            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.HoldTime;
             sliderGain.Value = level;
             sliderRatio.Value = ratio;
             sliderTime.Value = holdtime;
@@ -210,9 +210,9 @@ namespace WpfApp.Form
             // do not move.
             grdSetting.Visibility = System.Windows.Visibility.Hidden;
 
-            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.AutoLevel;
-            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.LevelRatio;
-            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.HoldTime;
+            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.AutoLevel;
+            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.LevelRatio;
+            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.HoldTime;
             sliderGain.Value = level;
             sliderRatio.Value = ratio;
             sliderTime.Value = holdtime;
