@@ -267,7 +267,7 @@ namespace WpfApp.Form
                 // loaded from.
                 string key = string.Format("CH{0:X2}", amch.ChannelIndex + 1);
                 DevRelatedInfo rel = Global.ms.mixInfo.mMixerDevice.mDevRelatedInfo;
-                MixerDevice md = Global.ms.mixInfo.mMixerDevice as MixerDevice;
+                MixerDevice md = Global.ms.mixInfo.mMixerDevice;
                 RunTeleSet rs = md.RunTeleSetList[0];
                 var p = md.ProMixerList[key];
                 // The casts truncate slider doubles: a gain of 12.7 is stored as 12.
