@@ -165,8 +165,8 @@ namespace WpfApp.Form
 			foreach (KeyValuePair<string, ALInputControl> item in GainControlMap)
 			{
 				int idx = item.Key.IndexOf('_');
-				String chan1 = item.Key.Substring(0, idx);
-				if (chan != chan1)
+				String keyChan = item.Key.Substring(0, idx);
+				if (chan != keyChan)
 					continue;
 
 				item.Value.ResetButton(item.Key);
@@ -177,8 +177,8 @@ namespace WpfApp.Form
 
 			// Nothing happens unless chan is in the current comma-separated selection.
 			string chans = MainWindow._mw._CurChanID;
-			string[] chan1 = chans.Split(',');
-			foreach (var item in chan1)
+			string[] selection = chans.Split(',');
+			foreach (var item in selection)
 			{
 				if (chan != item)
 					continue;
@@ -226,10 +226,10 @@ namespace WpfApp.Form
 					}
 				}
 
-				UInt32 v2 = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}DGTtrim");
+				UInt32 dgtTrim = MainWindow._mw.DevInfo.GetUInt(ip._StartChan, $"{basePath}DGTtrim");
 				// The device sends this trim offset by 0x800000. A raw 0x800000 shows "0",
 				// 0x800005 shows "5" and 0x7FFFFB shows "-5". Other modes show a fixed "±0".
-				MainWindow._mw._Main._tabOut._txtDante.Text = ((Int32)v2 - 0x800000).ToString();
+				MainWindow._mw._Main._tabOut._txtDante.Text = ((Int32)dgtTrim - 0x800000).ToString();
 			}
 			else
 			{
@@ -285,7 +285,7 @@ namespace WpfApp.Form
 
 			// Channels are filled by ID length, one to three characters, so shorter IDs come
 			// first. Longer IDs are never reached here.
-			for (int cidx = 1; cidx <= 3; cidx++)
+			for (int idLength = 1; idLength <= 3; idLength++)
 			{
 				foreach (KeyValuePair<string, ALInputControl> item in GainControlMap)
 				{
@@ -294,7 +294,7 @@ namespace WpfApp.Form
 
 					if (chan[0] != ip._StartChan[0])
 						continue;
-					if (chan.Length != cidx)
+					if (chan.Length != idLength)
 						continue;
 
 					GainControl gc = FindGainControl(chan);
@@ -316,7 +316,7 @@ namespace WpfApp.Form
 					if (_48VMap.Contains(src))
 						gc.comSource.Items.Add(new KeyValuePair<uint, string>(src, FrmALInput.ChanInputSourceNames[""][src]));
 					if (_48VMap.Contains(src) != true && 0 != src)
-						gc.comSource.Text = FrmALInput.ChanInputSourceNames["ANALOG-A"].Where(p => p.Value == InputSourceNames[(uint)src]).First().Value;
+						gc.comSource.Text = FrmALInput.ChanInputSourceNames["ANALOG-A"].Where(p => p.Value == InputSourceNames[src]).First().Value;
 					else
 						gc.comSource.Text = InputSourceNames[src];
 
@@ -342,8 +342,8 @@ namespace WpfApp.Form
 					}
 
 
-					SetDigital(chan, (int)MainWindow._mw.DevInfo.GetInt(chan, "_InDsp.Digital"));
-					SetSenseLevel(chan, (int)MainWindow._mw.DevInfo.GetInt(chan, "_InAna.DGExp_Threold"));
+					SetDigital(chan, MainWindow._mw.DevInfo.GetInt(chan, "_InDsp.Digital"));
+					SetSenseLevel(chan, MainWindow._mw.DevInfo.GetInt(chan, "_InAna.DGExp_Threold"));
 				}
 			}
 
@@ -425,8 +425,8 @@ namespace WpfApp.Form
 		{
 			// Nothing happens unless chan is in the current selection.
 			string chans = MainWindow._mw._CurChanID;
-			string[] chan1 = chans.Split(',');
-			foreach (var item in chan1)
+			string[] selection = chans.Split(',');
+			foreach (var item in selection)
 			{
 				if (chan != item)
 					continue;
@@ -444,8 +444,8 @@ namespace WpfApp.Form
 		{
 			// Nothing happens unless chan is in the current selection.
 			string chans = MainWindow._mw._CurChanID;
-			string[] chan1 = chans.Split(',');
-			foreach (var item in chan1)
+			string[] selection = chans.Split(',');
+			foreach (var item in selection)
 			{
 				if (chan != item)
 					continue;
@@ -466,8 +466,8 @@ namespace WpfApp.Form
 			string[] chans1 = chans.Split(',');
 			if (e.OriginalSource is MyComboBox)
 			{
-				int src = (e.OriginalSource as MyComboBox).SelectedIndex; 
-				if (src == -1)
+				int position = (e.OriginalSource as MyComboBox).SelectedIndex; 
+				if (position == -1)
 					return;
 				if ((e.OriginalSource as MyComboBox).Name == "comSource")
 				{
@@ -477,7 +477,7 @@ namespace WpfApp.Form
 					// Membership is tested with the selected position, not the value. Positions
 					// outside _48VMap unbox SelectedValue as uint, so the bound column must hold
 					// uint.
-					if(_48VMap.Contains((uint)src) != true)
+					if(_48VMap.Contains((uint)position) != true)
 					{
 						index = (uint)(e.OriginalSource as MyComboBox).SelectedValue;
 					}
@@ -505,14 +505,13 @@ namespace WpfApp.Form
                         // index.
                         if (i == index && i != 0x84)
                         {
-                            bool r = MainWindow._mw._config._DevCallVC[MainWindow._mw._CurDevIdentify]._DevChanMap.TryGetValue(index, out string s);
-                            if (r)
+                            if (MainWindow._mw._config._DevCallVC[MainWindow._mw._CurDevIdentify]._DevChanMap.TryGetValue(index, out string s))
                                 MainWindow._mw.SettingDialog(chans1, "DECHO_INSEL.SRC", ((uint)s.Last() - 0x31));
                         }
                     }
 
 					// Keeps comInIndex in step with the source just written.
-					if (_48VMap.Contains((uint)src) != true)
+					if (_48VMap.Contains((uint)position) != true)
 						comInIndex.SelectedIndex = (int)index;
 					else
 						comInIndex.SelectedIndex = (int)(e.OriginalSource as MyComboBox).ItemIndex;
@@ -522,8 +521,8 @@ namespace WpfApp.Form
 			}
 			if (e.OriginalSource == comInIndex)
 			{
-				int src = (e.OriginalSource as MyComboBox).SelectedIndex; 
-				if (src == -1)
+				int position = (e.OriginalSource as MyComboBox).SelectedIndex; 
+				if (position == -1)
 					return;
 				// The Tag of each item must be an integer string, or int.Parse throws.
 				int index = int.Parse((comInIndex.SelectedValue as ComboBoxItem).Tag.ToString());
@@ -534,8 +533,7 @@ namespace WpfApp.Form
 
                     if (i == index && i != 0x84)
                     {
-                        bool r = MainWindow._mw._config._DevCallVC[MainWindow._mw._CurDevIdentify]._DevChanMap.TryGetValue((uint)index, out string s);
-                        if (r)
+                        if (MainWindow._mw._config._DevCallVC[MainWindow._mw._CurDevIdentify]._DevChanMap.TryGetValue((uint)index, out string s))
                             MainWindow._mw.SettingDialog(chans1, "DECHO_INSEL.SRC", ((uint)s.Last() - 0x31));
                     }
                 }
@@ -549,7 +547,7 @@ namespace WpfApp.Form
 			}
 		}
 
-		// input page: the strip of a channel, its input mode, and the user's choice of source
+		// the strip of a channel, its input mode, and the user's choice of source
 		/// <summary>The channel strip of chan.</summary>
 		GainControl FindGainControl(string chan)
 		{
