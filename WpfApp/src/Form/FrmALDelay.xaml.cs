@@ -33,7 +33,6 @@ namespace WpfApp.Form
         public override void SetLanguage()
         {
             ResSet res = ResSet.GetIns();
-            var hand = this.CreateHandler();
 
             btnMs.Content = res.GetMs();
             btnCm.Content = res.GetCm();
@@ -480,7 +479,7 @@ namespace WpfApp.Form
             {
                 DevFactory fac = factorys.GetFac(item.Value.handler);
                 int preset = item.Value.CurrentUnit==DelayUnit.CM?1: (item.Value.CurrentUnit == DelayUnit.FT ?2:0);
-                item.Value.funcDelayPreset = fac.Func<string, DevRelatedInfo, DevMess, byte, double, Param>((s, r, m, arg4, arg5) => fac.SetDelayPreset(s, r, m, item.Value.ch, preset, false, arg4, arg5));
+                item.Value.funcDelayPreset = fac.Func<string, DevRelatedInfo, DevMess, byte, double, Param>((s, r, m, on, value) => fac.SetDelayPreset(s, r, m, item.Value.ch, preset, false, on, value));
             }
             foreach (var item in outMap)
             {
@@ -488,7 +487,7 @@ namespace WpfApp.Form
                 int preset = item.Value.CurrentUnit == DelayUnit.CM ? 1 : (item.Value.CurrentUnit == DelayUnit.FT ? 2 : 0);
                 // The bool passed to SetDelayPreset is true here for outputs and false in the
                 // input loop.
-                item.Value.funcDelayPreset = fac.Func<string, DevRelatedInfo, DevMess, byte, double, Param>((s, r, m, arg4, arg5) => fac.SetDelayPreset(s, r, m, item.Value.ch, preset, true, arg4, arg5));
+                item.Value.funcDelayPreset = fac.Func<string, DevRelatedInfo, DevMess, byte, double, Param>((s, r, m, on, value) => fac.SetDelayPreset(s, r, m, item.Value.ch, preset, true, on, value));
             }
         }
 
@@ -568,33 +567,33 @@ namespace WpfApp.Form
             // no _rel, or whose tx_al_status or rx_al_status is 1, 2 or 3, is disabled and forced
             // back to the first radio button. rbtn1_Checked is called directly with null arguments
             // because setting IsChecked to a value it already has raises no Checked event.
-            Action<ALDelayControl> d = s =>
+            Action<ALDelayControl> d = control =>
             {
-                if (s._rel == null)
+                if (control._rel == null)
                 {
-                    s.grd.IsEnabled = false;
-                    s.rbtn1.IsChecked = true;
-                    s.rbtn1_Checked(null, null);
+                    control.grd.IsEnabled = false;
+                    control.rbtn1.IsChecked = true;
+                    control.rbtn1_Checked(null, null);
                     return;
                 }
-                if (s._mess.Val(DA.DM).val.tx_al_status == 1 || s._mess.Val(DA.DM).val.tx_al_status == 2 || s._mess.Val(DA.DM).val.tx_al_status == 3)
+                if (control._mess.Val(DA.DM).val.tx_al_status == 1 || control._mess.Val(DA.DM).val.tx_al_status == 2 || control._mess.Val(DA.DM).val.tx_al_status == 3)
                 {
-                    s.grd.IsEnabled = false;
-                    s.rbtn1.IsChecked = true;
-                    s.rbtn1_Checked(null, null);
+                    control.grd.IsEnabled = false;
+                    control.rbtn1.IsChecked = true;
+                    control.rbtn1_Checked(null, null);
                     return;
                 }
-                if (s._mess.Val(DA.DM).val.rx_al_status == 1 || s._mess.Val(DA.DM).val.rx_al_status == 2 || s._mess.Val(DA.DM).val.rx_al_status == 3)
+                if (control._mess.Val(DA.DM).val.rx_al_status == 1 || control._mess.Val(DA.DM).val.rx_al_status == 2 || control._mess.Val(DA.DM).val.rx_al_status == 3)
                 {
-                    s.grd.IsEnabled = false;
-                    s.rbtn1.IsChecked = true;
-                    s.rbtn1_Checked(null, null);
+                    control.grd.IsEnabled = false;
+                    control.rbtn1.IsChecked = true;
+                    control.rbtn1_Checked(null, null);
                     return;
                 }
 
                 // Reached only when no alignment status is 1 to 3: the control is enabled exactly
                 // when its own message's link_state is not 2.
-                s.grd.IsEnabled = s._mess.Val(DA.DEV).val.link_state != 2;
+                control.grd.IsEnabled = control._mess.Val(DA.DEV).val.link_state != 2;
             };
             d(this.alIn0);
             d(this.alIn1);
@@ -711,7 +710,7 @@ namespace WpfApp.Form
             }
         }
 
-        // delay page: what the page reads of itself that FrmBase does not have.
+        // What the page reads of itself.
         /// <summary>The page stands for its own device writes.</summary>
         private object CreateHandler()
         {
