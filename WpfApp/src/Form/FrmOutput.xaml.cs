@@ -176,7 +176,7 @@ namespace WpfApp.Form
                 { "CH6",this.gain6 },
                 { "CH7",this.gain7 },
             };
-            this.IsVisibleChanged += FrmBase_IsVisibleChanged;
+            this.IsVisibleChanged += FrmOutput_IsVisibleChanged;
 
             //增益粒度
             GainStep = 0.5;
@@ -1206,7 +1206,7 @@ namespace WpfApp.Form
             this.CurMess.ReadLinkInfo(CurDevRel.ChannelSum);
         }
 
-        private void FrmBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void FrmOutput_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (this.Visibility == Visibility.Visible)
             {
