@@ -105,14 +105,14 @@ namespace WpfApp.Form
             if (btn != null)
                 btn.Visibility = Visibility.Visible;
             var count = 0;
-            var predBorder = this.myGrid.VisibleList.Where(p =>
+            var notListed = this.myGrid.VisibleList.Where(p =>
             {
                 count++;
                 if (btn != null && p.Name == btn.Name)
                     return true;
                 return false;
             }).Count() == 0;
-            if (predBorder)
+            if (notListed)
             {
                 this.myGrid.VisibleList.Clear();
                 this.myGrid.VisibleList.AddRange(this.myGrid.btnChanList.Where(p => p.Visibility == Visibility.Visible).Take(3));
