@@ -45,7 +45,7 @@ namespace WpfApp.Form.SubForm
         /// <summary>
         /// Rows bound to AMPDataGrid by RefreshUI.
         /// </summary>
-        private ObservableCollection<AMP_V_I_P_Upper> OC;
+        private ObservableCollection<AMP_V_I_P_Upper> gridRows;
         public FrmAMPParaSettings()
         {
             InitializeComponent();
@@ -98,22 +98,22 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void RefreshUI()
         {
-            OC = new ObservableCollection<AMP_V_I_P_Upper>();
+            gridRows = new ObservableCollection<AMP_V_I_P_Upper>();
             if (DataBase.MainDev.AmpUpper != null)
             {
                 foreach (var a in DataBase.MainDev.AmpUpper.VIP_Upper.ToList())
                 {
-                    OC.Add(a.Clone() as AMP_V_I_P_Upper);
+                    gridRows.Add(a.Clone() as AMP_V_I_P_Upper);
                 }
             }
             for (int i = 0; i < AMPParam.AMP_CHANNEL; i++)
             {
                 // A channel already present is not added again, so each Param_Index appears once
                 // unless VIP_Upper itself repeats one.
-                if (OC.Where(x => x.Param_Index == i).Count() == 0)
-                    OC.Add(new AMP_V_I_P_Upper(i));
+                if (gridRows.Where(x => x.Param_Index == i).Count() == 0)
+                    gridRows.Add(new AMP_V_I_P_Upper(i));
             }
-            AMPDataGrid.ItemsSource = OC;
+            AMPDataGrid.ItemsSource = gridRows;
         }
 
         //功放灵敏度 CheckBox 有变化时
@@ -320,12 +320,12 @@ namespace WpfApp.Form.SubForm
                     (sender as Button).Content = "1";
                     break;
             }
-            var flag = (sender as Button).Content.ToString().ToByte();
+            var newStatus = (sender as Button).Content.ToString().ToByte();
             // TempStatus is updated and the notice shown only when the device send reports
             // success; otherwise the button returns to its previous text.
-            if (DataBase.MainDev.SendTempStatus(flag))
+            if (DataBase.MainDev.SendTempStatus(newStatus))
             {
-                DataBase.MainDev.TempStatus = flag;
+                DataBase.MainDev.TempStatus = newStatus;
                 FrmWinManager?.ExNotice("SendIOSetting".ToLang(), SendType.Send);
             }
             else
@@ -352,10 +352,10 @@ namespace WpfApp.Form.SubForm
                     (sender as Button).Content = "1";
                     break;
             }
-            var flag = (sender as Button).Content.ToString().ToByte();
-            if (DataBase.MainDev.SendProtectStatus(flag))
+            var newStatus = (sender as Button).Content.ToString().ToByte();
+            if (DataBase.MainDev.SendProtectStatus(newStatus))
             {
-                DataBase.MainDev.ProtectStatus = flag;
+                DataBase.MainDev.ProtectStatus = newStatus;
                 FrmWinManager?.ExNotice("SendIOSetting".ToLang(), SendType.Send);
             }
             else
@@ -403,8 +403,8 @@ namespace WpfApp.Form.SubForm
             foreach (var x in AMPDataGrid.Items)
                 AMPDataGrid.CommitEdit();
 
-            var obj = AMPDataGrid.CurrentItem as AMP_V_I_P_Upper;
-            if (obj != null)
+            var curRow = AMPDataGrid.CurrentItem as AMP_V_I_P_Upper;
+            if (curRow != null)
                 AMPDataGrid.CommitEdit();
 
             #region  单独保存【功放】参数
@@ -416,15 +416,14 @@ namespace WpfApp.Form.SubForm
             FrmWinManager?.ExNotice("SendAmpConfigParam".ToLang(), SendType.Send);
             var amps = new List<DevOperate.Section.Amplifier>();
 
-            var item = AMPDataGrid.Items;
-            foreach (AMP_V_I_P_Upper list in item)
+            foreach (AMP_V_I_P_Upper row in AMPDataGrid.Items)
             {
                 DevOperate.Section.Amplifier amplifier = new DevOperate.Section.Amplifier();
-                amplifier.Threshold = (float)list.Threshold;
-                amplifier.V = list.V;
-                amplifier.I = list.I;
-                amplifier.ChannelLimit = (float)list.ChannelLimit;
-                amplifier.PathLimit = (float)list.PathLimit;
+                amplifier.Threshold = (float)row.Threshold;
+                amplifier.V = row.V;
+                amplifier.I = row.I;
+                amplifier.ChannelLimit = (float)row.ChannelLimit;
+                amplifier.PathLimit = (float)row.PathLimit;
 
                 amps.Add(amplifier);
             }
@@ -614,10 +613,10 @@ namespace WpfApp.Form.SubForm
                     (sender as Button).Content = "1";
                     break;
             }
-            var flag = (sender as Button).Content.ToString().ToByte();
-            if (DataBase.MainDev.SendMatchStatus(flag))
+            var newStatus = (sender as Button).Content.ToString().ToByte();
+            if (DataBase.MainDev.SendMatchStatus(newStatus))
             {
-                DataBase.MainDev.MatchStatus = flag;
+                DataBase.MainDev.MatchStatus = newStatus;
                 FrmWinManager?.ExNotice("SendMatchStatus".ToLang(), SendType.Send);
             }
             else
@@ -644,10 +643,10 @@ namespace WpfApp.Form.SubForm
                     (sender as Button).Content = "1";
                     break;
             }
-            var flag = (sender as Button).Content.ToString().ToByte();
-            if (DataBase.MainDev.SendVirtual_VI(flag))
+            var newStatus = (sender as Button).Content.ToString().ToByte();
+            if (DataBase.MainDev.SendVirtual_VI(newStatus))
             {
-                DataBase.MainDev.Virtual_VI = flag;
+                DataBase.MainDev.Virtual_VI = newStatus;
                 FrmWinManager?.ExNotice("Virtual_VI".ToLang(), SendType.Send);
             }
             else
@@ -674,8 +673,7 @@ namespace WpfApp.Form.SubForm
                     // The file must hold JSON for AMPConfigModel; a read or parse failure plays
                     // the error sound, shows the message and returns null.
                     string str = File.ReadAllText(inputFileName);
-                    AMPConfigModel preset = JsonConvert.DeserializeObject<AMPConfigModel>(str);
-                    return preset;
+                    return JsonConvert.DeserializeObject<AMPConfigModel>(str);
                 }
                 catch (Exception ex)
                 {
