@@ -349,30 +349,30 @@ namespace WpfApp.Form
             }
         }
 
-        private void btnMax_Click(object s1, RoutedEventArgs e1)
+        private void btnMax_Click(object sender, RoutedEventArgs e)
         {
             PopWindow?.Invoke();
         }
 
-        private void btnClose_Click(object s1, MouseButtonEventArgs e1)
+        private void btnClose_Click(object sender, MouseButtonEventArgs e)
         {
             CloseWindow?.Invoke();
         }    
 
-        private void pathMaxClick(object s1, MouseButtonEventArgs e1)
+        private void pathMaxClick(object sender, MouseButtonEventArgs e)
         {
             PopWindow?.Invoke();
         }
 
-        private void btnMax_MouseLeave(object s1, MouseEventArgs e1)
+        private void btnMax_MouseLeave(object sender, MouseEventArgs e)
         {
         }
 
-        private void btnClose_MouseEnter(object s1, MouseEventArgs e1)
+        private void btnClose_MouseEnter(object sender, MouseEventArgs e)
         {
         }
 
-        private void pathMaxClose(object s1, MouseButtonEventArgs e1)
+        private void pathMaxClose(object sender, MouseButtonEventArgs e)
         {
             CloseWindow?.Invoke();
         }
@@ -384,7 +384,7 @@ namespace WpfApp.Form
         public event Action PopWindow;
 
 
-        private void pathAppClick(object s1, MouseButtonEventArgs e1)
+        private void pathAppClick(object sender, MouseButtonEventArgs e)
         {
         }
 
@@ -396,11 +396,11 @@ namespace WpfApp.Form
 
 
 
-        private void pathMouseEnter(object s1, MouseEventArgs e1)
+        private void pathMouseEnter(object sender, MouseEventArgs e)
         {
         }
 
-        private void pathMouseLeave(object s1, MouseEventArgs e1)
+        private void pathMouseLeave(object sender, MouseEventArgs e)
         {
         }
 
