@@ -105,9 +105,9 @@ namespace WpfApp.Form
 
             // First throws InvalidOperationException if no entry has the key "0001". All three
             // slider values come from that same entry.
-            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.AutoLevel;
-            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.LevelRatio;
-            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.HoldTime;
+            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.AutoLevel;
+            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.LevelRatio;
+            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.HoldTime;
             sliderGain.Value = level;
             sliderRatio.Value = ratio;
             sliderTime.Value = holdtime;
@@ -210,9 +210,9 @@ namespace WpfApp.Form
             // do not move.
             grdSetting.Visibility = System.Windows.Visibility.Hidden;
 
-            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.AutoLevel;
-            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.LevelRatio;
-            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == "0001").Value.HoldTime;
+            ushort level = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.AutoLevel;
+            ushort ratio = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.LevelRatio;
+            ushort holdtime = Global.ms.mixInfo.mMixerDevice.ProMixerList.First(d => d.Key == MixInfo.LevelEntry).Value.HoldTime;
             sliderGain.Value = level;
             sliderRatio.Value = ratio;
             sliderTime.Value = holdtime;
@@ -267,7 +267,7 @@ namespace WpfApp.Form
                 // loaded from.
                 string key = string.Format("CH{0:X2}", amch.ChannelIndex + 1);
                 DevRelatedInfo rel = Global.ms.mixInfo.mMixerDevice.mDevRelatedInfo;
-                MixerDevice md = Global.ms.mixInfo.mMixerDevice as MixerDevice;
+                MixerDevice md = Global.ms.mixInfo.mMixerDevice;
                 RunTeleSet rs = md.RunTeleSetList[0];
                 var p = md.ProMixerList[key];
                 // The casts truncate slider doubles: a gain of 12.7 is stored as 12.
