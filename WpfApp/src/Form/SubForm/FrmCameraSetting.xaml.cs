@@ -263,7 +263,7 @@ namespace WpfApp.Form.SubForm
         private void BtnMicSettingOK_Click(object sender, RoutedEventArgs e)
         {
             // Only mode 1 may save here; any other mode shows message 2 and sends nothing.
-            if (Params.DevCurInfo.ModeBase.Mode != 1)
+            if (Params.DevCurInfo.ModeBase.Mode != (byte)ConferenceType.Videoconference)
             { ShowMessage(2); return; }
             
             // Every mic of micArrayNum is sent (at least up to the selected one), so editing one mic
@@ -326,10 +326,10 @@ namespace WpfApp.Form.SubForm
 
             // Gains are read back from the string just rebuilt; each speed gets 1 added, so a
             // cached "2" is sent as 3.
-            string[] strs = curInfo.MicArrayGain.Split(',');
+            string[] gains = curInfo.MicArrayGain.Split(',');
             for (int i = 0; i < micNum; i++)
             {
-                what.ArrayValue[i].Gain = Convert.ToByte(strs[i]);
+                what.ArrayValue[i].Gain = Convert.ToByte(gains[i]);
                 what.ArrayValue[i].Speed = (byte)(Convert.ToByte(curInfo.MicArraySpeed.Split(',')[i]) + 1);
             }
             what.Interval = (int)this.sliSpace.Value;
@@ -481,9 +481,9 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            var mic = this.sliThreshold.Value;
-            var micNum = this.comMicNum.SelectedIndex;
-            DevInfoService.UpdataCurInfo(array: null, prop: null, "MIC_Speed_Gain", false, string.Format("{0}:{1}", mic, micNum));
+            var threshold = this.sliThreshold.Value;
+            var micIndex = this.comMicNum.SelectedIndex;
+            DevInfoService.UpdataCurInfo(array: null, prop: null, "MIC_Speed_Gain", false, string.Format("{0}:{1}", threshold, micIndex));
         }
         private void comDefMic_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -530,7 +530,7 @@ namespace WpfApp.Form.SubForm
                 }
             }
             // The type byte also serves as the connector's Operate code.
-            Connector con = new Connector() { Operate = (byte)type };
+            Connector con = new Connector() { Operate = type };
             WhatCamPreset what = new WhatCamPreset();
             switch (type)
             {
@@ -916,7 +916,7 @@ namespace WpfApp.Form.SubForm
         private void com_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Selections are registered on every change except in mode 1.
-            if (Params.DevCurInfo.ModeBase.Mode != 1)
+            if (Params.DevCurInfo.ModeBase.Mode != (byte)ConferenceType.Videoconference)
             {
                 SaveSelection();
             }
