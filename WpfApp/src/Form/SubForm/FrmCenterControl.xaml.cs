@@ -70,7 +70,7 @@ namespace WpfApp.Form.SubForm
             // Several children are listed below, each tagged with its COMNO too.
             if(dtFilter.Count == 1)
             {
-                ControlTypeAndParam c = (ControlTypeAndParam)dtFilter[0];
+                ControlTypeAndParam c = dtFilter[0];
 
                 ComboBoxHelper.AddItem(comControl, c.COMNAME, c.COMNO);
                 comControl.SelectedIndex = 0;
@@ -105,8 +105,7 @@ namespace WpfApp.Form.SubForm
                     continue;
                 }
 
-                string comName = d.COMNAME;
-                ComboBoxHelper.AddItem(comControl, comName, d.COMNO);
+                ComboBoxHelper.AddItem(comControl, d.COMNAME, d.COMNO);
 
                 comNo++;
             }
@@ -148,7 +147,7 @@ namespace WpfApp.Form.SubForm
 
             foreach (ControlTypeAndParam d in dtFilter1)
             {
-                if (d.COMNO != (uint)rowControlType.PARENT_NO)
+                if (d.COMNO != rowControlType.PARENT_NO)
                 {
                     continue;
                 }
