@@ -120,8 +120,7 @@ namespace WpfApp.Form.SubForm
                     continue;
                 }
 
-                string comName = d.COMNAME;
-                ComboBoxHelper.AddItem(comActType, comName, d.COMNO);
+                ComboBoxHelper.AddItem(comActType, d.COMNAME, d.COMNO);
 
                 comNo++;
             }
@@ -423,9 +422,9 @@ namespace WpfApp.Form.SubForm
             gridControl.RowDefinitions.Clear();
 
             int i = 0;
-            GPIOTypeAndParam g1 = (GPIOTypeAndParam)comActType.BindSource;
+            GPIOTypeAndParam rowActType = (GPIOTypeAndParam)comActType.BindSource;
 
-            Dictionary<string, string> paraMap = new FunHelper().GetControlParam(g1, comGPIONo);
+            Dictionary<string, string> paraMap = new FunHelper().GetControlParam(rowActType, comGPIONo);
 
             // With no stored parameters, the grid stays empty and the action type resets to the
             // first entry.
@@ -686,8 +685,7 @@ namespace WpfApp.Form.SubForm
             // The whole tuple list is stored under the single TableCName.GPIOGeneral key.
             paraMap[TableCName.GPIOGeneral] = strSQL;
 
-            FunHelper tmp = new FunHelper(cType);
-            bool res = tmp.SetParamSQLInfo((uint)comGpioDir.SelectedValue, paraMap, comGPIONo);
+            bool res = new FunHelper(cType).SetParamSQLInfo((uint)comGpioDir.SelectedValue, paraMap, comGPIONo);
 
             if (res == false)
             {
@@ -833,11 +831,9 @@ namespace WpfApp.Form.SubForm
         private void getAllChannelNames()
         {
             // Results are kept both on the form and in MainCfg.
-            string delaynames = CmdClient.GetChannelsProName("Delay");
-            MainCfg.DelayNames = delaynames;
+            MainCfg.DelayNames = CmdClient.GetChannelsProName("Delay");
 
-            string triggernames = CmdClient.GetChannelsProName("TrigOut");
-            MainCfg.TriggerNames = triggernames;
+            MainCfg.TriggerNames = CmdClient.GetChannelsProName("TrigOut");
 
             OutputChannelNames = CmdClient.GetChannelsProName("Output");
             InputChannelNames = CmdClient.GetChannelsProName("Input");
