@@ -16,8 +16,8 @@ namespace WpfApp.Form.SubForm
     /// </summary>
     public partial class FrmChannelCopy : FrmWinBase
     {
-        private string[] iarr;
-        private string[] oarr;
+        private string[] inWindows;
+        private string[] outWindows;
         //模式切换禁用
         bool _editing = false;
         private bool IsTimeOut=false;
@@ -40,8 +40,8 @@ namespace WpfApp.Form.SubForm
             tmTimeOut = new System.Timers.Timer();
             tmTimeOut.Interval = 10000;
             tmTimeOut.Elapsed += TmTimeOut_Elapsed;
-            iarr = new string[] { window1_in, window2_in, window3_in, window4_in, window5_in, window6_in, window7_in, window8_in,  };
-            oarr = new string[] { window1_out, window2_out, window3_out, window4_out, window5_out, window6_out, window7_out, window8_out };
+            inWindows = new string[] { window1_in, window2_in, window3_in, window4_in, window5_in, window6_in, window7_in, window8_in,  };
+            outWindows = new string[] { window1_out, window2_out, window3_out, window4_out, window5_out, window6_out, window7_out, window8_out };
             DataReceive.Instance.RecAckEvents += DataReceive_RecAckEvents;
             Closed += (s, e) => DataReceive.Instance.RecAckEvents -= DataReceive_RecAckEvents;
         }
@@ -180,7 +180,7 @@ namespace WpfApp.Form.SubForm
             byte[] send = new byte[] { };
             uint index = 0;
             int zeroCount = 0;
-            byte[] itemInt;
+            byte[] itemBytes;
             foreach (var item in gridIn.Children)
             {
                 if ((bool)(item as CheckBox).IsChecked == false)
@@ -188,17 +188,17 @@ namespace WpfApp.Form.SubForm
                     zeroCount++;
                     continue;
                 }
-                itemInt = ((DevChannelCopy.DictionaryClass)(((CheckBox)item).DataContext)).Value;
-                send = send.Concat(itemInt).ToArray();
+                itemBytes = ((DevChannelCopy.DictionaryClass)(((CheckBox)item).DataContext)).Value;
+                send = send.Concat(itemBytes).ToArray();
                 if ((((CheckBox)item).Uid == "2"|| ((CheckBox)item).Uid == "3"))
-                    index = (uint)(index | (itemInt[1] << 8) | itemInt[3]);
+                    index = (uint)(index | (itemBytes[1] << 8) | itemBytes[3]);
             }
             if (btnIn.IsSelected)
             {
                 if (gridIn.Children.Count == zeroCount)
                 {
-                    DevMess mm = DataAccess.Instance.GetDevMess(rel.DevGuid);
-                    if (mm == null) return;
+                    DevMess srcMess = DataAccess.Instance.GetDevMess(rel.DevGuid);
+                    if (srcMess == null) return;
                     this.LockScreenShow(AppInfo.DELTIMEOUT, Res.ConnectRes.Instance.CurrentRes.ConnectionSuccess,
                         Res.ConnectRes.Instance.CurrentRes.Disconnect);
                     return;
@@ -236,7 +236,7 @@ namespace WpfApp.Form.SubForm
             }
             else
             {
-                DevRelatedInfo rei = (from p in SystemData.Instance.HavedImportDev
+                DevRelatedInfo dstRel = (from p in SystemData.Instance.HavedImportDev
                                       where (comDstDevice.SelectedItem as Grid).Tag.Equals(p.Type)
                                       select p).First();
 
@@ -259,21 +259,21 @@ namespace WpfApp.Form.SubForm
                     (comSrcChannel.SelectedItem as Grid).Tag.ToString(),
                     ((comSrcDevice.SelectedItem as Grid).Tag as object[])[0].ToString(),
                     (uint)(SystemData.Instance.CurrentDev.Channel + 1),
-                    rei.DevGuid, new byte[] { 0x01, 0xFF }, index, 0x02,
+                    dstRel.DevGuid, new byte[] { 0x01, 0xFF }, index, 0x02,
                     list, null, ref send))
                 {
                     LockScreenShow(DataTimeOut.CommandTimeOut, "加载动画_长", true);
                     lastTime = DateTime.Now;
                     IsTimeOut = false;
                     tmTimeOut.Start();
-                    if (rei.DevGuid.Equals(SystemData.Instance.CurrentDev.DevGuid))
+                    if (dstRel.DevGuid.Equals(SystemData.Instance.CurrentDev.DevGuid))
                     {
 
                         CTcpPacket.NormalSend(SystemData.Instance.CurrentDev.Equipment, send);
                     }
                     else
                     {
-                        CTcpPacket.NormalSend(rei.Equipment, send);
+                        CTcpPacket.NormalSend(dstRel.Equipment, send);
                     }
                 }
             }
