@@ -362,9 +362,8 @@ namespace WpfApp.Form.SubForm
                             {
                                 var msg = new ConfirmMessageBox(ControlTools.GetText("Warning: Channel Control Locked!"), MessageBoxButton.YesNoCancel);
                                 msg.ShowDialog();
-                                var rtn = msg.Result;
 
-                                if (rtn == MessageBoxResult.Yes)
+                                if (msg.Result == MessageBoxResult.Yes)
                                     chan.Reset();
                                 else
                                     return;
