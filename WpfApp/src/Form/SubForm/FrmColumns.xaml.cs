@@ -43,25 +43,23 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            Dictionary<int, CheckBox> dd = new Dictionary<int, CheckBox>();
+            Dictionary<int, CheckBox> visibleBoxes = new Dictionary<int, CheckBox>();
 
             // Only checkboxes whose Visibility is Visible are taken, and their checked states written
             // into ColumnsVisible; collapsed or hidden ones are left out.
             foreach (var cb in CheckBoxMap.Where(a => a.Value.Visibility == Visibility.Visible))
             {
-                dd.Add(cb.Key, cb.Value);
+                visibleBoxes.Add(cb.Key, cb.Value);
                 ColumnsVisible[cb.Key] = cb.Value.IsChecked == true;
             }
 
 
             Grid grd = new Grid();
-            for (int i = 0; i < dd.Count; ++i)
+            for (int i = 0; i < visibleBoxes.Count; ++i)
             {
-                for (int j = 0; j < dd.Count; ++j)
+                for (int j = 0; j < visibleBoxes.Count; ++j)
                 {
-                    var cc = dd.ElementAt(i).Value;
-
-                    grd.Children.Add(cc);
+                    grd.Children.Add(visibleBoxes.ElementAt(i).Value);
                 }
             }
 
