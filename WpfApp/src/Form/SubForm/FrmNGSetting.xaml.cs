@@ -57,10 +57,10 @@ namespace WpfApp.Form.SubForm
 			var minAttackValue = line.Param.Where(d => d.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).FirstOrDefault().Minimum;
 			var maxAttackValue = line.Param.Where(d => d.Index == (uint)PRO_PARA_INDEX.MicNoiseGateHold).FirstOrDefault().Maximum;
 
-			maxThrd = (float)maxThrdValue;
-			minThrd = (float)minThrdValue;
-			maxAttack = (float)maxAttackValue;
-			minAttack = (float)minAttackValue;
+			maxThrd = maxThrdValue;
+			minThrd = minThrdValue;
+			maxAttack = maxAttackValue;
+			minAttack = minAttackValue;
 
 			#region LINE
 			// Limits are assigned before any Value, so the values are set against the device range
