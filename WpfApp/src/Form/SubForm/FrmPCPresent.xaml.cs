@@ -237,25 +237,25 @@ namespace WpfApp.Form.SubForm
 
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
-            DevRelatedInfo and = DataAccess.Instance.GetCurrentDevRelated();
+            DevRelatedInfo rel = DataAccess.Instance.GetCurrentDevRelated();
             DevFactory fac = new DevFactory();
             fac.DataProcess = (details) =>
             {
                 ((List<PresentImportDev>)details).Add(new PresentImportDev
                 {
-                    DevGuid = and.DevGuid,
-                    Type = and.Type,
-                    Equipment = and.Equipment,
+                    DevGuid = rel.DevGuid,
+                    Type = rel.Type,
+                    Equipment = rel.Equipment,
                     DefineGuids = new List<PresentDefineAndChecked>
                     {
                         new PresentDefineAndChecked
                         {
-                        Guid = (and.PGDic.Values as Dictionary<int, string>)[SystemData.Instance.CurrentModel.PGPreset],
+                        Guid = (rel.PGDic.Values as Dictionary<int, string>)[SystemData.Instance.CurrentModel.PGPreset],
                       }
                     }
                 });
             };
-            DataAccess.Instance.GetCurrentPreSetMess(and.Channel);
+            DataAccess.Instance.GetCurrentPreSetMess(rel.Channel);
             DataAccess.Instance.GetCurrentPGMess();
 
             var data = DataAccess.Instance.CSysMess.CurrentDM.PgMess;
