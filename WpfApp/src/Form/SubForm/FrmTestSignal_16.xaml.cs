@@ -235,17 +235,17 @@ namespace WpfApp.Form.SubForm
                     this.btnPink.IsSelected = false;
                     // With grid_note visible the InSignalTest event status is read, otherwise the
                     // ProSwitch.signal status.
-                    this.btnWhite.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnWhite.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus(ProSwitch.signal)));
                     break;
                 case SourceMonitorType.Pink:
                     this.btnSine.IsSelected = false;
                     this.btnWhite.IsSelected = false;
-                    this.btnPink.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnPink.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus(ProSwitch.signal)));
                     break;
                 case SourceMonitorType.Sine:
                     this.btnPink.IsSelected = false;
                     this.btnWhite.IsSelected = false;
-                    this.btnSine.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus((byte)(ProSwitch.signal))));
+                    this.btnSine.IsSelected = ((this.grid_note.Visibility == Visibility.Visible) ? (ProTools.GetEventStatus((short)EventName.InSignalTest)) : (ProTools.GetEventStatus(ProSwitch.signal)));
                     break;
                 default:
                     break;
@@ -258,7 +258,7 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnSine.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
+                    this.btnSine.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.Sine;
                     return;
                 }
             }
@@ -278,13 +278,13 @@ namespace WpfApp.Form.SubForm
                         if ((this.grid_note.Visibility == Visibility.Visible))
                             ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnSine.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnSine.IsSelected == true);
+                            ProTools.SetEventStatus(ProSwitch.signal, this.btnSine.IsSelected == true);
                         return true;
                     }
                     // A CMD_ERR reply puts the button back to match MonitorType.
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnSine.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Sine;
+                        this.btnSine.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.Sine;
                         return true;
                     }
                     return false;
@@ -302,7 +302,7 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnPink.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
+                    this.btnPink.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.Pink;
                     return;
                 }
             }
@@ -319,12 +319,12 @@ namespace WpfApp.Form.SubForm
                         if ((this.grid_note.Visibility == Visibility.Visible))
                             ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnPink.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnPink.IsSelected == true);
+                            ProTools.SetEventStatus(ProSwitch.signal, this.btnPink.IsSelected == true);
                         return true;
                     }
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnPink.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.Pink;
+                        this.btnPink.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.Pink;
                         return true;
                     }
                     return false;
@@ -341,7 +341,7 @@ namespace WpfApp.Form.SubForm
             {
                 if (!this.LockVerify())
                 {
-                    this.btnWhite.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
+                    this.btnWhite.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.White;
                     return;
                 }
             }
@@ -357,12 +357,12 @@ namespace WpfApp.Form.SubForm
                         if ((this.grid_note.Visibility == Visibility.Visible))
                             ProTools.SetEventStatus((short)EventName.InSignalTest, this.btnWhite.IsSelected == true);
                         else
-                            ProTools.SetEventStatus((byte)(ProSwitch.signal), this.btnWhite.IsSelected == true);
+                            ProTools.SetEventStatus(ProSwitch.signal, this.btnWhite.IsSelected == true);
                         return true;
                     }
                     if (val == (int)Return_ErrCode.CMD_ERR)
                     {
-                        this.btnWhite.IsSelected = (byte)(Params.DevCurInfo.ProSwitch.MonitorType) == (byte)SourceMonitorType.White;
+                        this.btnWhite.IsSelected = Params.DevCurInfo.ProSwitch.MonitorType == (byte)SourceMonitorType.White;
                         return true;
                     }
                     return false;
