@@ -587,9 +587,9 @@ namespace WpfApp.Form.SubForm
                             nonCover:
                             true
                         );
-                       // Visibility 0 is Visible, so grdMainChans is used while grid_note shows,
+                       // grdMainChans is used while grid_note shows,
                        // otherwise grdWhite. Controls whose stack holds one entry are skipped.
-                       foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
+                       foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                        {
                            var explortMyStk = dicStack[d.Key];
                            var count = explortMyStk.Count;
@@ -624,7 +624,7 @@ namespace WpfApp.Form.SubForm
                                // no new commands.
                                this.InitInSource(del =>
                                {
-                                   foreach (var or in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
+                                   foreach (var or in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                                    {
                                        MyComboBox d1 = (MyComboBox)or.Value;
                                        d1.SelectionChanged -= InputSourceChannel_SelectedChanged;
@@ -667,7 +667,7 @@ namespace WpfApp.Form.SubForm
                 qMessageBox.LockMsg = GetLangByKey("TestSignalSelected");
                 if (!this.LockVerify())
                 {
-                    foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
+                    foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                     {
                         ((CheckBox)d.Value).IsChecked ^= true;
                     }
@@ -675,7 +675,7 @@ namespace WpfApp.Form.SubForm
                 }
             }
 
-            foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
+            foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
             {
                 OperateType op; List<Param> nameList;
                 if (((CheckBox)d.Value).IsChecked == true)
@@ -730,7 +730,7 @@ namespace WpfApp.Form.SubForm
                 qMessageBox.LockMsg = GetLangByKey("TestSignalSelected");
                 if (!this.LockVerify())
                 {
-                    foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdSine")))
+                    foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdSine")))
                     {
                         ((CheckBox)d.Value).IsChecked ^= true;
                     }
@@ -738,7 +738,7 @@ namespace WpfApp.Form.SubForm
                 }
             }
 
-            foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdSine")))
+            foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdSine")))
             {
                 OperateType op;
                 List<Param> nameList;
@@ -789,7 +789,7 @@ namespace WpfApp.Form.SubForm
                 qMessageBox.LockMsg = GetLangByKey("TestSignalSelected");
                 if (!this.LockVerify())
                 {
-                    foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdPink")))
+                    foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdPink")))
                     {
                         ((CheckBox)d.Value).IsChecked ^= true;
                     }
@@ -797,7 +797,7 @@ namespace WpfApp.Form.SubForm
                 }
             }
 
-            foreach (var d in (this.grid_note.Visibility == 0 ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdPink")))
+            foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdPink")))
             {
                 OperateType op;
                 List<Param> nameList;
