@@ -170,8 +170,8 @@ namespace WpfApp.Form.SubForm
             {
                 if(i<16)
                 {
-                    var num = (byte)((i % 4) + 1);
-                    switch (num)
+                    var labelNo = (byte)((i % 4) + 1);
+                    switch (labelNo)
                     {
                         case 1:
                             this.txtSrcIn0.Text = curInfo.VideoWallNameList[i];
@@ -488,11 +488,11 @@ namespace WpfApp.Form.SubForm
             // The arrMap entry at the selected position supplies the source value.
             var info = this.arrMap.ElementAt(comSender.SelectedIndex);
 
-            Cancel ca;
+            Cancel cancel;
             // A mapped value of 65279 makes this wait cancellable.
-            if (info.Value == 65279) ca = Cancel.YES;
+            if (info.Value == 65279) cancel = Cancel.YES;
             else
-                ca = Cancel.NO;
+                cancel = Cancel.NO;
 
             //处理等待框情况
             Connector con = new Connector((byte)ConType.LocalPort, (byte)(info.Value + 1))
@@ -513,36 +513,35 @@ namespace WpfApp.Form.SubForm
                        {
                            // The channel name is looked up by OperateCh, so dantechan must hold at
                            // least OperateCh plus one names.
-                           var myKey = dantechan[con.OperateCh];
-                           var myTuple = dicStack[myKey];
+                           var owners = dicStack[dantechan[con.OperateCh]];
                            // The stack changes only when ProTools.RunOneTime returns true for the
                            // global model.
                            if (ProTools.RunOneTime(FuncModel.GlobalModel))
                            {   //利用ProTools公共方法执行单次线程
                                //存数据入栈
-                               if (myTuple.Count == 0)
+                               if (owners.Count == 0)
                                {
                                    //dicStack与comboBox对应
-                                   myTuple.Push(comSender);
+                                   owners.Push(comSender);
                                }
                                else
                                {
                                    //入栈
-                                   if (myTuple.Contains(comSender))
+                                   if (owners.Contains(comSender))
                                    {
                                        // Moves an existing entry to the top and keeps the order of
                                        // the rest. For [A, B, C] (top first) with B chosen:
                                        // ToArray gives [A, B, C], reversed [C, B, A], without B
                                        // [C, A]; pushing back gives [A, C], and pushing B gives
                                        // [B, A, C].
-                                       var arr = myTuple.ToArray();
-                                       myTuple.Clear();
+                                       var arr = owners.ToArray();
+                                       owners.Clear();
                                        Array.Reverse(arr);
                                        var ls = new System.Collections.Generic.List<object>(arr);
                                        ls.Remove(comSender);
-                                       ls.ForEach(d => { myTuple.Push(d); });
+                                       ls.ForEach(d => { owners.Push(d); });
                                    }
-                                   myTuple.Push(comSender);
+                                   owners.Push(comSender);
                                }
                                // ChangeMode is sent only when the stored partition inputs differ
                                // from the map and the change came from a focused combo; its reply
@@ -591,26 +590,26 @@ namespace WpfApp.Form.SubForm
                        // otherwise grdWhite. Controls whose stack holds one entry are skipped.
                        foreach (var d in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                        {
-                           var explortMyStk = dicStack[d.Key];
-                           var count = explortMyStk.Count;
+                           var ownerStack = dicStack[d.Key];
+                           var count = ownerStack.Count;
                            if (count == 1) continue;
                            else
                            {
                                //不和 Enumerable.Contains逻辑相同（索引机制）
-                               var stk = explortMyStk.ToArray();
+                               var stk = ownerStack.ToArray();
                                // stk is a snapshot taken before popping; stk[stk.Length - count]
                                // is the entry now on top. Entries are popped until this control is
                                // on top, and the oldest entry always stays.
                                while (!ReferenceEquals(stk[stk.Length - count], d.Value) && count > 1)
                                {
-                                   explortMyStk.Pop();
+                                   ownerStack.Pop();
                                    --count;
                                }
 
                                // The combo left on top gives the restored source. Its slot in
                                // PartitionInputIndexs follows the same first-four channel mapping
                                // as the connector.
-                               MyComboBox newComboBox = (MyComboBox)explortMyStk.Peek();
+                               MyComboBox newComboBox = (MyComboBox)ownerStack.Peek();
                                var newInfo = arrMap.ElementAt(newComboBox.SelectedIndex);
                                var curMap = Params.DevCurInfo.PartitionInputIndexs;
                                curMap[newComboBox.GetHashCode() == this.comSrcIn0.GetHashCode() ? 0 :
@@ -624,13 +623,13 @@ namespace WpfApp.Form.SubForm
                                // no new commands.
                                this.InitInSource(del =>
                                {
-                                   foreach (var or in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
+                                   foreach (var control in (this.grid_note.Visibility == Visibility.Visible ? SerachWinsControls("grdMainChans") : SerachWinsControls("grdWhite")))
                                    {
-                                       MyComboBox d1 = (MyComboBox)or.Value;
-                                       d1.SelectionChanged -= InputSourceChannel_SelectedChanged;
-                                       d1.ItemsSource = Enumerable.Range(0, this.dicStack.Count).Select(ssd => this.dicStack.ElementAt(ssd).Key).ToArray();
-                                       d1.SelectedValue = or.Key;
-                                       d1.SelectionChanged += new SelectionChangedEventHandler(InputSourceChannel_SelectedChanged);
+                                       MyComboBox combo = (MyComboBox)control.Value;
+                                       combo.SelectionChanged -= InputSourceChannel_SelectedChanged;
+                                       combo.ItemsSource = Enumerable.Range(0, this.dicStack.Count).Select(i => this.dicStack.ElementAt(i).Key).ToArray();
+                                       combo.SelectedValue = control.Key;
+                                       combo.SelectionChanged += new SelectionChangedEventHandler(InputSourceChannel_SelectedChanged);
                                    }
 
 
@@ -651,7 +650,7 @@ namespace WpfApp.Form.SubForm
        6000,
        true,
        GetLangByKey("SourceChange").Replace("?", ""),
-       cancel: ca);
+       cancel: cancel);
         }
 
         /// <summary>
