@@ -101,7 +101,7 @@ namespace WpfApp.Form.SubForm
             for (int i = 0; i < 2; ++i)
             {
                 var devpar = dm.DeviceParams;
-                var chlist = Operations.GetFactoryByType((DevType)(uint)devpar[i].Key)
+                var chlist = Operations.GetFactoryByType((DevType)devpar[i].Key)
                         .DeviceChannels.Where(x => x.ControlMode.CtrlVal.TryConvert(out byte ctrl) && ((CtrlMode)ctrl).HasFlag(CtrlMode.Test))
                         .Select(x => Tuple.Create(x.ControlID.CtrlVal.Cast<byte>(),
                         CommonBind.SourceChannelDic[x.BaseChannel.FeatureVal.Cast<uint>()])).FirstOrDefault(x => x.Item2 != "");
@@ -136,10 +136,10 @@ namespace WpfApp.Form.SubForm
             // Seeds use the same packed form as Value: the main microphone channel under ANC, the
             // station microphone channel under AI, and channel 1 for DPA and DAI; for example,
             // StationMicChannel 2 gives ((int)AI << 24) + 2.
-            SelectedSource1 = (int)((int)DevType.ANC << 24) + dm.MainMicChannel;
-            SelectedSource2 = (int)((int)DevType.AI << 24) + dm.StationMicChannel;
-            SelectedSource3 = (int)((int)DevType.DPA << 24) + 1;
-            SelectedSource4 = (int)((int)DevType.DAI << 24) + 1;
+            SelectedSource1 = ((int)DevType.ANC << 24) + dm.MainMicChannel;
+            SelectedSource2 = ((int)DevType.AI << 24) + dm.StationMicChannel;
+            SelectedSource3 = ((int)DevType.DPA << 24) + 1;
+            SelectedSource4 = ((int)DevType.DAI << 24) + 1;
             sliderSine.DataContext = dm;
             sliderSineFreq.DataContext = dm;
             sliderWhite.DataContext = dm;
