@@ -71,7 +71,7 @@ namespace WpfApp.Form.SubForm
             // SelectedSource writes below are ignored; it is lowered only after ResetBinding has
             // run.
             loadingDM = true;
-            List<Param> comSrcIn = new List<Param>();
+            List<Param> sources = new List<Param>();
             txtlst = new List<TextBlock>()
             {
                 txtSrcIn0,txtSrcIn1,txtSrcIn2,txtSrcIn3
@@ -101,7 +101,7 @@ namespace WpfApp.Form.SubForm
             for (int i = 0; i < 2; ++i)
             {
                 var devpar = dm.DeviceParams;
-                var chlist = Operations.GetFactoryByType((DevType)devpar[i].Key)
+                var testChannel = Operations.GetFactoryByType((DevType)devpar[i].Key)
                         .DeviceChannels.Where(x => x.ControlMode.CtrlVal.TryConvert(out byte ctrl) && ((CtrlMode)ctrl).HasFlag(CtrlMode.Test))
                         .Select(x => Tuple.Create(x.ControlID.CtrlVal.Cast<byte>(),
                         CommonBind.SourceChannelDic[x.BaseChannel.FeatureVal.Cast<uint>()])).FirstOrDefault(x => x.Item2 != "");
@@ -109,26 +109,25 @@ namespace WpfApp.Form.SubForm
                 // byte and the ID into the low bits, using ANC on the first pass and AI on the
                 // second whatever the entry's own key; for example, ID 3 on the first pass gives
                 // ((uint)ANC << 24) + 3.
-                var p = new Param() { Key = chlist.Item1.ToString(), Value = ((uint)(i == 0 ? DevType.ANC : DevType.AI)<<24) + chlist.Item1 };
-                comSrcIn.Add(p);
+                sources.Add(new Param() { Key = testChannel.Item1.ToString(), Value = ((uint)(i == 0 ? DevType.ANC : DevType.AI)<<24) + testChannel.Item1 });
             }
 
             // DPA entries follow the two microphone options and DAI entries come last, which fixes
             // the order of items in every box.
             foreach (var d in dm.DeviceParams.GetDeviceList(DevType.DPA))
             {
-                comSrcIn.Add(d);
+                sources.Add(d);
             }
             foreach (var d in dm.DeviceParams.GetDeviceList(DevType.DAI))
             {
-                comSrcIn.Add(d);
+                sources.Add(d);
             }
             // All four boxes share the one list as their items; row i binds SelectedValue two-way
             // to the dialog's SelectedSource(i+1) (ResetBinding makes the dialog their data
             // context), with values taken from each Param's Value.
             for (int i = 0; i < 4; ++i)
             {
-                comlst[i].ItemsSource = comSrcIn;
+                comlst[i].ItemsSource = sources;
                 comlst[i].DisplayMemberPath = "Key";
                 comlst[i].SelectedValuePath = "Value";
                 comlst[i].SetBinding(MyComboBox.SelectedValueProperty, new Binding("SelectedSource" + (i+1).ToString()) { Mode = BindingMode.TwoWay, });
@@ -218,8 +217,8 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnSine.IsSelected = !btnSine.IsSelected;
-            ushort param = b == true ? (ushort)SignalType.Sine : (ushort)0;
+            bool? selected = btnSine.IsSelected = !btnSine.IsSelected;
+            ushort param = selected == true ? (ushort)SignalType.Sine : (ushort)0;
             try
             {
                 SetTestSignal(param);
@@ -232,8 +231,8 @@ namespace WpfApp.Form.SubForm
 
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnPink.IsSelected = !btnPink.IsSelected;
-            ushort param = b == true ? (ushort)SignalType.Pink : (ushort)0;
+            bool? selected = btnPink.IsSelected = !btnPink.IsSelected;
+            ushort param = selected == true ? (ushort)SignalType.Pink : (ushort)0;
             try
             {
                 SetTestSignal(param);
@@ -246,8 +245,8 @@ namespace WpfApp.Form.SubForm
 
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
-            bool? b = btnWhite.IsSelected = !btnWhite.IsSelected;
-            ushort param = b == true ? (ushort)SignalType.White : (ushort)0;
+            bool? selected = btnWhite.IsSelected = !btnWhite.IsSelected;
+            ushort param = selected == true ? (ushort)SignalType.White : (ushort)0;
             try
             {
                 SetTestSignal(param);
@@ -438,9 +437,9 @@ namespace WpfApp.Form.SubForm
                 {
                     loadingDM = true;
                     int src = SelectedSource1 = comSrcIn0.SelectedValue.Cast<int>();
-                    int d = src.GenDevSrc();
-                    int c = src.GenChanSrc();
-                    DevRelated.DevTestSignalIptSet((DevType)d, c);
+                    int devType = src.GenDevSrc();
+                    int channel = src.GenChanSrc();
+                    DevRelated.DevTestSignalIptSet((DevType)devType, channel);
                     loadingDM = false;
                 }
 
