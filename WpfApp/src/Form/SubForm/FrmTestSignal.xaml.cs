@@ -92,7 +92,7 @@ namespace WpfApp.Form.SubForm
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
             this.updateTimer.Stop();
-            string str = "";
+            string routing = "";
             // The click leaves the button as it was: the state it switches to is read before
             // ResetButton, which clears all three buttons.
             bool isSelected = !btnSine.IsSelected;
@@ -101,15 +101,15 @@ namespace WpfApp.Form.SubForm
             // finds one.
             if (!dicStack.ContainsKey(Mess.device.guid))
                 dicStack[Mess.device.guid] = new Stack();
-            if (dicStack.TryGetValue(Mess.device.guid, out Stack ls))
+            if (dicStack.TryGetValue(Mess.device.guid, out Stack stack))
             {
                 if (!isSelected)
                 {
-                    // Only the top entry is used. An empty stack leaves str empty, and subscribers
+                    // Only the top entry is used. An empty stack leaves routing empty, and subscribers
                     // still get the event.
-                    if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
+                    if (stack.Count > 0 && stack.Pop() is KeyValuePair<string, string> entry)
                     {
-                        str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
+                        routing = $"!{entry.Key},AUDIO.INPUT{entry.Value},1";
                     }
                     // Any deeper entries are discarded along with the popped one.
                     dicStack[Mess.device.guid] = new Stack();
@@ -119,7 +119,7 @@ namespace WpfApp.Form.SubForm
                     // The base entry (guid, first selected input) is pushed only when the stack is
                     // empty. Switching straight from one generator to another keeps it and adds
                     // another "OUTPUT" entry.
-                    if (ls.Count <= 0)
+                    if (stack.Count <= 0)
                         dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>(Mess.device.guid, device.DevMessMap[Mess.device.guid].selectInput[0].ToString()));
                     dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>("OUTPUT", Mess.device.guid));
 
@@ -127,12 +127,12 @@ namespace WpfApp.Form.SubForm
                     // one generator on.
                     btnSine.IsSelected = true;
                     // With selectInput[0] = 2 and guid G this gives "AUDIO.INPUT2,G".
-                    str = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
+                    routing = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
                     this.device.Send($"D2>INPUT:!{Mess.device.guid},AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},1", Mess.device.guid);
                 }
             }
             if (SourceSelectedChanged != null)
-                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, str));
+                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, routing));
         }
 
         /// <summary>
@@ -141,35 +141,35 @@ namespace WpfApp.Form.SubForm
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
             this.updateTimer.Stop();
-            string str = "";
+            string routing = "";
             bool isSelected = !btnPink.IsSelected;
             ResetButton();
             if (!dicStack.ContainsKey(Mess.device.guid))
                 dicStack[Mess.device.guid] = new Stack();
-            if (dicStack.TryGetValue(Mess.device.guid, out Stack ls))
+            if (dicStack.TryGetValue(Mess.device.guid, out Stack stack))
             {
                 if (!isSelected)
                 {
-                    if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
+                    if (stack.Count > 0 && stack.Pop() is KeyValuePair<string, string> entry)
                     {
-                        str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
+                        routing = $"!{entry.Key},AUDIO.INPUT{entry.Value},1";
                     }
                     dicStack[Mess.device.guid] = new Stack();
                 }
                 else
                 {
-                    if (ls.Count <= 0)
+                    if (stack.Count <= 0)
                         dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>(Mess.device.guid, device.DevMessMap[Mess.device.guid].selectInput[0].ToString()));
                     dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>("OUTPUT", Mess.device.guid));
 
                     btnPink.IsSelected = true;
-                    str = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
+                    routing = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
                     this.device.Send($"D2>INPUT:!{Mess.device.guid},AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},1", Mess.device.guid);
 
                 }
             }
             if (SourceSelectedChanged != null)
-                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, str));
+                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, routing));
 
         }
 
@@ -179,35 +179,35 @@ namespace WpfApp.Form.SubForm
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
             this.updateTimer.Stop();
-            string str = "";
+            string routing = "";
             bool isSelected = !btnWhite.IsSelected;
             ResetButton();
             if (!dicStack.ContainsKey(Mess.device.guid))
                 dicStack[Mess.device.guid] = new Stack();
-            if (dicStack.TryGetValue(Mess.device.guid, out Stack ls))
+            if (dicStack.TryGetValue(Mess.device.guid, out Stack stack))
             {
                 if (!isSelected)
                 {
-                    if (ls.Count > 0 && ls.Pop() is KeyValuePair<string, string> kp)
+                    if (stack.Count > 0 && stack.Pop() is KeyValuePair<string, string> entry)
                     {
-                        str = $"!{kp.Key},AUDIO.INPUT{kp.Value},1";
+                        routing = $"!{entry.Key},AUDIO.INPUT{entry.Value},1";
                     }
                     dicStack[Mess.device.guid] = new Stack();
                 }
                 else
                 {
-                    if (ls.Count <= 0)
+                    if (stack.Count <= 0)
                         dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>(Mess.device.guid, device.DevMessMap[Mess.device.guid].selectInput[0].ToString()));
                     dicStack[Mess.device.guid].Push(new KeyValuePair<string, string>("OUTPUT", Mess.device.guid));
 
                     btnWhite.IsSelected = true;
-                    str = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
+                    routing = $"AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},{Mess.device.guid}";
                     this.device.Send($"D2>INPUT:!{Mess.device.guid},AUDIO.INPUT{device.DevMessMap[Mess.device.guid].selectInput[0]},1", Mess.device.guid);
 
                 }
             }
             if (SourceSelectedChanged != null)
-                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, str));
+                SourceSelectedChanged(this, new SourceChangeEventArgs(Mess.device.guid, routing));
 
 
         }
@@ -251,12 +251,12 @@ namespace WpfApp.Form.SubForm
 
         private void InputSourceChannel_SelectedChanged(object sender, EventArgs e)
         {
-            InputSourceChannel tempIsc = (InputSourceChannel)sender;
-            Mess.device.Send(device.eSwtichInput(Mess.device.guid, tempIsc.plugInfo));
+            InputSourceChannel sourceChannel = (InputSourceChannel)sender;
+            Mess.device.Send(device.eSwtichInput(Mess.device.guid, sourceChannel.plugInfo));
 
             // The selection is cleared after the switch command is sent, so the control holds no
             // selected source afterwards.
-            tempIsc.selectedInputSource = null;
+            sourceChannel.selectedInputSource = null;
         }
 
         private void InputSourceChannel_BeforeSelectedChanged(object sender, EventArgs e)
