@@ -240,10 +240,10 @@ namespace WpfApp.Form.SubForm
         {
             base.Close();
         }
-        private void _btnMenu_Click(object s1, RoutedEventArgs e1)
+        private void _btnMenu_Click(object sender, RoutedEventArgs e)
         {
         }
-        private void Set_MouseWheel(object s2, System.Windows.Input.MouseButtonEventArgs e2)
+        private void Set_MouseWheel(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
         }
         /// <summary>
