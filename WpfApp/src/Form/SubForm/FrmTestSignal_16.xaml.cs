@@ -154,8 +154,7 @@ namespace WpfApp.Form.SubForm
             dicStack = new Dictionary<string, System.Collections.Stack>();
             for (int i = 0; i < dantechan.Length; i++)
             {
-                var stack = new System.Collections.Stack(10);
-                dicStack.Add(dantechan[i], stack);
+                dicStack.Add(dantechan[i], new System.Collections.Stack(10));
             }
             // The source map, by the position of comSrcIn0's items: no source (65279) where its own
             // name stands, then each single input's source.
