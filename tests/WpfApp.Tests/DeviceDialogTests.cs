@@ -165,7 +165,7 @@ namespace WpfApp.Tests
             Device dev = new Device
             {
                 DevType = (uint)DevType.All,
-                DeviceMess = new DevMess { key = key, mainChannel = btCTRLKEY001WHT.you4645, CtrlModeChannel = 1 },
+                DeviceMess = new DevMess { key = key, mainChannel = btCTRLKEY001WHT.MainChannel, CtrlModeChannel = 1 },
                 state = DeviceState.Virtual,
                 HelpId = 0
             };
@@ -174,7 +174,7 @@ namespace WpfApp.Tests
             Assert.True(await Task.Run(() => Operations.PushDevice(dev)));
             Assert.Equal(2, stub.VirtualDevices.Count);
             Param kept = Assert.Single(rel.DevMess.DeviceParams.GetDeviceList(key));
-            Assert.Equal(((uint)key << 24) + btCTRLKEY001WHT.you4645, kept.Value);
+            Assert.Equal(((uint)key << 24) + btCTRLKEY001WHT.MainChannel, kept.Value);
             Assert.Equal(1, kept.CtrlModeChannel);
 
             stub.Silent = true;

@@ -57,7 +57,7 @@ namespace WpfApp.Form.SubForm
                 DevMess dm = new DevMess()
                 {
                     key = (DevType)(uint)btCTRLKEY001WHT.Device.FeatureVal,
-                    mainChannel = btCTRLKEY001WHT.you4645,
+                    mainChannel = btCTRLKEY001WHT.MainChannel,
                     CtrlModeChannel = (byte)(i + 1)
                 };
                 ConnPara conn = new ConnPara();
