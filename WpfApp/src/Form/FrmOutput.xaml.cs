@@ -427,20 +427,10 @@ namespace WpfApp.Form
             {
                 // Pop returns the newest step first. For example, Params built with "004", "004",
                 // "005" in that order come off as "005", "004", "004".
-                Param param;
-                lock (dicStack)
-                {
-                    // a device change may have cleared the stacks since the loop's test
-                    if (dicStack.Count == 0)
-                        break;
-                    param = (Param)dicStack.First().Value.Pop();
-                    // A key is removed once its stack is empty, so First() keeps returning the
-                    // same stack until it is exhausted and then moves on to the next key.
-                    if (dicStack.First().Value.Count == 0)
-                    {
-                        dicStack.Remove(dicStack.Keys.First());
-                    }
-                }
+                Param param = PopStep(dicStack);
+                // a device change may have cleared the stacks since the loop's test
+                if (param == null)
+                    break;
                 // The checks below map each queued command code to the code passed to Set,
                 // together with the Param's Mess. A Param whose Cmd matches none of them is
                 // dropped after the 50 ms wait.
@@ -488,17 +478,9 @@ namespace WpfApp.Form
             {
                 // Mirrored steps go out only after every primary step, using the same code mapping
                 // and spacing.
-                Param param;
-                lock (dicStack)
-                {
-                    if (dicRelStack.Count == 0)
-                        break;
-                    param = (Param)dicRelStack.First().Value.Pop();
-                    if (dicRelStack.First().Value.Count == 0)
-                    {
-                        dicRelStack.Remove(dicRelStack.Keys.First());
-                    }
-                }
+                Param param = PopStep(dicRelStack);
+                if (param == null)
+                    break;
                 if (param.Cmd == "0x0c")
                 {
                     Set("0x0f", param.Mess);
@@ -542,6 +524,26 @@ namespace WpfApp.Form
             // restarts the timer once it has fired) start it again, and go out in the next batch.
             lock (dicStack)
                 updateTimer.Enabled = dicStack.Count > 0 || dicRelStack.Count > 0;
+        }
+
+        /// <summary>
+        /// Pops the newest step of the first stack in stacks, under the stacks' lock (dicStack's), or
+        /// null when a device change has cleared them. A key is removed once its stack is empty, so
+        /// the first stack is drained before the next key's.
+        /// </summary>
+        private Param PopStep(Dictionary<string, Stack> stacks)
+        {
+            lock (dicStack)
+            {
+                if (stacks.Count == 0)
+                    return null;
+                Param param = (Param)stacks.First().Value.Pop();
+                if (stacks.First().Value.Count == 0)
+                {
+                    stacks.Remove(stacks.Keys.First());
+                }
+                return param;
+            }
         }
 
         private void GetLinkInfo(string curchan, string para)
